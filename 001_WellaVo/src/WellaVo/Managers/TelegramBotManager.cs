@@ -1,0 +1,143 @@
+using WellaVo.Settings;
+using Telegram.Bot;
+using QRCoder;
+using System.Linq;
+using MtApi;
+using WellaVo.Model;
+using System.Net.Sockets;
+using System.Net.Http;
+using System.Security.Cryptography;
+using Telegram.Bot.Polling;
+using System.Threading;
+using Telegram.Bot.Exceptions;
+using System;
+using System.IO.Compression;
+using Telegram.Bot.Types.Enums;
+using Telegram.Bot.Types;
+using Telegram.Bot.Types.ReplyMarkups;
+using Newtonsoft.Json.Linq;
+using TelegramWrapper.Model;
+using System.Threading.Tasks;
+
+namespace WellaVo.Managers
+{
+    public static class TelegramBotManager
+    {
+        static TelegramBotClient Bot;
+        public static bool IsConnected;
+        
+        /// <summary>
+        /// Zero until a client has been created.
+        /// </summary>
+        public static long BotID => Bot?.BotId ?? 0;
+        
+        static Action<bool> connectionChanged;
+        public static event Action<bool> OnConnectionChanged
+        {
+            add
+            {
+                Action<bool> prevHandler;
+                Action<bool> newHandler;
+                do
+                {
+                    prevHandler = connectionChanged;
+                    newHandler = (Action<bool>)Delegate.Combine(prevHandler, value);
+                } while (Interlocked.CompareExchange(ref connectionChanged, newHandler, prevHandler) != prevHandler);
+                
+            }
+            remove
+            {
+                Action<bool> prevHandler;
+                Action<bool> newHandler;
+                do
+                {
+                    prevHandler = connectionChanged;
+                    newHandler = (Action<bool>)Delegate.Remove(prevHandler, value);
+                } while (Interlocked.CompareExchange(ref connectionChanged, newHandler, prevHandler) != prevHandler);
+            }
+        }
+        private static bool NoBot => SettingsManager.Options.IsBotBan || SettingsManager.Options.NoBotMode;
+
+        public static void ConnectTelegramBotClient()
+        {
+            try
+            {
+                // A banned or disabled bot still counts as connected, without creating a client.
+                if (NoBot)
+                {
+                    IsConnected = true;
+                    return;
+                }
+
+                if (string.IsNullOrEmpty(SettingsManager.Options.Bot?.APIKey))
+                {
+                    IsConnected = false;
+                    return;
+                }
+
+                if (SettingsManager.Options.Bot?.APIKey is not null)
+                    Bot = new TelegramBotClient(new TelegramBotClientOptions(SettingsManager.Options.Bot.APIKey, useTestEnvironment: false));
+                IsConnected = true;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                IsConnected = false;
+            }
+            finally
+            {
+                // Runs on every path, including the early returns and exceptions, so listeners
+                // always receive the final state.
+                connectionChanged?.Invoke(IsConnected);
+            }
+        }
+
+        public static void DisconnectTelegramBot()
+        {
+            // Listeners are notified before the saved bot is cleared and settings are written.
+            IsConnected = false;
+            connectionChanged?.Invoke(IsConnected);
+            SettingsManager.Options.Bot = null;
+            SettingsManager.SaveSettings();
+        }
+      
+        public static async Task SendTextMessageAsync(long chatID, string message)
+        {
+            await Task.Delay(1);
+
+            if (NoBot)
+            {
+                await TelegramClientManager.SendMessageAsync(message, chatID, false);
+            }
+
+            // Positive chat IDs are sent in negative form; zero and negative IDs pass unchanged.
+            if (chatID > 0)
+                chatID = -chatID;
+
+            if (Bot is null)
+                return;
+
+            try
+            {
+                await Bot.SendTextMessageAsync(chatID, message);
+            }
+            catch (global::Telegram.Bot.Exceptions.ApiRequestException msgError)
+            {
+                // Only "chat not found" failures are relayed through the user account; other API
+                // errors are dropped without logging.
+                if (msgError.Message.Contains("chat not found"))
+                {
+                    TelegramClientManager.SendCustomMessage($"❌ Send message to bot {chatID} error:\r\nError: {msgError.Message}");
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(ex);
+            }
+        }
+
+        public static void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace WellaVo.Model.Interface
+{
+    /// <summary>
+    /// Kept apart from ISave so a type can load without saving.
+    /// </summary>
+    public interface IPremium
+    {
+        void LoadPremium();
+    }
+
+    public interface ISave
+    {
+        void Save();
+    }
+
+}

@@ -1,0 +1,193 @@
+using System.ComponentModel;
+using System.Net.Http;
+using System.Security.Policy;
+using System.Text.Json.Serialization;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using WellaVo.Model;
+using WellaVo.Model.MetaTrader;
+using WellaVo.Settings;
+using MetatraderApi;
+using RestClientBotty;
+using TL;
+using static RestClientBotty.RestClient;
+using Log = WellaVo.Logger.Logger;
+using TextBlock = System.Windows.Controls.TextBlock;
+
+namespace WellaVo.ViewModel
+{
+    public partial class MainWindowViewModel : INotifyPropertyChanged
+    {
+        /// <summary>
+        /// Hedge requests use the margin of the first open position and virtual hedges use the
+        /// first pending order. Any other action type returns the account balance.
+        /// </summary>
+        private async Task<decimal> GetBalanceAsync(string symbol, ActionType actionType, bool flag)
+        {
+            TResult<double> result = await Managers.MetaTraderManager.Execute(() =>
+            {
+                if (actionType == ActionType.ActionType_Hedge_Request)
+                {
+                    int positionsTotal = MT5Api.PositionsTotal(symbol);
+
+                    // With no position for the symbol, the result is 0 rather than a margin
+                    // figure.
+                    if (positionsTotal <= 0)
+                        return 0;
+
+                    long ticket = MT5Api.PositionGetTicket(0);
+
+                    double requiredMargin = MT5Api.MarginCalculate(symbol, ticket);
+                    return requiredMargin;
+                }
+                else if (actionType == ActionType.ActionType_VirtualHedge_Request)
+                {
+                    double requiredMargin;
+
+                    int positionsTotal = MT5Api.OrdersTotal(symbol);
+
+                    if (positionsTotal <= 0)
+                        return 0;
+
+                    long ticket = MT5Api.OrderGetTicket(0);
+
+                    requiredMargin = MT5Api.MarginCalculate(symbol, ticket);
+
+                    return requiredMargin;
+                }
+            
+                return ProfileManager.Balance;
+            }, true);
+            
+            return (decimal)result.Result;
+        }
+        private async Task<IMetatraderOrder?> GetOrderByTicketAsync(long ticket)
+        {
+            IMetatraderOrder? order = (await Managers.MetaTraderManager.Execute(() => MT5Api.GetOrderByTicket(ticket), true)).Result;
+            
+            // The ticket leaves pendingOrders only when an order is found, so unresolved tickets
+            // stay queued.
+            if (order != null)
+                pendingOrders.TryRemove(ticket, out _);
+
+            return order;
+        }
+        private async Task AssignDecreasedLots(bool smartClose, bool silent, ForexItem forexItem, long ticket, string message)
+        {
+            if (ticket == forexItem.OrderNumberTP1)
+            {
+                if (SettingsManager.Options.PartialClosureTP1 != 0 || smartClose)
+                    message = $"{Bot.Resources.UIResources.lblPartialClosureOf}{(smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP1)}% {Bot.Resources.UIResources.lblfor} M#{forexItem.OrderNumberTP1}";
+                else
+                    return;
+            }
+            if (ticket == forexItem.OrderNumberTP2)
+            {
+                if (SettingsManager.Options.PartialClosureTP2 != 0 || smartClose)
+                    message = $"{Bot.Resources.UIResources.lblPartialClosureOf}{(smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP2)}% {Bot.Resources.UIResources.lblfor} M#{forexItem.OrderNumberTP2}";
+                else
+                    return;
+            }
+            if (ticket == forexItem.OrderNumberTP3)
+            {
+                if (SettingsManager.Options.PartialClosureTP3 != 0 || smartClose)
+                    message = $"{Bot.Resources.UIResources.lblPartialClosureOf}{(smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP3)}% {Bot.Resources.UIResources.lblfor} M#{forexItem.OrderNumberTP3}";
+                else
+                    return;
+            }
+
+            if (!silent)
+                Task.Run(() => Managers.TelegramManager.Send(message));
+
+            // Lots are cut only after the message step, so a zero percentage without smartClose
+            // leaves the lots untouched. A ticket matching no TP still sends the caller's message.
+            if (ticket == forexItem.OrderNumberTP1)
+            {
+                // For example, 1.00 lots at 50% gives 0.5, rounded to 3 decimals for synthetic
+                // three-digit symbols and 2 otherwise.
+                var lots = Math.Round((double)forexItem.LotsTP1 * (smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP1) / 100, Managers.MoneyManager.IsSyntheticAndTreeDigit(forexItem) ? 3 : 2);
+
+                var lotsSteps = lots / (double)forexItem.LotStep;
+
+                // Snaps to a whole number of lot steps. For example, 0.33 lots with step 0.1 gives
+                // 3.3 steps, which becomes 3, so 0.3 lots are closed. Math.Round uses banker's
+                // rounding, so 2.5 steps becomes 2.
+                if (lotsSteps != (int)lotsSteps)
+                    lots = Math.Round(lotsSteps) * (double)forexItem.LotStep;
+
+                // The stored lots drop before the close call and are not restored if that call
+                // fails.
+                forexItem.LotsTP1 -= (decimal)lots;
+
+                var x = await DecreaseUntilNotExist(ticket, lots);
+
+                // A positive result replaces the stored ticket. Later checks still compare against
+                // the original ticket argument.
+                if (x > 0)
+                    forexItem.OrderNumberTP1 = x;
+            }
+            if (ticket == forexItem.OrderNumberTP2)
+            {
+                var lots = Math.Round((double)forexItem.LotsTP2 * (smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP2) / 100, Managers.MoneyManager.IsSyntheticAndTreeDigit(forexItem) ? 3 : 2);
+
+                var lotsSteps = lots / (double)forexItem.LotStep;
+
+                if (lotsSteps != (int)lotsSteps)
+                    lots = Math.Round(lotsSteps) * (double)forexItem.LotStep;
+
+                forexItem.LotsTP2 -= (decimal)lots;
+
+                var x = await DecreaseUntilNotExist(ticket, lots);
+
+                if (x > 0)
+                    forexItem.OrderNumberTP2 = x;
+            }
+            if (ticket == forexItem.OrderNumberTP3)
+            {
+                var lots = Math.Round((double)forexItem.LotsTP3 * (smartClose ? SettingsManager.Options.SmartCloseHalfPercentage : SettingsManager.Options.PartialClosureTP3) / 100, Managers.MoneyManager.IsSyntheticAndTreeDigit(forexItem) ? 3 : 2);
+
+                var lotsSteps = lots / (double)forexItem.LotStep;
+
+                if (lotsSteps != (int)lotsSteps)
+                    lots = Math.Round(lotsSteps) * (double)forexItem.LotStep;
+
+                forexItem.LotsTP3 -= (decimal)lots;
+
+                var x = await DecreaseUntilNotExist(ticket, lots);
+
+                if (x > 0)
+                    forexItem.OrderNumberTP3 = x;
+            }
+        }
+        
+        public async Task LoadChannels()
+        {
+#pragma warning disable CS0618 // Type or member is obsolete
+            List<TelegramWrapper.Model.IChat> user_chats = await Managers.TelegramClientManager.GetUserChatsList();
+#pragma warning restore CS0618 // Type or member is obsolete
+
+            // A null or empty chat list adds nothing.
+            if (user_chats != null && user_chats.Count != 0)
+            {
+                foreach (var chat in user_chats)
+                {
+                    // Do not include itself
+                    if (chat.ChatId == SettingsManager.Options.Bot?.BotChat?.ChatId)
+                        continue;
+
+                    string? photoPath = null;
+
+                    // A photo without a local path is treated as no photo.
+                    if (chat.Photo != null && !string.IsNullOrEmpty(chat.Photo.LocalPath))
+                        photoPath = chat.Photo.LocalPath;
+
+                    await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+
+                    }));
+                }
+            }
+        }
+    }
+}

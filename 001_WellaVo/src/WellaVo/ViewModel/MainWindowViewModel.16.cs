@@ -1,0 +1,314 @@
+using Bot.Resources;
+using WellaVo.BrokersRecognizer;
+using WellaVo.Converters;
+using WellaVo.DataAccess;
+using WellaVo.Dialog;
+using WellaVo.Firestore;
+using WellaVo.Generated;
+using WellaVo.LimitOrderFilter;
+using WellaVo.Managers;
+using WellaVo.Managers.Pips.PipValueMT;
+using WellaVo.Managers.TelegramBot;
+using WellaVo.Model;
+using WellaVo.Notifications;
+using WellaVo.Server;
+using WellaVo.Services;
+using WellaVo.Settings;
+using WellaVo.Tests;
+using WellaVo.Utils;
+using WellaVo.View;
+using MahApps.Metro.IconPacks;
+using MetatraderApi;
+using Newtonsoft.Json;
+using RestClientBotty;
+using RestClientCommon;
+using RestClientCommon.Generated;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Media;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using Telegram.Bot.Requests;
+using TheTradeAPI.Client.Contracts;
+using License = Bot.Resources.License;
+using MetaTraderManager = WellaVo.Managers.MetaTraderManager;
+
+namespace WellaVo.ViewModel
+{
+    public partial class MainWindowViewModel : INotifyPropertyChanged
+    {
+        private async Task<(long, string)> SendTrade(ForexItem item, bool skipUniquePairCheck)
+        {
+            if (SettingsManager.Options.UseUniqueTradePerPair && !skipUniquePairCheck)
+            {
+                // The running-trade list is read under the shared lock. The lock is released
+                // before the await below, so another signal for the same pair can pass this check
+                // before this one's order is recorded.
+                lock (lockinstance)
+                {
+                    foreach (var trade in SettingsManager.Historical.RunningsTradeList)
+                    {
+                        // Substring match: a running trade on a suffixed symbol of the same pair
+                        // (the item's symbol followed by extra characters) counts as already
+                        // running. The check ends before any order is sent.
+                        if (trade.Symbol.Contains(item.Symbol))
+                        {
+                            return (Const.UNIQUE_PAIR_PER_TRADE_ERROR, UIResources.ErrorPairIsAlreadyRunning);
+                        }
+                    }
+                }
+            }
+
+            var tuple = await SendTrade(item);
+            return (tuple.Item1, tuple.Item2);
+        }
+
+        private async Task<(long, string)> Execute(ForexItem item)
+        {
+            ActionType command = item.ActionType;
+            DateTime tradeDate = DateTime.Now;
+            // Only pending-order actions get an expiry. Market actions keep the current time.
+            if (MetaTraderManager.IsOderAction(command))
+            {
+                tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
+                tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
+                tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
+            }
+
+            long ticket = 0;
+            string error = string.Empty;
+            // Only the highest level with both a price and lots is sent, as one call carrying the
+            // lots of every lower level. Only that level's order number and flag are set on the
+            // item.
+            if (SettingsManager.Options.AlwaysTakeLastTP)
+            {
+                if (item.TP3 != 0m && item.LotsTP3 != 0m)
+                {
+                    var tuple = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
+                    error = tuple.ErrorMessage;
+                    ticket = tuple.Result;
+                    // A ticket of 0 or -2 means the broker call failed. Nothing is recorded on the
+                    // item in that case.
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        return (ticket, error);
+                    }
+
+                    item.OrderNumberTP3 = ticket;
+                    item.HasTP3 = true;
+                }
+                else if (item.TP2 != 0m && item.LotsTP2 != 0m)
+                {
+                    var tuple2 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
+                    error = tuple2.ErrorMessage;
+                    ticket = tuple2.Result;
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        return (ticket, error);
+                    }
+
+                    item.OrderNumberTP2 = ticket;
+                    item.HasTP2 = true;
+                }
+                else if (item.TP1 != 0m && item.LotsTP1 != 0m)
+                {
+                    var tuple3 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
+                    error = tuple3.ErrorMessage;
+                    ticket = tuple3.Result;
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        return (ticket, error);
+                    }
+
+                    item.OrderNumberTP1 = ticket;
+                    item.HasTP1 = true;
+                }
+            }
+            else
+            {
+                if (item.TP1IsAvailable())
+                {
+                    var tuple4 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP1, item.SymbolValue, item.StopLoss, item.TP1, tradeDate, item));
+                    error = tuple4.ErrorMessage;
+                    ticket = tuple4.Result;
+                    // A TP1 failure ends the whole signal. TP2 and TP3 are never tried without it.
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        return (ticket, error);
+                    }
+
+                    item.OrderNumberTP1 = ticket;
+                    item.HasTP1 = true;
+                }
+
+                if (item.TP2IsAvailable() && SettingsManager.Options.UseMaxTradeCount)
+                {
+                    // When the open-order limit is reached, the remaining levels are dropped
+                    // silently. The result is whatever the earlier levels produced, which is 0
+                    // with an empty error if TP1 was not sent.
+                    var orderCount = await MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
+                    if (orderCount.Result >= SettingsManager.Options.MaxTradeCount)
+                    {
+                        return (ticket, error);
+                    }
+                }
+
+                if (item.TP2IsAvailable())
+                {
+                    double smartLaunchPrice = (double)item.SymbolValue;
+                    decimal stopLoss = item.StopLoss;
+                    if (SettingsManager.Options.UseSmartLaunch && SettingsManager.Options.SmartLaunchPercentage > 0m)
+                    {
+                        // The discounted limit entry for TP2 is used only when TP1 is also placed.
+                        // A lone TP2 goes out with the signal's own action and price.
+                        if (item.TP1IsAvailable())
+                        {
+                            // The changed command stays in effect for TP3 too.
+                            command = (MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
+                            smartLaunchPrice = (double)item.SymbolValueSmartLaunchTP2;
+                            stopLoss = item.StopLossSmartLaunchTP2;
+                            tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
+                            tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
+                            tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
+                        }
+                    }
+
+                    var tuple5 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
+                    error = tuple5.ErrorMessage;
+                    ticket = tuple5.Result;
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        // A TP2 failure aborts only if TP1 was not placed. Otherwise the signal
+                        // still counts as opened.
+                        if (!item.HasTP1)
+                        {
+                            return (ticket, error);
+                        }
+                    }
+
+                    if (ticket != 0L && ticket != -2)
+                    {
+                        item.OrderNumberTP2 = ticket;
+                        item.HasTP2 = true;
+                    }
+                    else
+                    {
+                        // The reported ticket falls back to the TP1 order number. The TP2 broker
+                        // error is kept on the item.
+                        ticket = item.OrderNumberTP1;
+                        item.ErrorTP2 = error;
+                    }
+                }
+
+                if (item.TP3IsAvailable() && SettingsManager.Options.UseMaxTradeCount)
+                {
+                    var orderCount2 = await MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
+                    if (orderCount2.Result >= SettingsManager.Options.MaxTradeCount)
+                    {
+                        return (ticket, error);
+                    }
+                }
+
+                if (item.TP3IsAvailable())
+                {
+                    double price3 = (double)item.SymbolValue;
+                    decimal stopLoss2 = item.StopLoss;
+                    // TP3 gets the limit entry when any lower level is available, not only TP1.
+                    if (SettingsManager.Options.UseSmartLaunch && SettingsManager.Options.SmartLaunchPercentage > 0m && (item.TP1IsAvailable() || item.TP2IsAvailable()))
+                    {
+                        command = (MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
+                        price3 = (double)item.SymbolValueSmartLaunchTP3;
+                        stopLoss2 = item.StopLossSmartLaunchTP3;
+                        tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
+                        tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
+                        tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
+                    }
+
+                    var tuple6 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, price3, stopLoss2, item.TP3, tradeDate, item));
+                    error = tuple6.ErrorMessage;
+                    ticket = tuple6.Result;
+                    if (ticket == 0L || ticket == -2)
+                    {
+                        // A TP3 failure aborts only if neither lower level was placed.
+                        if (!item.HasTP1 && !item.HasTP2)
+                        {
+                            return (ticket, error);
+                        }
+                    }
+
+                    if (ticket != 0L && ticket != -2)
+                    {
+                        item.OrderNumberTP3 = ticket;
+                        item.HasTP3 = true;
+                    }
+                    else
+                    {
+                        // As with TP2, the result reports the TP1 order number and keeps the TP3
+                        // error on the item.
+                        ticket = item.OrderNumberTP1;
+                        item.ErrorTP3 = error;
+                    }
+                }
+            }
+
+            return (ticket, error);
+        }
+
+        /// <summary>
+        /// The returned list is always empty. Every outcome is reported here through dialogs, a
+        /// snack notification, or the trades manager.
+        /// </summary>
+        private async Task<List<Task>> SendTradeSingleKeyboardAsync(string text)
+        {
+            Logger.LogGeneratorShort("SendTradeSingleKeyboardAsync BEGIN");
+            ForexItem tra = new ForexItem();
+            // The message is parsed into tra without saving it. An empty symbol afterwards means
+            // the text could not be read.
+            TelegramBotManager.AddNewTradeFromTelegramMessage(text, -1L, isToSave: false, isClean: false, tra, CommandTypeModel.SingleKeyborad);
+            tra.User = Const.TelegramKey;
+            List<Task> list = new List<Task>();
+            if (string.IsNullOrEmpty(tra.Symbol))
+            {
+                DialogManager.ShowDialog(UIResources.MessageOriRead, UIResources.missingDatas, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return list;
+            }
+
+            // This overload takes the signal's options from the callers of SendTrade, not from a
+            // skip flag.
+            var tuple = await SendTrade(tra).ConfigureAwait(continueOnCapturedContext: false);
+            long ticket = tuple.Item1;
+            string error = tuple.Item2;
+            // Checked before the sign tests, so a pair rejection gets its own notification and
+            // does not fall into the generic rejection dialog.
+            if (ticket == Const.UNIQUE_PAIR_PER_TRADE_ERROR)
+            {
+                string symbol = tra.Symbol;
+                DialogManager.ShowSnackNotification(symbol, error);
+                return list;
+            }
+
+            if (ticket > 0)
+            {
+                AddTradeToTradesManager(tra, "SINGLE");
+                return list;
+            }
+
+            // A ticket of 0 is reported as an unreadable signal. Any other non-positive ticket,
+            // such as -2, is treated as the broker rejecting the trade.
+            if (ticket == 0L)
+            {
+                DialogManager.ShowDialog("Errore :/", UIResources.MessageOriRead, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                return list;
+            }
+
+            DialogManager.ShowDialog("Errore :/", "Trade Rifiutato " + tra.Symbol + ". " + UIResources.VerifyYourAccount + " (" + UIResources.GenericError + ")", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+            return list;
+        }
+    }
+}

@@ -1,0 +1,313 @@
+using Bot.Resources;
+using WellaVo.Managers;
+using WellaVo.Model;
+using WellaVo.Model.Enums;
+using WellaVo.Settings;
+using WellaVo.ViewModel.Commands;
+using WellaVo.ViewModel.ItemViewModel;
+using MetatraderApi;
+using System.ComponentModel;
+using System.Globalization;
+using System.Text.Json;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using Application = System.Windows.Application;
+using Telegram.Bot.Types.ReplyMarkups;
+using System.Linq;
+using System;
+using Google.Cloud.Firestore;
+using WTelegram;
+using WellaVo.Handler;
+using WellaVo.Model.Interface;
+
+namespace WellaVo.ViewModel
+{
+    public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IPremium
+    {
+        private void ChargeSettings(bool charge = true)
+        {
+            // afk is cleared for the whole load and set back to true at the end only when charge
+            // is false; with the default argument it stays false after loading.
+            afk = false;
+            UseSmartNotification = SettingsManager.Options.UseSmartNotification;
+            // Both flags come from one enum. If SmartEntryType is neither Percentage nor Pips,
+            // both stay false and neither option shows as selected.
+            SmartEntryInPercentage = SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage;
+            SmartEntryInPips = SettingsManager.Options.SmartEntryType == SmartEntryType.Pips;
+            AllowSmartEdit = SettingsManager.Options.AllowSmartEdit;
+            // InvariantCulture keeps '.' as the decimal separator, so 1.5 shows as "1.5" on every
+            // system locale and not as "1,5".
+            SmartEntry = SettingsManager.Options.SmartEntry.ToString(CultureInfo.InvariantCulture);
+            IntelliSpread = SettingsManager.Options.IntelliSpread;
+            SmartShift = SettingsManager.Options.SmartShiftValue.ToString(CultureInfo.InvariantCulture);
+            SmartSLValue = SettingsManager.Options.SmartSLValue.ToString(CultureInfo.InvariantCulture);
+            SmartTrailingStop = SettingsManager.Options.SmartTrailingStopValue.ToString(CultureInfo.InvariantCulture);
+            // Each activation pair is derived from a single TargetType, so at most one of TP1 and
+            // TP2 is true; any other target leaves both false.
+            SmartTpMultipleWhenTp1Hit = SettingsManager.Options.SmartTPMultipleActivation == Models.TargetType.TP1;
+            SmartTpMultipleWhenTp2Hit = SettingsManager.Options.SmartTPMultipleActivation == Models.TargetType.TP2;
+            SmartTpUniqueWhenTp1Hit = SettingsManager.Options.SmartTPUniqueActivation == Models.TargetType.TP1;
+            SmartTpUniqueWhenTp2Hit = SettingsManager.Options.SmartTPUniqueActivation == Models.TargetType.TP2;
+            ReversePriceAction = SettingsManager.Options.ReversePriceAction;
+            SmartPips = SettingsManager.Options.SmartPips.ToString();
+            SmartLaunchPercentage = SettingsManager.Options.SmartLaunchPercentage.ToString(CultureInfo.InvariantCulture);
+            UseLowBefore = SettingsManager.Options.UseLowBefore;
+            UseLowBeforeStopper = SettingsManager.Options.UseLowBeforeStopper;
+            UseMediumBefore = SettingsManager.Options.UseMediumBefore;
+            UseMediumBeforeStopper = SettingsManager.Options.UseMediumBeforeStopper;
+            UseHighBefore = SettingsManager.Options.UseHighBefore;
+            UseHighBeforeStopper = SettingsManager.Options.UseHighBeforeStopper;
+            UseLowAfter = SettingsManager.Options.UseLowAfter;
+            UseMediumAfter = SettingsManager.Options.UseMediumAfter;
+            UseHighAfter = SettingsManager.Options.UseHighAfter;
+            LowBeforeMin = SettingsManager.Options.BeforeEconomicMinLow.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            LowBeforeMinStopper = SettingsManager.Options.BeforeEconomicMinLowStopper.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            MediumBeforeMin = SettingsManager.Options.BeforeEconomicMinMedium.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            MediumBeforeMinStopper = SettingsManager.Options.BeforeEconomicMinMediumStopper.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            HighBeforeMin = SettingsManager.Options.BeforeEconomicMinHigh.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            HighBeforeMinStopper = SettingsManager.Options.BeforeEconomicMinHighStopper.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            LowAfterMin = SettingsManager.Options.AfterEconomicMinLow.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            MediumAfterMin = SettingsManager.Options.AfterEconomicMinMedium.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            HighAfterMin = SettingsManager.Options.AfterEconomicMinHigh.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            UseLowImpact = SettingsManager.Options.UseLowImpact;
+            UseMediumImpact = SettingsManager.Options.UseMediumImpact;
+            UseHighImpact = SettingsManager.Options.UseHighImpact;
+            UseSmartTrailingStop = SettingsManager.Options.UseSmartTrailingStop;
+            UseSmartLaunch = SettingsManager.Options.UseSmartLaunch;
+            UseUniqueTradePerPair = SettingsManager.Options.UseUniqueTradePerPair;
+            UseSmartBreakeven = SettingsManager.Options.UseSmartBreakeven;
+            UseSmartTpMultiple = SettingsManager.Options.UseSmartTPMultiple;
+            UseSmartTpUnique = SettingsManager.Options.UseSmartTPUnique;
+            UseSmartSL = SettingsManager.Options.UseSmartSL;
+            UseSmartPips = SettingsManager.Options.UseSmartPips;
+            SelectedPriceRangeSelection = GetSettingsPriceRangeSelection(SettingsManager.Options.PriceRangeSelection);
+            UseSmartEntry = SettingsManager.Options.UseSmartEntry;
+            UseSmartShift = SettingsManager.Options.UseSmartShift;
+            UseSmartSecure = SettingsManager.Options.UseSmartSecurise;
+            UniqueBreakEven = SettingsManager.Options.UseUniqueBreakeven;
+            AllowModifySL = SettingsManager.Options.AllowModifySL;
+            AllowModifyTP = SettingsManager.Options.AllowModifyTP;
+            UsePartialClosure = SettingsManager.Options.UsePartialClosure;
+            // The "%" suffix makes the text match the percentage entries offered in the combo box;
+            // for example, 50 becomes "50%".
+            SelectedPartialClosureTP1 = SettingsManager.Options.PartialClosureTP1.ToString((IFormatProvider)CultureInfo.InvariantCulture) + "%";
+            SelectedPartialClosureTP2 = SettingsManager.Options.PartialClosureTP2.ToString((IFormatProvider)CultureInfo.InvariantCulture) + "%";
+            SelectedPartialClosureTP3 = SettingsManager.Options.PartialClosureTP3.ToString((IFormatProvider)CultureInfo.InvariantCulture) + "%";
+            UseSmartPartialSmartPips = SettingsManager.Options.UsePartialClosureSmartPips;
+            UseSmartPartialSmartEntry = SettingsManager.Options.UsePartialClosureSmartEntry;
+            UseSmartPartialSmartSecure = SettingsManager.Options.UsePartialClosureSmartSecure;
+            UseWhenTpIsHit = SettingsManager.Options.UseWhenTpIsHit;
+            UseSmartClose = SettingsManager.Options.UserSmartClose;
+            UseSmartCloseHalf = SettingsManager.Options.UseSmartCloseHalf;
+            // This produces the same "NN%" form as the partial-closure values, so 25 shows as
+            // "25%".
+            SelectedSmartCloseHalfPercentage = SettingsManager.Options.SmartCloseHalfPercentage.ToString() + "%";
+            DynamicBreakeven = SettingsManager.Options.DynamicBreakeven;
+            // Only the flag for the stored action is set to true; the other two are not reset
+            // here, and a value outside the three cases sets none of them.
+            switch (SettingsManager.Options.StopTradeAction)
+            {
+                case StopTradeAction.StopPositiveProfit:
+                    StopTradeActionBenefit = true;
+                    break;
+                case StopTradeAction.StopNegativeProfit:
+                    StopTradeActionDeficit = true;
+                    break;
+                case StopTradeAction.AlwaysStop:
+                    StopTradeActionBoth = true;
+                    break;
+            }
+            ChargeSchedule();
+            NoBotMode = SettingsManager.Options.NoBotMode;
+            AllowTradingBySchedule = SettingsManager.Options.AllowTradingBySchedule;
+            UseCustomSchedule1 = SettingsManager.Options.UseCustomSchedule1;
+            UseCustomSchedule2 = SettingsManager.Options.UseCustomSchedule2;
+            // Missing custom start times fall back to midnight UTC on a fixed day. Only the time
+            // of day matters to the schedule pickers.
+            DateTime dateTime = new DateTime(2025, 8, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime? nullable = SettingsManager.Options.StartCustomTime1;
+            StartCustomTime1 = nullable.HasValue ? nullable.Value : dateTime;
+            DateTime? nullable2 = SettingsManager.Options.StartCustomTime2;
+            StartCustomTime2 = nullable2.HasValue ? nullable2.Value : dateTime;
+            // Missing end times fall back to 23:59 UTC, so an unset window covers the whole day
+            // except its last minute.
+            DateTime dateTime2 = new DateTime(2025, 8, 1, 23, 59, 0, DateTimeKind.Utc);
+            DateTime? nullable3 = SettingsManager.Options.EndCustomTime1;
+            EndCustomTime1 = nullable3.HasValue ? nullable3.Value : dateTime2;
+            DateTime? nullable4 = SettingsManager.Options.EndCustomTime2;
+            EndCustomTime2 = nullable4.HasValue ? nullable4.Value : dateTime2;
+            // This reads the manager's current state once at load time. Later state changes arrive
+            // through ChargeBySelectedMetatraderConnectionStatus.
+            ConnectionStatus = !MetaTraderManager.IsConnected ? UIResources.lblDisconnected : UIResources.lblConnected;
+            UseMinSLSize = SettingsManager.Options.UseMinSLSize;
+            MinSLSize = SettingsManager.Options.MinSLSize.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            AllowTradingFuture = SettingsManager.Options.AllowTradingFuture;
+            AllowTradingByWeekDay = SettingsManager.Options.AllowTradingByWeekDay;
+            UseTrendFilter = SettingsManager.Options.UseTrendFilter;
+            // Values outside the combo range are pulled to the nearest end (a stored 7 shows as
+            // index 4, a stored -1 as index 0), so the selection never points past the list.
+            TrendFilterModeIndex = Math.Clamp(SettingsManager.Options.TrendFilterMode, 0, 4);
+            // Array.IndexOf returns -1 when the saved timeframe is not in TrendFilterTimeframes;
+            // Math.Max turns that into 0, so an unknown value shows the first timeframe.
+            TrendFilterTimeframeIndex = Math.Max(0, Array.IndexOf<int>(TrendFilterTimeframes, SettingsManager.Options.TrendFilterTimeframe));
+            TrendFilterAdxPeriod = SettingsManager.Options.TrendFilterAdxPeriod.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TrendFilterAdxLevel = SettingsManager.Options.TrendFilterAdxLevel.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TrendFilterMacdFast = SettingsManager.Options.TrendFilterMacdFast.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TrendFilterMacdSlow = SettingsManager.Options.TrendFilterMacdSlow.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TrendFilterMacdSignal = SettingsManager.Options.TrendFilterMacdSignal.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TrendFilterMacdTypeIndex = Math.Clamp(SettingsManager.Options.TrendFilterMacdType, 0, 1);
+            TrendFilterMacdConditionIndex = Math.Clamp(SettingsManager.Options.TrendFilterMacdCondition, 0, 9);
+            TrendFilterRequireDi = SettingsManager.Options.TrendFilterRequireDi;
+            TrendFilterPendingOrders = SettingsManager.Options.TrendFilterPendingOrders;
+            // The mapping is inverted: TrendFilterSkipIfNoData true gives index 0, false gives
+            // index 1. Any change to the order of the no-data combo entries has to flip this too.
+            TrendFilterNoDataIndex = (SettingsManager.Options.TrendFilterSkipIfNoData ? 1 : 0) == 0 ? 1 : 0;
+            DuplicateProtection = SettingsManager.Options.DuplicateProtection;
+            UseSmartRiskyTrade = SettingsManager.Options.UseSmartRiskyTrade;
+            RiskyTradePercentageRisk = SettingsManager.Options.RiskyTradePercentageRisk.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            MaxSLSize = SettingsManager.Options.MaxSLSize.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            AccountCurrency = SettingsManager.Options.AccountCurrency.ToString();
+            RiskPercentage = SettingsManager.Options.RiskPercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            Autosubmit = SettingsManager.Options.Autosubmit;
+            Localization = SettingsManager.Options.LocalizationLanguage.ToString();
+            // Generation is marked idle on every load, so the bot-generation control starts
+            // enabled.
+            IsBotGenerationNotBusy = true;
+            AccountAmount = SettingsManager.Options.AccountAmount.ToString();
+            OverrideSLPipsValue = SettingsManager.Options.OverrideSLPipsValue.ToString();
+            UseOverrideTPPips = SettingsManager.Options.OverrideTPPips;
+            OverrideTPPipsValue = SettingsManager.Options.OverrideTPPipsValue.ToString();
+            OverrideTP2PipsValue = SettingsManager.Options.OverrideTP2PipsValue.ToString();
+            OverrideTP3PipsValue = SettingsManager.Options.OverrideTP3PipsValue.ToString();
+            TakeSlOpen = SettingsManager.Options.TakeSLOpen;
+            MaximalTradeCount = SettingsManager.Options.MaxTradeCount.ToString();
+            RiskPercentageLots = SettingsManager.Options.RiskPercentageLots.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            AlwaysTakeLastTp = SettingsManager.Options.AlwaysTakeLastTP;
+            UseDuplicateTrade = SettingsManager.Options.DuplicateTrade;
+            DuplicateTradeValue = SettingsManager.Options.DuplicateTradeValue.ToString();
+            UseOverrideSLPips = SettingsManager.Options.OverrideSLPips;
+            PendingOrderExpirationDays = SettingsManager.Options.PendingOrderExpirationDays.ToString();
+            PendingOrderExpirationHours = SettingsManager.Options.PendingOrderExpirationHours.ToString();
+            PendingOrderExpirationMinuts = SettingsManager.Options.PendingOrderExpirationMinuts.ToString();
+            DivideLotByTpCount = SettingsManager.Options.DivideLotByTpCount;
+            DividePercentageByTpCount = SettingsManager.Options.DividePercentageByTpCount;
+            UseMaxSLSize = SettingsManager.Options.UseMaxSLSize;
+            Slippage = SettingsManager.Options.Slippage.ToString();
+            OverridePrice = SettingsManager.Options.OverrideBalance;
+            NotInsertComment = SettingsManager.Options.NotInsertComment;
+            UseOneClickingMode = SettingsManager.Options.OneClickingMode;
+            SendTP1 = SettingsManager.Options.SendTP1;
+            SendTP2 = SettingsManager.Options.SendTP2;
+            UseSmartPendingOrders = SettingsManager.Options.SmartPendingOrders;
+            GabPipsPendingOrder = SettingsManager.Options.GabPipsPendingOrder.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TakeTpOpen = SettingsManager.Options.TakeTpOpen;
+            AdaptBrokerSpread = SettingsManager.Options.AdaptBrokerSpread;
+            AdaptTradeInPips = SettingsManager.Options.AdaptTradeInPips;
+            SendTP3 = SettingsManager.Options.SendTP3;
+            ReplaceTP3ByLast = SettingsManager.Options.ReplaceTP3ByLast;
+            UseMaximalTradeCount = SettingsManager.Options.UseMaxTradeCount;
+            // Equals is called on each item's Tag, so every item in TargetDateTypeList needs a
+            // non-null Tag. If no tag matches the stored TargetType, the selection becomes null.
+            SelectedTargetDateType = TargetDateTypeList.FirstOrDefault<ComboBoxItem>((Func<ComboBoxItem, bool>)(s => s.Tag.Equals((object)SettingsManager.Options.TargetType)));
+            UseStopTradingWithTarget = SettingsManager.Options.UseStopTradingWithTarget;
+            TargetGainPercentage = SettingsManager.Options.TargetWinPercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            TargetLoosePercentage = SettingsManager.Options.TargetLoosePercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            UseMartingaleStrategy = SettingsManager.Options.UseMartingaleStrategy;
+            SelectedMartingaleMultiplier = SettingsManager.Options.SelectedMartingaleMultiplicator.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            SelectedMaximumMartingaleEntries = SettingsManager.Options.SelectedMaximumMartingaleEntries.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            SkipValidation = SettingsManager.Options.SkipValidation;
+            UseSmartCloseAll = SettingsManager.Options.UseSmartCloseAll;
+            EnforceMinimumLotSize = SettingsManager.Options.EnforceMinimumLotSize;
+            // As with StopTradeAction, only the matching risk flag is set to true and the rest are
+            // left as they were; an unlisted TradeRisk value selects no option.
+            switch (SettingsManager.Options.TradeRisk)
+            {
+                case MainTradeRisk.EachChannel:
+                    UseTradeRiskChannel = true;
+                    break;
+                case MainTradeRisk.Percentage:
+                    UseTradeRiskPercentage = true;
+                    break;
+                case MainTradeRisk.Lots:
+                    UseTradeRiskLots = true;
+                    break;
+                case MainTradeRisk.EachTP:
+                    UseTradeRiskTP = true;
+                    break;
+                case MainTradeRisk.EachPair:
+                    UseRiskOnEachPair = true;
+                    break;
+            }
+            WeekDayTradingModel[] weekdayTradingArray = SettingsManager.Options.WeekdayTradingArray;
+            // The collection is not cleared here, so each call appends one item per saved weekday.
+            // Loading twice without clearing WeekOfDayViewModel shows duplicate days.
+            for (int index = 0; index < weekdayTradingArray.Length; ++index)
+            {
+                WeekDayItemViewModel model = new WeekDayItemViewModel(weekdayTradingArray[index]);
+                // Removing before adding keeps OnWeekDayModified attached at most once to this
+                // model.
+                model.OnItemChanged -= new Action(OnWeekDayModified);
+                model.OnItemChanged += new Action(OnWeekDayModified);
+                WeekOfDayViewModel.Add(model);
+            }
+            PassionTradingCrypto = SettingsManager.Options.PassionTradingCrypto;
+            PassionTradingForex = SettingsManager.Options.PassionTradingForex;
+            PassionTradingIndices = SettingsManager.Options.PassionTradingIndices;
+            PassionTradingGold = SettingsManager.Options.PassionTradingGold;
+            PassionTradingMontante = SettingsManager.Options.PassionTradingMontante;
+            MontanteLots = SettingsManager.Options.MontanteLots.ToString((IFormatProvider)CultureInfo.InvariantCulture);
+            if (!charge)
+                afk = true;
+        }
+
+        /// <summary>
+        /// Runs when the licence state changes. All work is marshalled through
+        /// ThreadManager.InvokeOnMainThread so the bound properties and the dispatcher hook are
+        /// changed from the UI side.
+        /// </summary>
+        private void OnLicenseInfo(
+          bool isServiceActivated)
+        {
+            ThreadManager.InvokeOnMainThread((Action)(() =>
+            {
+                SettingsViewModel settingsViewModel = this;
+                bool isServiceActivated1 = isServiceActivated;
+                // Dispatcher.CurrentDispatcher is the dispatcher of the thread running this
+                // callback, so the lookup has to stay inside the invoke. Each activation adds one
+                // AppClosing handler and each deactivation removes one, so repeated activations
+                // without a deactivation stack handlers.
+                if (isServiceActivated1)
+                    Dispatcher.CurrentDispatcher.ShutdownStarted += new EventHandler(settingsViewModel.AppClosing);
+                else
+                    Dispatcher.CurrentDispatcher.ShutdownStarted -= new EventHandler(settingsViewModel.AppClosing);
+                settingsViewModel.IsServiceActivated = isServiceActivated;
+                // The timer runs only while the service is activated.
+                settingsViewModel._timer.Enabled = isServiceActivated;
+            }));
+        }
+
+        /// <summary>
+        /// CONNECTED also triggers account validation. DISCONNECTED and FAILED only change the
+        /// label. Any other state leaves ConnectionStatus as it was, but both notifications below
+        /// are still raised.
+        /// </summary>
+        private void ChargeBySelectedMetatraderConnectionStatus(
+          MetatraderConnectionState status)
+        {
+            switch (status)
+            {
+                case MetatraderConnectionState.CONNECTED:
+                    ConnectionStatus = UIResources.lblConnected;
+                    ValidateTheAccountInformation();
+                    break;
+                case MetatraderConnectionState.DISCONNECTED:
+                case MetatraderConnectionState.FAILED:
+                    ConnectionStatus = UIResources.lblDisconnected;
+                    break;
+            }
+            OnPropertyChanged(global::a.e.ciz(24072));
+            OnPropertyChanged(global::a.e.ciz(24102));
+        }
+    }
+}

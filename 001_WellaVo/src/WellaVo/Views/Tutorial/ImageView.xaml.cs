@@ -1,0 +1,15 @@
+using WellaVo.Managers;
+using System.Windows;
+using System.Windows.Controls;
+using WellaVo.Interfaces;
+
+namespace WellaVo.Views.Tutorial
+{
+    public partial class ImageView : UserControl
+    {
+        public ImageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

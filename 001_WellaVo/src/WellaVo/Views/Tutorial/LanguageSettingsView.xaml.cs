@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls;
+using WellaVo.Interfaces;
+
+
+namespace WellaVo.Views.Tutorial
+{
+    public partial class LanguageSettingsView : UserControl
+    {
+        public LanguageSettingsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
