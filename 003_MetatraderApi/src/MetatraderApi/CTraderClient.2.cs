@@ -59,12 +59,12 @@ namespace MetatraderApi
             // subscription, which takes its ids from model.Symbols.
             model.Symbols.AddRange(BuildSymbolModelsAsync(GetLightSymbols().ToArray(), protoOaAsset).Result);
             BuildConversionSymbols();
-            var symbolIDs = model.Symbols.Select(p => p.SymbolID).ToArray();
+            var symbolIDs = model.Symbols.Select(p => p.Id).ToArray();
             SubscribeSpots(symbolIDs).Wait();
             ReconcileAccount(true, true);
             // Polls every 3000 ms. It is started only after a full successful connect.
             connectionTimer = new Timer(3000) { AutoReset = true };
-            connectionTimer.Elapsed += OnTimedEvent;
+            connectionTimer.Elapsed += new AccountSetupContext { Owner = this, Trader = protoOATrader }.OnElapsed;
             connectionTimer.Start();
             IsAccountConnected = true;
             // The handler is copied to a local first, so an unsubscribe between the null check and
@@ -79,7 +79,7 @@ namespace MetatraderApi
             // The finally block tears everything down even if the unsubscribe request throws.
             try
             {
-                var symbolIDs = model.Symbols.Select(p => p.SymbolID).ToArray();
+                var symbolIDs = model.Symbols.Select(p => p.Id).ToArray();
                 var unsubscribeSpots = new ProtoOAUnsubscribeSpotsReq()
                 {
                     CtidTraderAccountId = model.Account.AccountID,
@@ -162,7 +162,7 @@ namespace MetatraderApi
                         var swap = protoOaPosition.Swap /
                                    Math.Pow(10.00, protoOaPosition.MoneyDigits);
                         var volume = protoOaPosition.TradeData.Volume;
-                        var protoOaSymbol = model.Symbols.FirstOrDefault(p => p.SymbolID == protoOaPosition.TradeData.SymbolId);
+                        var protoOaSymbol = model.Symbols.FirstOrDefault(p => p.Id == protoOaPosition.TradeData.SymbolId);
                         var symbolData = protoOaSymbol != null
                             ? protoOaSymbol.Data
                             : null;

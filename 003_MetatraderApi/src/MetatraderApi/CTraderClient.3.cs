@@ -3,10 +3,7 @@ using Newtonsoft.Json;
 using OpenAPI.Net;
 using OpenAPI.Net.Auth;
 using OpenAPI.Net.Helpers;
-using OpenAPI.Net.Models;
 using botty_server.Manager;
-using MetatraderApi.Extensions;
-using MetatraderApi.Helpers;
 using MetatraderApi.Model;
 using System.Collections.Concurrent;
 
@@ -56,7 +53,7 @@ public partial class CTraderClient : IMetaTraderClient
             // gives 12.34.
             var swap = position.Swap / Math.Pow(10, position.MoneyDigits);
             var numberOfLots = position.TradeData.Volume;
-            var _symbol = model.Symbols.FirstOrDefault(s => s.Data.SymbolName == symbol);
+            var _symbol = model.Symbols.FirstOrDefault(s => s.SymbolName == symbol);
             var ask = CalculateProfit(tradeSide,
                 s,
                 bidPrice,
@@ -73,7 +70,7 @@ public partial class CTraderClient : IMetaTraderClient
         PriceQuote? brokerSymbol1 = FetchAccountDataAsync(order.TradeData.SymbolId).Result;
         if (brokerSymbol1 is null)
             return null;
-        ProtoOASymbol? symbol1 = model.Symbols.FirstOrDefault(s => s.Data.SymbolName == _symbol1)?.Data;
+        ProtoOASymbol? symbol1 = model.Symbols.FirstOrDefault(s => s.SymbolName == _symbol1)?.Data;
         double bid1 = order.TradeData.TradeSide == ProtoOATradeSide.Buy ? brokerSymbol1.Bid : brokerSymbol1.Ask;
         return new CTraderTrade(order, _symbol1, bid1, 0, symbol1, GetContractSize(_symbol1));
     }
@@ -81,12 +78,12 @@ public partial class CTraderClient : IMetaTraderClient
     public double GetTickSize(string symbol)
     {
         // An unknown symbol gives a tick size of 0.
-        return model.Symbols.FirstOrDefault(s => s.Data.SymbolName == symbol)?.Data?.GetTickSize() ?? default;
+        return model.Symbols.FirstOrDefault(s => s.SymbolName == symbol)?.Data?.GetTickSize() ?? default;
     }
 
     public double GetTickValue(string symbol, bool isBuy)
     {
-        var symbolDataFinal = model.Symbols.FirstOrDefault(s => s.Data.SymbolName == symbol);
+        var symbolDataFinal = model.Symbols.FirstOrDefault(s => s.SymbolName == symbol);
         if (symbolDataFinal is null) return default;
         var conversionSymbol = symbolDataFinal.ConversionSymbols.FirstOrDefault();
         // A zero conversion price means none has arrived yet; with ForceGetValue one fetched pair
@@ -152,7 +149,7 @@ public partial class CTraderClient : IMetaTraderClient
             {
                 return true;
             }
-            var symbolDat = model.Symbols.FirstOrDefault(s => s.Data.SymbolName == symbol);
+            var symbolDat = model.Symbols.FirstOrDefault(s => s.SymbolName == symbol);
             return symbolDat == null || symbolDat.LightSymbol.Enabled == false;
         }
     }
@@ -163,7 +160,7 @@ public partial class CTraderClient : IMetaTraderClient
 
         // The wait for the execution event is registered before the cancel is sent, so a reply
         // that arrives right after sending is still caught.
-        var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30);
+        var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30000);
 
         ProtoOAOrder? position;
 
@@ -199,7 +196,7 @@ public partial class CTraderClient : IMetaTraderClient
                 // before the next starts.
                 lock (closeLock)
                 {
-                    var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30);
+                    var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30000);
 
                     ProtoOAClosePositionReq request = new()
                     {
@@ -245,7 +242,7 @@ public partial class CTraderClient : IMetaTraderClient
         ProtoOAExecutionEvent? executionEvent;
         lock (closeLock)
         {
-            var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30);
+            var task = SendRequest<ProtoOAExecutionEvent>(null, true, false, 30000);
 
             ProtoOAClosePositionReq request = new()
             {

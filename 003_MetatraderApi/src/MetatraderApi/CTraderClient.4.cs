@@ -177,7 +177,7 @@ namespace MetatraderApi
                 order = new ProtoOANewOrderReq
                 {
                     CtidTraderAccountId = model.Account.AccountID,
-                    Volume = (long)(itemLots * GetLotSize(itemSymbol)),
+                    Volume = (long)Math.Round(itemLots * GetLotSize(itemSymbol)),
                     OrderType = type,
                     TradeSide = MetatraderHelper.GetTradeSide(tradeOperation),
                     Comment = comment,
@@ -249,7 +249,7 @@ namespace MetatraderApi
                 order = new ProtoOANewOrderReq
                 {
                     CtidTraderAccountId = model.Account.AccountID,
-                    Volume = (long)(itemLots * GetLotSize(itemSymbol)),
+                    Volume = (long)Math.Round(itemLots * GetLotSize(itemSymbol)),
                     OrderType = type,
                     TradeSide = MetatraderHelper.GetTradeSide(tradeOperation),
                     Comment = comment,

@@ -174,7 +174,7 @@ namespace MetatraderApi
                         }
                         catch { }
 
-                        BeginConnect(null, false, null, out _, 10000, accessToken);
+                        BeginConnect(null, 0, null, out _, 10000, accessToken);
                         // Disconnected is reported when the account cannot be selected on the new
                         // connection.
                         if (!CTradeSetAccountID(model.Account))

@@ -175,9 +175,11 @@ namespace MetatraderApi
             {
                 if (Result is ProtoOAExecutionEvent execution)
                 {
-                    // OrderAccepted is only logged and does not complete the request. The awaiter
-                    // stays subscribed until a later execution event for the order arrives.
-                    if (execution.ExecutionType == ProtoOAExecutionType.OrderAccepted)
+                    // OrderAccepted of a market order is only logged and does not complete the
+                    // request; the awaiter stays subscribed until its fill arrives. A pending order
+                    // gets no later event, so its OrderAccepted completes the request.
+                    if (execution.ExecutionType == ProtoOAExecutionType.OrderAccepted
+                        && execution.Order?.OrderType is not (ProtoOAOrderType.Limit or ProtoOAOrderType.Stop or ProtoOAOrderType.StopLimit))
                     {
                         Owner.Client.logHandlers?.Invoke($"{StringDecoder.GetString(34249)}{execution.Position?.PositionId}");
                         return;

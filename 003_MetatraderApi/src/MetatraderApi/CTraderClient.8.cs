@@ -36,7 +36,7 @@ namespace MetatraderApi
                 {
                     var fres = CompletionSource.Task.Result;
                     if (fres is not null)
-                        return fres.CtidTraderAccount.Select(p => new MetatraderApi.Model.CTraderAccount(p.CtidTraderAccountId, p.Readonly)).ToArray();
+                        return fres.CtidTraderAccount.Select(p => new MetatraderApi.Model.CTraderAccount { AccountID = (long)p.CtidTraderAccountId, IsLive = p.IsLive, LoginID = p.TraderLogin }).ToArray();
 
                 }
 
@@ -60,7 +60,7 @@ namespace MetatraderApi
         /// <param name="SymbolId"></param>
         /// <param name="WaitMs"></param>
         /// <returns></returns>
-        private async Task<PriceQuote?> GetBidAskAsync(long SymbolId, int WaitMs = 10000)
+        private async Task<PriceQuote?> FetchAccountDataAsync(long SymbolId, int WaitMs = 10000)
         {
             try
             {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace MetatraderApi
 {
@@ -236,7 +237,7 @@ namespace MetatraderApi
             };
             // The completion source is obtained before either request is sent, so a reply that
             // arrives right after sending already has a place to land.
-            TaskCompletionSource<ProtoOAApplicationAuthRes> src = SendRequest<ProtoOAApplicationAuthRes>(errorMessage, false, false, 30);
+            TaskCompletionSource<ProtoOAApplicationAuthRes> src = SendRequest<ProtoOAApplicationAuthRes>(errorMessage, false, false, 30000);
 
             // The same auth request goes to both servers, and both share the one completion source
             // above.

@@ -145,17 +145,52 @@ namespace MetatraderApi
         PendingClose,
         PendingModify,
         PartialClose,
-        Ignore
+        Ignore,
+        Unknown,
+        Open,
+        Modify,
+        PartialyClosed,
+        Close
     }
 
     /// <summary>
-    /// Subscribers to ConnectionStateChanged receive one of these four values.
+    /// Order kinds in MQL4 order: 0 buy, 1 sell, 2 buy limit, 3 sell limit, 4 buy stop, 5 sell stop. The OP_ names are
+    /// aliases of the same values.
+    /// </summary>
+    public enum ACTION_TYPE
+    {
+        BUY,
+        SELL,
+        BUY_LIMIT,
+        SELL_LIMIT,
+        BUY_STOP,
+        SELL_STOP,
+        OP_BUY = BUY,
+        OP_SELL = SELL,
+        OP_BUYLIMIT = BUY_LIMIT,
+        OP_SELLLIMIT = SELL_LIMIT,
+        OP_BUYSTOP = BUY_STOP,
+        OP_SELLSTOP = SELL_STOP
+    }
+
+    /// <summary>
+    /// The upper-case names are aliases of the same values.
     /// </summary>
     public enum MetatraderConnectionState
     {
         Connected,
         Connecting,
         Disconnected,
-        Failed
+        Failed,
+        Error,
+        ConnectionFailed,
+        WrongSettings,
+        UserDisconnected,
+        Disconnecting,
+        Reconnecting,
+        MetaTraderReconnecting,
+        CONNECTED = Connected,
+        DISCONNECTED = Disconnected,
+        FAILED = Failed
     }
 }

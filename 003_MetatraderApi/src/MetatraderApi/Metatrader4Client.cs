@@ -158,6 +158,15 @@ public partial class Metatrader4Client : IMetaTraderClient
         }
     }
 
+    /// <summary>
+    /// Logs the current client in. Its events are already wired, so from here on it reports the
+    /// connect, then quotes and order updates; a refused login throws.
+    /// </summary>
+    private void RegisterCurrencyEvents()
+    {
+        _client.Connect();
+    }
+
     private void ClientOnOnQuote(object sender, QuoteEventArgs e)
     {
         if (!CanUsedClient(sender))
@@ -387,7 +396,7 @@ public partial class Metatrader4Client : IMetaTraderClient
     private void OnOrderUpdate(object sender, OrderUpdateEventArgs e)
     {
         // Only closed and deleted orders are kept; opens and modifications are ignored.
-        if (e.Action != OrderUpdateAction.Closed && e.Action != OrderUpdateAction.Deleted)
+        if (e.Action != UpdateAction.PositionClose && e.Action != UpdateAction.PendingClose)
         {
             return;
         }

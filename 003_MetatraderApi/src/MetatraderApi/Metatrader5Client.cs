@@ -681,6 +681,50 @@ public partial class Metatrader5Client : IMetaTraderClient
         return false;
     }
 
+    /// <summary>
+    /// Market orders are sent at the live price and pending ones at their own price, with the
+    /// expiration moved onto the server clock as on MT4. A send that times out or fails with a
+    /// treated exception may still have been executed, so the newest open order of the symbol with
+    /// the same comment is returned instead (0 when there is none); other errors propagate.
+    /// </summary>
+    public long OrderSend(string itemSymbol, ACTION_TYPE tradeOperation, double itemLots, double itemSymbolValue,
+        double itemStopLoss, double itemTp1, string comment, DateTime expiration, int slippage, long magicNumber = 0)
+    {
+        MT5API client = mtClient;
+        comment ??= string.Empty;
+        bool pending = MetatraderHelper.IsOderAction(tradeOperation);
+        double price = pending ? itemSymbolValue : MarketInfo(itemSymbol, tradeOperation);
+        Expiration? expirationOrder = pending
+            ? new Expiration { DateTime = client.ServerTime + (expiration.ToUniversalTime() - DateTime.UtcNow), Type = ExpirationType.Specified }
+            : null;
+        Task<Order> send = Task.Run(() => client.OrderSend(itemSymbol, itemLots, price, tradeOperation.ACTION_TYPEToOrderType(),
+            itemStopLoss, itemTp1, (ulong)slippage, comment, magicNumber, FillPolicy.FillAnyRemain, expirationOrder));
+        try
+        {
+            if (!ReferenceEquals(Task.WhenAny(send, Task.Delay(ORDER_SEND_WAIT_MS)).Result, send))
+                throw new TimeoutException("MT5 order send exceeded " + ORDER_SEND_WAIT_MS + " ms.");
+            return send.GetAwaiter().GetResult().Ticket;
+        }
+        catch (Exception e) when (OrderExceptionTreated(e))
+        {
+            onLog?.Invoke(e.Message);
+            return client.GetOpenedOrders().LastOrDefault(o => o.Symbol == itemSymbol && o.Comment == comment)?.Ticket ?? 0;
+        }
+    }
+
+    /// <summary>
+    /// Logs the current client in, waiting at most CONNECT_WAIT_MS. A refused login rethrows its
+    /// own exception and a connect that takes longer throws a TimeoutException.
+    /// </summary>
+    private void ReconnectCore()
+    {
+        MT5API client = mtClient;
+        Task connect = Task.Run(client.Connect);
+        if (!ReferenceEquals(Task.WhenAny(connect, Task.Delay(CONNECT_WAIT_MS)).Result, connect))
+            throw new TimeoutException("MT5 connect exceeded " + CONNECT_WAIT_MS + " ms.");
+        connect.GetAwaiter().GetResult();
+    }
+
     public void Reconnect(string host, int port)
     {
         MT5API currentMtClient = mtClient;

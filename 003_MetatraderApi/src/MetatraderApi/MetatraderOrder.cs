@@ -50,7 +50,7 @@ public class MetatraderOrder : IMetatraderOrder
 
     public MetatraderOrder(string symbol, double takeProfit, DateTime expiration,
         ENUM_ORDER_TYPE actionType, double profit, string comment, long ticket,
-        DateTime closeTime, double stopLoss, long openPrice, double lots, DateTime openTime, bool isClosed)
+        DateTime closeTime, double stopLoss, double openPrice, double lots, DateTime openTime, bool isClosed)
     {
         // The action type is converted once here for the price lookup and again for Action.
         CurrentPrice = MetaTraderManager.GetSymbolValue(symbol, actionType.ENUM_ORDER_TYPEToACTION_TYPE(), false, true);

@@ -1,5 +1,4 @@
 using System;
-using MetatraderApi.Enums;
 using ModelLibrary;
 using OpenAPI.Net;
 using OpenAPI.Net.Helpers;

@@ -49,19 +49,40 @@ public class SymbolModel
     public ProtoOASymbol Data { get; init; }
 
     /// <summary>
-    /// Reading Id or SymbolName throws if LightSymbol was never initialised.
+    /// Reading Id or SymbolName throws if LightSymbol was never initialised and no value was given.
     /// </summary>
-    public long Id => LightSymbol.SymbolId;
+    public long Id { get => id ?? LightSymbol.SymbolId; init => id = value; }
+
+    /// <summary>
+    /// The full symbol data under the name the symbol builder uses; the same object as Data.
+    /// </summary>
+    public ProtoOASymbol Symbol { get => Data; init => Data = value; }
+
+    public int Digits { get; init; }
+
+    /// <summary>
+    /// True when the symbol is enabled for trading.
+    /// </summary>
+    public bool Backed { get; init; }
+
+    /// <summary>
+    /// Lot size in hundredths of units, as sent by the API.
+    /// </summary>
+    public long ContractSize { get; init; }
 
     public ProtoOALightSymbol LightSymbol { get; init; }
 
     public ProtoOAAsset QuoteAsset { get; init; }
 
-    public string SymbolName => LightSymbol.SymbolName;
+    public string SymbolName { get => symbolName ?? LightSymbol.SymbolName; init => symbolName = value; }
 
     public double TickValue { get; set; }
 
     private double ask;
 
     private double bid;
+
+    private long? id;
+
+    private string? symbolName;
 }

@@ -539,9 +539,9 @@ namespace MetatraderApi.Client.Legacy
                 comment = string.Empty;
             }
 
-            // IsOderAction selects the immediate-execution path. All other actions take the
-            // pending path with expiration and magic.
-            if (MetatraderHelper.IsOderAction(tradeOperation))
+            // Market actions (not IsOderAction) take the immediate-execution path. Pending actions
+            // take the pending path with expiration and magic.
+            if (!MetatraderHelper.IsOderAction(tradeOperation))
             {
                 if (client == null) return -1;
                 // For market orders the price comes from MarketInfo for the action type, not from
@@ -560,7 +560,7 @@ namespace MetatraderApi.Client.Legacy
                     var timeOffset = expiration.ToUniversalTime() - System.DateTime.UtcNow;
                     var time = client.TimeCurrent();
                     time = time + timeOffset;
-                    ticket = client?.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, itemSymbolValue, 0, itemStopLoss, itemTp1, comment, magic, time) ?? -1;
+                    ticket = client?.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, itemSymbolValue, 0, itemStopLoss, itemTp1, comment, (int)magic, time) ?? -1;
                 }
                 catch (MtExecutionException err)
                 {

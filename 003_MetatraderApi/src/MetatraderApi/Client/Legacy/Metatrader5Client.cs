@@ -1,5 +1,4 @@
 using System.Reactive.Linq;
-using MetatraderApi.Extensions;
 using MetatraderApi.Model;
 
 namespace MetatraderApi.Client.Legacy
@@ -128,7 +127,7 @@ namespace MetatraderApi.Client.Legacy
         public void BeginConnect(string server, long username, string password, out string errorMessage, int port = 443, OpenAPI.Net.Auth.Token? token = null)
         {
             errorMessage = string.Empty;
-            apiClient?.BeginConnect("70.34.197.37", port);
+            apiClient?.BeginConnect("127.0.0.1", port);
         }
 
         public bool ClientIsNull() => apiClient is null;
@@ -267,38 +266,38 @@ namespace MetatraderApi.Client.Legacy
                             {
                                 if (apiClient.OrderSelect(apiClient.OrderGetTicket((int)orderNumber)))
                                 {
-                                    return new MetatraderOrder(apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_SYMBOL),
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_VOLUME_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TIME_SETUP)),
-                                                               (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TYPE),
-                                                               0,
-                                                               apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_COMMENT),
-                                                               apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_MAGIC),
-                                                               DateTime.Now,
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_TP),
-                                                               (long)apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_OPEN),
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_EXPIRATION)),
-                                                               false);
+                                    return new MetatraderOrder(symbol: apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_SYMBOL),
+                                                               lots: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_VOLUME_CURRENT),
+                                                               openTime: UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TIME_SETUP)),
+                                                               actionType: (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TYPE),
+                                                               profit: 0,
+                                                               comment: apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_COMMENT),
+                                                               ticket: apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TICKET),
+                                                               closeTime: DateTime.Now,
+                                                               takeProfit: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_TP),
+                                                               openPrice: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_OPEN),
+                                                               stopLoss: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_SL),
+                                                               expiration: UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_EXPIRATION)),
+                                                               isClosed: false);
                                 }
                             }
                             if (apiClient?.PositionGetTicket((int)orderNumber) >= 0)
                             {
                                 if (apiClient.PositionSelectByTicket(apiClient.PositionGetTicket((int)orderNumber)))
                                 {
-                                    return new MetatraderOrder(apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_SYMBOL),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_VOLUME),
-                                                               DateTime.Now.AddDays(10),
-                                                               (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TYPE),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_OPEN),
-                                                               apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_COMMENT),
-                                                               apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_IDENTIFIER),
-                                                               DateTime.Now.AddDays(10),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_TP),
-                                                               (long)apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_SL),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TIME)),
-                                                               false);
+                                    return new MetatraderOrder(symbol: apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_SYMBOL),
+                                                               lots: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_VOLUME),
+                                                               expiration: DateTime.Now.AddDays(10),
+                                                               actionType: (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TYPE),
+                                                               openPrice: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_OPEN),
+                                                               comment: apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_COMMENT),
+                                                               ticket: apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_IDENTIFIER),
+                                                               closeTime: DateTime.Now.AddDays(10),
+                                                               takeProfit: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_TP),
+                                                               stopLoss: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_SL),
+                                                               profit: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PROFIT),
+                                                               openTime: UnixTimeStampToDateTime((int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TIME)),
+                                                               isClosed: false);
                                 }
                             }
                             if (apiClient?.HistoryDealGetTicket((int)orderNumber) >= 0)
@@ -358,38 +357,38 @@ namespace MetatraderApi.Client.Legacy
                             {
                                 if (apiClient.OrderSelect((ulong)orderNumber))
                                 {
-                                    return new MetatraderOrder(apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_SYMBOL),
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_VOLUME_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TIME_SETUP)),
-                                                               (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TYPE),
-                                                               0,
-                                                               apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_COMMENT),
-                                                               apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_MAGIC),
-                                                               DateTime.Now,
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_TP),
-                                                               (long)apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_OPEN),
-                                                               apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_EXPIRATION)),
-                                                               false);
+                                    return new MetatraderOrder(symbol: apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_SYMBOL),
+                                                               lots: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_VOLUME_CURRENT),
+                                                               openTime: UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TIME_SETUP)),
+                                                               actionType: (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TYPE),
+                                                               profit: 0,
+                                                               comment: apiClient.OrderGetString(MtApi5.ENUM_ORDER_PROPERTY_STRING.ORDER_COMMENT),
+                                                               ticket: apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_TICKET),
+                                                               closeTime: DateTime.Now,
+                                                               takeProfit: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_TP),
+                                                               openPrice: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_PRICE_OPEN),
+                                                               stopLoss: apiClient.OrderGetDouble(MtApi5.ENUM_ORDER_PROPERTY_DOUBLE.ORDER_SL),
+                                                               expiration: UnixTimeStampToDateTime((int)apiClient.OrderGetInteger(MtApi5.ENUM_ORDER_PROPERTY_INTEGER.ORDER_EXPIRATION)),
+                                                               isClosed: false);
                                 }
                             }
                             if (apiClient?.PositionGetTicket((int)orderNumber) >= 0)
                             {
                                 if (apiClient.PositionSelectByTicket((ulong)orderNumber))
                                 {
-                                    return new MetatraderOrder(apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_SYMBOL),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_VOLUME),
-                                                               DateTime.Now.AddDays(10),
-                                                               (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TYPE),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_OPEN),
-                                                               apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_COMMENT),
-                                                               apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_IDENTIFIER),
-                                                               DateTime.Now.AddDays(10),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_TP),
-                                                               (long)apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_SL),
-                                                               apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_CURRENT),
-                                                               UnixTimeStampToDateTime((int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TIME)),
-                                                               false);
+                                    return new MetatraderOrder(symbol: apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_SYMBOL),
+                                                               lots: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_VOLUME),
+                                                               expiration: DateTime.Now.AddDays(10),
+                                                               actionType: (MtApi5.ENUM_ORDER_TYPE)(int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TYPE),
+                                                               openPrice: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PRICE_OPEN),
+                                                               comment: apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_COMMENT),
+                                                               ticket: apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_IDENTIFIER),
+                                                               closeTime: DateTime.Now.AddDays(10),
+                                                               takeProfit: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_TP),
+                                                               stopLoss: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_SL),
+                                                               profit: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_PROFIT),
+                                                               openTime: UnixTimeStampToDateTime((int)apiClient.PositionGetInteger(MtApi5.ENUM_POSITION_PROPERTY_INTEGER.POSITION_TIME)),
+                                                               isClosed: false);
                                 }
                             }
                             if (apiClient?.HistoryDealGetTicket((int)orderNumber) >= 0)
@@ -679,7 +678,7 @@ namespace MetatraderApi.Client.Legacy
                 }
                 else
                 {
-                    apiClient.PositionOpen(itemSymbol, enum_ORDER_TYPE, itemLots, itemSymbolValue, itemStopLoss, itemTp1, comment, ref orderSendResult);
+                    apiClient.PositionOpen(itemSymbol, enum_ORDER_TYPE, itemLots, itemSymbolValue, itemStopLoss, itemTp1, comment, out orderSendResult);
                 }
                 OnLog?.Invoke(orderSendResult.ToString());
                 // The requote check runs before the ticket check, so a requote surfaces as
@@ -704,7 +703,7 @@ namespace MetatraderApi.Client.Legacy
         /// </summary>
         public void Reconnect(string host, int port)
         {
-            apiClient?.BeginConnect("70.34.197.37", port);
+            apiClient?.BeginConnect("127.0.0.1", port);
         }
 
         public bool SelectSymbol(string symbol) => apiClient?.SymbolSelect(symbol, true) ?? false;
