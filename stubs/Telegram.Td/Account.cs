@@ -1,7 +1,7 @@
 // Stands in for TDLib's .NET binding (Telegram.Td): a stand-in that holds one Telegram account in memory.
 // The account: how it signs in (Code, Password) and what it holds (chats with their messages, and files).
 // Sessions (Client) read and change it under a lock on it; AddChat and ReceiveMessage let the outside
-// world (tests, other stand-ins) add to it, as other Telegram users would.
+// world (tests, other stand-ins) add to it, as other Telegram users would. BotFather answers in its own chat.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +39,7 @@ namespace Telegram.Td
         private long lastOrder;
         private long lastMessage;
         private long lastBasicGroupId;
+        private readonly BotFather botFather = new BotFather();
 
         /// <summary>
         /// Adds a chat that the account belongs to. Its id follows from its type, as in TDLib: a private
@@ -88,7 +89,16 @@ namespace Telegram.Td
                 case CloseChat f:
                     return Find(f.ChatId) == null ? ChatNotFound() : new Ok();
                 case SearchPublicChat f:
-                    return (BaseObject)chats.Values.FirstOrDefault(c => string.Equals(c.Username, f.Username, StringComparison.OrdinalIgnoreCase))?.Chat ?? Fail(400, "USERNAME_NOT_OCCUPIED");
+                    var found = chats.Values.FirstOrDefault(c => string.Equals(c.Username, f.Username, StringComparison.OrdinalIgnoreCase))?.Chat;
+                    // The chat with BotFather is made the first time the account looks it up.
+                    if (found == null && string.Equals(f.Username, BotFather.Username, StringComparison.OrdinalIgnoreCase))
+                    {
+                        var father = Store(BotFather.Username, new ChatTypePrivate { UserId = BotFather.UserId });
+                        father.Username = BotFather.Username;
+                        session.Announce(father.Chat, updates);
+                        found = father.Chat;
+                    }
+                    return (BaseObject)found ?? Fail(400, "USERNAME_NOT_OCCUPIED");
                 case CheckChatInviteLink f:
                     var linked = chats.Values.FirstOrDefault(c => !string.IsNullOrEmpty(f.InviteLink) && c.InviteLink == f.InviteLink)?.Chat;
                     return linked == null ? Fail(400, "INVITE_HASH_INVALID") : new ChatInviteLinkInfo { ChatId = linked.Id, Title = linked.Title, Type = linked.Type, Photo = linked.Photo };
@@ -106,8 +116,8 @@ namespace Telegram.Td
                     {
                         return Fail(400, "Title must be non-empty");
                     }
-                    // Only users the account knows, that is users it has a private chat with, can be added.
-                    if (f.UserIds.Any(id => !(Find(id)?.Chat.Type is ChatTypePrivate)))
+                    // Only users the account knows, that is users it has a private chat with or bots it made, can be added.
+                    if (f.UserIds.Any(id => !(Find(id)?.Chat.Type is ChatTypePrivate) && !botFather.Made(id)))
                     {
                         return Fail(400, "User not found");
                     }
@@ -165,6 +175,13 @@ namespace Telegram.Td
                     var pending = new Message { Id = sent.Id + 1, ChatId = sent.ChatId, SenderId = sent.SenderId, SendingState = new MessageSendingStatePending(), Date = sent.Date, ReplyTo = sent.ReplyTo, Content = sent.Content };
                     updates.Insert(0, new UpdateNewMessage { Message = pending });
                     updates.Add(new UpdateMessageSendSucceeded { Message = sent, OldMessageId = pending.Id });
+                    if (target.Chat.Id == BotFather.UserId)
+                    {
+                        // BotFather answers at once, after the sent message.
+                        int at = updates.Count;
+                        var answer = NewMessage(target, BotFather.UserId, botFather.Answer(text, name => chats.Values.Any(c => string.Equals(c.Username, name, StringComparison.OrdinalIgnoreCase))), 0, updates);
+                        updates.Insert(at, new UpdateNewMessage { Message = answer });
+                    }
                     return pending;
                 case EditMessageText f:
                     var edited = Find(f.ChatId);
