@@ -13,6 +13,27 @@ namespace OpenAPI.Net.Auth
         public string TokenType { get; set; }
         public DateTimeOffset ExpiresIn { get; set; }
     }
+
+    public enum Scope { Accounts, Trading }
+
+    /// <summary>The application registered with cTrader's sign-in: it builds the browser's sign-in address.</summary>
+    public class App
+    {
+        public App(string clientId, string secret, string redirectUri) { ClientId = clientId; Secret = secret; RedirectUri = redirectUri; }
+        public string ClientId { get; }
+        public string Secret { get; }
+        public string RedirectUri { get; }
+        public Uri GetAuthUri(Scope scope, string authUrl) =>
+            new Uri($"{authUrl}?client_id={Uri.EscapeDataString(ClientId ?? "")}&redirect_uri={Uri.EscapeDataString(RedirectUri ?? "")}&scope={scope.ToString().ToLowerInvariant()}");
+    }
+
+    /// <summary>Stands in for the sign-in server's code exchange: no server is asked, the code the redirect brought
+    /// becomes the access token, which the stand-in account takes as its password.</summary>
+    public static class TokenFactory
+    {
+        public static Task<Token> GetToken(string authorizationCode, App app, string tokenUrl) =>
+            Task.FromResult(new Token { AccessToken = authorizationCode, RefreshToken = authorizationCode, TokenType = "bearer", ExpiresIn = DateTimeOffset.UtcNow.AddDays(30) });
+    }
 }
 
 namespace OpenAPI.Net.Exceptions

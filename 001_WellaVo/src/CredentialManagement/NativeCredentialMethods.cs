@@ -16,7 +16,7 @@ namespace CredentialManagement
         /// CredFree.
         /// </summary>
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "CredReadW", CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-        public static extern bool CredRead(string target, CredentialType type, int reservedFlag, out IntPtr credentialPtr);
+        public static extern bool CredRead(string target, CredentialType type, int flags, out IntPtr credential);
         /// <summary>
         /// The W entry point with ExactSpelling keeps the Ansi CharSet from choosing another
         /// export; the LPWStr marshalling passes the target as UTF-16.
@@ -37,7 +37,7 @@ namespace CredentialManagement
         public static extern int CredFree(System.IntPtr buffer);
         // 调用API里写入新的凭证
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "CredWriteW", CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-        public static extern bool CredWrite([System.Runtime.InteropServices.In] Credential credential, [System.Runtime.InteropServices.In] uint flags);
+        public static extern bool CredWrite([System.Runtime.InteropServices.In] CREDENTIAL credential, [System.Runtime.InteropServices.In] uint flags);
         // 调用API里写入新的凭证
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "CredWriteW", CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
         public static extern bool CredWrite([System.Runtime.InteropServices.In] ref NativeCredential credential, [System.Runtime.InteropServices.In] uint flags);
@@ -58,7 +58,7 @@ namespace CredentialManagement
             public System.Runtime.InteropServices.ComTypes.FILETIME LastWritten;
             public uint CredentialBlobSize;    // Count of bytes, not length
             public IntPtr CredentialBlob; // Secret / Password
-            public uint Persist;
+            public uint PersistenceType;
             public uint AttributeCount;
             public IntPtr Attributes;
             public IntPtr TargetAlias;
@@ -67,7 +67,7 @@ namespace CredentialManagement
             /// Every string is copied into CoTaskMem, so the caller must free Comment, TargetName,
             /// CredentialBlob and UserName with Marshal.FreeCoTaskMem after the write.
             /// </summary>
-            public static NativeCredential FromCredential(Credential cred)
+            public static NativeCredential FromCredential(CREDENTIAL cred)
             {
                 // Populate as much as we can        
                 NativeCredential returnStruct = new();
@@ -84,8 +84,8 @@ namespace CredentialManagement
                 returnStruct.CredentialBlobSize = cred.CredentialBlobSize;
                 // The blob is stored as UTF-16 text, so reading it back means decoding
                 // CredentialBlobSize bytes as Unicode.
-                returnStruct.CredentialBlob = Marshal.StringToCoTaskMemUni(cred.CredentialBlob);
-                returnStruct.Persist = (uint)cred.Persist;
+                returnStruct.CredentialBlob = Marshal.StringToCoTaskMemUni(cred.Password);
+                returnStruct.PersistenceType = (uint)cred.PersistenceType;
                 returnStruct.UserName = Marshal.StringToCoTaskMemUni(cred.UserName);
                 return returnStruct;
             }
@@ -99,7 +99,7 @@ namespace CredentialManagement
             DomainVisiblePassword = 4,
         }
 
-        public enum Persistance : uint
+        public enum CredPersistenceType : uint
         {
             Session = 1,
             LocalMachine = 2,
@@ -111,7 +111,7 @@ namespace CredentialManagement
         /// passed to the CredWrite overload that takes it.
         /// </summary>
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
-        public struct Credential
+        public struct CREDENTIAL
         {
             public uint Flags;
             public CredentialType Type;
@@ -119,8 +119,8 @@ namespace CredentialManagement
             public string Comment;
             public System.Runtime.InteropServices.ComTypes.FILETIME LastWritten;
             public uint CredentialBlobSize;
-            public string CredentialBlob;
-            public Persistance Persist;
+            public string Password;
+            public CredPersistenceType PersistenceType;
             public uint AttributeCount;
             public IntPtr Attributes;
             public string TargetAlias;

@@ -1,4 +1,3 @@
-using MetatraderApi.Model.Key;
 
 namespace RestClientBotty
 {

@@ -2,7 +2,7 @@ using WellaVo.Managers;
 using WellaVo.Server;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using RestClientIxtario.Entities;
+using RestClientBotty;
 using System;
 using System.IO;
 using System.Net;
@@ -142,13 +142,12 @@ namespace RestClientIxtario
 
             apiUrl = apiUrl.TrimEnd('/');
 
-            // Paths that do not already start with "V" get it prefixed, so "1/orders" and
-            // "V1/orders" resolve to the same URL. The check is case-sensitive, so "v1/orders"
-            // becomes "Vv1/orders".
-            bool tStartsWithV = apiUrl.StartsWith("V");
-            if (tStartsWithV == false)
+            // Paths that do not already start with "/" get it prefixed, so "lots_v4" and
+            // "/lots_v4" resolve to the same URL, and base and path meet with one slash.
+            bool tStartsWithSlash = apiUrl.StartsWith("/");
+            if (tStartsWithSlash == false)
             {
-                apiUrl = "V" + apiUrl;
+                apiUrl = "/" + apiUrl;
             }
 
             return _baseUri + apiUrl;
@@ -173,6 +172,37 @@ namespace RestClientIxtario
 
                 throw new RetryException();
             }
+        }
+
+        /// <summary>
+        /// The factory is called again for the second attempt, because a request can be sent only
+        /// once. After a RetryException one more attempt is made, without retry; a reply that is
+        /// not JSON gives a new T with Result Error.
+        /// </summary>
+        private async Task<T> RetryAsync<T>(Func<HttpWebRequest> createRequest, bool blockedOrNoInternetRetry, CancellationToken cancellationToken) where T : BaseResultEntity, new()
+        {
+            try
+            {
+                HttpWebRequest request = createRequest();
+                using CancellationTokenRegistration registration = cancellationToken.Register(request.Abort);
+                using HttpWebResponse response = GetHttpResponse(request, blockedOrNoInternetRetry);
+                cancellationToken.ThrowIfCancellationRequested();
+                string text = await ReadResponseAsync(response.GetResponseStream());
+                try
+                {
+                    return JsonConvert.DeserializeObject<T>(text, CopiedSettings) ?? new T { Result = Result.Error, ErrorMessage = response.StatusDescription };
+                }
+                catch (JsonReaderException ex)
+                {
+                    Logger.Log(ex);
+                    return new T { Result = Result.Error };
+                }
+            }
+            catch (RetryException)
+            {
+            }
+
+            return await RetryAsync<T>(createRequest, false, cancellationToken);
         }
 
         private void Serialize<T>(T postObject, StreamWriter writer) where T : class

@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using Microsoft.Extensions.Logging;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -83,6 +82,55 @@ namespace WellaVo
             {
                 UIManager.ShowRegistrationWindowsModal();
             }
+        }
+
+        private static void ConnectMetatrader()
+        {
+            if (!SettingsManager.Options.IsMetatraderLegacy)
+                MetaTraderManager.ConnectMetatraderIfReady();
+        }
+
+        private static void PreConnectionsAction()
+        {
+            TelegramBotManager.ConnectTelegramBotClient();
+            // Wait blocks the calling thread until the client pre-connection completes.
+            TelegramClientManager.PreConnectionTelegram().Wait();
+        }
+
+        /// <summary>
+        /// Loads the settings and the backend client on the UI thread, shows the splash, then on a
+        /// worker thread connects the bots, checks the licence and MetaTrader before the main window
+        /// replaces the splash.
+        /// </summary>
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            CrashManager.Initialize();
+            SettingsManager.LoadSettings();
+            SettingsManager.LoadHistorical();
+            SettingsManager.Initialize();
+            LocalizationManager.Initialize();
+            MetaTraderManager.Initialize();
+            RestClient = RestClient.Initialize();
+            ShowSplash();
+
+            Task.Run(async () =>
+            {
+                try
+                {
+                    PreConnectionsAction();
+                    await ShowRegistrationWindow();
+                    ConnectMetatrader();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log(ex);
+                }
+
+                Dispatcher.Invoke(() => MainWindow = new WellaVo.MainWindow { DataContext = new ViewModel.MainWindowViewModel() });
+                ShowMainWindow();
+                CloseSplash();
+            });
         }
     }
 }

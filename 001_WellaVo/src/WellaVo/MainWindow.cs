@@ -28,7 +28,7 @@ namespace WellaVo
   /// <summary>
   /// Interaction logic for MainWindow.xaml
   /// </summary>
-  public class MainWindow : MetroWindow, IComponentConnector
+  public partial class MainWindow : MetroWindow
   {
     private static int logClickCount;
 
@@ -39,12 +39,6 @@ namespace WellaVo
     private ListSortDirection brokerSortDirection;
 
     private GridViewColumnHeader brokerSortHeader;
-
-    internal ListView conversationView;
-
-    internal TextBox searchBox;
-
-    private bool _contentLoaded;
 
     public MainWindow()
     {
@@ -67,7 +61,7 @@ namespace WellaVo
       {
         try
         {
-          MetaTraderManager.KillTerminal(SettingsManager.Options.MetatraderPath.MetatraderExecutablePath, SettingsManager.Options.MetatraderPath.IsMt4);
+          MetatraderApi.MetaTraderManager.KillTerminal(SettingsManager.Options.MetatraderPath.MetatraderExecutablePath, SettingsManager.Options.MetatraderPath.IsMt4);
         }
         catch (Exception ex)
         {
@@ -182,6 +176,9 @@ namespace WellaVo
         await UIManager.ShowMessageModal(UIResources.UpdateTitle, UIResources.UpdateMessage);
         if (!TelegramClientManager.IsConnected)
           ThreadManager.InvokeOnMainThread((Action) (() => new TelegramConnectionWindows().ShowDialog()));
+        // After an upgrade the MetaTrader password is asked again when the account is no longer ready.
+        if (!SettingsManager.Options.IsMetatraderLegacy && !WellaVo.Managers.MetaTraderManager.IsAccountReady())
+          UIManager.ShowUpdateMetatraderWindowModal();
         File.Delete(file);
       }));
     }
@@ -206,73 +203,6 @@ namespace WellaVo
     private void ListViewColumnBroker_OnClick(object sender, RoutedEventArgs e)
     {
       (this.brokerSortDirection, this.brokerSortHeader) = GridColomnHeaderSort.SortGridView(sender, e, this.brokerSortDirection, this.brokerSortHeader);
-    }
-
-    /// <summary>
-    ///   InitializeComponent
-    /// </summary>
-    [DebuggerNonUserCode]
-    [GeneratedCode("PresentationBuildTasks", "10.0.12.0")]
-    public void InitializeComponent()
-    {
-      if (this._contentLoaded)
-        return;
-      this._contentLoaded = true;
-      Uri resourceLocator = new Uri("/WellaVo;component/mainwindow.xaml", UriKind.Relative);
-      Application.LoadComponent((object) this, resourceLocator);
-    }
-
-    [DebuggerNonUserCode]
-    [GeneratedCode("PresentationBuildTasks", "10.0.12.0")]
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    void IComponentConnector.Connect(int connectionId, object target)
-    {
-      switch (connectionId)
-      {
-        case 1:
-          ((Selector) (TabControl) target).SelectionChanged += new SelectionChangedEventHandler(this.TabController_OnSelectionChanged);
-          return;
-        case 2:
-          this.conversationView = (ListView) target;
-          return;
-        case 3:
-          ((ButtonBase) (Button) target).Click += new RoutedEventHandler(this.SettingButton_OnClick);
-          return;
-        case 4:
-          ((UIElement) (ListView) target).AddHandler(ButtonBase.ClickEvent, (Delegate) new RoutedEventHandler(this.ListViewColumnBroker_OnClick));
-          return;
-        case 5:
-          this.searchBox = (TextBox) target;
-          ((TextBoxBase) this.searchBox).TextChanged += new TextChangedEventHandler(this.SearchBox_OnTextChanged);
-          return;
-        case 6:
-          ((UIElement) (ListView) target).AddHandler(ButtonBase.ClickEvent, (Delegate) new RoutedEventHandler(this.ListViewColumn_OnClick));
-          return;
-        case 7:
-          ((ButtonBase) (Button) target).Click += new RoutedEventHandler(this.SettingButton_OnClick);
-          return;
-        case 8:
-          ((UIElement) (TextBox) target).PreviewTextInput += new TextCompositionEventHandler(this.OnTextChanged);
-          return;
-        case 9:
-          ((UIElement) (TextBox) target).PreviewTextInput += new TextCompositionEventHandler(this.OnTextChanged);
-          return;
-        case 10:
-          ((UIElement) (TextBox) target).PreviewTextInput += new TextCompositionEventHandler(this.OnTextChanged);
-          return;
-        case 11:
-          ((UIElement) (TextBox) target).PreviewTextInput += new TextCompositionEventHandler(this.OnTextChanged);
-          return;
-        case 12:
-          ((UIElement) (TextBox) target).PreviewTextInput += new TextCompositionEventHandler(this.OnTextChanged);
-          return;
-        case 13:
-          ((UIElement) (Border) target).MouseUp += new MouseButtonEventHandler(this.Border_OnMouseUp);
-          return;
-        default:
-          this._contentLoaded = true;
-          return;
-      }
     }
 
     private void ScrollIntoView()

@@ -5855,5 +5855,700 @@ namespace Bot.Resources {
                 return ResourceManager.GetString("lblChannelDefaultSymbolHint", resourceCulture);
             }
         }
+    
+
+        /// <summary>
+        ///   查找类似 WellaVo 的本地化字符串。
+        /// </summary>
+        public static string TitleDefault {
+            get {
+                return ResourceManager.GetString("TitleDefault", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 No 的本地化字符串。
+        /// </summary>
+        public static string gbNoRed {
+            get {
+                return ResourceManager.GetString("gbNoRed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Smart strategy 的本地化字符串。
+        /// </summary>
+        public static string gbSmartIxtario {
+            get {
+                return ResourceManager.GetString("gbSmartIxtario", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Yes 的本地化字符串。
+        /// </summary>
+        public static string gbYes {
+            get {
+                return ResourceManager.GetString("gbYes", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 TP:  的本地化字符串。
+        /// </summary>
+        public static string lblARRAYTP {
+            get {
+                return ResourceManager.GetString("lblARRAYTP", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Activate your licence after the trial 的本地化字符串。
+        /// </summary>
+        public static string lblActivateAfterTry {
+            get {
+                return ResourceManager.GetString("lblActivateAfterTry", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 All 的本地化字符串。
+        /// </summary>
+        public static string lblAll {
+            get {
+                return ResourceManager.GetString("lblAll", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Amount:  的本地化字符串。
+        /// </summary>
+        public static string lblAmmount {
+            get {
+                return ResourceManager.GetString("lblAmmount", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Bot busy 的本地化字符串。
+        /// </summary>
+        public static string lblBotBusy {
+            get {
+                return ResourceManager.GetString("lblBotBusy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Application version:  的本地化字符串。
+        /// </summary>
+        public static string lblBottyInformation {
+            get {
+                return ResourceManager.GetString("lblBottyInformation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Breakeven verified at 的本地化字符串。
+        /// </summary>
+        public static string lblBreakevenVerifiedat {
+            get {
+                return ResourceManager.GetString("lblBreakevenVerifiedat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Breakeven modified at 的本地化字符串。
+        /// </summary>
+        public static string lblBreakevenmodifiedAt {
+            get {
+                return ResourceManager.GetString("lblBreakevenmodifiedAt", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Date 的本地化字符串。
+        /// </summary>
+        public static string lblDate {
+            get {
+                return ResourceManager.GetString("lblDate", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 % of entry 的本地化字符串。
+        /// </summary>
+        public static string lblEntryPercent {
+            get {
+                return ResourceManager.GetString("lblEntryPercent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Entries sent simultaneously ({0}) 的本地化字符串。
+        /// </summary>
+        public static string lblEntrySendSimultaneously {
+            get {
+                return ResourceManager.GetString("lblEntrySendSimultaneously", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Error while notifying the bot: 的本地化字符串。
+        /// </summary>
+        public static string lblErrorMessageBotNotify {
+            get {
+                return ResourceManager.GetString("lblErrorMessageBotNotify", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Error: the previous symbol value is not set 的本地化字符串。
+        /// </summary>
+        public static string lblErrorPreviousSymbolValueNotSet {
+            get {
+                return ResourceManager.GetString("lblErrorPreviousSymbolValueNotSet", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Modifying the SL is not allowed 的本地化字符串。
+        /// </summary>
+        public static string lblForbidenModifySL {
+            get {
+                return ResourceManager.GetString("lblForbidenModifySL", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Modifying the TP is not allowed 的本地化字符串。
+        /// </summary>
+        public static string lblForbidenModifyTP {
+            get {
+                return ResourceManager.GetString("lblForbidenModifyTP", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Got it 的本地化字符串。
+        /// </summary>
+        public static string lblGotIt {
+            get {
+                return ResourceManager.GetString("lblGotIt", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Information: Smart launch is enabled, the risk is split over the TPs 的本地化字符串。
+        /// </summary>
+        public static string lblInformationSmartLaunchIsEnabledRiskSplittedOnTP {
+            get {
+                return ResourceManager.GetString("lblInformationSmartLaunchIsEnabledRiskSplittedOnTP", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The trade is already at breakeven: {0} 的本地化字符串。
+        /// </summary>
+        public static string lblIsAlreadyBE {
+            get {
+                return ResourceManager.GetString("lblIsAlreadyBE", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The application will restart to change the language. 的本地化字符串。
+        /// </summary>
+        public static string lblIxtarioWillRebootToChangeTheLanguage {
+            get {
+                return ResourceManager.GetString("lblIxtarioWillRebootToChangeTheLanguage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The license has been registered 的本地化字符串。
+        /// </summary>
+        public static string lblLicenseHasBeenRegistered {
+            get {
+                return ResourceManager.GetString("lblLicenseHasBeenRegistered", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 lots 的本地化字符串。
+        /// </summary>
+        public static string lblLots {
+            get {
+                return ResourceManager.GetString("lblLots", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 MetaTrader not found 的本地化字符串。
+        /// </summary>
+        public static string lblMTNotFounded {
+            get {
+                return ResourceManager.GetString("lblMTNotFounded", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Message found for the trade: 的本地化字符串。
+        /// </summary>
+        public static string lblMessageFoundForTrade {
+            get {
+                return ResourceManager.GetString("lblMessageFoundForTrade", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似  (the trade is processed) 的本地化字符串。
+        /// </summary>
+        public static string lblMessageFoundForTradeNotice {
+            get {
+                return ResourceManager.GetString("lblMessageFoundForTradeNotice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Message not found in the trade booking: {0} 的本地化字符串。
+        /// </summary>
+        public static string lblMessageNotFoundedInTradeBooking {
+            get {
+                return ResourceManager.GetString("lblMessageNotFoundedInTradeBooking", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Message sent 的本地化字符串。
+        /// </summary>
+        public static string lblMessageSentToIxtario {
+            get {
+                return ResourceManager.GetString("lblMessageSentToIxtario", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Metatrader is not conencted, please connect the Botty to your MT4  的本地化字符串。
+        /// </summary>
+        public static string lblMetaTraderIsNotconnectedPleaseConnectTheBottyToMT4 {
+            get {
+                return ResourceManager.GetString("lblMetatraderIsNotconnectedPleaseConnectTheBottyToMT4", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 No edition selected 的本地化字符串。
+        /// </summary>
+        public static string lblNoEditionSelected {
+            get {
+                return ResourceManager.GetString("lblNoEditionSelected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Override SL with pips applied 的本地化字符串。
+        /// </summary>
+        public static string lblOverrideSLPipsApplied {
+            get {
+                return ResourceManager.GetString("lblOverrideSLPipsApplied", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Override TP with pips applied 的本地化字符串。
+        /// </summary>
+        public static string lblOverrideTPPipsApplied {
+            get {
+                return ResourceManager.GetString("lblOverrideTPPipsApplied", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 partial 的本地化字符串。
+        /// </summary>
+        public static string lblPartial {
+            get {
+                return ResourceManager.GetString("lblPartial", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 A pending order is not possible, the action type was changed to a regular order. 的本地化字符串。
+        /// </summary>
+        public static string lblPendingOrderIsNotPossibleActionTypeChangedToRegularOrder {
+            get {
+                return ResourceManager.GetString("lblPendingOrderIsNotPossibleActionTypeChangedToRegularOrder", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 pips 的本地化字符串。
+        /// </summary>
+        public static string lblPips {
+            get {
+                return ResourceManager.GetString("lblPips", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 pips applied to 的本地化字符串。
+        /// </summary>
+        public static string lblPipsAppliedTo {
+            get {
+                return ResourceManager.GetString("lblPipsAppliedTo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 pips or the lots 的本地化字符串。
+        /// </summary>
+        public static string lblPipsOrTheLots {
+            get {
+                return ResourceManager.GetString("lblPipsOrTheLots", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Message received: {0} 的本地化字符串。
+        /// </summary>
+        public static string lblReceiveMessage {
+            get {
+                return ResourceManager.GetString("lblReceiveMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Message received: close trade 的本地化字符串。
+        /// </summary>
+        public static string lblReceiveMessageCloseTrade {
+            get {
+                return ResourceManager.GetString("lblReceiveMessageCloseTrade", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Reconnecting MetaTrader 的本地化字符串。
+        /// </summary>
+        public static string lblReconnectingMetaTrader {
+            get {
+                return ResourceManager.GetString("lblReconnectingMetaTrader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Please restart the application to continue. 的本地化字符串。
+        /// </summary>
+        public static string lblRestartIxtarioToContinue {
+            get {
+                return ResourceManager.GetString("lblRestartIxtarioToContinue", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Trade number message sent: {0} 的本地化字符串。
+        /// </summary>
+        public static string lblSendMessageTradeNumberMessage {
+            get {
+                return ResourceManager.GetString("lblSendMessageTradeNumberMessage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Since the current price is greater than the limit price, the buy limit is sent at market price. 的本地化字符串。
+        /// </summary>
+        public static string lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnBuyLimit {
+            get {
+                return ResourceManager.GetString("lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnBuyLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Since the current price is greater than the limit price, the sell limit is sent at market price. 的本地化字符串。
+        /// </summary>
+        public static string lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnSellLimit {
+            get {
+                return ResourceManager.GetString("lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnSellLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Since the current price is smaller than the limit price, the buy limit is sent at market price. 的本地化字符串。
+        /// </summary>
+        public static string lblSinceTheCurrentPriceIsSmallerThanTheLimitPriceOnBuyLimit {
+            get {
+                return ResourceManager.GetString("lblSinceTheCurrentPriceIsSmallerThanTheLimitPriceOnBuyLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Since the current price is smaller than the limit price, the sell limit is sent at market price. 的本地化字符串。
+        /// </summary>
+        public static string lblSinceTheCurrentPriceIsSmallerThanTheLimitPriceOnSellLimit {
+            get {
+                return ResourceManager.GetString("lblSinceTheCurrentPriceIsSmallerThanTheLimitPriceOnSellLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似  to  的本地化字符串。
+        /// </summary>
+        public static string lblSlTo {
+            get {
+                return ResourceManager.GetString("lblSlTo", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Start of the process 的本地化字符串。
+        /// </summary>
+        public static string lblStartProcess {
+            get {
+                return ResourceManager.GetString("lblStartProcess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Start of the test trade 的本地化字符串。
+        /// </summary>
+        public static string lblStartTestTrade {
+            get {
+                return ResourceManager.GetString("lblStartTestTrade", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Stop loss limiter: SL from  的本地化字符串。
+        /// </summary>
+        public static string lblStopLossLimiterSlFrom {
+            get {
+                return ResourceManager.GetString("lblStopLossLimiterSlFrom", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 TP1 的本地化字符串。
+        /// </summary>
+        public static string lblTP1 {
+            get {
+                return ResourceManager.GetString("lblTP1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Taking of  的本地化字符串。
+        /// </summary>
+        public static string lblTakingOf {
+            get {
+                return ResourceManager.GetString("lblTakingOf", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The license expired on {0} 的本地化字符串。
+        /// </summary>
+        public static string lblTheLicenseIsExpiried {
+            get {
+                return ResourceManager.GetString("lblTheLicenseIsExpiried", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 TP1 test 的本地化字符串。
+        /// </summary>
+        public static string lblTp1Test {
+            get {
+                return ResourceManager.GetString("lblTp1Test", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Trade money management applied: 的本地化字符串。
+        /// </summary>
+        public static string lblTradeMonneyManageApplied {
+            get {
+                return ResourceManager.GetString("lblTradeMonneyManageApplied", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Try to enter a SL or TP close to the actual price of the symbol 的本地化字符串。
+        /// </summary>
+        public static string lblTryToEnteraSLorTPCloseToTheActualPriceOfTheSymbol {
+            get {
+                return ResourceManager.GetString("lblTryToEnteraSLorTPCloseToTheActualPriceOfTheSymbol", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Value 的本地化字符串。
+        /// </summary>
+        public static string lblValue {
+            get {
+                return ResourceManager.GetString("lblValue", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 before 的本地化字符串。
+        /// </summary>
+        public static string lblfore {
+            get {
+                return ResourceManager.GetString("lblfore", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 % 的本地化字符串。
+        /// </summary>
+        public static string lblfranc2 {
+            get {
+                return ResourceManager.GetString("lblfranc2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 pips 的本地化字符串。
+        /// </summary>
+        public static string lblpips {
+            get {
+                return ResourceManager.GetString("lblPips", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 the 的本地化字符串。
+        /// </summary>
+        public static string lblthe {
+            get {
+                return ResourceManager.GetString("lblthe", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Connecting to MetaTrader 的本地化字符串。
+        /// </summary>
+        public static string loadConnectionIxtarioToMetatrader {
+            get {
+                return ResourceManager.GetString("loadConnectionIxtarioToMetatrader", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The premium rating of your license could not be read. 的本地化字符串。
+        /// </summary>
+        public static string msgBoxMessageLicenseRatingPremiumError {
+            get {
+                return ResourceManager.GetString("msgBoxMessageLicenseRatingPremiumError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Premium error 的本地化字符串。
+        /// </summary>
+        public static string msgBoxTitleConvertingPremiumError {
+            get {
+                return ResourceManager.GetString("msgBoxTitleConvertingPremiumError", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Buy 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeBuy {
+            get {
+                return ResourceManager.GetString("msgOrderTypeBuy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Buy limit 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeBuyLimit {
+            get {
+                return ResourceManager.GetString("msgOrderTypeBuyLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Buy stop 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeBuyStop {
+            get {
+                return ResourceManager.GetString("msgOrderTypeBuyStop", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Sell 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeSell {
+            get {
+                return ResourceManager.GetString("msgOrderTypeSell", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Sell limit 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeSellLimit {
+            get {
+                return ResourceManager.GetString("msgOrderTypeSellLimit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 Sell stop 的本地化字符串。
+        /// </summary>
+        public static string msgOrderTypeSellStop {
+            get {
+                return ResourceManager.GetString("msgOrderTypeSellStop", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 The license or the email is invalid 的本地化字符串。
+        /// </summary>
+        public static string msg_LicenseOrEmailInvalid {
+            get {
+                return ResourceManager.GetString("msg_LicenseOrEmailInvalid", resourceCulture);
+            }
+        }
+    
+
+        /// <summary>
+        ///   查找类似 TP1: 的本地化字符串。
+        /// </summary>
+        public static string lblTPTitle {
+            get {
+                return ResourceManager.GetString("lblTPTitle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 TP2: 的本地化字符串。
+        /// </summary>
+        public static string lblTP2Title {
+            get {
+                return ResourceManager.GetString("lblTP2Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 TP3: 的本地化字符串。
+        /// </summary>
+        public static string lblTP3Title {
+            get {
+                return ResourceManager.GetString("lblTP3Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   查找类似 {0} {1} at {2} SL {3} {4} 的本地化字符串。
+        /// </summary>
+        public static string lblMessageToSendTrade {
+            get {
+                return ResourceManager.GetString("lblMessageToSendTrade", resourceCulture);
+            }
+        }
     }
 }

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using WellaVo.Model;
 
 namespace WellaVo.Helper
 {
@@ -75,6 +79,25 @@ namespace WellaVo.Helper
             hasInternet = false;
 
             return hasInternet;
+        }
+
+        /// <summary>
+        /// Asks where to save and writes the trades there as CSV; nothing is written when the
+        /// dialog is cancelled.
+        /// </summary>
+        public static void ExportHistoricToCSV(IEnumerable<ForexItem> items)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog { FileName = "history.csv", DefaultExt = ".csv", Filter = "CSV (*.csv)|*.csv" };
+            if (dialog.ShowDialog() == true)
+                ExportHistoricToCSV(items, dialog.FileName);
+        }
+
+        /// <summary>
+        /// One ForexItem.ToCSV row per trade.
+        /// </summary>
+        public static void ExportHistoricToCSV(IEnumerable<ForexItem> items, string fileName)
+        {
+            File.WriteAllLines(fileName, items.Select(item => item.ToCSV()));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace WellaVo.Managers
             bool isRegistered = LicenseManager.IsRegistered ? true : false;
             string register = isRegistered ? UIResources.gbYes : UIResources.gbNoRed;
 
-            bool isMetatraderConnected = MetaTraderManager.IsConnected;
+            bool isMetatraderConnected = MetatraderApi.MetaTraderManager.IsConnected;
             string metatrader = isMetatraderConnected ? UIResources.gbYes : UIResources.gbNoRed;
 
             string telegramUser = string.Empty;
@@ -37,9 +37,9 @@ namespace WellaVo.Managers
 
             string accountBalanceError = string.Empty;
             // When the terminal is disconnected, the report ends with an empty balance section.
-            if (MetaTraderManager.IsConnected)
+            if (MetatraderApi.MetaTraderManager.IsConnected)
             {
-                var error = MetaTraderManager.IsConnected ? UIResources.gbYes : $" {UIResources.msgCommonError}";
+                var error = MetatraderApi.MetaTraderManager.IsConnected ? UIResources.gbYes : $" {UIResources.msgCommonError}";
                 var noBalance = IsAccountBalanceEnough ? UIResources.gbYes : $" {UIResources.lblYourAccountWalletIsEmpty}\n{UIResources.lblHelpYourAccountWalletIsEmpty}";
 
                 accountBalanceError = $"   {UIResources.lblAccountCurrency} {noBalance}\n   {UIResources.gbBrokerAccountConnected} {error}";
@@ -97,10 +97,10 @@ namespace WellaVo.Managers
         {
             get
             {
-                if (MetaTraderManager.IsConnected)
+                if (MetatraderApi.MetaTraderManager.IsConnected)
                 {
                     if (SettingsManager.Options.AccountAmount == 0)
-                        SettingsManager.Options.AccountAmount = (int)MetaTraderManager.GetAccountBalance();
+                        SettingsManager.Options.AccountAmount = (int)MetatraderApi.MetaTraderManager.GetAccountBalance();
                 }
 
                 // Any nonzero amount passes, negative values included.

@@ -1,9 +1,7 @@
-using WellaVo.Account;
-using WellaVo.Commands;
 using WellaVo.Helper;
-using WellaVo.TelegramMessages;
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace WellaVo.Managers
 {

@@ -4,7 +4,8 @@ using System.Threading.Tasks;
 using WellaVo.Model;
 using WellaVo.Settings;
 using TelegramWrapper.Model;
-using Logger = WellaVo.Logger;
+using System.Text.RegularExpressions;
+using Logger = WellaVo.Managers.Logger;
 
 namespace WellaVo.Managers
 {
@@ -99,6 +100,76 @@ namespace WellaVo.Managers
         }
 
         /// <summary>
+        /// The step machine: each text BotFather sends in its chat answers the last message sent to it.
+        /// It asks for the bot's name, then its user name, then sends the token; any other answer is a
+        /// refusal that ends the attempt.
+        /// </summary>
+        private static async void OnBotFatherMessage(IMessage message, bool recovered)
+        {
+            if (message == null || recovered || message.ChatID != BotFatherId || message.FromID != BotFatherId || string.IsNullOrEmpty(message.Message))
+                return;
+
+            string text = message.Message;
+            try
+            {
+                switch (_botFatherStep)
+                {
+                    case BotFatherStep.ContactBotFather:
+                        if (!text.Contains("name", StringComparison.OrdinalIgnoreCase))
+                        {
+                            Fail(text);
+                            return;
+                        }
+                        _botName = MessageBotName;
+                        // The step moves on before sending, so an answer arriving during the send finds it.
+                        _botFatherStep = BotFatherStep.BotNameSent;
+                        await TelegramClientManager.TelegramClientApi.SendBotFatherMessage(BotFatherId, _botName);
+                        break;
+
+                    case BotFatherStep.BotNameSent:
+                        if (!text.Contains("username", StringComparison.OrdinalIgnoreCase))
+                        {
+                            Fail(text);
+                            return;
+                        }
+                        // A user name starts with a letter and ends in "bot".
+                        _botUserName = "trading_" + GetRandomAlphanumericString(8) + "_bot";
+                        _botFatherStep = BotFatherStep.BotUsernameSent;
+                        await TelegramClientManager.TelegramClientApi.SendBotFatherMessage(BotFatherId, _botUserName);
+                        break;
+
+                    case BotFatherStep.BotUsernameSent:
+                        // The token is "<bot id>:<secret>".
+                        Match token = Regex.Match(text, @"(\d+):[\w-]{30,}");
+                        if (!token.Success)
+                        {
+                            Fail(text);
+                            return;
+                        }
+                        _botFatherStep = BotFatherStep.BotFatherReady;
+                        _botFatherApiKey = token.Value;
+                        // The user and the bot talk in a group of their own: its chat id is the same for both.
+                        _botChat = await TelegramClientManager.TelegramClientApi.CreateBotGroup(long.Parse(token.Groups[1].Value), _botName);
+                        _taskCompletionSource?.TrySetResult(Result.FromSucces());
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e);
+                _botFatherStep = BotFatherStep.Failed;
+                _taskCompletionSource?.TrySetResult(Result.FromException(e));
+            }
+        }
+
+        private static void Fail(string reason)
+        {
+            Logger.Log($"BotFather refused at step {_botFatherStep}: {reason}");
+            _botFatherStep = BotFatherStep.Failed;
+            _taskCompletionSource?.TrySetResult(Result.FromErrorMessage(reason));
+        }
+
+        /// <summary>
         /// Each character is drawn from 36 lowercase letters and digits, so length 8 gives 36^8
         /// possible strings.
         /// </summary>
@@ -115,7 +186,7 @@ namespace WellaVo.Managers
         /// </summary>
         static BotFatherManager()
         {
-            ContactBotFatherMessage = @"\newbot";
+            ContactBotFatherMessage = @"/newbot";
             MessageBotName = @"A Trading Bot";
             MessageBotUserName = @"/setname";
             MessageBotDescription = @"/setdescription";

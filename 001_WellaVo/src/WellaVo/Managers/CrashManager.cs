@@ -1,12 +1,9 @@
-using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Windows;
 using System.Windows.Threading;
 using WellaVo.Settings;
-using WellaVo.Tasks;
 using WellaVo.Model;
 using WellaVo.Utils;
-using WellaVo.WPF;
 
 
 namespace WellaVo.Managers;

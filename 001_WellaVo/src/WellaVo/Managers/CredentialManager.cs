@@ -4,6 +4,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Microsoft.Win32.SafeHandles;
+using advapi32 = CredentialManagement.NativeCredentialMethods;
 
 namespace WellaVo.Managers;
 

@@ -2,9 +2,8 @@ using Bot.Resources;
 using WellaVo.Model;
 using WellaVo.Settings;
 using WellaVo.Utils;
-using WellaVo.WPF;
-using Google.Cloud.Firestore;
 using RestClientBotty;
+using Result = RestClientBotty.Result;
 
 namespace WellaVo.Managers;
 #pragma warning disable 8618
@@ -253,7 +252,7 @@ public static class EconomicCalendarScheduleManager
 
         // On a server error the old list is kept and LastCheckEconomicCalendar is not advanced, so
         // UpdateNeeded keeps asking for a reload.
-        if (r.Result.Result != ResultEnum.OK)
+        if (r.Result.Result != Result.Ok)
         {
             Logger.Log("LoadEconomicCalendar error " + r.Result.ErrorMessage);
             return;

@@ -26,6 +26,8 @@ namespace WellaVo.Managers
         private const string COLLECTION_FOREX = "Forex";
         private const string COLLECTION_INDICES = "Indices";
         private const string TELEGRAM_BROKER_LAGUENAME = "Montante";
+        private const string COLLECTION_USERS = "Users";
+        private const string COLLECTION_MESSAGES = "Messages";
 
         #endregion CONSTANTS
 
@@ -60,6 +62,12 @@ namespace WellaVo.Managers
         /// </summary>
         private static readonly object _lock = new object();
 
+        /// <summary>
+        /// Messages of the user's conversation waiting to be written, and the lock that sends them one at a time.
+        /// </summary>
+        private static readonly System.Collections.Concurrent.ConcurrentQueue<(string UserName, string Message)> _messageQueue = new();
+        private static readonly SemaphoreSlim _queueSemaphore = new SemaphoreSlim(1, 1);
+
         #endregion STATICS VARIABLES
 
         #region DELEGATE FUNCTION
@@ -86,7 +94,7 @@ namespace WellaVo.Managers
         /// </summary>
         private static SemaphoreSlim _semaphoreSlim = new SemaphoreSlim(1, 1);
 
-        public static TelegramChat FIREBASE_CHAT = new TelegramChat(-1, "Firebase", "", ChannelTradeRisk.NONE, 0, 0, null, false, null, NotFoundAction.IGNORE);
+        public static TelegramChat FIREBASE_CHAT = new TelegramChat(-1, "Firebase", "", ChannelTradeRisk.NoSet, 0, 0, null, false, null, NotFoundAction.None);
 
         #endregion FIREBASE MANAGER
 
@@ -183,19 +191,19 @@ namespace WellaVo.Managers
                                             // This return leaves the whole snapshot callback, so
                                             // later changes in the same snapshot are not handled
                                             // either.
-                                            if (!SettingsManager.Options.DalnoVelCrypto) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingCrypto) return; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_FOREX:
-                                            if (!SettingsManager.Options.DalnoVelForex) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingForex) return; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_GOLD:
-                                            if (!SettingsManager.Options.DalnoVelCrypto) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingGold) return; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_INDICES:
-                                            if (!SettingsManager.Options.DalnoVelIndices) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingIndices) return; // Source disabled in settings
                                             break;
                                     }
                                     var isMontante = false;
@@ -203,7 +211,7 @@ namespace WellaVo.Managers
                                     if (dictChange.ContainsKey("isMontante")) isMontante = dictChange["isMontante"] as bool? ?? false;
                                     if (isMontante)
                                     {
-                                        if (!SettingsManager.Options.DalnoVelMontante) return; // Source disabled in settings
+                                        if (!SettingsManager.Options.PassionTradingMontante) return; // Source disabled in settings
                                         // Relabelled so the broker alias line is appended further
                                         // down.
                                         account = TELEGRAM_BROKER_LAGUENAME;
@@ -247,6 +255,60 @@ namespace WellaVo.Managers
             finally
             {
                 _semaphoreSlim.Release();
+            }
+        }
+
+        /// <summary>
+        /// Queues a message of the user's conversation for the user's document, then sends what is queued.
+        /// A null message sends only what is queued.
+        /// </summary>
+        public static async Task AddMessageAsync(string userName, string message)
+        {
+            if (string.IsNullOrEmpty(userName)) return;
+            if (message != null) _messageQueue.Enqueue((userName, message));
+            await InitializeMessageQueue();
+        }
+
+        /// <summary>
+        /// Sends the queued messages, oldest first, once Firebase is initialized; until then they stay queued.
+        /// </summary>
+        public static async Task InitializeMessageQueue()
+        {
+            await _queueSemaphore.WaitAsync();
+            try
+            {
+                while (_db != null && _messageQueue.TryPeek(out var item))
+                {
+                    await _db.Collection(COLLECTION_USERS).Document(item.UserName).Collection(COLLECTION_MESSAGES)
+                        .AddAsync(new Dictionary<string, object> { ["Message"] = item.Message, ["Date"] = Timestamp.GetCurrentTimestamp() });
+                    _messageQueue.TryDequeue(out _);
+                }
+            }
+            catch (Exception exception)
+            {
+                Logger.Log(exception);
+            }
+            finally
+            {
+                _queueSemaphore.Release();
+            }
+        }
+
+        /// <summary>
+        /// Writes the user's document, with the time the bot was last opened when asked; nothing while Firebase is off.
+        /// </summary>
+        public static async Task UpdateUserAsync(string userName, bool useBotLastOpenedTime = false)
+        {
+            if (string.IsNullOrEmpty(userName) || _db == null) return;
+            var fields = new Dictionary<string, object> { ["Name"] = userName };
+            if (useBotLastOpenedTime) fields["BotLastOpenedTime"] = Timestamp.GetCurrentTimestamp();
+            try
+            {
+                await _db.Collection(COLLECTION_USERS).Document(userName).SetAsync(fields, SetOptions.MergeAll);
+            }
+            catch (Exception exception)
+            {
+                Logger.Log(exception);
             }
         }
 

@@ -1,9 +1,6 @@
 using Bot.Resources;
-using WellaVo.Views;
 using WellaVo.Settings;
-using WellaVo.WPF;
 using WellaVo.ViewModel;
-using MtApi.FileSystem;
 using RestClientBotty;
 using RestClientBotty.Enums;
 using System;
@@ -15,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WellaVo.Model;
 using System.Net.Http;
+using Result = RestClientBotty.Result;
 
 namespace WellaVo.Managers;
 
@@ -28,7 +26,7 @@ public static class LicenseManager
     public static DateTime ExpirationDate
     {
         get => _expirationDate;
-        private set => _expirationDate = value;
+        internal set => _expirationDate = value;
     }
     public static bool IsRegistered
     {
@@ -97,11 +95,11 @@ public static class LicenseManager
         return licenseInfo.Result switch
         {
             Result.Error => (false, UIResources.msg_LicenseOrEmailInvalid, licenseInfo.Result),
-            Result.MachineDiff => (false, licenseInfo.Message, licenseInfo.Result),
+            Result.MachineDiff => (false, licenseInfo.ErrorMessage, licenseInfo.Result),
             Result.InvalidLicense => (false, UIResources.lblThisLicenseIsNotRecognizedByTheSystem, licenseInfo.Result),
             Result.Expired => (false, string.Format(UIResources.lblTheLicenseIsExpiried, licenseInfo.Data.ExpirationDate), licenseInfo.Result),
             Result.Ok => (true, UIResources.lblLicenseHasBeenRegistered, licenseInfo.Result),
-            Result.ServerInMaintenance => (false, licenseInfo.Message, licenseInfo.Result),
+            Result.ServerInMaintenance => (false, licenseInfo.ErrorMessage, licenseInfo.Result),
             _ => (false, UIResources.lblThisLicenseIsNotRecognizedByTheSystem, licenseInfo.Result)
         };
     }
@@ -120,4 +118,9 @@ public static class LicenseManager
     }
 
     public static Action<bool> OnRegistrationChanged;
+
+    /// <summary>
+    /// The licence key stored at registration; empty when there is none.
+    /// </summary>
+    public static string LicenseId => CredentialManager.TryGetPassword(Utils.Const.LICENSE_ID, out var licenseId) ? licenseId : string.Empty;
 }

@@ -29,7 +29,7 @@ namespace WellaVo.Managers
             {
                 culture = new CultureInfo("ru-RU");
             }
-            else if (language == Language.Chineses)
+            else if (language == Language.Chinese)
             {
                 culture = new CultureInfo("zh-CN");
             }

@@ -75,7 +75,7 @@ namespace WellaVo.Managers
                     // time-zone value returned by reference is not used afterwards.
                     Task.Delay(1000).Wait();
                     MetatraderApi.MetaTraderManager.BeginConnect(SettingsManager.Options.MetatraderServer,
-                        SettingsManager.Options.MetatraderUser, string.Empty, ref serverTimeZoneStr,
+                        SettingsManager.Options.MetatraderUser, string.Empty, out serverTimeZoneStr,
                         SettingsManager.Options.MetatraderPort, SettingsManager.Options.CTradeToken);
 
                     if (MetatraderApi.MetaTraderManager.CTradeSetAccountID(SettingsManager.Options.CTraderAccount))
@@ -101,7 +101,7 @@ namespace WellaVo.Managers
                 !SettingsManager.Options.UpgradeMetatraderDone)
             {
                 MetatraderApi.MetaTraderManager.BeginConnect(SettingsManager.Options.MetatraderServer,
-                    SettingsManager.Options.MetatraderUser, res, ref passwordServerTimeZoneStr,
+                    SettingsManager.Options.MetatraderUser, res, out passwordServerTimeZoneStr,
                     SettingsManager.Options.MetatraderPort, SettingsManager.Options.CTradeToken);
                 return;
             }
@@ -110,7 +110,7 @@ namespace WellaVo.Managers
             // It is skipped for port 50051.
             if (SettingsManager.Options.IsMetatraderLegacy &&
                 SettingsManager.Options.MetatraderPort != 50051)
-                MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, (long)0, string.Empty, ref legacyServerTimeZoneStr,
+                MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, (long)0, string.Empty, out legacyServerTimeZoneStr,
                     SettingsManager.Options.MetatraderPort, (Token)null);
         }
 
@@ -128,7 +128,7 @@ namespace WellaVo.Managers
                     try
                     {
                         data = func();
-                        return TResult<TMetatraderResult>.FromResult(data);
+                        return TResult<TMetatraderResult>.FromResult(data, true);
                     }
                     catch (MtConnectionException connEx)
                     {
@@ -286,6 +286,31 @@ namespace WellaVo.Managers
             }
         }
 
+        /// <summary>
+        /// Reconnects a ready account that is not connected, unless the user disconnected it or an
+        /// extended retry cycle is still waiting; the outcome resets or advances the retry counters.
+        /// </summary>
+        private static void CheckAccountReadiness()
+        {
+            if (SettingsManager.Options.NextRetryTime.HasValue && DateTime.UtcNow < SettingsManager.Options.NextRetryTime.Value)
+                return;
+
+            if (!MetatraderApi.MetaTraderManager.IsConnected)
+            {
+                if (MetatraderApi.MetaTraderManager.DisconnectedbyUser || !IsAccountReady())
+                    return;
+                ConnectMetatraderIfReady();
+                if (!MetatraderApi.MetaTraderManager.IsConnected)
+                {
+                    HandleError(Bot.Resources.UIResources.lblMetatraderError);
+                    return;
+                }
+            }
+
+            if (SettingsManager.Options.ReconnectCount > 0 || SettingsManager.Options.ExtendedRetryCycle > 0)
+                ResetReconnectState();
+        }
+
         private static bool VerifyAccountAlive()
         {
             // Strictly "after" the stored time. Before any KeepMetatraderAlive run the field is
@@ -363,6 +388,18 @@ namespace WellaVo.Managers
             Task.Run(SettingsManager.SaveSettings);
         }
 
+
+        /// <summary>
+        /// Создать действие - переподключиться
+        /// </summary>
+        public static void ReconnectMetatraderUpgrade() => Task.Run(() =>
+        {
+            // Setting this flag stops ConnectMetatraderIfReady from connecting with stored
+            // credentials.
+            SettingsManager.Options.UpgradeMetatraderDone = true;
+            Logger.Log("User!");
+            Logger.Log("User started updating/reinstalling Metatrader if needed...");
+        });
 
         public static string Localize(this MetatraderApi.ACTION_TYPE actionType)
         {
@@ -446,6 +483,31 @@ namespace WellaVo.Managers
 
 
         /// <summary>
+        /// Opens one order of the signal on the broker's symbol (its alias when it has one), commented with
+        /// the name of the chat it came from.
+        /// </summary>
+        public static long OpenOrder(RestClientBotty.ActionType command, decimal lots, double price, decimal stopLoss,
+            decimal takeProfit, DateTime expiration, ForexItem item)
+        {
+            var chat = SettingsManager.Options.ForwardChats.FirstOrDefault(c => c.ChatID == item.ChannelID);
+            return OrderSend(string.IsNullOrEmpty(item.Alias) ? item.Symbol : item.Alias, command, (double)lots, price,
+                (double)stopLoss, (double)takeProfit, chat?.Name ?? string.Empty, expiration);
+        }
+
+        // One order carrying the lots of every level, with the take profit of the last one.
+        public static long OpenMultipleWithStopLoss(RestClientBotty.ActionType command, decimal price, decimal stopLoss, decimal lots1,
+            decimal lots2, decimal lots3, decimal tp1, decimal tp2, decimal tp3, DateTime expiration, ForexItem item) =>
+            OpenOrder(command, lots1 + lots2 + lots3, (double)price, stopLoss, tp3, expiration, item);
+
+        public static long OpenMultipleWithStopLoss(RestClientBotty.ActionType command, decimal price, decimal stopLoss, decimal lots1,
+            decimal lots2, decimal tp1, decimal tp2, DateTime expiration, ForexItem item) =>
+            OpenOrder(command, lots1 + lots2, (double)price, stopLoss, tp2, expiration, item);
+
+        public static long OpenMultipleWithStopLoss(RestClientBotty.ActionType command, decimal price, decimal stopLoss, decimal lots1,
+            decimal tp1, DateTime expiration, ForexItem item) =>
+            OpenOrder(command, lots1, (double)price, stopLoss, tp1, expiration, item);
+
+        /// <summary>
         /// The lot queries may themselves fail. In that case the fallback line logs the symbol,
         /// volume and error instead, so this method does not throw.
         /// </summary>
@@ -479,6 +541,36 @@ namespace WellaVo.Managers
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Gives each known pair the broker's symbol for it and stores the list in the settings. Aliases the
+        /// user set are kept; with regenerate the generated ones are made again, else only pairs without an
+        /// alias get one. A pair matches its own name, then its index names (Const.IndicesAliasList), then the
+        /// shortest broker symbol holding its name ("EURUSD.m").
+        /// </summary>
+        public static BrokerAliasItem[] UpdateAliasSymbols(bool regenerate = false)
+        {
+            var aliases = SettingsManager.Options.BrokerPairAliasList.ToList();
+            if (!MetatraderApi.MetaTraderManager.IsConnected)
+                return aliases.ToArray();
+
+            if (regenerate)
+                aliases.RemoveAll(a => a.GeneratedBySystem);
+            var brokerSymbols = MetatraderApi.MetaTraderManager.GetAllSymbols();
+            foreach (var pair in SymbolsManager.SymbolDictionary.Keys)
+            {
+                if (aliases.Any(a => a.Pair == pair))
+                    continue;
+                var names = new[] { pair }.Concat(Const.IndicesAliasList.TryGetValue(pair, out var indexNames) ? indexNames : Enumerable.Empty<string>());
+                var symbol = names.Select(n => brokerSymbols.FirstOrDefault(s => s.Equals(n, StringComparison.OrdinalIgnoreCase))).FirstOrDefault(s => s != null)
+                             ?? brokerSymbols.Where(s => s.Contains(pair, StringComparison.OrdinalIgnoreCase)).OrderBy(s => s.Length).FirstOrDefault();
+                if (symbol != null)
+                    aliases.Add(new BrokerAliasItem(pair, symbol, true, true));
+            }
+
+            SettingsManager.Options.BrokerPairAliasList = aliases.ToArray();
+            return SettingsManager.Options.BrokerPairAliasList;
         }
 
         private static void LogMetatraderApi(string message)

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using WellaVo.DataAccess;
 using WellaVo.Helper;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
-using WellaVo.Model.Error;
 using WellaVo.Managers;
 using WellaVo.Settings;
 using WellaVo.Utils;
@@ -126,13 +124,13 @@ namespace WellaVo.Managers
 
             convertMessage = new Regex("[+-]{3}").Replace(receiveMessage, "xxx").ToLower();
 
-            // Only CloseAll gets a default entry. A missing key here throws KeyNotFoundException.
-            securiseCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.Securise];
-            breakevenCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.Breakeven];
+            // The default settings hold an entry for each of these keys.
+            securiseCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.Secure];
+            breakevenCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.SetBreakeven];
             closeHalfCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.CloseHalf];
             closeCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.Close];
-            modifySLCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.ModifySL];
-            modifyTPCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.ModifyPendingOrderProfit];
+            modifySLCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.SetStopLoss];
+            modifyTPCondition = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.SetTakeProfit];
             // FormKC maps compatibility forms, such as full-width letters and digits, to plain
             // ones before keyword matching.
             convertMessage = convertMessage.Normalize(NormalizationForm.FormKC);
@@ -200,7 +198,7 @@ namespace WellaVo.Managers
 
             if(securiseIsAvailable == false)
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstSecurise))
+                foreach (string item in Const.GetSpecificConst(ConstType.Securise))
                 {
                     // Only this check sees the SAFE token, because MarkBreakevenWord is applied
                     // here alone.
@@ -214,7 +212,7 @@ namespace WellaVo.Managers
 
             if (closeHalfIsAvailable == false)
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstCloseHalf))
+                foreach (string item in Const.GetSpecificConst(ConstType.CloseHalf))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -226,7 +224,7 @@ namespace WellaVo.Managers
 
             if (closeIsAvailable == false)
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstClose))
+                foreach (string item in Const.GetSpecificConst(ConstType.Close))
                 {
                     // Only the first built-in close word found is judged. The break at the end of
                     // this block stops later words from being tried, even when this one is
@@ -235,7 +233,7 @@ namespace WellaVo.Managers
                     {
                         closeIsAvailable = true;
                         // A bulk-close phrase anywhere in the message cancels the plain close.
-                        foreach (string closeBulk in Const.GetSpecificConst(ConstType.ConstCloseBulk))
+                        foreach (string closeBulk in Const.GetSpecificConst(ConstType.NotClose))
                         {
                             if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(closeBulk))
                             {
@@ -258,7 +256,7 @@ namespace WellaVo.Managers
             // TP-only flags are set only on a close, and more than one can be true.
             if (closeIsAvailable)
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstCloseTP1Only))
+                foreach (string item in Const.GetSpecificConst(ConstType.CloseTP1))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -267,7 +265,7 @@ namespace WellaVo.Managers
                     }
                 }
 
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstCloseTP2Only))
+                foreach (string item in Const.GetSpecificConst(ConstType.CloseTP2))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -276,7 +274,7 @@ namespace WellaVo.Managers
                     }
                 }
 
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstCloseTP3Only))
+                foreach (string item in Const.GetSpecificConst(ConstType.CloseTP3))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -288,7 +286,7 @@ namespace WellaVo.Managers
 
             if (string.IsNullOrEmpty(modifySlIsAvailable))
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstModifySL))
+                foreach (string item in Const.GetSpecificConst(ConstType.ModifySL))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -300,7 +298,7 @@ namespace WellaVo.Managers
 
             if (string.IsNullOrEmpty(modifyTPIsAvailable))
             {
-                foreach (string item in Const.GetSpecificConst(ConstType.ConstModifyTP))
+                foreach (string item in Const.GetSpecificConst(ConstType.ModifyTP))
                 {
                     if (parsedMessage.ToLower().Replace("xxx", string.Empty).Contains(item))
                     {
@@ -350,7 +348,7 @@ namespace WellaVo.Managers
             // Line breaks are removed without a space, so the last word of one line joins the
             // first word of the next.
             normalizedMessage = message.ToLower().Replace("\n", string.Empty).Replace("\r", string.Empty);
-            ticketPrefixes = Const.GetSpecificConst(ConstType.ConstFreeTicket);
+            ticketPrefixes = Const.GetSpecificConst(ConstType.TicketID);
             if (chatName != null && chatName.ToLower().Contains("DBxVkOqy"))
             {
                 // Add changes the list returned by GetSpecificConst in place.

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using TrendFilterManager;
+using RestClientIxtario;
 
 namespace WellaVo.Managers
 {
@@ -28,16 +28,25 @@ namespace WellaVo.Managers
         }
         public async static Task<InfoDataEntity<ForexItemModel>> GetForexItemParsedAsync(string message, Model.TelegramChat chat)
         {
-            // The request carries the chart and Telegram ids from the chat it came from, plus
-            // App.LicenseModel as it is at the time of the call.
-            ForexItemModel item = new()
+            // Parsing needs both the app id and the licence id from the credential store; if either
+            // is missing, the server is never called and the result is InvalidLicense.
+            if (!CredentialManager.TryGetPassword(Const.APP_ID, out string appId) || !CredentialManager.TryGetPassword(Const.LICENSE_ID, out string licenseId))
+                return new InfoDataEntity<ForexItemModel>(Result.InvalidLicense);
+            // A null chat is allowed: the not-found action falls back to the enum default and the
+            // channel name to an empty string.
+            MessageModel item = new()
             {
-                ChartID = chat.ChartId,
-                TelegramServerID = chat.TelegramApiId,
                 Message = message,
-                LicenseV2 = App.LicenseModel
+                NotFoundAction = chat == null ? default : chat.IsNotFoundAction,
+                License = new LicenseModel { AppID = appId, License = licenseId, LastUsageBroker = Settings.SettingsManager.Options.BrokerName },
+                UseSmartPendingOrders = Settings.SettingsManager.Options.SmartPendingOrders,
+                ChannelName = chat == null ? string.Empty : chat.Name,
+                AlwaysTakeLastTP = Settings.SettingsManager.Options.AlwaysTakeLastTP,
+                ReplaceTP3ByLastTP = Settings.SettingsManager.Options.ReplaceTP3ByLast,
+                IsSyntheticBroker = MetaTraderManager.IsSyntheticBroker,
+                IsBotty = true
             };
-            InfoDataEntity<ForexItemModel>? data = await App.RestClient.PostRequestAsync<ForexItemModel, InfoDataEntity<ForexItemModel>>(Const.PARSE_FOREX_ITEM_V5, item);
+            InfoDataEntity<ForexItemModel>? data = await App.RestClient.PostRequestAsync<MessageModel, InfoDataEntity<ForexItemModel>>(Const.PARSE_MESSAGE, item);
             return data ?? (new InfoDataEntity<ForexItemModel>(Result.NotOk));
         }
         public async static Task<InfoDataEntity<ImageItemModel>> TryGetTextFromImage(ImageItemModel image)
@@ -61,6 +70,36 @@ namespace WellaVo.Managers
             // App.RestClient.
             InfoDataEntity<MyAccountModel>? data = await RestClient.InitializeV2().PostRequestAsync<LicenseModel, InfoDataEntity<MyAccountModel>>(Const.GET_ACCOUNT_INFO, license);
             return data ?? (new InfoDataEntity<MyAccountModel>(Result.NotOk, "Internal server error..."));
+        }
+        public async static Task<InfoDataEntity<LicenseModel>> GetLicenseInfo()
+        {
+            // The check uses the ids stored at registration; without them no request is sent.
+            if (!CredentialManager.TryGetPassword(Const.LICENSE_ID, out string license) || !CredentialManager.TryGetPassword(Const.APP_ID, out string appId))
+                return new InfoDataEntity<LicenseModel>(Result.InvalidLicense);
+            InfoDataEntity<LicenseModel> data = await IsRegistered(new LicenseModel { License = license, AppID = appId });
+            if (data.Result == Result.Ok) ApplyLicense(data.Data);
+            return data;
+        }
+        public async static Task<InfoDataEntity<LicenseModel>> GetLicenseInfo(LicenseModel license)
+        {
+            // A new installation gets its app id here; both ids are stored only once the server
+            // accepts the licence.
+            if (!CredentialManager.TryGetPassword(Const.APP_ID, out string appId)) appId = Guid.NewGuid().ToString("N");
+            license.AppID = appId;
+            InfoDataEntity<LicenseModel> data = await RegisterLicense(license);
+            if (data.Result != Result.Ok) return data;
+            CredentialManager.TryStorePassword(Const.LICENSE_ID, license.License);
+            CredentialManager.TryStorePassword(Const.APP_ID, appId);
+            ApplyLicense(data.Data);
+            return data;
+        }
+        private static void ApplyLicense(LicenseModel license)
+        {
+            if (license == null) return;
+            LicenseManager.ExpirationDate = license.ExpirationDate;
+            LicenseManager.IsPremium = license.IsPremium;
+            LicenseManager.BrokerPremium = license.Broker;
+            LicenseManager.IsDalnoVel = license.IsDalnoVel;
         }
         public async static Task<InfoDataEntity<LicenseModel>> RegisterLicense(LicenseModel license)
         {
@@ -136,12 +175,12 @@ namespace WellaVo.Managers
         }
         public async static Task<InfoDataEntity<int>> GetConstCount()
         {
-            InfoDataEntity<int>? data = await App.RestClient.GetInfoDataRequestAsync<int>(Const.GET_CONSTS_COUNT_V3);
+            InfoDataEntity<int>? data = await App.RestClient.GetInfoDataRequestAsync<int>(Const.GET_CONSTS_COUNT_V6);
             return data ?? (new InfoDataEntity<int>(Result.NotOk));
         }
         public async static Task<InfoDataEntity<string>> GetConstsVersion()
         {
-            InfoDataEntity<string>? data = await App.RestClient.GetInfoDataRequestAsync<string>(Const.GET_CONSTS_VERSION_V3);
+            InfoDataEntity<string>? data = await App.RestClient.GetInfoDataRequestAsync<string>(Const.GET_CONSTS_VERSION_V7);
             return data ?? (new InfoDataEntity<string>(Result.NotOk));
         }
         public async static Task<InfoDataEntity<Dictionary<ConstType, List<string>>>> GetConstList()

@@ -2,7 +2,6 @@ using WellaVo.Settings;
 using Telegram.Bot;
 using QRCoder;
 using System.Linq;
-using MtApi;
 using WellaVo.Model;
 using System.Net.Sockets;
 using System.Net.Http;
@@ -24,6 +23,7 @@ namespace WellaVo.Managers
     public static class TelegramBotManager
     {
         static TelegramBotClient Bot;
+        static CancellationTokenSource cancellation;
         public static bool IsConnected;
         
         /// <summary>
@@ -76,7 +76,10 @@ namespace WellaVo.Managers
                 }
 
                 if (SettingsManager.Options.Bot?.APIKey is not null)
-                    Bot = new TelegramBotClient(new TelegramBotClientOptions(SettingsManager.Options.Bot.APIKey, useTestEnvironment: false));
+                {
+                    cancellation = new CancellationTokenSource();
+                    Bot = new TelegramBotClient(new TelegramBotClientOptions(SettingsManager.Options.Bot.APIKey, SettingsManager.Options.TelegramBotApiUrl, useTestEnvironment: false), cancellationToken: cancellation.Token);
+                }
                 IsConnected = true;
             }
             catch (Exception e)
@@ -107,7 +110,7 @@ namespace WellaVo.Managers
 
             if (NoBot)
             {
-                await TelegramClientManager.SendMessageAsync(message, chatID, false);
+                await TelegramClientManager.SendMessageAsync(message, chatID);
             }
 
             // Positive chat IDs are sent in negative form; zero and negative IDs pass unchanged.
@@ -119,7 +122,7 @@ namespace WellaVo.Managers
 
             try
             {
-                await Bot.SendTextMessageAsync(chatID, message);
+                await Bot.SendMessage(chatID, message);
             }
             catch (global::Telegram.Bot.Exceptions.ApiRequestException msgError)
             {
@@ -138,6 +141,10 @@ namespace WellaVo.Managers
 
         public static void Dispose()
         {
+            // Cancels the requests still running and drops the client.
+            cancellation?.Cancel();
+            Bot = null;
+            IsConnected = false;
         }
     }
 }

@@ -47,7 +47,11 @@ namespace WellaVo.Managers
 
         private static readonly List<long> _chatOpened = new List<long>();
 
-        public static readonly string TEST_MESSAGE;
+        public static readonly string TEST_MESSAGE =
+            "Hi. This is an automated message from Botty. This message will soon be deleted and your chat disconnected. " +
+            "This is an experimental feature and there is a chance things do not work out. " +
+            "You should probably just invite the bot you setup to these groups as " +
+            "Botty is still marked as 'theoretical' and not production ready.";
         
         // Flag that is set when the initial load of Application is completed
         public static TaskCompletionSource<bool> LoadingComplete = new TaskCompletionSource<bool>();
@@ -80,6 +84,11 @@ namespace WellaVo.Managers
         public static async Task<List<IMessage>> GetChatHistory(long chatId)
         {
             return await TelegramClientApi.GetChatHistory(chatId);
+        }
+
+        public static async Task<IChatLink> GetChatLinkInfo(string invitationLink)
+        {
+            return await TelegramClientApi.GetChatLinkInfo(invitationLink);
         }
 
         public static async Task<bool> IsGroupAdmin(long chatId)
@@ -221,7 +230,7 @@ namespace WellaVo.Managers
                 else
                 {
                     // Task to launch with timeout
-                    Task<bool> connTask = TelegramClientApi.WaitConnectionAsync();
+                    Task connTask = TelegramClientApi.WaitConnectionAsync();
 
                     // Wait for the connection with a timeout
                     var completedTask = await Task.WhenAny(connTask, Task.Delay(2_500));
@@ -298,6 +307,61 @@ namespace WellaVo.Managers
             // Blocks until the send finishes; a failure surfaces as an AggregateException to the
             // caller.
             TelegramClientApi.SendMessage(botConversationID, message).Wait();
+        }
+
+        public static void ClientNewMessageReceived(TelegramWrapper.Model.IMessage message)
+        {
+            // Null messages and messages arriving while LicenseManager.IsDalnoVel is set are ignored
+            // before any other check.
+            if (message is null || LicenseManager.IsDalnoVel) return;
+
+            // Only while tcsMessage is set does the test text complete the wait. That message then
+            // stops here and is not passed on.
+            if (tcsMessage is not null && message.Message is not null && message.Message.Contains(TEST_MESSAGE))
+            {
+                tcsMessage.TrySetResult(true);
+                return;
+            }
+
+            // Until first loading finishes, messages are dropped only when TelegramBotManager reports
+            // a connection.
+            if (!FirstLoadingFinished && TelegramBotManager.IsConnected)
+            {
+                Logger.Log($"Received before finishing first loading: FirstLoadingFinished: {FirstLoadingFinished}, Telegram connected {IsConnected}");
+                return;
+            }
+
+            // Dates are Unix seconds. Messages dated over 60 minutes before now are dropped; for an
+            // edit the edit time counts. Edits also go if they are replies or the original is over
+            // 20 minutes old.
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long timestamp = message.IsEdit ? message.EditDate : message.Date;
+            if (now - timestamp > 60 * 60) return;
+            if (message.IsEdit && (message.IsReply || now - message.Date > 20 * 60)) return;
+            TelegramClientManager.OnClientReceivedMessage?.Invoke(message, false);
+        }
+
+        public static async Task LogoutAsync()
+        {
+            await DisconnectTelegramAccount();
+            OnConnectionChanged?.Invoke(IsConnected);
+        }
+
+        // Opens every chat picked for copying that is not open yet, so the client hears its new messages.
+        public static void StartListenerChat()
+        {
+            if (!IsConnected) return;
+            foreach (var chat in SettingsManager.Options.ForwardChats)
+            {
+                if (!IsChatOpen(chat.ChatID)) OpenChat(chat.ChatID);
+            }
+        }
+
+        // Searches the user's chats whose title holds the text, case ignored; an empty text finds them all.
+        public static async Task<IChat[]> SearchChatsData(string text)
+        {
+            var chats = await GetUserChatsList();
+            return chats.Where(c => string.IsNullOrEmpty(text) || (c.Title ?? "").Contains(text, StringComparison.OrdinalIgnoreCase)).ToArray();
         }
 
         private static void ClientNewMessageReceivedBotFather(TelegramWrapper.Model.IMessage msg)

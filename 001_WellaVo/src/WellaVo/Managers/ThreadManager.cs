@@ -18,6 +18,14 @@ public class ThreadManager
         action?.Invoke();
     }
 
+    /// <summary>
+    /// Blocks the calling thread for the given milliseconds.
+    /// </summary>
+    public static void Wait(int milliseconds)
+    {
+        Thread.Sleep(milliseconds);
+    }
+
     public static bool IsUIThread()
     {
         return System.Windows.Application.Current.Dispatcher.CheckAccess();

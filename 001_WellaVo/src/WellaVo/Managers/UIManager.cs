@@ -18,6 +18,7 @@ using TelegramWrapper.Model;
 using WellaVo.ViewModel;
 using WellaVo.Model;
 using System.Reflection;
+using WellaVo.Settings;
 
 namespace WellaVo.Managers
 {
@@ -229,7 +230,7 @@ namespace WellaVo.Managers
             });
         }
 
-        public static void ShowUpdateWindowAvailableModal(BottyUpdateModel updateModel)
+        public static void ShowUpdateWindowAvailableModal(TelverexUpdateModel updateModel)
         {
             ThreadManager.InvokeOnMainThread(() =>
             {
@@ -326,6 +327,53 @@ namespace WellaVo.Managers
                 taskSource.TrySetResult(removalResult == MessageDialogResult.Affirmative);
             });
             return await taskSource.Task;
+        }
+
+        /// <summary>
+        /// Asks for the MetaTrader account again (its password above all) after an upgrade.
+        /// </summary>
+        public static void ShowUpdateMetatraderWindowModal()
+        {
+            ThreadManager.InvokeOnMainThread(() =>
+            {
+                new UpdateMetatraderWindow().ShowDialog();
+            });
+        }
+
+        /// <summary>
+        /// Binds the main window to its view model again, so that it shows the settings just changed.
+        /// </summary>
+        public static void RefreshMainWindow()
+        {
+            ThreadManager.InvokeOnMainThread(() =>
+            {
+                var window = Application.Current.MainWindow;
+                if (window?.DataContext is not MainWindowViewModel viewModel)
+                    return;
+                window.DataContext = null;
+                window.DataContext = viewModel;
+            });
+        }
+
+        public static void ExecuteOnMainThread(Action action)
+        {
+            ThreadManager.InvokeOnMainThread(action);
+        }
+
+        public static void ShowMessageBox(string message, string title)
+        {
+            ThreadManager.InvokeOnMainThread(() => MessageBox.Show(message, title));
+        }
+
+        /// <summary>
+        /// Opens the window that connects the account the way the settings use: legacy terminal or wizard.
+        /// </summary>
+        public static void OpenConnectMetatraderWindow()
+        {
+            if (SettingsManager.Options.IsMetatraderLegacy)
+                ShowMetatraderLegacyLogin();
+            else
+                ShowMetatraderWizard();
         }
     }
 }

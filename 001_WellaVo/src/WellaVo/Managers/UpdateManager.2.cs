@@ -28,8 +28,8 @@ namespace WellaVo.Managers
 					return false;
 				}
 
-				// Only an HTTP 200 response is trusted; any other status means no update.
-				if ((int)infoDataEntity.Result != 200)
+				// Only an Ok result is trusted; any other result means no update.
+				if (infoDataEntity.Result != Result.Ok)
 				{
 					return false;
 				}

@@ -8,13 +8,13 @@ public class ChannelsTpRiskModel
         RiskLotsTP1 = riskTp1;
         RiskLotsTP2 = riskTp2;
 
-        // TP1 and TP2 lots take the arguments for any risk type, but TP3 lots only for RiskToLots.
-        if (tradeRiskType is Enums.TPTradeRisk.RiskToLots)
+        // TP1 and TP2 lots take the arguments for any risk type, but TP3 lots only for Lots.
+        if (tradeRiskType is Enums.TPTradeRisk.Lots)
             RiskLotsTP3 = riskTp3;
 
-        // Percentages are set only for RiskSetting. Otherwise they stay at 0.01, as RiskLotsTP3
-        // does under RiskSetting.
-        if(tradeRiskType is Enums.TPTradeRisk.RiskSetting)
+        // Percentages are set only for Percentage. Otherwise they stay at 0.01, as RiskLotsTP3
+        // does under Percentage.
+        if(tradeRiskType is Enums.TPTradeRisk.Percentage)
         {
             RiskPercentageTP1 = riskTp1;
             RiskPercentageTP2 = riskTp2;

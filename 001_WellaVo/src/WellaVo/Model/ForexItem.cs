@@ -317,12 +317,12 @@ namespace WellaVo.Model
 
                 // Only under Fixed global risk with a Dynamic channel that has per-TP settings:
                 // the TP is dropped when the matching per-TP setting of that channel is zero.
-                if (SettingsManager.Options.TradeRisk == Enums.TradeType.Fixed)
+                if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel)
                 {
                     var chat = SettingsManager.Options.ForwardChats.FirstOrDefault(a => MessageID.Contains(a.ChatID.ToString()));
                     if (chat != null && chat.RiskChannel == Enums.ChannelTradeRisk.Dynamic && chat.TpRisk != null)
                     {
-                        if ((chat.TpRisk.TradeRiskType == Enums.TradeType.Percentage && chat.TpRisk.RiskLotsTP1 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TradeType.Fixed) && (chat.TpRisk.RiskPercentageTP1 == 0)))
+                        if ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Lots && chat.TpRisk.RiskLotsTP1 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Percentage) && (chat.TpRisk.RiskPercentageTP1 == 0)))
                         {
                             return false;
                         }
@@ -343,12 +343,12 @@ namespace WellaVo.Model
             // E.g. TP1 = TP2 = 1.1050 with SendTP1 on places only TP1.
             if (TP2 != 0 && (TP2 != TP1 || !SettingsManager.Options.SendTP1))
             {
-                if (SettingsManager.Options.TradeRisk == Enums.TradeType.Fixed)
+                if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel)
                 {
                     var chat = SettingsManager.Options.ForwardChats.FirstOrDefault(a => MessageID.Contains(a.ChatID.ToString()));
                     if (chat != null && chat.RiskChannel == Enums.ChannelTradeRisk.Dynamic && chat.TpRisk != null)
                     {
-                        if ((chat.TpRisk.TradeRiskType == Enums.TradeType.Percentage && chat.TpRisk.RiskLotsTP2 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TradeType.Fixed) && (chat.TpRisk.RiskPercentageTP2 == 0)))
+                        if ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Lots && chat.TpRisk.RiskLotsTP2 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Percentage) && (chat.TpRisk.RiskPercentageTP2 == 0)))
                         {
                             return false;
                         }
@@ -370,13 +370,13 @@ namespace WellaVo.Model
             // with TP1 = 1.1000 and SendTP2 off still skips TP3.
             if (TP3 != 0 && (TP3 != TP2 || (!SettingsManager.Options.SendTP2 && TP3 == TP1 && !SettingsManager.Options.SendTP1)))
             {
-                if (SettingsManager.Options.TradeRisk == Enums.TradeType.Fixed)
+                if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel)
                 {
                     var chat = SettingsManager.Options.ForwardChats.FirstOrDefault(a => MessageID.Contains(a.ChatID.ToString()));
                     if (chat != null && chat.RiskChannel == Enums.ChannelTradeRisk.Dynamic && chat.TpRisk != null)
                     {
 
-                        if ((chat.TpRisk.TradeRiskType == Enums.TradeType.Percentage && chat.TpRisk.RiskLotsTP3 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TradeType.Fixed) && (chat.TpRisk.RiskPercentageTP3 == 0)))
+                        if ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Lots && chat.TpRisk.RiskLotsTP3 == 0) || ((chat.TpRisk.TradeRiskType == Enums.TPTradeRisk.Percentage) && (chat.TpRisk.RiskPercentageTP3 == 0)))
                         {
                             return false;
                         }
@@ -449,7 +449,7 @@ namespace WellaVo.Model
             string Operations = string.Empty;
             // Lots and stop-loss amounts are listed per TP only in the modes where each TP can
             // carry its own size. A risky trade always gets the single-line form.
-            if (!IsRiskyTrade && (SettingsManager.Options.TradeRisk == Enums.TradeType.Dynamic || (SettingsManager.Options.TradeRisk == Enums.TradeType.Divide && SettingsManager.Options.DivideLotByTpCount && !SettingsManager.Options.AlwaysTakeLastTP) || (SettingsManager.Options.TradeRisk == Enums.TradeType.Fixed && ChannelTradeRisk() == Enums.ChannelTradeRisk.Dynamic) || (SettingsManager.Options.TradeRisk == Enums.TradeType.Percentage && SettingsManager.Options.DividePercentageByTpCount && !SettingsManager.Options.AlwaysTakeLastTP)))
+            if (!IsRiskyTrade && (SettingsManager.Options.TradeRisk == MainTradeRisk.EachTP || (SettingsManager.Options.TradeRisk == MainTradeRisk.Lots && SettingsManager.Options.DivideLotByTpCount && !SettingsManager.Options.AlwaysTakeLastTP) || (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && ChannelTradeRisk() == Enums.ChannelTradeRisk.Dynamic) || (SettingsManager.Options.TradeRisk == MainTradeRisk.Percentage && SettingsManager.Options.DividePercentageByTpCount && !SettingsManager.Options.AlwaysTakeLastTP)))
             {
 
                 if (LotsTP1 != 0 && TP1IsAvailable())

@@ -58,6 +58,15 @@ namespace WellaVo.Model
         public bool TpAndSlOpenSet { get; set; } = false;
 
         /// <summary>
+        /// True when this is the pair of the two currencies, e.g. "EURUSD" for quote "USD" and
+        /// base "EUR"; case is ignored.
+        /// </summary>
+        public bool IsPair(string symbolQuote, string symbolBase)
+        {
+            return string.Equals(Symbol, symbolBase + symbolQuote, System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
         /// Pips en el que se coloca el open Sl
         /// </summary>
         [DefaultValue(50)]

@@ -57,5 +57,10 @@ namespace WellaVo.Model
         /// Looked up again on each read, never stored.
         /// </summary>
         public string Name => EnumLocalizeHelper.GetDayOfWeekLocalize(DayOfWeek);
+
+        /// <summary>
+        /// True for the entry of today's weekday (local time).
+        /// </summary>
+        public bool IsCurrentDay => DayOfWeek == DateTime.Now.DayOfWeek;
     }
 }

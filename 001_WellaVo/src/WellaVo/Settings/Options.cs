@@ -198,55 +198,55 @@ public class Options
                (_customModificatorTypeDictionary = new Dictionary<SmartBottyModificationType, string[]>
                {
                    {
-                       SmartBottyModificationType.NoBreakeven,
+                       SmartBottyModificationType.Secure,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.BreakevenAtTP1,
+                       SmartBottyModificationType.SetBreakeven,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.StandardBreakeven,
+                       SmartBottyModificationType.CloseHalf,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.BreakevenAtTP2,
+                       SmartBottyModificationType.Close,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.PartialClosure,
+                       SmartBottyModificationType.CloseAll,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.StandardTrails,
+                       SmartBottyModificationType.SetStopLoss,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.SecuriseAtTP,
+                       SmartBottyModificationType.SetTakeProfit,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.TrailsAtTP,
+                       SmartBottyModificationType.WordFilter,
                        new string[]
                        {
                        }
                    },
                    {
-                       SmartBottyModificationType.TrailsAtTPAndCloseAllTPBeforAtTargetProfit,
+                       SmartBottyModificationType.SkipTrade,
                        new string[]
                        {
                        }
@@ -258,55 +258,55 @@ public class Options
         set => _customModificatorTypeDictionary = value ?? _customModificatorTypeDictionary ?? new Dictionary<SmartBottyModificationType, string[]>
         {
             {
-                SmartBottyModificationType.NoBreakeven,
+                SmartBottyModificationType.Secure,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.BreakevenAtTP1,
+                SmartBottyModificationType.SetBreakeven,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.StandardBreakeven,
+                SmartBottyModificationType.CloseHalf,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.BreakevenAtTP2,
+                SmartBottyModificationType.Close,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.PartialClosure,
+                SmartBottyModificationType.CloseAll,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.StandardTrails,
+                SmartBottyModificationType.SetStopLoss,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.SecuriseAtTP,
+                SmartBottyModificationType.SetTakeProfit,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.TrailsAtTP,
+                SmartBottyModificationType.WordFilter,
                 new string[]
                 {
                 }
             },
             {
-                SmartBottyModificationType.TrailsAtTPAndCloseAllTPBeforAtTargetProfit,
+                SmartBottyModificationType.SkipTrade,
                 new string[]
                 {
                 }
@@ -495,7 +495,7 @@ public class Options
 
     public int AccountAmount { get; set; } = 0;
 
-    public AccountCurrency AccountCurrency { get; set; } = null;
+    public AccountCurrency AccountCurrency { get; set; }
 
     public bool AD876saF__sa { get; set; }
 
@@ -520,6 +520,15 @@ public class Options
     public bool NoBotMode { get; set; }
 
     public string BrokerName { get; set; }
+
+    /// <summary>
+    /// Address of the Telegram Bot API server; null means Telegram's own.
+    /// </summary>
+    public string TelegramBotApiUrl { get; set; } = null;
+
+    public DistributionModel Distribution { get; set; } = new DistributionModel();
+
+    public UserInfoModel UserInfo { get; set; } = new UserInfoModel();
 
     private readonly List<BrokerAliasItem> _brokerPairAliasList;
 

@@ -130,6 +130,10 @@ namespace WellaVo.Settings
         public static string? LogFilePath => BottyNonRoaming ? Path.Combine(LocalApplicationFolderPath, _logFileName) : Path.Combine(appDataFolderPath, _logFileName);
         public static string? LogFileTDLibPath => BottyNonRoaming ? Path.Combine(LocalApplicationFolderPath, _logFileTDLibName) : Path.Combine(appDataFolderPath, _logFileTDLibName);
         public static string? TelegramSessionPath => BottyNonRoaming ? Path.Combine(LocalApplicationFolderPath, _tlSessionName) : Path.Combine(appDataFolderPath, _tlSessionName);
+        /// <summary>
+        /// The folder of the Telegram client's files, the same as TelegramFolderPath.
+        /// </summary>
+        public static string? TelegramFilePath => TelegramFolderPath;
         public static string? TelegramFolderPath
         {
             get
@@ -336,6 +340,11 @@ namespace WellaVo.Settings
             }
         }
 
+        private static string Serialize(object value)
+        {
+            return JsonConvert.SerializeObject(value, SerializerSettings);
+        }
+
         public static void SaveSettings()
         {
             lock (objLock)
@@ -357,7 +366,7 @@ namespace WellaVo.Settings
                 var list = new List<PairModel>();
                 foreach (var current in SymbolsManager.SymbolDictionary)
                 {
-                    list.Add(new PairModel(current.Key, current.Value));
+                    list.Add(new PairModel(current.Key, current.Value, true, 0.01d, false, ActionType.Buy, 100, 50, false));
                 }
                 Options.PairModelList = list.ToArray();
                 SaveSettings();
@@ -378,7 +387,7 @@ namespace WellaVo.Settings
                 {
                     if (Options.PairModelList.FirstOrDefault((PairModel pair) => pair.Symbol == symbol.Key) == null)
                     {
-                        list3.Add(new PairModel(symbol.Key, symbol.Value));
+                        list3.Add(new PairModel(symbol.Key, symbol.Value, true, 0.01d, false, ActionType.Buy, 100, 50, false));
                     }
                 }
 
@@ -455,6 +464,14 @@ namespace WellaVo.Settings
         }
 
         public static readonly JsonSerializerSettings SerializerSettings;
+
+        /// <summary>
+        /// Refresh delays the running-trades list can be set to, in milliseconds.
+        /// </summary>
+        public const int delay_5m = 5 * 60 * 1000;
+        public const int delay_15m = 15 * 60 * 1000;
+        public const int delay_30m = 30 * 60 * 1000;
+        public const int delay_1h = 60 * 60 * 1000;
         #endregion
     }
 }

@@ -1,4 +1,4 @@
-using TL;
+using TelegramWrapper.Model;
 
 namespace WellaVo.Telegram;
 
@@ -8,6 +8,6 @@ namespace WellaVo.Telegram;
 /// </summary>
 public class ChannelUpdate
 {
-    public ChatBase Chat { get; set; }
+    public IChat Chat { get; set; }
     public int LocalPts { get; set; }
 }

@@ -1,8 +1,6 @@
 using WellaVo.Managers;
 using WellaVo.Model.Enums;
 using WellaVo.Model.Trading;
-using WellaVo.Utils.Mql4;
-using WellaVo.Utils.Mql5;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -447,11 +445,55 @@ namespace WellaVo.Utils
 
         public static readonly string BOT_COMMAND_ON = "/on";
         public static readonly string BOT_COMMAND_TEST = "/test";
+        public static readonly string BOT_COMMAND_LOG = "/log";
+        /// <summary>
+        /// Joins a message id and a chat id into one topic name; a trade id (Guid) loses it in the
+        /// confirm command.
+        /// </summary>
+        public static readonly string BOT_FIREBASE_SEPERATOR = "-";
+        /// <summary>
+        /// Wait before a lost terminal connection is handled, in milliseconds.
+        /// </summary>
+        public const int DISCONNECTED_TIMSLEEP = 5000;
+        /// <summary>
+        /// Pause between two reconnection attempts to the terminal.
+        /// </summary>
+        public const int ConnectionPauseInSeconds = 10;
+        /// <summary>
+        /// A refused stop-loss change is retried this many times, the gap from the open price
+        /// growing by the base pips below at each retry.
+        /// </summary>
+        public const int DynamicBreakevenRetryCount = 3;
+        public const int DynamicBreakevenSeparationInPipsForex = 5;
+        public const int DynamicBreakevenSeparationInPipsXAUUSD = 30;
+        public const int DynamicBreakevenSeparationInPipsBTCUSD = 100;
+        /// <summary>
+        /// Parts a leading order part from the rest of a message id.
+        /// </summary>
+        public const string SEPARATOR_ID_CHARACTER = "_";
+        /// <summary>
+        /// Clean-up of the text after an SL or TP keyword before its price is read: bracketed notes
+        /// ("(30 pips)"), a distance in pips or points, then (on lower case) every other letter or
+        /// sign. _replacePoint is the thousands separator taken out ("1 950.5").
+        /// </summary>
+        public static readonly string _regexPriceCleanup = @"\([^)]*\)";
+        public static readonly string _regexPriceCleanupSecond = @"\d+(?:[.,]\d+)?\s*(?:pips?|points?)";
+        public static readonly string _regexPriceCleanupThird = @"[^0-9.,\-\s]";
+        public static readonly string _replacePoint = " ";
+        /// <summary>
+        /// A one-line message that only states an SL or TP price ("SL: 1.2345", "TP2 1950").
+        /// </summary>
+        public static readonly string _regexStopLossTakeProfitPrices = @"^\s*(?:sl|tp\d?)\s*[:=]?\s*\d+(?:[.,]\d+)?\s*$";
 
         public static readonly string EXTENSION_EXE = ".exe";
 
         public static readonly string EXTENSION_HTML = ".html";
         public static readonly string EXTENSION_PDF = ".pdf";
+        /// <summary>
+        /// Pictures of the tutorial's strategy steps, looked for beside the program.
+        /// </summary>
+        public static readonly string PicturesMonneyManagementFileName = "Pictures/MoneyManagement.png";
+        public static readonly string PicturesSmartIxtarioFileName = "Pictures/SmartIxtario.png";
 
         public static readonly string EXTENSION_ZIP = ".zip";
         public static readonly string FORCE_UNREGISTER_LICENSE = "/force_unregister_license";
@@ -462,6 +504,12 @@ namespace WellaVo.Utils
         public const string GET_CONSTS_COUNT_V6 = "/get_consts_count_v6";
         public const string GET_CONSTS_VERSION_V7 = "/get_consts_version_v7";
         public static readonly string HEALTHY = "/healthy";
+        public const string TWO_DOTS = ":";
+        public static readonly string GET_BROKER_ALIASES_V2 = "/get_broker_aliases_v2";
+        /// <summary>
+        /// The release backend is the one named in the program's settings file.
+        /// </summary>
+        public static readonly string BASE_URL_RELEASE = RestClientIxtario.Controller.Settings.GetAppSetting("Server_Url");
 
         public static readonly string LICENSE_ID = "LICENSE_ID";
         public static readonly string METATRADER_PASS = "METATRADER_PASS";
@@ -471,6 +519,12 @@ namespace WellaVo.Utils
         /// </summary>
         public const string MT4 = "Metatrader 4";
         public const string MT5 = "Metatrader 5";
+        public static readonly string Mt4 = "MetaTrader 4";
+        public static readonly string Mt5 = "MetaTrader 5";
+        /// <summary>
+        /// The broker entry for a broker that is not in the lists; it has no download link.
+        /// </summary>
+        public static readonly string Custom = "Custom";
         public static readonly string SEND_MESSAGE_TO_SUPPORT = "/message_to_support";
         public static readonly string GET_PAIR_VALUE = "/pair_value_v2";
         public static readonly string UNREGISTER_LICENSE = "/unregister_license";

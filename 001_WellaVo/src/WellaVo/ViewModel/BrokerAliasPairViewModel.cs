@@ -245,7 +245,7 @@ namespace WellaVo.ViewModel
             {
                 var itemFoundInfoDict = brokerPairFromConfigurationList.FirstOrDefault(a => a.Pair == item.Pair && a.Alias == item.Alias);
 
-                returnList.Add(itemFoundInfoDict ?? new BrokerAliasItem(item.Pair, item.Alias, true, item.Enabled));
+                returnList.Add(itemFoundInfoDict ?? new BrokerAliasItem(item.Pair, item.Alias, true, item.Exist));
             }
 
 

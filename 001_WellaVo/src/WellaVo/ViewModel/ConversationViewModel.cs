@@ -67,6 +67,16 @@ namespace WellaVo.ViewModel
             }
         }
 
+        /// <summary>
+        /// The message text, as the commands matched on it read it.
+        /// </summary>
+        public string MessageContent => _item.Message;
+
+        /// <summary>
+        /// The time stamp of the item.
+        /// </summary>
+        public string Now => _item.Now;
+
         public System.Windows.Media.Brush TextColor
         {
             get

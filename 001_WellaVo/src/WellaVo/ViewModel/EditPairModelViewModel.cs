@@ -92,7 +92,7 @@ namespace WellaVo.ViewModel
         }
 
         public bool IsRiskPerPairEnabled
-            => SettingsManager.Options.TradeRisk == TradeRiskType.PerPair;
+            => SettingsManager.Options.TradeRisk == Model.Enums.MainTradeRisk.EachPair;
 
         public ObservableCollection<PairModelViewModel> PairModelList
         {
@@ -168,7 +168,7 @@ namespace WellaVo.ViewModel
                 a.Enabled,
                 a.GetLots,
                 a.AllowUniqueActionType,
-                a.IsOn ? ActionType.SELL : ActionType.BUY,
+                a.IsOn ? ActionType.Sell : ActionType.Buy,
                 a.GetTpOpen,
                 a.GetSlOpen,
                 a.TpSlOpenSet)).ToArray();

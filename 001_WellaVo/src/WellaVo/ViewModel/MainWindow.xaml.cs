@@ -9,7 +9,6 @@ using WellaVo.Model.Enums;
 using WellaVo.Managers;
 using RestClientBotty;
 using WellaVo.Settings;
-using WellaVo.BottyRestClient;
 using WellaVo.ViewModel.ItemViewModel;
 using WellaVo.Helper;
 using TelegramWrapper.Model;
@@ -22,11 +21,17 @@ using System.Net.NetworkInformation;
 using MetatraderApi;
 using TelegramWrapper;
 using WellaVo.Utils;
+using System.Collections.Generic;
 
 namespace WellaVo.ViewModel
 {
     public partial class MainWindowViewModel : INotifyPropertyChanged
     {
+        /// <summary>
+        /// Index symbol aliases of the connected account's broker; null when it has none.
+        /// </summary>
+        private Dictionary<string, string> _brokerIndicesAlias;
+
         private void UpdateCurrentAccountNumberAndBalance()
         {
             // The whole refresh runs under the connection lock, so the connection cannot change
@@ -48,25 +53,25 @@ namespace WellaVo.ViewModel
                 switch (walletSymbol)
                 {
                     case "btc":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.btc;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.BTC;
                         break;
                     case "bnb":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.bnb;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.BNB;
                         break;
                     case "usd":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.usd;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.USD;
                         break;
                     case "eur":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.eur;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.EUR;
                         break;
                     case "aud":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.aud;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.AUD;
                         break;
                     case "gbp":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.gbp;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.GBP;
                         break;
                     case "cad":
-                        SettingsManager.Options.AccountCurrency = AccountCurrency.cad;
+                        SettingsManager.Options.AccountCurrency = AccountCurrency.CAD;
                         break;
                 }
 
@@ -91,7 +96,7 @@ namespace WellaVo.ViewModel
                 // stays as it was, and RefreshRunningTrades is not queued.
                 if (string.IsNullOrEmpty(accountBroker))
                 {
-                    nj = null;
+                    _brokerIndicesAlias = null;
                     return;
                 }
                 // These checks are case-sensitive, and the first match wins, so their order
@@ -99,68 +104,68 @@ namespace WellaVo.ViewModel
                 if (accountBroker.Contains("FusionMarkets"))
                 {
                     // TryGetValue sets nj to null when the broker has no entry.
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.fusionmarkets, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.fusionmarkets, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("Axi"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.exness, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.exness, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("Xtrade"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.pepperstone, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.pepperstone, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("FxFlat"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.purelymarkets, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.purelymarkets, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("Monetran"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.vantage, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.vantage, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("MxTrader"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.tickmill, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.tickmill, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("CMAMarkets"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.rbifx, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.rbifx, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("WEBTRADER"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.octafx, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.octafx, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("MyFxTradeLtd"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.mofxprime, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.mofxprime, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("FBS"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.fbs, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.fbs, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("FxPro"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.fxpro, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.fxpro, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("Exness"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.puprime, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.puprime, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("PUPrime"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.puprime, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.puprime, out _brokerIndicesAlias);
                 }
                 else if (accountBroker.Contains("XMGlobal"))
                 {
-                    Const.BrokerIndicesAlias.TryGetValue(Broker.xmglobal, out nj);
+                    Const.BrokerIndicesAlias.TryGetValue(Broker.xmglobal, out _brokerIndicesAlias);
                 }
                 else
                 {
-                    nj = null;
+                    _brokerIndicesAlias = null;
                 }
                 // This also saves the ReloadAliasRaiseGroup flag set above.
                 SettingsManager.Options.BrokerName = accountBroker;
                 SettingsManager.SaveSettings();
-                re();
+                _ = SetWindowTitle();
                 ThreadManager.InvokeOnMainThread(RefreshRunningTrades);
             }
         }
@@ -170,7 +175,7 @@ namespace WellaVo.ViewModel
         }
         private void RefreshMetatraderTrades()
         {
-            this.nv.Clear();
+            this.mappingOrderDict.Clear();
             this.ListSymbols.Clear();
         }
         private void StartupChangedEventHandler()

@@ -11,6 +11,7 @@ using WellaVo.ViewModel.ItemViewModel;
 using MetatraderApi;
 using RestClientIxtario;
 using ThreadManager = WellaVo.Managers.ThreadManager;
+using RestClientBotty;
 
 namespace WellaVo.ViewModel
 {
@@ -89,7 +90,7 @@ namespace WellaVo.ViewModel
             {
                 // Dictionary Add throws on a pair that is already registered. The pair is then not
                 // added to ListSymbols either, so the symbol list never repeats a pair.
-                brokerAliases.Add(brokerAlias.Pair, brokerAlias.Alias);
+                mappingOrderDict.Add(brokerAlias.Pair, brokerAlias.Alias);
                 this.ListSymbols.Add(brokerAlias.Pair);
             }
             catch { }

@@ -1,4 +1,3 @@
-using WellaVo.Controller;
 using WellaVo.Managers;
 using WellaVo.ViewModel.ItemViewModel;
 using RestClientBotty;
@@ -36,9 +35,9 @@ namespace WellaVo.ViewModel
 
                         try
                         {
-                            var sentMessage = await TelegramClientManager.SendMessageThrowable(MessageTosend, chat.ChatID);
-                            TelegramClientManager.UpdatesServiceOnManualReceiveUpdates(sentMessage);
-                            _Result += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblSent + " <3 \r\n";
+                            var sentMessage = await TelegramClientManager.SendMessageAsync(MessageTosend, chat.ChatID);
+                            TelegramClientManager.ClientNewMessageReceived(sentMessage);
+                            _sendResult += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblSent + " <3 \r\n";
                         }
                         catch (Exception ex)
                         {
@@ -46,52 +45,33 @@ namespace WellaVo.ViewModel
                             // line only says an error occurred.
                             if (ex.InnerException != null)
                             {
-                                _Result += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblError + " (" + ex.InnerException.Message + ") \r\n";
+                                _sendResult += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblError + " (" + ex.InnerException.Message + ") \r\n";
                             }
                             else
                             {
-                                _Result += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblError + " \r\n";
+                                _sendResult += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblError + " \r\n";
                             }
                             Logger.Log(ex);
                         }
                     }
                 }
 
-                // The callback is created once and reused. It is invoked even when sending is
-                // turned off, so the result view is refreshed in every case.
-                if (Result == null)
-                {
-                    Result = new Action(ResultChanged);
-                }
-                ThreadManager.InvokeOnMainThread(Result);
+                // The result view is refreshed even when sending is turned off.
+                ThreadManager.InvokeOnMainThread(() => OnPropertyChanged(nameof(SendResult)));
             });
         }
         #endregion
 
         #region AToP Actions
-        public async void AddPair()
-        {
-            await Task.Run(() =>
-            {
-                try
-                {
-                    // If adding the alias throws, the pair is not added to ListSymbols either,
-                    // because the second call never runs.
-                    _symbolAliases.Add(BrokerAlias.Pair, BrokerAlias.Alias);
-                    ListSymbols.Add(BrokerAlias.Pair);
-                }
-                catch { }
-            });
-        }
         #endregion
 
-        #region Get Symbol Value
+        #region Get SymbolSelected Value
 
         public async void GetSymbolValueToPrice(string type = "POINT")
         {
             await Task.Run(() =>
             {
-                ThreadManager.InvokeOnMainThread(new Action(() => { SymbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(Symbol, MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, false).ToString(System.Globalization.CultureInfo.InvariantCulture); }));
+                ThreadManager.InvokeOnMainThread(new Action(() => { SymbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(SymbolSelected, WellaVo.Managers.MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, false).ToString(System.Globalization.CultureInfo.InvariantCulture); }));
             });
         }
 
@@ -99,7 +79,7 @@ namespace WellaVo.ViewModel
         {
             await Task.Run(() =>
             {
-                double symbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(Symbol, MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, true);
+                double symbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(SymbolSelected, WellaVo.Managers.MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, true);
                 ThreadManager.InvokeOnMainThread(new Action(() =>
                 {
                     // Invariant culture always writes a '.' decimal separator, whatever the user's
@@ -133,6 +113,20 @@ namespace WellaVo.ViewModel
         #region Close Orders
 
         /// <summary>
+        /// Which open orders CloseOrders closes.
+        /// </summary>
+        public enum TypeClose
+        {
+            All,
+            AllSell,
+            AllBuy,
+            AllProfit,
+            AllLoss,
+            Open,
+            Pending
+        }
+
+        /// <summary>
         /// Close orders on metatrader
         /// </summary>
         /// <param name="type">0: All, 1: All Sell, 2: All Buy, 3: All profit, 4: All loss</param>
@@ -151,13 +145,13 @@ namespace WellaVo.ViewModel
                     case TypeClose.AllSell:
                         // Type 1 is the sell side and type 0 the buy side, as the order types
                         // listed above show.
-                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => x.Type == 1))
+                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => (int)x.Action == 1))
                         {
                             MetatraderApi.MetaTraderManager.OrderClose(t.Ticket);
                         }
                         break;
                     case TypeClose.AllBuy:
-                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => x.Type == 0))
+                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => (int)x.Action == 0))
                         {
                             MetatraderApi.MetaTraderManager.OrderClose(t.Ticket);
                         }
@@ -167,6 +161,19 @@ namespace WellaVo.ViewModel
                         // takes only strictly negative ones, so the two filters together cover
                         // every open order once.
                         foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => x.Profit >= 0))
+                        {
+                            MetatraderApi.MetaTraderManager.OrderClose(t.Ticket);
+                        }
+                        break;
+                    case TypeClose.Open:
+                        // Market positions are buy (0) and sell (1); the higher kinds are pending orders.
+                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => (int)x.Action <= 1))
+                        {
+                            MetatraderApi.MetaTraderManager.OrderClose(t.Ticket);
+                        }
+                        break;
+                    case TypeClose.Pending:
+                        foreach (var t in MetatraderApi.MetaTraderManager.GetAllOpenedOrders().Where(x => (int)x.Action > 1))
                         {
                             MetatraderApi.MetaTraderManager.OrderClose(t.Ticket);
                         }

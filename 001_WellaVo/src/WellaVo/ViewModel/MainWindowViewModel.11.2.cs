@@ -1,12 +1,10 @@
 using Bot.Resources;
 using WellaVo.Command;
-using WellaVo.Helpers;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Settings;
 using WellaVo.ViewModel.ItemViewModel;
 using MetatraderApi;
-using MtApi;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestClientBotty;
@@ -21,6 +19,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Media;
 using TelegramWrapper.Model;
+using Result = WellaVo.Model.Result;
 namespace WellaVo.ViewModel
 {
 public partial class MainWindowViewModel : INotifyPropertyChanged
@@ -93,14 +92,6 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             });
         }
 
-        double GetSymbolValue(string symbol, ActionType action, bool IsBid)
-        {
-            // Converts the view-model ActionType into the MetaTrader API's action enum before the
-            // lookup.
-            var ret = MetatraderApi.MetaTraderManager.GetSymbolValue(symbol, Managers.MetaTraderManager.ActionTypeToACTION_TYPE(action), IsBid, true);
-            return ret;
-        }
-
         IMetatraderOrder GetRunningOrder(long ticket)
         {
             return MetatraderApi.MetaTraderManager.GetRunningOrder(ticket);
@@ -117,7 +108,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         void NotifyPartialCloseOrderRequest(ForexItem forexItem, string returnOrderTicket)
         {
-            NotifyOrder(forexItem.Description(), forexItem.ActionType, forexItem.Symbol, returnOrderTicket, UIResources.lblPartialClosure);
+            LogTrade(forexItem.Description(), forexItem.ActionType, forexItem.Symbol, returnOrderTicket, UIResources.lblPartialClosure);
         }
 
         bool ModifyOrder(long ticket, double stopLoss, double takeProfit, double closePrice, DateTime originalCloseTime)
@@ -145,13 +136,13 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         private async Task ControlSignalAsync(string rq)
         {
             IMessage msg = await TelegramClientManager.SendMessageAsync(rq, SettingsManager.Options.Bot.BotChat.ChatId, 0);
-            await SendBotMessageAsync("Control signal received", SettingsManager.Options.Bot.BotChat.ChatId, msg?.Id ?? 0);
+            await Sendmessagetousers("Control signal received", SettingsManager.Options.Bot.BotChat.ChatId, msg?.Id ?? 0);
         }
 
         private async Task ControlSignalAlertAsync(string rq)
         {
             IMessage msg = await TelegramClientManager.SendMessageAsync(rq, SettingsManager.Options.Bot.BotChat.ChatId, 0);
-            await SendBotMessageAsync("Control signal warning!", SettingsManager.Options.Bot.BotChat.ChatId, msg?.Id ?? 0);
+            await Sendmessagetousers("Control signal warning!", SettingsManager.Options.Bot.BotChat.ChatId, msg?.Id ?? 0);
         }
 
         /// <summary>
@@ -160,27 +151,27 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         private void BotInfo(IMessage response)
         {
-            SendBotMessageAsync("Local IP", SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers("Local IP", SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
 		private void WelcomeMessage()
         {
-            SendBotMessageAsync(UIResources.lblWelcomeMessage, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblWelcomeMessage, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void NotMetaTraderConn(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblMetaTraderIsNotconnectedPleaseConnectTheBottyToMT4, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblMetaTraderIsNotconnectedPleaseConnectTheBottyToMT4, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         private void ServerFails(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblServerUnderMaintenance, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblServerUnderMaintenance, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         private void SmartSecureDisabled()
         {
-            SendBotMessageAsync(UIResources.lblSmartSecureIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblSmartSecureIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         /// <summary>
@@ -191,12 +182,12 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         {
             if (result.Success)
             {
-                SendBotMessageAsync(UIResources.lblTradeSecurised,
+                Sendmessagetousers(UIResources.lblTradeSecurised,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
             else
             {
-                SendBotMessageAsync(UIResources.lblSmartBreakevenError,
+                Sendmessagetousers(UIResources.lblSmartBreakevenError,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
         }
@@ -206,73 +197,73 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         private void SendResultError(Result result)
         {
-            SendBotMessageAsync(result.ErrorMessage, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(result.ErrorMessage, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SmartSecureHalfClosureDisabled()
         {
-            SendBotMessageAsync(UIResources.lblSmartCloseHalfIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblSmartCloseHalfIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SmartSecureHalfClosurePerformed()
         {
-            SendBotMessageAsync(UIResources.lblTradeHasBeenHalfClosed,
+            Sendmessagetousers(UIResources.lblTradeHasBeenHalfClosed,
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SmartClosureIsDisabled()
         {
-            SendBotMessageAsync(UIResources.lblSmartCloseIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblSmartCloseIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void TradeClosed()
         {
-            SendBotMessageAsync(UIResources.lblTradeClosed,
+            Sendmessagetousers(UIResources.lblTradeClosed,
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SmartSLModifyIsDisabled()
         {
-            SendBotMessageAsync(UIResources.lblSmartModifySLIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblSmartModifySLIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SmartTPModifyIsDisabled()
         {
-            SendBotMessageAsync(UIResources.lblSmartModifyTPIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblSmartModifyTPIsDisabled, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void WarningDuplicate()
         {
             // The configured DuplicateTradeValue is put into the resource text's format
             // placeholder.
-            SendBotMessageAsync(string.Format(UIResources.lblDuplicateTradeIsEnabled, SettingsManager.Options.DuplicateTradeValue),
+            Sendmessagetousers(string.Format(UIResources.lblDuplicateTradeIsEnabled, SettingsManager.Options.DuplicateTradeValue),
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void SignalTypeAction()
         {
-            SendBotMessageAsync(UIResources.lblSkipThisMessageThisIsNotATrade,
+            Sendmessagetousers(UIResources.lblSkipThisMessageThisIsNotATrade,
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void MaxError()
         {
-            SendBotMessageAsync(UIResources.lblMaxTradeCountReached, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblMaxTradeCountReached, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void NoProcessing()
         {
-            SendBotMessageAsync(UIResources.mnuProcessing, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.mnuProcessing, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void AsyncTrue()
         {
-            SendBotMessageAsync(UIResources.lblAutoSubmitTrueISendTheTradeToMT4, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
+            Sendmessagetousers(UIResources.lblAutoSubmitTrueISendTheTradeToMT4, SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
         private void WarningSkip()
         {
-            SendBotMessageAsync(string.Format(UIResources.lblDuplicateTradeIsEnabled, SettingsManager.Options.DuplicateTradeValue),
+            Sendmessagetousers(string.Format(UIResources.lblDuplicateTradeIsEnabled, SettingsManager.Options.DuplicateTradeValue),
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
 
@@ -289,9 +280,9 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         void MetatraderProcessing(IMessage response)
         {
-            SendBotMessageAsync("Legacy " + SettingsManager.Options.LegacyEnabled.ToString(),
+            Sendmessagetousers("Legacy " + SettingsManager.Options.LegacyEnabled.ToString(),
                 SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
-            SendBotMessageAsync(UIResources.lblHelpCommand, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblHelpCommand, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void PredictionTerm(IMessage response)
@@ -299,46 +290,46 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             // The text comes from AnalyticsManager and is sent as it is, as a reply to the
             // triggering message.
             string text = AnalyticsManager.GenerateBotTest();
-            SendBotMessageAsync(text,
+            Sendmessagetousers(text,
                 SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void Procent(IMessage response)
         {
-            SendBotMessageAsync(
+            Sendmessagetousers(
                 UIResources.lblThisActionIsNotAvailablePleaseSignTermOneClickingMode,
                 SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void Timer(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblThisActionIsNotAvailablePleaseSignTerm,
+            Sendmessagetousers(UIResources.lblThisActionIsNotAvailablePleaseSignTerm,
                 SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void AutoTrading(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblAutomaticTradingEnabled, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblAutomaticTradingEnabled, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void NotAutoTrading(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblAutomaticTradingDisabled, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblAutomaticTradingDisabled, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void NoPendingOrders(IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblNoPendingOrdersFound, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblNoPendingOrdersFound, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
 
         void MT(bool v, IMessage response)
         {
-            SendBotMessageAsync(UIResources.lblSuccess, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(UIResources.lblSuccess, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
         #region Helper Methods
         private void SendReply(string text, IMessage response)
         {
-            SendBotMessageAsync(text, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
+            Sendmessagetousers(text, SettingsManager.Options.Bot.BotChat.ChatId, response?.Id ?? 0).Wait();
         }
         /// <summary>
         /// On success the item's ToString() is sent; if Item is null the text is null. On failure
@@ -346,7 +337,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         private void SendForexItemResult(ForexItemResult result)
         {
-            SendBotMessageAsync(result.Success ? result.Item?.ToString() : result.Message,
+            Sendmessagetousers(result.Success ? result.Item?.ToString() : result.Message,
                 SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
         }
         /// <summary>
@@ -357,15 +348,15 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         {
             if (item == null)
             {
-                SendBotMessageAsync(UIResources.lblTradeNotFound,
+                Sendmessagetousers(UIResources.lblTradeNotFound,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
             else
             {
-                SendBotMessageAsync(UIResources.lblTradeFound,
+                Sendmessagetousers(UIResources.lblTradeFound,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
 
-                SendBotMessageAsync(success ? UIResources.lblSuccess : message,
+                Sendmessagetousers(success ? UIResources.lblSuccess : message,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
         }
@@ -374,7 +365,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         /// </summary>
         private void SendTradeCommandFail(bool success, string? message)
         {
-            SendBotMessageAsync(success ? UIResources.lblSuccess : message,
+            Sendmessagetousers(success ? UIResources.lblSuccess : message,
                 SettingsManager.Options.Bot.BotChat.ChatId, 0
             ).Wait();
         }
@@ -386,14 +377,14 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
         {
             if (result.Success)
             {
-                SendBotMessageAsync($"{UIResources.lblTPMoved}: {distance}",
+                Sendmessagetousers($"{UIResources.lblTPMoved}: {distance}",
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
             else
             {
                 // On failure a distance of 0 is read as the trade having already finished. Any
                 // other distance means the TP or the trade was not found.
-                SendBotMessageAsync(distance == 0 ? UIResources.lblSmartModifyTradeAlreadyFinished : UIResources.lblTPOrTradeNotFound,
+                Sendmessagetousers(distance == 0 ? UIResources.lblSmartModifyTradeAlreadyFinished : UIResources.lblTPOrTradeNotFound,
                     SettingsManager.Options.Bot.BotChat.ChatId, 0).Wait();
             }
         }

@@ -18,9 +18,8 @@ namespace WellaVo.ViewModel
         /// <returns></returns>
         private async Task ProcessMessage(string message, long chatId)
         {
-            // This is the two-argument overload and is not awaited, so it returns before the echo;
-            // if it throws, nothing is sent.
-            ProcessMessage(message, true);
+            // The command is shown in the conversation first; if that throws, nothing is sent.
+            AddToHistoricList(message, true);
 
             // The unchanged command text goes back to the chat.
             await TelegramBotManager.SendTextMessageAsync(chatId, message);

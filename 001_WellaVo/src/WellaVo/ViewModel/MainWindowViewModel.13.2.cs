@@ -62,7 +62,7 @@ namespace WellaVo.ViewModel
             }
 
             if (notifyTelegram == true)
-                Task.Run(() => { TelegramCommandsManager.SendCommandToTelegram(false, CommandNamesList.CMD_50004, new List<object>() { $"{forexItem.ParentOrder}|{closureMessage}" }, null, false); });
+                Task.Run(() => Sendmessagetousers($"{forexItem.Description()}|{closureMessage}", BotChatId));
 
             if (orderNumber == forexItem.OrderNumberTP1)
             {
@@ -81,7 +81,7 @@ namespace WellaVo.ViewModel
                 // The remaining lots are reduced before the close call and are not restored if the
                 // call fails.
                 forexItem.LotsTP1 = forexItem.LotsTP1 - (decimal)lotsTP1;
-                newOrderTP1 = await MainWindowViewModel.PartialyCloseOrderItem(orderNumber, lotsTP1);
+                newOrderTP1 = await SetPartialClosureTP(orderNumber, lotsTP1);
 
                 // Only a positive result replaces the tracked order number. Any other value keeps
                 // the old ticket, so later matches still use it.
@@ -99,7 +99,7 @@ namespace WellaVo.ViewModel
                     lotsTP2 = Math.Round(stepsTP2) * forexItem.LotStep;
 
                 forexItem.LotsTP2 = forexItem.LotsTP2 - (decimal)lotsTP2;
-                newOrderTP2 = await MainWindowViewModel.PartialyCloseOrderItem(orderNumber, lotsTP2);
+                newOrderTP2 = await SetPartialClosureTP(orderNumber, lotsTP2);
 
                 if (newOrderTP2 > 0)
                 {
@@ -116,7 +116,7 @@ namespace WellaVo.ViewModel
                     lotsTP3 = Math.Round(stepsTP3) * forexItem.LotStep;
 
                 forexItem.LotsTP3 = forexItem.LotsTP3 - (decimal)lotsTP3;
-                newOrderTP3 = await MainWindowViewModel.PartialyCloseOrderItem(orderNumber, lotsTP3);
+                newOrderTP3 = await SetPartialClosureTP(orderNumber, lotsTP3);
 
                 if (newOrderTP3 > 0)
                 {
@@ -141,17 +141,17 @@ namespace WellaVo.ViewModel
                             continue;
                         string photoURL = null;
 
-                        // An ID of zero is treated as having no photo, so PhotoURL stays null.
+                        // An ID of zero is treated as having no photo, so the chat gets no picture.
                         if (item.Photo != null && item.Photo.ID != 0)
                         {
                             photoURL = await TelegramClientManager.GetSmallImageAsync(item.Photo!.ID);
                         }
 
-                        // PhotoURL is set on the UI thread, which matters if it is bound to the
-                        // view. Chats are processed one at a time in list order.
+                        // The chat is added on the UI thread, because the list is bound to the view.
+                        // Chats are processed one at a time in list order.
                         await System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            item.PhotoURL = photoURL;
+                            SendFirstMessageNewChat(photoURL, item);
                         }));
                     }
                 }

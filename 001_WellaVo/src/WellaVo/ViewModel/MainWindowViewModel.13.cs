@@ -6,13 +6,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using WellaVo.Model;
-using WellaVo.Model.MetaTrader;
 using WellaVo.Settings;
 using MetatraderApi;
 using RestClientBotty;
-using TL;
-using static RestClientBotty.RestClient;
-using Log = WellaVo.Logger.Logger;
 using TextBlock = System.Windows.Controls.TextBlock;
 
 namespace WellaVo.ViewModel
@@ -20,51 +16,13 @@ namespace WellaVo.ViewModel
     public partial class MainWindowViewModel : INotifyPropertyChanged
     {
         /// <summary>
-        /// Hedge requests use the margin of the first open position and virtual hedges use the
-        /// first pending order. Any other action type returns the account balance.
+        /// Tickets still waiting for their order to show up in the terminal.
         /// </summary>
-        private async Task<decimal> GetBalanceAsync(string symbol, ActionType actionType, bool flag)
-        {
-            TResult<double> result = await Managers.MetaTraderManager.Execute(() =>
-            {
-                if (actionType == ActionType.ActionType_Hedge_Request)
-                {
-                    int positionsTotal = MT5Api.PositionsTotal(symbol);
+        private readonly System.Collections.Concurrent.ConcurrentDictionary<long, DateTime> pendingOrders = new();
 
-                    // With no position for the symbol, the result is 0 rather than a margin
-                    // figure.
-                    if (positionsTotal <= 0)
-                        return 0;
-
-                    long ticket = MT5Api.PositionGetTicket(0);
-
-                    double requiredMargin = MT5Api.MarginCalculate(symbol, ticket);
-                    return requiredMargin;
-                }
-                else if (actionType == ActionType.ActionType_VirtualHedge_Request)
-                {
-                    double requiredMargin;
-
-                    int positionsTotal = MT5Api.OrdersTotal(symbol);
-
-                    if (positionsTotal <= 0)
-                        return 0;
-
-                    long ticket = MT5Api.OrderGetTicket(0);
-
-                    requiredMargin = MT5Api.MarginCalculate(symbol, ticket);
-
-                    return requiredMargin;
-                }
-            
-                return ProfileManager.Balance;
-            }, true);
-            
-            return (decimal)result.Result;
-        }
         private async Task<IMetatraderOrder?> GetOrderByTicketAsync(long ticket)
         {
-            IMetatraderOrder? order = (await Managers.MetaTraderManager.Execute(() => MT5Api.GetOrderByTicket(ticket), true)).Result;
+            IMetatraderOrder? order = (await Managers.MetaTraderManager.Execute(() => MetatraderApi.MetaTraderManager.GetRunningOrder(ticket), true)).Result;
             
             // The ticket leaves pendingOrders only when an order is found, so unresolved tickets
             // stay queued.
@@ -98,7 +56,7 @@ namespace WellaVo.ViewModel
             }
 
             if (!silent)
-                Task.Run(() => Managers.TelegramManager.Send(message));
+                Task.Run(() => Sendmessagetousers(message, BotChatId));
 
             // Lots are cut only after the message step, so a zero percentage without smartClose
             // leaves the lots untouched. A ticket matching no TP still sends the caller's message.
@@ -120,7 +78,7 @@ namespace WellaVo.ViewModel
                 // fails.
                 forexItem.LotsTP1 -= (decimal)lots;
 
-                var x = await DecreaseUntilNotExist(ticket, lots);
+                var x = await ClosePartialOrder(ticket, lots);
 
                 // A positive result replaces the stored ticket. Later checks still compare against
                 // the original ticket argument.
@@ -138,7 +96,7 @@ namespace WellaVo.ViewModel
 
                 forexItem.LotsTP2 -= (decimal)lots;
 
-                var x = await DecreaseUntilNotExist(ticket, lots);
+                var x = await ClosePartialOrder(ticket, lots);
 
                 if (x > 0)
                     forexItem.OrderNumberTP2 = x;
@@ -154,40 +112,12 @@ namespace WellaVo.ViewModel
 
                 forexItem.LotsTP3 -= (decimal)lots;
 
-                var x = await DecreaseUntilNotExist(ticket, lots);
+                var x = await ClosePartialOrder(ticket, lots);
 
                 if (x > 0)
                     forexItem.OrderNumberTP3 = x;
             }
         }
         
-        public async Task LoadChannels()
-        {
-#pragma warning disable CS0618 // Type or member is obsolete
-            List<TelegramWrapper.Model.IChat> user_chats = await Managers.TelegramClientManager.GetUserChatsList();
-#pragma warning restore CS0618 // Type or member is obsolete
-
-            // A null or empty chat list adds nothing.
-            if (user_chats != null && user_chats.Count != 0)
-            {
-                foreach (var chat in user_chats)
-                {
-                    // Do not include itself
-                    if (chat.ChatId == SettingsManager.Options.Bot?.BotChat?.ChatId)
-                        continue;
-
-                    string? photoPath = null;
-
-                    // A photo without a local path is treated as no photo.
-                    if (chat.Photo != null && !string.IsNullOrEmpty(chat.Photo.LocalPath))
-                        photoPath = chat.Photo.LocalPath;
-
-                    await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                    {
-
-                    }));
-                }
-            }
-        }
     }
 }

@@ -6,6 +6,7 @@ using MetatraderApi;
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 
 namespace WellaVo.ViewModel
 {
@@ -13,8 +14,8 @@ namespace WellaVo.ViewModel
     {
         public async Task<Result> SetNewStopLossPrice(long ticket, double stopLoss, double price, double takeProfit, DateTime expiration, ForexItem forexItem, bool debug, bool retry)
         {
-            var result = await MetaTraderManager.Execute(() =>
-                MetaTraderManager.CurrentApi.FindById<IMetatraderOrder>((int)ticket), true);
+            var result = await WellaVo.Managers.MetaTraderManager.Execute(() =>
+                MetaTraderManager.GetRunningOrder(ticket), true);
             var order = result.Result;
 
             #region  Verificar que sea un precio aceptable
@@ -42,8 +43,8 @@ namespace WellaVo.ViewModel
             string error = string.Empty;
             if (!isSameValues)
             {
-                var modifyResult = await MetaTraderManager.Execute(() =>
-                    MetaTraderManager.CurrentApi.OrderModify(ticket, price, stopLoss, takeProfit, expiration), retry);
+                var modifyResult = await WellaVo.Managers.MetaTraderManager.Execute(() =>
+                    MetaTraderManager.OrderModify(ticket, price, stopLoss, takeProfit, expiration), retry);
 
                 if (!modifyResult.Result)
                 {
@@ -78,30 +79,9 @@ namespace WellaVo.ViewModel
             if (Math.Abs(lots) <= double.Epsilon)
                 return 0;
 
-            var result = await MetaTraderManager.Execute(() => MetaTraderManager.CurrentApi.ClosePartial(ticket, lots), true);
+            var result = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OrderClosePartial(ticket, lots), true);
             return result.Result;
         }
 
-        public async Task<(long Code, string Message)> OpenTrade(ForexItem forexItem, bool skipUniqueCheck)
-        {
-            if (SettingsManager.Options.UseUniqueTradePerPair && !skipUniqueCheck)
-            {
-                // The lock covers only the scan of running trades; SendOrder runs outside it.
-                lock (RunningTradesLock)
-                {
-                    foreach (var runningItem in SettingsManager.Historical.RunningsTradeList)
-                    {
-                        // Contains rather than equality, so a running symbol that merely includes
-                        // this pair's symbol also blocks the new trade.
-                        if (runningItem.Symbol.Contains(forexItem.Symbol))
-                        {
-                            return ((long)Const.UNIQUE_PAIR_PER_TRADE_ERROR, Bot.Resources.UIResources.ErrorPairIsAleadyRunning);
-                        }
-                    }
-                }
-            }
-
-            return await SendOrder(forexItem);
-        }
     }
 }

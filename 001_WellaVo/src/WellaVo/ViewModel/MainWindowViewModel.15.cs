@@ -14,12 +14,23 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using TelegramWrapper.Model;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 
 namespace WellaVo.ViewModel
 {
     public partial class MainWindowViewModel : INotifyPropertyChanged
     {
-        private async Task<List<Task>> TL_OnNewMessageReceived(NewMessage tl, ChatInfo chat, bool fromBot, string firebaseId)
+        /// <summary>
+        /// Queues the notice for a reply whose trade is not running: already closed when it is in
+        /// the history, otherwise not found.
+        /// </summary>
+        private void AddTradeNotFoundMessage(ref List<Task> tasks, bool alreadyInHistory)
+        {
+            var notice = alreadyInHistory ? Bot.Resources.UIResources.lblSmartModifyTradeAlreadyFinished : Bot.Resources.UIResources.lblTradeNotFound;
+            tasks.Add(new Task(() => AddToHistoricList(notice)));
+        }
+
+        private async Task<List<Task>> TL_OnNewMessageReceived(IMessage tl, TelegramChat chat, bool fromBot, string firebaseId)
         {
             List<Task> tasks = new List<Task>();
 
@@ -40,7 +51,7 @@ namespace WellaVo.ViewModel
 
             if (!fromBot)
             {
-                tasks.Add(new Task(() => PrintMessage($"Nouveau message reçu de {chat.Name}.")));
+                tasks.Add(new Task(() => AddToHistoricList($"Nouveau message reçu de {chat.Name}.")));
             }
 
             try
@@ -49,14 +60,14 @@ namespace WellaVo.ViewModel
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
                 {
-                    PrintMessage(data, false);
+                    AddToHistoricList(data, false);
 
                     return tasks;
                 }
 
-                if (SettingsManager.Options.CustomModificatorTypeDictionary.ContainsKey(SmartBottyModificationType.KeywordReplaceKeywordBefore))
+                if (SettingsManager.Options.CustomModificatorTypeDictionary.ContainsKey(SmartBottyModificationType.WordFilter))
                 {
-                    var values = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.KeywordReplaceKeywordBefore];
+                    var values = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.WordFilter];
 
                     for (int i = 0; i < values.Length; i++)
                     {
@@ -66,9 +77,9 @@ namespace WellaVo.ViewModel
                     }
                 }
 
-                if (SettingsManager.Options.CustomModificatorTypeDictionary.ContainsKey(SmartBottyModificationType.KeywordIgnoreMessage))
+                if (SettingsManager.Options.CustomModificatorTypeDictionary.ContainsKey(SmartBottyModificationType.SkipTrade))
                 {
-                    var values = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.KeywordIgnoreMessage];
+                    var values = SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.SkipTrade];
 
                     for (int i = 0; i < values.Length; i++)
                     {
@@ -78,7 +89,7 @@ namespace WellaVo.ViewModel
                         {
                             if (data.ToLower().Contains(value.ToLower()))
                             {
-                                PrintMessage($"[{DateTime.Now:HH:mm:ss}] Votre message \"{data}\" ne peut pas être traité en utilisant votre filtre «{value}».", false);
+                                AddToHistoricList($"[{DateTime.Now:HH:mm:ss}] Votre message \"{data}\" ne peut pas être traité en utilisant votre filtre «{value}».", false);
 
                                 return tasks;
                             }
@@ -86,7 +97,7 @@ namespace WellaVo.ViewModel
                     }
                 }
 
-                ParserManager.IsTicketSystem(data, out bool isStartingTicket, out bool containsTicketAction, out bool isModifyingTP_Or_SL_With_TicketSystem, chat.Name);
+                ParserManager.IsTicketSystem(data, out bool isStartingTicket, out long ticketID, out bool isModifyingTP_Or_SL_With_TicketSystem, chat.Name);
 
                 string topicName = tl.Id.ToString(CultureInfo.InvariantCulture) + Const.BOT_FIREBASE_SEPERATOR + (fromBot ? SettingsManager.Options.Bot.BotChat.ChatId : chat.ChatID).ToString(CultureInfo.InvariantCulture);
                 string topicReplyName = tl.ReplyToMsgID.ToString(CultureInfo.InvariantCulture) + Const.BOT_FIREBASE_SEPERATOR + (fromBot ? SettingsManager.Options.Bot.BotChat.ChatId : chat.ChatID).ToString(CultureInfo.InvariantCulture);
@@ -95,7 +106,7 @@ namespace WellaVo.ViewModel
 
                 bool isTicketEdited = tl.IsEdit || isModifyingTP_Or_SL_With_TicketSystem;
 
-                PrintMessage($"[{DateTime.Now:HH:mm:ss}] {data}", false);
+                AddToHistoricList($"[{DateTime.Now:HH:mm:ss}] {data}", false);
 
                 if (!isTicketEdited)
                 {
@@ -105,7 +116,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.AD876saF__sa = true;
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la confirmation du mode développeur...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la confirmation du mode développeur...")));
 
                             SettingsManager.SaveSettings();
 
@@ -115,7 +126,7 @@ namespace WellaVo.ViewModel
 
                             WellaVo.Managers.MetaTraderManager.Log = !WellaVo.Managers.MetaTraderManager.Log;
 
-                            tasks.Add(new Task(() => PrintMessage($"Journalisation Metatrader {(WellaVo.Managers.MetaTraderManager.Log ? "activée" : "désactivée")}.")));
+                            tasks.Add(new Task(() => AddToHistoricList($"Journalisation Metatrader {(WellaVo.Managers.MetaTraderManager.Log ? "activée" : "désactivée")}.")));
 
                             return tasks;
 
@@ -123,7 +134,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.AD876saF__sa = false;
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la desactivation du mode développeur...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la desactivation du mode développeur...")));
 
                             SettingsManager.SaveSettings();
 
@@ -133,7 +144,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.LegacyEnabled = !SettingsManager.Options.LegacyEnabled;
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection d'envoie vers Metatrader 4/5...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection d'envoie vers Metatrader 4/5...")));
 
                             SettingsManager.SaveSettings();
 
@@ -141,13 +152,13 @@ namespace WellaVo.ViewModel
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_HELP):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de l'aide du bot...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de l'aide du bot...")));
 
                             return tasks;
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_TEST):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente du message de test du bot...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente du message de test du bot...")));
 
                             return tasks;
 
@@ -156,37 +167,37 @@ namespace WellaVo.ViewModel
                             {
                                 if (!SettingsManager.Options.OneClickingMode || !SettingsManager.Options.EULAOneClickingMode.Accepted || !SettingsManager.Options.EULAOneClickingMode.Asked)
                                 {
-                                    tasks.Add(new Task(() => PrintMessage("Le mode un clic doit être activé et accepté pour fermer les trades.")));
+                                    tasks.Add(new Task(() => AddToHistoricList("Le mode un clic doit être activé et accepté pour fermer les trades.")));
 
                                     return tasks;
                                 }
 
-                                CloseAllType closeType = CloseAllType.All;
+                                TypeClose closeType = TypeClose.All;
 
                                 if (data.ToLower().StartsWith(Const.BOT_COMMAND_CLOSE_ALL_ALL))
                                 {
-                                    closeType = CloseAllType.All;
+                                    closeType = TypeClose.All;
                                 }
                                 else if (data.ToLower().StartsWith(Const.BOT_COMMAND_CLOSE_ALL_NEGATIVE))
                                 {
-                                    closeType = CloseAllType.Negative;
+                                    closeType = TypeClose.AllLoss;
                                 }
                                 else if (data.ToLower().StartsWith(Const.BOT_COMMAND_CLOSE_ALL_POSITIVE))
                                 {
-                                    closeType = CloseAllType.Positive;
+                                    closeType = TypeClose.AllProfit;
                                 }
                                 else if (data.ToLower().StartsWith(Const.BOT_COMMAND_CLOSE_ALL_OPEN))
                                 {
-                                    closeType = CloseAllType.Open;
+                                    closeType = TypeClose.Open;
                                 }
                                 else if (data.ToLower().StartsWith(Const.BOT_COMMAND_CLOSE_ALL_PENDING))
                                 {
-                                    closeType = CloseAllType.Pending;
+                                    closeType = TypeClose.Pending;
                                 }
 
-                                CloseAllTrades(closeType);
+                                CloseOrders(closeType);
 
-                                tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de fermeture des trade ({closeType})...")));
+                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de fermeture des trade ({closeType})...")));
 
                                 SettingsManager.SaveSettings();
 
@@ -197,14 +208,14 @@ namespace WellaVo.ViewModel
 
                             if (!SettingsManager.Options.EULA.Accepted || !SettingsManager.Options.EULA.Asked)
                             {
-                                tasks.Add(new Task(() => PrintMessage("Vous devez accepter les conditions d'utilisation pour activer le bot.")));
+                                tasks.Add(new Task(() => AddToHistoricList("Vous devez accepter les conditions d'utilisation pour activer le bot.")));
 
                                 return tasks;
                             }
 
                             SettingsManager.Options.Autosubmit = true;
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection d'activation du bot...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection d'activation du bot...")));
 
                             SettingsManager.SaveSettings();
 
@@ -214,7 +225,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.Autosubmit = false;
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de désactivation du bot...")));
+                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de désactivation du bot...")));
 
                             SettingsManager.SaveSettings();
 
@@ -225,7 +236,7 @@ namespace WellaVo.ViewModel
                             {
                                 if (SettingsManager.Historical.PendingTradeList.Count == 0)
                                 {
-                                    tasks.Add(new Task(() => PrintMessage("Aucun ordre en attente.")));
+                                    tasks.Add(new Task(() => AddToHistoricList("Aucun ordre en attente.")));
 
                                     return tasks;
                                 }
@@ -236,7 +247,7 @@ namespace WellaVo.ViewModel
 
                                     string pendingText = pendingTrade?.ToString() + " " + confirmCommand;
 
-                                    tasks.Add(new Task(() => PrintMessage(pendingText)));
+                                    tasks.Add(new Task(() => AddToHistoricList(pendingText)));
                                 }
 
                                 return tasks;
@@ -247,7 +258,7 @@ namespace WellaVo.ViewModel
                             {
                                 SettingsManager.Historical.PendingTradeList.Clear();
 
-                                tasks.Add(new Task(() => PrintMessage($"En attente de la suppression des ordres en attente...")));
+                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la suppression des ordres en attente...")));
 
                                 return tasks;
                             }
@@ -257,9 +268,9 @@ namespace WellaVo.ViewModel
                             {
                                 SettingsManager.Historical.ConversationHistorical.Clear();
 
-                                tasks.Add(new Task(() => PrintMessage($"En attente de la suppression de la conversation...")));
+                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la suppression de la conversation...")));
 
-                                tasks.Add(new Task(() => PrintMessage("Historique des conversations vidé.")));
+                                tasks.Add(new Task(() => AddToHistoricList("Historique des conversations vidé.")));
 
                                 return tasks;
                             }
@@ -280,18 +291,18 @@ namespace WellaVo.ViewModel
 
                             lock (MetatraderApi.MetaTraderManager.LockMt4LocalConnecting)
                             {
-                                resetEvent = new(false);
+                                _reconnectPause = new(false);
 
-                                MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, 0L, string.Empty, ref symbol, SettingsManager.Options.MetatraderPort, null);
+                                MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, 0L, string.Empty, out symbol, SettingsManager.Options.MetatraderPort, null);
 
-                                resetEvent.WaitOne(TimeSpan.FromSeconds(7));
+                                _reconnectPause.WaitOne(TimeSpan.FromSeconds(7));
                             }
                         }
                     }
 
                     if (!MetatraderApi.MetaTraderManager.IsConnected)
                     {
-                        tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblMTNotFounded}")));
+                        tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblMTNotFounded}")));
 
                         return tasks;
                     }
@@ -301,16 +312,16 @@ namespace WellaVo.ViewModel
 
                 if (!isAnalytValid)
                 {
-                    tasks.Add(new Task(() => PrintMessage(message)));
+                    tasks.Add(new Task(() => AddToHistoricList(message)));
 
                     return tasks;
                 }
 
                 var serverHealth = await RequestServerManager.GetHealth();
 
-                if (serverHealth.Result != ResultType.Success && !serverHealth.Data)
+                if (serverHealth.Result != RestClientBotty.Result.Success && !serverHealth.Data)
                 {
-                    tasks.Add(new Task(() => PrintMessage("Le serveur est indisponible, le message ne peut pas être traité.")));
+                    tasks.Add(new Task(() => AddToHistoricList("Le serveur est indisponible, le message ne peut pas être traité.")));
 
                     return tasks;
                 }
@@ -320,10 +331,10 @@ namespace WellaVo.ViewModel
                 {
                     List<ForexItem> runningTradeList;
 
-                    lock (lockRunningTradeList)
+                    lock (HistoricalLock)
                     {
                         runningTradeList = SettingsManager.Historical.RunningsTradeList
-                            .Where(a => (a.ConversationReceivingTopicName ?? "").ToLower() == chat.Name.ToLower()).ToList();
+                            .Where(a => a.ChannelID == chat.ChatID).ToList();
                     }
 
                     foreach (var forexItem in runningTradeList)
@@ -332,22 +343,22 @@ namespace WellaVo.ViewModel
                         {
                             if (forexItem.HasTP1 && !forexItem.TP1Finish && !forexItem.TP1Canceled)
                             {
-                                await DeleteTradeAsync(forexItem.OrderNumberTP1);
+                                await CloseTradeAsync(forexItem.OrderNumberTP1);
                             }
 
                             if (forexItem.HasTP2 && !forexItem.TP2Finish && !forexItem.TP2Canceled)
                             {
-                                await DeleteTradeAsync(forexItem.OrderNumberTP2);
+                                await CloseTradeAsync(forexItem.OrderNumberTP2);
                             }
 
                             if (forexItem.HasTP3 && !forexItem.TP3Finish && !forexItem.TP3Canceled)
                             {
-                                await DeleteTradeAsync(forexItem.OrderNumberTP3);
+                                await CloseTradeAsync(forexItem.OrderNumberTP3);
                             }
                         }
                     }
 
-                    tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblReceiveMessageCloseTrade}")));
+                    tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblReceiveMessageCloseTrade}")));
 
                     return tasks;
                 }
@@ -356,7 +367,7 @@ namespace WellaVo.ViewModel
 
                 if (isReply && !isTicketEdited)
                 {
-                    ForexItem[] runningTradeList = GetReplyRunningTrades(chat, tl.ReplyToMsgID, topicReplyName, fromBot, isStartingTicket, containsTicketAction, out var replyMessage);
+                    ForexItem[] runningTradeList = FindTradeFromChannel(chat, tl.ReplyToMsgID, topicReplyName, fromBot, isStartingTicket, tl.ReplyToMsgID, out var replyMessage);
 
                     ParserManager.FindTradeModificators(data, out bool isBreakeven, out bool isClose, out bool isPartialClose, out string slKeyword, out string tpKeyword, out bool closeTP1, out bool closeTP2, out bool closeTP3);
 
@@ -366,7 +377,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UseSmartSecurise && !SettingsManager.Options.UseSmartBreakeven)
                         {
-                            tasks.Add(new Task(() => PrintMessage("Les options Smart BE et Smart SL sont désactivées, le breakeven n'est pas appliqué.")));
+                            tasks.Add(new Task(() => AddToHistoricList("Les options Smart BE et Smart SL sont désactivées, le breakeven n'est pas appliqué.")));
 
                             handled = true;
                         }
@@ -374,7 +385,7 @@ namespace WellaVo.ViewModel
                         {
                             bool found = false;
 
-                            lock (lockRunningTradeList)
+                            lock (HistoricalLock)
                             {
                                 if (runningTradeList == null || runningTradeList.Length == 0)
                                 {
@@ -387,14 +398,14 @@ namespace WellaVo.ViewModel
                                 {
                                     if (forexItem.SmartBreakevenHit && SettingsManager.Options.UseSmartBreakeven)
                                     {
-                                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblIsAlreadyBE, $"{tl.Message}"))));
+                                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblIsAlreadyBE, $"{tl.Message}"))));
 
                                         continue;
                                     }
 
                                     found = true;
 
-                                    var isModified = ModifyTP1_ToBE(forexItem, 0, decimal.Zero);
+                                    var isModified = SecuriseTP1(forexItem, 0, decimal.Zero);
 
                                     if (!isModified.Success)
                                     {
@@ -402,11 +413,11 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => PrintMessage(isModified.ErrorMessage)));
+                                            tasks.Add(new Task(() => AddToHistoricList(isModified.ErrorMessage)));
                                         }
                                     }
 
-                                    var isTP2Modified = ModifyTP2_ToBE(forexItem, 0, decimal.Zero);
+                                    var isTP2Modified = SecuriseTP2(forexItem, 0, decimal.Zero);
 
                                     if (!isTP2Modified.Success)
                                     {
@@ -414,11 +425,11 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => PrintMessage(isTP2Modified.ErrorMessage)));
+                                            tasks.Add(new Task(() => AddToHistoricList(isTP2Modified.ErrorMessage)));
                                         }
                                     }
 
-                                    var isTP3Modified = ModifyTP3_ToBE(forexItem, 0, decimal.Zero);
+                                    var isTP3Modified = SecuriseTP3(forexItem, 0, decimal.Zero);
 
                                     if (!isTP3Modified.Success)
                                     {
@@ -426,7 +437,7 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => PrintMessage(isTP3Modified.ErrorMessage)));
+                                            tasks.Add(new Task(() => AddToHistoricList(isTP3Modified.ErrorMessage)));
                                         }
                                     }
 
@@ -440,7 +451,7 @@ namespace WellaVo.ViewModel
 
                             if (found)
                             {
-                                tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblTp1Test}")));
+                                tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblTp1Test}")));
                             }
 
                             handled = true;
@@ -451,7 +462,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.AllowModifySL)
                         {
-                            tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblForbidenModifySL)));
+                            tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblForbidenModifySL)));
 
                             handled = true;
                         }
@@ -487,7 +498,7 @@ namespace WellaVo.ViewModel
                                 }
                                 else
                                 {
-                                    lock (lockRunningTradeList)
+                                    lock (HistoricalLock)
                                     {
                                         if (runningTradeList != null && runningTradeList.Length != 0 && slModified)
                                         {
@@ -495,57 +506,57 @@ namespace WellaVo.ViewModel
                                             {
                                                 if (forexItem.HasTP1 && !forexItem.TP1Finish)
                                                 {
-                                                    IMetatraderOrder fxOrder = GetMetatraderOrderAsync(forexItem.OrderNumberTP1).Result;
+                                                    IMetatraderOrder fxOrder = GetOrderByTicketAsync(forexItem.OrderNumberTP1).Result;
 
                                                     slModified = fxOrder != null;
 
                                                     if (slModified)
                                                     {
-                                                        var isEdited = ModifyOrders(forexItem.OrderNumberTP1, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
+                                                        var isEdited = SetNewStopLossPrice(forexItem.OrderNumberTP1, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
 
                                                         slModified = isEdited.Success;
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
 
                                                 if (forexItem.HasTP2 && !forexItem.TP2Finish && !forexItem.IsPendingTP2)
                                                 {
-                                                    IMetatraderOrder fxOrder = GetMetatraderOrderAsync(forexItem.OrderNumberTP2).Result;
+                                                    IMetatraderOrder fxOrder = GetOrderByTicketAsync(forexItem.OrderNumberTP2).Result;
 
                                                     slModified = fxOrder != null;
 
                                                     if (slModified)
                                                     {
-                                                        var isEdited = ModifyOrders(forexItem.OrderNumberTP2, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
+                                                        var isEdited = SetNewStopLossPrice(forexItem.OrderNumberTP2, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
 
                                                         slModified = isEdited.Success;
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
 
                                                 if (forexItem.HasTP3 && !forexItem.TP3Finish && !forexItem.IsPendingTP3)
                                                 {
-                                                    IMetatraderOrder fxOrder = GetMetatraderOrderAsync(forexItem.OrderNumberTP3).Result;
+                                                    IMetatraderOrder fxOrder = GetOrderByTicketAsync(forexItem.OrderNumberTP3).Result;
 
                                                     slModified = fxOrder != null;
 
                                                     if (slModified)
                                                     {
-                                                        var isEdited = ModifyOrders(forexItem.OrderNumberTP3, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
+                                                        var isEdited = SetNewStopLossPrice(forexItem.OrderNumberTP3, (double)stopLoss, fxOrder.OpenPrice, fxOrder.TakeProfit, fxOrder.Expiration, forexItem, true, false).Result;
 
                                                         slModified = isEdited.Success;
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -568,7 +579,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => PrintMessage(slModified ? $"Le stop loss a été déplacé à {stopLoss}." : "Le stop loss n'a pas pu être modifié.")));
+                            tasks.Add(new Task(() => AddToHistoricList(slModified ? $"Le stop loss a été déplacé à {stopLoss}." : "Le stop loss n'a pas pu être modifié.")));
 
                             handled = true;
                         }
@@ -578,7 +589,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.AllowModifyTP)
                         {
-                            tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblForbidenModifyTP)));
+                            tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblForbidenModifyTP)));
 
                             handled = true;
                         }
@@ -611,7 +622,7 @@ namespace WellaVo.ViewModel
                                 }
                                 else
                                 {
-                                    lock (lockRunningTradeList)
+                                    lock (HistoricalLock)
                                     {
                                         if (runningTradeList != null && runningTradeList.Length != 0 && tpModified)
                                         {
@@ -619,19 +630,19 @@ namespace WellaVo.ViewModel
                                             {
                                                 if (forexItem.HasTP1 && !forexItem.TP1Finish)
                                                 {
-                                                    IMetatraderOrder fxOrder = GetMetatraderOrderAsync(forexItem.OrderNumberTP1).Result;
+                                                    IMetatraderOrder fxOrder = GetOrderByTicketAsync(forexItem.OrderNumberTP1).Result;
 
                                                     tpModified = fxOrder != null;
 
                                                     if (tpModified)
                                                     {
-                                                        var isEdited = ModifyOrders(forexItem.OrderNumberTP1, (double)forexItem.StopLoss, fxOrder.OpenPrice, (double)takeProfit, fxOrder.Expiration, forexItem, true, false).Result;
+                                                        var isEdited = SetNewStopLossPrice(forexItem.OrderNumberTP1, (double)forexItem.StopLoss, fxOrder.OpenPrice, (double)takeProfit, fxOrder.Expiration, forexItem, true, false).Result;
 
                                                         tpModified = isEdited.Success;
 
                                                         if (!tpModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -653,7 +664,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => PrintMessage(tpModified ? $"Le take profit a été déplacé à {takeProfit}." : "Le take profit n'a pas pu être modifié.")));
+                            tasks.Add(new Task(() => AddToHistoricList(tpModified ? $"Le take profit a été déplacé à {takeProfit}." : "Le take profit n'a pas pu être modifié.")));
 
                             handled = true;
                         }
@@ -663,13 +674,13 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UseSmartCloseHalf)
                         {
-                            tasks.Add(new Task(() => PrintMessage("La fermeture partielle intelligente est désactivée.")));
+                            tasks.Add(new Task(() => AddToHistoricList("La fermeture partielle intelligente est désactivée.")));
 
                             handled = true;
                         }
                         else
                         {
-                            lock (lockRunningTradeList)
+                            lock (HistoricalLock)
                             {
                                 if (runningTradeList == null || runningTradeList.Length == 0)
                                 {
@@ -688,7 +699,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP1))
                                         {
-                                            tasks.Add(new Task(() => PrintMessage(resultTP1)));
+                                            tasks.Add(new Task(() => AddToHistoricList(resultTP1)));
                                         }
                                     }
 
@@ -700,7 +711,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP2))
                                         {
-                                            tasks.Add(new Task(() => PrintMessage(resultTP2)));
+                                            tasks.Add(new Task(() => AddToHistoricList(resultTP2)));
                                         }
                                     }
 
@@ -712,7 +723,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP3))
                                         {
-                                            tasks.Add(new Task(() => PrintMessage(resultTP3)));
+                                            tasks.Add(new Task(() => AddToHistoricList(resultTP3)));
                                         }
                                     }
 
@@ -720,7 +731,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => PrintMessage("Fermeture partielle terminée.")));
+                            tasks.Add(new Task(() => AddToHistoricList("Fermeture partielle terminée.")));
 
                             handled = true;
                         }
@@ -730,13 +741,13 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UserSmartClose)
                         {
-                            tasks.Add(new Task(() => PrintMessage("La fermeture intelligente est désactivée.")));
+                            tasks.Add(new Task(() => AddToHistoricList("La fermeture intelligente est désactivée.")));
 
                             handled = true;
                         }
                         else
                         {
-                            lock (lockRunningTradeList)
+                            lock (HistoricalLock)
                             {
                                 if (runningTradeList == null || runningTradeList.Length == 0)
                                 {
@@ -753,23 +764,23 @@ namespace WellaVo.ViewModel
 
                                         if ((closeEverything || closeTP1) && forexItem.HasTP1 && !forexItem.TP1Finish && !forexItem.TP1Canceled)
                                         {
-                                            DeleteTradeAsync(forexItem.OrderNumberTP1).Wait();
+                                            CloseTradeAsync(forexItem.OrderNumberTP1).Wait();
                                         }
 
                                         if ((closeEverything || closeTP2) && forexItem.HasTP2 && !forexItem.TP2Finish && !forexItem.TP2Canceled)
                                         {
-                                            DeleteTradeAsync(forexItem.OrderNumberTP2).Wait();
+                                            CloseTradeAsync(forexItem.OrderNumberTP2).Wait();
                                         }
 
                                         if ((closeEverything || closeTP3) && forexItem.HasTP3 && !forexItem.TP3Finish && !forexItem.TP3Canceled)
                                         {
-                                            DeleteTradeAsync(forexItem.OrderNumberTP3).Wait();
+                                            CloseTradeAsync(forexItem.OrderNumberTP3).Wait();
                                         }
                                     }
                                 }
                             }
 
-                            tasks.Add(new Task(() => PrintMessage("Fermeture des trades terminée.")));
+                            tasks.Add(new Task(() => AddToHistoricList("Fermeture des trades terminée.")));
 
                             handled = true;
                         }
@@ -797,7 +808,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    tasks.Add(new Task(() => PrintMessage(pendingTrade == null ? "Aucun ordre en attente ne correspond à cette confirmation." : $"Confirmation de l'ordre en attente {pendingTrade}...")));
+                    tasks.Add(new Task(() => AddToHistoricList(pendingTrade == null ? "Aucun ordre en attente ne correspond à cette confirmation." : $"Confirmation de l'ordre en attente {pendingTrade}...")));
 
                     if (pendingTrade == null)
                     {
@@ -810,12 +821,12 @@ namespace WellaVo.ViewModel
 
                     if (pendingSent)
                     {
-                        RemoveOrAddTradeIDItemToHistory(pendingTrade);
+                        AddItemToStorage(pendingTrade);
                     }
 
                     if (SettingsManager.Options.DuplicateTrade && pendingSent)
                     {
-                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
+                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
 
                         for (int i = 0; i < SettingsManager.Options.DuplicateTradeValue; i++)
                         {
@@ -828,13 +839,13 @@ namespace WellaVo.ViewModel
                                 break;
                             }
 
-                            RemoveOrAddTradeIDItemToHistory(copyTrade);
+                            AddItemToStorage(copyTrade);
 
                             copyTrade = null;
                         }
                     }
 
-                    tasks.Add(new Task(() => PrintMessage(pendingMessage)));
+                    tasks.Add(new Task(() => AddToHistoricList(pendingMessage)));
 
                     SettingsManager.Historical.PendingTradeList.Remove(pendingTrade);
 
@@ -849,7 +860,7 @@ namespace WellaVo.ViewModel
 
                     if (regex.Match(data.Replace(Const._replacePoint, string.Empty)).Success)
                     {
-                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
+                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
 
                         return tasks;
                     }
@@ -861,17 +872,17 @@ namespace WellaVo.ViewModel
 
                     if (count.Result >= SettingsManager.Options.MaxTradeCount)
                     {
-                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblSendMessageTradeNumberMessage, $"{tl.Message}"))));
+                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblSendMessageTradeNumberMessage, $"{tl.Message}"))));
 
                         return tasks;
                     }
                 }
 
-                tasks.Add(new Task(() => PrintMessage($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
+                tasks.Add(new Task(() => AddToHistoricList($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
 
-                var forexItemResult = await GetForexItemAsync(data.ToLower(), topicName, chat, authorSignature, isTicketEdited, tl.Message, fromBot, tasks, isStartingTicket, containsTicketAction);
+                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature);
 
-                tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartProcess)));
+                tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblStartProcess)));
 
                 if (!forexItemResult.Success)
                 {
@@ -881,11 +892,11 @@ namespace WellaVo.ViewModel
                 forexItemResult.Item.OriginalMessage = tl.Message;
                 forexItemResult.Item.FirebaseID = firebaseId;
 
-                if (IsDuplicateTrade(forexItemResult.Item))
+                if (IsDuplicateMessage(forexItemResult.Item))
                 {
                     if (SettingsManager.Options.DuplicateProtection)
                     {
-                        tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblMessageFoundForTrade} {tl.Message}{Bot.Resources.UIResources.lblMessageFoundForTradeNotice}")));
+                        tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblMessageFoundForTrade} {tl.Message}{Bot.Resources.UIResources.lblMessageFoundForTradeNotice}")));
 
                         SettingsManager.Historical.PendingTradeList.Add(forexItemResult.Item);
 
@@ -899,7 +910,7 @@ namespace WellaVo.ViewModel
                 {
                     var (outcome, reason) = await TrendFilterManager.CheckAsync(forexItemResult.Item);
 
-                    tasks.Add(new Task(() => PrintMessage(reason)));
+                    tasks.Add(new Task(() => AddToHistoricList(reason)));
 
                     if (outcome != TrendFilterOutcome.Allowed)
                     {
@@ -915,7 +926,7 @@ namespace WellaVo.ViewModel
                 {
                     string lblMessageError = CanTrade ? Bot.Resources.UIResources.lblAutoSubmitFalse : AlertClosingTrades ? string.Format(Bot.Resources.UIResources.lblTargetInLossTouch, MoneyManager.GetCurrentTargetPercentage(), EnumLocalizeHelper.GetTargetDateTypeLocalize(SettingsManager.Options.TargetDateType)) : string.Format(Bot.Resources.UIResources.lblTargetInGainTouch, MoneyManager.GetCurrentTargetPercentage(), EnumLocalizeHelper.GetTargetDateTypeLocalize(SettingsManager.Options.TargetDateType));
 
-                    tasks.Add(new Task(() => PrintMessage(lblMessageError)));
+                    tasks.Add(new Task(() => AddToHistoricList(lblMessageError)));
 
                     SettingsManager.Historical.PendingTradeList.Add(forexItemResult.Item);
 
@@ -924,7 +935,7 @@ namespace WellaVo.ViewModel
                     return tasks;
                 }
 
-                tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartTestTrade)));
+                tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblStartTestTrade)));
 
                 (long order, string tradeMessage) = await SendTrade(forexItemResult.Item, false);
 
@@ -932,12 +943,12 @@ namespace WellaVo.ViewModel
 
                 if (sent)
                 {
-                    RemoveOrAddTradeIDItemToHistory(forexItemResult.Item);
+                    AddItemToStorage(forexItemResult.Item);
                 }
 
                 if (SettingsManager.Options.DuplicateTrade && sent)
                 {
-                    tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
+                    tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
 
                     for (int i = 0; i < SettingsManager.Options.DuplicateTradeValue; i++)
                     {
@@ -950,19 +961,19 @@ namespace WellaVo.ViewModel
                             break;
                         }
 
-                        RemoveOrAddTradeIDItemToHistory(copyTrade);
+                        AddItemToStorage(copyTrade);
 
                         copyTrade = null;
                     }
                 }
 
-                tasks.Add(new Task(() => PrintMessage(tradeMessage)));
+                tasks.Add(new Task(() => AddToHistoricList(tradeMessage)));
             }
             catch (Exception ex)
             {
                 Logger.Log(ex);
 
-                tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblErrorMessageBotNotify} {ex.Message}")));
+                tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblErrorMessageBotNotify} {ex.Message}")));
             }
 
             return tasks;

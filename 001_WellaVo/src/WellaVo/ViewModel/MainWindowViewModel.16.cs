@@ -1,28 +1,13 @@
 using Bot.Resources;
-using WellaVo.BrokersRecognizer;
-using WellaVo.Converters;
-using WellaVo.DataAccess;
-using WellaVo.Dialog;
-using WellaVo.Firestore;
-using WellaVo.Generated;
-using WellaVo.LimitOrderFilter;
 using WellaVo.Managers;
-using WellaVo.Managers.Pips.PipValueMT;
-using WellaVo.Managers.TelegramBot;
 using WellaVo.Model;
-using WellaVo.Notifications;
 using WellaVo.Server;
-using WellaVo.Services;
 using WellaVo.Settings;
-using WellaVo.Tests;
 using WellaVo.Utils;
-using WellaVo.View;
 using MahApps.Metro.IconPacks;
 using MetatraderApi;
 using Newtonsoft.Json;
 using RestClientBotty;
-using RestClientCommon;
-using RestClientCommon.Generated;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -35,8 +20,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Telegram.Bot.Requests;
-using TheTradeAPI.Client.Contracts;
-using License = Bot.Resources.License;
 using MetaTraderManager = WellaVo.Managers.MetaTraderManager;
 
 namespace WellaVo.ViewModel
@@ -50,7 +33,7 @@ namespace WellaVo.ViewModel
                 // The running-trade list is read under the shared lock. The lock is released
                 // before the await below, so another signal for the same pair can pass this check
                 // before this one's order is recorded.
-                lock (lockinstance)
+                lock (HistoricalLock)
                 {
                     foreach (var trade in SettingsManager.Historical.RunningsTradeList)
                     {
@@ -65,7 +48,7 @@ namespace WellaVo.ViewModel
                 }
             }
 
-            var tuple = await SendTrade(item);
+            var tuple = await Execute(item);
             return (tuple.Item1, tuple.Item2);
         }
 
@@ -74,7 +57,7 @@ namespace WellaVo.ViewModel
             ActionType command = item.ActionType;
             DateTime tradeDate = DateTime.Now;
             // Only pending-order actions get an expiry. Market actions keep the current time.
-            if (MetaTraderManager.IsOderAction(command))
+            if (WellaVo.Managers.MetaTraderManager.IsOderAction(command))
             {
                 tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
                 tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
@@ -90,7 +73,7 @@ namespace WellaVo.ViewModel
             {
                 if (item.TP3 != 0m && item.LotsTP3 != 0m)
                 {
-                    var tuple = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
+                    var tuple = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
                     error = tuple.ErrorMessage;
                     ticket = tuple.Result;
                     // A ticket of 0 or -2 means the broker call failed. Nothing is recorded on the
@@ -105,7 +88,7 @@ namespace WellaVo.ViewModel
                 }
                 else if (item.TP2 != 0m && item.LotsTP2 != 0m)
                 {
-                    var tuple2 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
+                    var tuple2 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
                     error = tuple2.ErrorMessage;
                     ticket = tuple2.Result;
                     if (ticket == 0L || ticket == -2)
@@ -118,7 +101,7 @@ namespace WellaVo.ViewModel
                 }
                 else if (item.TP1 != 0m && item.LotsTP1 != 0m)
                 {
-                    var tuple3 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
+                    var tuple3 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
                     error = tuple3.ErrorMessage;
                     ticket = tuple3.Result;
                     if (ticket == 0L || ticket == -2)
@@ -134,7 +117,7 @@ namespace WellaVo.ViewModel
             {
                 if (item.TP1IsAvailable())
                 {
-                    var tuple4 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP1, item.SymbolValue, item.StopLoss, item.TP1, tradeDate, item));
+                    var tuple4 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP1, (double)item.SymbolValue, item.StopLoss, item.TP1, tradeDate, item));
                     error = tuple4.ErrorMessage;
                     ticket = tuple4.Result;
                     // A TP1 failure ends the whole signal. TP2 and TP3 are never tried without it.
@@ -152,7 +135,7 @@ namespace WellaVo.ViewModel
                     // When the open-order limit is reached, the remaining levels are dropped
                     // silently. The result is whatever the earlier levels produced, which is 0
                     // with an empty error if TP1 was not sent.
-                    var orderCount = await MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
+                    var orderCount = await WellaVo.Managers.MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
                     if (orderCount.Result >= SettingsManager.Options.MaxTradeCount)
                     {
                         return (ticket, error);
@@ -170,7 +153,7 @@ namespace WellaVo.ViewModel
                         if (item.TP1IsAvailable())
                         {
                             // The changed command stays in effect for TP3 too.
-                            command = (MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
+                            command = (WellaVo.Managers.MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
                             smartLaunchPrice = (double)item.SymbolValueSmartLaunchTP2;
                             stopLoss = item.StopLossSmartLaunchTP2;
                             tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
@@ -179,7 +162,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    var tuple5 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
+                    var tuple5 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
                     error = tuple5.ErrorMessage;
                     ticket = tuple5.Result;
                     if (ticket == 0L || ticket == -2)
@@ -208,7 +191,7 @@ namespace WellaVo.ViewModel
 
                 if (item.TP3IsAvailable() && SettingsManager.Options.UseMaxTradeCount)
                 {
-                    var orderCount2 = await MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
+                    var orderCount2 = await WellaVo.Managers.MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
                     if (orderCount2.Result >= SettingsManager.Options.MaxTradeCount)
                     {
                         return (ticket, error);
@@ -222,7 +205,7 @@ namespace WellaVo.ViewModel
                     // TP3 gets the limit entry when any lower level is available, not only TP1.
                     if (SettingsManager.Options.UseSmartLaunch && SettingsManager.Options.SmartLaunchPercentage > 0m && (item.TP1IsAvailable() || item.TP2IsAvailable()))
                     {
-                        command = (MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
+                        command = (WellaVo.Managers.MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
                         price3 = (double)item.SymbolValueSmartLaunchTP3;
                         stopLoss2 = item.StopLossSmartLaunchTP3;
                         tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
@@ -230,7 +213,7 @@ namespace WellaVo.ViewModel
                         tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
                     }
 
-                    var tuple6 = await MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, price3, stopLoss2, item.TP3, tradeDate, item));
+                    var tuple6 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, price3, stopLoss2, item.TP3, tradeDate, item));
                     error = tuple6.ErrorMessage;
                     ticket = tuple6.Result;
                     if (ticket == 0L || ticket == -2)
@@ -260,55 +243,5 @@ namespace WellaVo.ViewModel
             return (ticket, error);
         }
 
-        /// <summary>
-        /// The returned list is always empty. Every outcome is reported here through dialogs, a
-        /// snack notification, or the trades manager.
-        /// </summary>
-        private async Task<List<Task>> SendTradeSingleKeyboardAsync(string text)
-        {
-            Logger.LogGeneratorShort("SendTradeSingleKeyboardAsync BEGIN");
-            ForexItem tra = new ForexItem();
-            // The message is parsed into tra without saving it. An empty symbol afterwards means
-            // the text could not be read.
-            TelegramBotManager.AddNewTradeFromTelegramMessage(text, -1L, isToSave: false, isClean: false, tra, CommandTypeModel.SingleKeyborad);
-            tra.User = Const.TelegramKey;
-            List<Task> list = new List<Task>();
-            if (string.IsNullOrEmpty(tra.Symbol))
-            {
-                DialogManager.ShowDialog(UIResources.MessageOriRead, UIResources.missingDatas, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                return list;
-            }
-
-            // This overload takes the signal's options from the callers of SendTrade, not from a
-            // skip flag.
-            var tuple = await SendTrade(tra).ConfigureAwait(continueOnCapturedContext: false);
-            long ticket = tuple.Item1;
-            string error = tuple.Item2;
-            // Checked before the sign tests, so a pair rejection gets its own notification and
-            // does not fall into the generic rejection dialog.
-            if (ticket == Const.UNIQUE_PAIR_PER_TRADE_ERROR)
-            {
-                string symbol = tra.Symbol;
-                DialogManager.ShowSnackNotification(symbol, error);
-                return list;
-            }
-
-            if (ticket > 0)
-            {
-                AddTradeToTradesManager(tra, "SINGLE");
-                return list;
-            }
-
-            // A ticket of 0 is reported as an unreadable signal. Any other non-positive ticket,
-            // such as -2, is treated as the broker rejecting the trade.
-            if (ticket == 0L)
-            {
-                DialogManager.ShowDialog("Errore :/", UIResources.MessageOriRead, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                return list;
-            }
-
-            DialogManager.ShowDialog("Errore :/", "Trade Rifiutato " + tra.Symbol + ". " + UIResources.VerifyYourAccount + " (" + UIResources.GenericError + ")", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-            return list;
-        }
     }
 }

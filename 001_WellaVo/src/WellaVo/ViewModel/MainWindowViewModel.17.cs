@@ -1,19 +1,14 @@
 using Bot.Resources;
-using WellaVo.Enums;
 using WellaVo.Helper;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
 using WellaVo.Settings;
-using ftmo.Controllers.V1;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using MahApps.Metro.IconPacks;
 using Microsoft.Win32;
-using MtApi5;
-using MtNetApi;
 using Newtonsoft.Json;
-using Pineapple.Controllers.V1;
 using QRCoder;
 using RestClientBotty;
 using RestClientBotty.Enums;
@@ -25,12 +20,36 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Telegram.Bot.Types;
-using WebSocketClient;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 
 namespace WellaVo.ViewModel
 {
     public partial class MainWindowViewModel : INotifyPropertyChanged
     {
+        /// <summary>
+        /// The backend's error text for a message that is not a trade signal.
+        /// </summary>
+        internal const string msgActionTypeIsANormalMessage = "ActionTypeIsANormalMessage";
+
+        /// <summary>
+        /// Moves TP2 or TP3 to the given distance in pips from the entry, the way the TP1
+        /// override does; an override of 0 leaves the target as it is.
+        /// </summary>
+        private void ApplyTpOverridePips(ForexItem item, int tpNumber, int overridePips, List<Task> taskQueue)
+        {
+            if (overridePips == 0)
+                return;
+            int pips = MoneyManager.ShouldAjustPips(item.Symbol) ? overridePips * 10 : overridePips;
+            decimal newTP = MoneyManager.GetTpWithPipsValue(item.SymbolValue, item.Symbol, pips, item.ActionType);
+            decimal oldTP = tpNumber == 2 ? item.TP2 : item.TP3;
+            if (tpNumber == 2)
+                item.TP2 = newTP;
+            else
+                item.TP3 = newTP;
+            taskQueue.Add(new Task(() => Logger.Log($"{UIResources.lblOverrideTPPipsApplied} {UIResources.lblPipsAppliedTo}: TP{tpNumber} from {oldTP} to {newTP}")));
+        }
+
         /// <summary>
         /// Parses one signal through the server, rejects it on any risk, weekday, symbol, calendar
         /// or validation rule, then adjusts entry, SL and TPs and sizes each TP. For a modified
@@ -42,7 +61,7 @@ namespace WellaVo.ViewModel
             string pMessage,
             bool isModifiedMessage,
             long messageID,
-            AuthorTelegramItem trader,
+            TelegramChat trader,
             bool isTicket,
             string ticket,
             List<Task> taskQueue,
@@ -64,7 +83,7 @@ namespace WellaVo.ViewModel
             
             var lForexItem = new ForexItem
             {
-                MessageID = messageID,
+                MessageID = messageID.ToString(),
                 ChannelID = trader.ChatID
             };
 
@@ -73,20 +92,20 @@ namespace WellaVo.ViewModel
             if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && trader == null)
                 return ForexItemResult.FromError(UIResources.lblChatNotFound);
             if (isTicket)
-                lForexItem.TicketID = ticket;
+                lForexItem.TicketID = long.TryParse(ticket, out var ticketId) ? ticketId : 0;
             // A channel with its own risk must have at least one non-zero lot or percentage for
             // its mode.
-            if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && ((trader.RiskChannel != RiskChannel.EachTP &&
+            if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && ((trader.RiskChannel != ChannelTradeRisk.EachTP &&
                                                                   trader.RiskPercentage == 0 &&
                                                                   Math.Abs(trader.RiskLot) <= 0)
-                                                                 || (trader.RiskChannel == RiskChannel.EachTP &&
-                                                                     trader.TpRisk.TradeRiskType == (byte)TradeRisk.Lots &&
+                                                                 || (trader.RiskChannel == ChannelTradeRisk.EachTP &&
+                                                                     trader.TpRisk.TradeRiskType == TPTradeRisk.Lots &&
                                                                      trader.TpRisk.RiskLotsTP1 == 0 &&
                                                                      trader.TpRisk.RiskLotsTP2 == 0 &&
                                                                      trader.TpRisk.RiskLotsTP3 == 0)
-                                                                 || (trader.RiskChannel == RiskChannel.EachTP &&
+                                                                 || (trader.RiskChannel == ChannelTradeRisk.EachTP &&
                                                                      trader.TpRisk.TradeRiskType !=
-                                                                     (byte)TradeRisk.Lots &&
+                                                                     TPTradeRisk.Lots &&
                                                                      trader.TpRisk.RiskPercentageTP1 == 0 &&
                                                                      trader.TpRisk.RiskPercentageTP2 == 0 &&
                                                                      trader.TpRisk.RiskPercentageTP3 == 0)))
@@ -98,14 +117,14 @@ namespace WellaVo.ViewModel
             // EachTP risk is checked per mode: lots need one non-zero TP lot, percentages one
             // non-zero TP percentage.
             if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachTP &&
-                SettingsManager.Options.TradeRiskTP == (byte)TradeRisk.Lots &&
+                SettingsManager.Options.TradeRiskTP == TPTradeRisk.Lots &&
                 SettingsManager.Options.RiskLotsTP1 == 0 &&
                 SettingsManager.Options.RiskLotsTP2 == 0 &&
                 SettingsManager.Options.RiskLotsTP3 == 0)
                 return ForexItemResult.FromError(UIResources.lblErrorTheRiskIsNotSetForEachTP);
             if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachTP)
             {
-                if (SettingsManager.Options.TradeRiskTP != (byte)TradeRisk.Lots &&
+                if (SettingsManager.Options.TradeRiskTP != TPTradeRisk.Lots &&
                     SettingsManager.Options.RiskPercentageTP1 == 0 &&
                     SettingsManager.Options.RiskPercentageTP2 == 0 &&
                     SettingsManager.Options.RiskPercentageTP3 == 0)
@@ -126,30 +145,30 @@ namespace WellaVo.ViewModel
             // Live messages lose their first line before parsing. Test input is sent unchanged.
             var forexItemParsedAsync = await RequestServerManager.GetForexItemParsedAsync(isTest ? pMessage : StringHelper.RemoveFirstLines(pMessage, 1), trader);
             InfoDataEntity<ForexItemModel> forexItemModelServerResult = forexItemParsedAsync;
-            if (forexItemModelServerResult.Result != RequestResultState.Success)
+            if (forexItemModelServerResult.Result != RestClientBotty.Result.Success)
             {
-                if (forexItemModelServerResult.Result == RequestResultState.NOT_AUTHORIZED)
+                if (forexItemModelServerResult.Result == RestClientBotty.Result.LicenseExpired)
                 {
                     return ForexItemResult.FromError(UIResources.lblLicenseExpired);
                 }
-                else if (forexItemModelServerResult.Result == RequestResultState.LIMIT_REQUESTS)
+                else if (forexItemModelServerResult.Result == RestClientBotty.Result.LicenseLock)
                 {
                     return ForexItemResult.FromError(UIResources.lblLicenseLock);
                 }
-                else if (forexItemModelServerResult.Result == RequestResultState.TIMEOUT)
+                else if (forexItemModelServerResult.Result == RestClientBotty.Result.InvalidLicense)
                 {
                     return ForexItemResult.FromError(UIResources.lblLicenseInvalid);
                 }
-                else if (forexItemModelServerResult.Result == RequestResultState.SERVER_DOWN)
+                else if (forexItemModelServerResult.Result == RestClientBotty.Result.InvalidProduct)
                 {
                     return ForexItemResult.FromError(UIResources.lblInvalidProduct);
                 }
-                else if (forexItemModelServerResult.Result == RequestResultState.SERVER_NOT_RESPONSE)
+                else if (forexItemModelServerResult.Result == RestClientBotty.Result.ServerInMaintenance)
                 {
                     return ForexItemResult.FromError(UIResources.lblInvalidProduct);
                 }
-                else if (forexItemModelServerResult.Result == RequestResultState.ERROR_TPORSL_NOT_FOUND ||
-                         forexItemModelServerResult.Result == RequestResultState.ERROR_TP_NOT_FOUND)
+                else if (forexItemModelServerResult.Result == RestClientBotty.Result.SlNotFound ||
+                         forexItemModelServerResult.Result == RestClientBotty.Result.TpNotFound)
                 {
                     // A missing TP or SL still returns the parsed symbol and action, so the caller
                     // can act on them.
@@ -210,13 +229,13 @@ namespace WellaVo.ViewModel
                 if (economicBefore != null && economicBefore.Length > 0)
                 {
                     economicBeforeString = "\n" + UIResources.lblBefore + "\n" + economicBefore
-                        .Aggregate(string.Empty, (current, calendarPair) => current + ("\n" + calendarPair.Title));
+                        .Aggregate(string.Empty, (current, calendarPair) => current + ("\n" + calendarPair.Event));
                 }
 
                 if (economicAfter != null && economicAfter.Length > 0)
                 {
                     economicAfterString = "\n" + UIResources.lblAfter + "\n" + economicAfter
-                        .Aggregate(string.Empty, (current, calendarPair) => current + ("\n" + calendarPair.Title));
+                        .Aggregate(string.Empty, (current, calendarPair) => current + ("\n" + calendarPair.Event));
                 }
 
                 // The current UTC time is appended as hh:mm.
@@ -254,10 +273,10 @@ namespace WellaVo.ViewModel
                 }
             }
 
-            if (SymbolsManager.IsSymbolWhoNeedAlias(lForexItem.Symbol) && MainWindowViewModel.pairAndAlias != null)
+            if (SymbolsManager.IsSymbolWhoNeedAlias(lForexItem.Symbol) && mappingOrderDict != null)
             {
                 string? pairAlias;
-                if (string.IsNullOrEmpty(lForexItem.Alias) && MainWindowViewModel.pairAndAlias.TryGetValue(lForexItem.Symbol, out pairAlias))
+                if (string.IsNullOrEmpty(lForexItem.Alias) && mappingOrderDict.TryGetValue(lForexItem.Symbol, out pairAlias))
                 {
                     lForexItem.Alias = pairAlias;
                 }
@@ -331,7 +350,7 @@ namespace WellaVo.ViewModel
                                         UIResources
                                             .lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnBuyLimit);
                                 }));
-                                lForexItem.ActionType = RestClientBotty.ActionType.BuyLimitBrik2Market;
+                                lForexItem.ActionType = RestClientBotty.ActionType.Buy;
                                 lForexItem.IsSmartPendingOrderTrade = true;
                             }
 
@@ -343,7 +362,7 @@ namespace WellaVo.ViewModel
                                         UIResources
                                             .lblSinceTheCurrentPriceIsGreaterThanTheLimitPriceOnSellLimit);
                                 }));
-                                lForexItem.ActionType = RestClientBotty.ActionType.SellMarket;
+                                lForexItem.ActionType = RestClientBotty.ActionType.Sell;
                                 lForexItem.IsSmartPendingOrderTrade = true;
                             }
 
@@ -362,7 +381,7 @@ namespace WellaVo.ViewModel
                                         UIResources
                                             .lblSinceTheCurrentPriceIsSmallerThanTheLimitPriceOnBuyLimit);
                                 }));
-                                lForexItem.ActionType = RestClientBotty.ActionType.BuyMarket;
+                                lForexItem.ActionType = RestClientBotty.ActionType.Buy;
                                 lForexItem.IsSmartPendingOrderTrade = true;
                             }
 
@@ -499,8 +518,8 @@ namespace WellaVo.ViewModel
 
             // Minimum lot and lot step are read before sizing because the lot splits below snap to
             // them.
-            lForexItem.MinLot = (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_VOLUME_MIN(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result;
-            lForexItem.LotStep = (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_VOLUME_STEP(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result;
+            lForexItem.MinLot = (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetMinLot(lForexItem.SymbolOrAlias), true)).Result;
+            lForexItem.LotStep = (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetBrokerPairLotStep(lForexItem.SymbolOrAlias), true)).Result;
 
             MoneyManager.SetTradeOpen(lForexItem, pAuthorTelegram: trader, forexTPNotFound: forexItemModelServerResult.Data.TPNotFound, forexSLNotFound: forexItemModelServerResult.Data.SLNotFound);
 
@@ -517,7 +536,7 @@ namespace WellaVo.ViewModel
             lForexItem.IsRiskyTrade = MoneyManager.IsSmartRiskyTrade(pMessage);
             if (lForexItem.IsRiskyTrade)
             {
-                if ((LicenseManager.IsPassionTrading ? SettingsManager.Options.MontanteLots : SettingsManager.Options.RiskyTradePercentageRisk) == 0)
+                if ((LicenseManager.IsDalnoVel ? SettingsManager.Options.MontanteLots : SettingsManager.Options.RiskyTradePercentageRisk) == 0)
                 {
                     return ForexItemResult.FromError(UIResources.lblErrorThePercentageOfSmartRiskyRiskIsNotSet);
                 }
@@ -558,7 +577,7 @@ namespace WellaVo.ViewModel
                 return ForexItemResult.FromError(UIResources.lblUnableToCalculateThePipsOrTheLots);
             }
 
-            var contractCalculationMode = (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_TRADE_CALC_MODE(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result;
+            var contractCalculationMode = (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetProfitCalculationMode(lForexItem.SymbolOrAlias), true)).Result;
             // A calculation mode of 2 is what this method treats as futures. Only then are tick
             // size and tick value read from the terminal; otherwise both are sent as 0.
             bool isFutureCalculationMode = contractCalculationMode == 2;
@@ -579,10 +598,10 @@ namespace WellaVo.ViewModel
             // a money amount, others use RiskyTradePercentageRisk as a percentage. RisqueType
             // below and tradeRiskMethod further down must pick the same pair.
             mainForexCalcul.RiskPercentageDouble = lForexItem.IsRiskyTrade
-                ? (LicenseManager.IsPassionTrading
+                ? (LicenseManager.IsDalnoVel
                     ? SettingsManager.Options.MontanteLots
                     : SettingsManager.Options.RiskyTradePercentageRisk)
-                : GetRiskPercentage(pAuthorTelegram: trader);
+                : GetRiskPercentage(trader);
             mainForexCalcul.QuoteHomeCurrencyValue = lForexItem.QuoteHomeCurrencyValue;
             // CloseSubOpen is stop loss minus entry, sign-flipped for buys below, so the server
             // always gets the distance as a positive number. Example: a buy at 1.1000 with SL
@@ -594,28 +613,28 @@ namespace WellaVo.ViewModel
             mainForexCalcul.MinLot = lForexItem.MinLot;
             mainForexCalcul.LotStep = lForexItem.LotStep;
             mainForexCalcul.RisqueType = lForexItem.IsRiskyTrade
-                ? (LicenseManager.IsPassionTrading
+                ? (LicenseManager.IsDalnoVel
                     ? RestClientBotty.Enums.RiskType.RiskMoney
-                    : RestClientBotty.Enums.RiskType.RiskPercentage)
+                    : RestClientBotty.Enums.RiskType.Percentage)
                 : GetRiskType(trader);
             mainForexCalcul.ContractSize = MetatraderApi.MetaTraderManager.GetContractSize(lForexItem.SymbolOrAlias);
             mainForexCalcul.IsFutureCalculationMode = isFutureCalculationMode;
-            mainForexCalcul.LotMax = (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_VOLUME_MAX(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result;
+            mainForexCalcul.LotMax = (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetMaximumLot(lForexItem.SymbolOrAlias), true)).Result;
             mainForexCalcul.TickSize = isFutureCalculationMode
-                ? (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_TRADE_TICK_SIZE(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result
+                ? (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetTickSize(lForexItem.SymbolOrAlias), true)).Result
                 : 0;
             mainForexCalcul.TickValue = isFutureCalculationMode
-                ? (await MetaTraderManager.Execute(() => MetaTraderManager.GetMetaTraderAPI().SYMBOL_TRADE_TICK_VALUE(lForexItem.SymbolOrAlias), disableCancelOperation: true)).Result
+                ? (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetTickValue(lForexItem.SymbolOrAlias, WellaVo.Managers.MetaTraderManager.IsBuyAction(lForexItem.ActionType)), true)).Result
                 : 0;
             mainForexCalcul.EnforceMinimumLotSize = SettingsManager.Options.EnforceMinimumLotSize;
-            if (MetaTraderManager.IsBuyAction(lForexItem.ActionType))
+            if (WellaVo.Managers.MetaTraderManager.IsBuyAction(lForexItem.ActionType))
             {
                 mainForexCalcul.CloseSubOpen = -mainForexCalcul.CloseSubOpen;
             }
 
             // The server turns the SL distance and risk into suggested lots and the money at risk.
             var forexItemLotModelServerResult = await RequestServerManager.GetForexItemLotsAsync(mainForexCalcul);
-            if (forexItemLotModelServerResult.Result != RequestResultState.Success)
+            if (forexItemLotModelServerResult.Result != RestClientBotty.Result.Success)
             {
                 return ForexItemResult.FromError(forexItemLotModelServerResult?.ErrorMessage + " - " +
                                                  UIResources.lblNotFound);
@@ -626,13 +645,13 @@ namespace WellaVo.ViewModel
             // A risky trade chooses its sizing branch from the licence, not from the TradeRisk
             // setting.
             MainTradeRisk tradeRiskMethod = lForexItem.IsRiskyTrade
-                ? (LicenseManager.IsPassionTrading ? MainTradeRisk.Lots : MainTradeRisk.Percentage)
+                ? (LicenseManager.IsDalnoVel ? MainTradeRisk.Lots : MainTradeRisk.Percentage)
                 : SettingsManager.Options.TradeRisk;
 
             switch (tradeRiskMethod)
             {
                 case MainTradeRisk.EachChannel:
-                    if (trader.RiskChannel == RiskChannel.Lots)
+                    if (trader.RiskChannel == ChannelTradeRisk.Lots)
                     {
                         if (forexItemLotModelServerResult.Data.MicroLotResult != 0)
                             pipsLotInUSD = forexItemLotModelServerResult.Data.MicroLotValueUSDResult /
@@ -642,17 +661,17 @@ namespace WellaVo.ViewModel
                         // ForexItem maps Lots onto the per-TP lots.
                         forexItemLotModelServerResult.Data.MicroLotValueUSDResult = pipsLotInUSD * lForexItem.LotsTP1;
                     }
-                    else if (trader.RiskChannel == RiskChannel.Percentage)
+                    else if (trader.RiskChannel == ChannelTradeRisk.Percentage)
                     {
                         lForexItem.Lots = forexItemLotModelServerResult.Data.MicroLotResult;
                     }
-                    else if (trader.RiskChannel == RiskChannel.EachTP)
+                    else if (trader.RiskChannel == ChannelTradeRisk.EachTP)
                     {
                         if (forexItemLotModelServerResult.Data.MicroLotResult != 0)
                             pipsLotInUSD = forexItemLotModelServerResult.Data.MicroLotValueUSDResult /
                                            forexItemLotModelServerResult.Data.MicroLotResult;
 
-                        if (trader.TpRisk.TradeRiskType == (byte)TradeRisk.Lots)
+                        if (trader.TpRisk.TradeRiskType == TPTradeRisk.Lots)
                         {
                             //LOTS
                             if (trader.TpRisk.RiskLotsTP1 == 0)
@@ -818,7 +837,7 @@ namespace WellaVo.ViewModel
                         {
                             if (lForexItem.IsRiskyTrade)
                             {
-                                if (LicenseManager.IsPassionTrading)
+                                if (LicenseManager.IsDalnoVel)
                                     lForexItem.Lots = (decimal)SettingsManager.Options.MontanteLots;
                                 else
                                     lForexItem.Lots = (decimal)SettingsManager.Options.RiskPercentageLots;
@@ -831,7 +850,7 @@ namespace WellaVo.ViewModel
                     {
                         if (lForexItem.IsRiskyTrade)
                         {
-                            if (LicenseManager.IsPassionTrading)
+                            if (LicenseManager.IsDalnoVel)
                                 lForexItem.Lots = (decimal)SettingsManager.Options.MontanteLots;
                             else
                                 lForexItem.Lots = (decimal)SettingsManager.Options.RiskPercentageLots;
@@ -863,7 +882,7 @@ namespace WellaVo.ViewModel
                     forexItemLotModelServerResult.Data.MicroLotValueUSDResult = pipsLotInUSD * lForexItem.LotsTP1;
                     break;
                 case MainTradeRisk.EachTP:
-                    if (SettingsManager.Options.TradeRiskTP == (byte)TradeRisk.Lots)
+                    if (SettingsManager.Options.TradeRiskTP == TPTradeRisk.Lots)
                     {
                         //LOT
                         if (forexItemLotModelServerResult.Data.MicroLotResult != 0)
@@ -874,14 +893,14 @@ namespace WellaVo.ViewModel
                         lForexItem.LotsTP3 = (decimal)SettingsManager.Options.RiskLotsTP3;
                         forexItemLotModelServerResult.Data.MicroLotValueUSDResult = pipsLotInUSD * lForexItem.LotsTP1;
                     }
-                    else if (SettingsManager.Options.TradeRiskTP != (byte)TradeRisk.Lots)
+                    else if (SettingsManager.Options.TradeRiskTP != TPTradeRisk.Lots)
                     {
                         //PERCENTAGE
                         lForexItem.LotsTP1 = forexItemLotModelServerResult.Data.MicroLotResult;
                         // The divisor here is the overall channel or global risk percentage. A
                         // zero divisor gives zero lots for TP2 and TP3, and the sentinel check
                         // then rejects any TP among them that holds a price.
-                        decimal totalPercentageTP = (decimal)GetRiskPercentage(pAuthorTelegram: trader);
+                        decimal totalPercentageTP = (decimal)GetRiskPercentage(trader);
                         if (SettingsManager.Options.RiskPercentageTP1 == 0)
                         {
                             TP1EnableByUser = false;
@@ -948,7 +967,7 @@ namespace WellaVo.ViewModel
                     // lots risking 60 and TP2 0.18 lots gives 36 before the pip ratio.
                     if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachTP || SettingsManager.Options.TradeRisk == MainTradeRisk.Lots && SettingsManager.Options.DivideLotByTpCount
                                                                              || SettingsManager.Options.TradeRisk 
-                                                                             == MainTradeRisk.Percentage && SettingsManager.Options.DividePercentageByTpCount || SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && trader.RiskChannel == RiskChannel.EachTP)
+                                                                             == MainTradeRisk.Percentage && SettingsManager.Options.DividePercentageByTpCount || SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && trader.RiskChannel == ChannelTradeRisk.EachTP)
                     {
                         decimal tp2USD = lForexItem.LotsTP2 * forexItemLotModelServerResult.Data.MicroLotValueUSDResult /
                                      lForexItem.LotsTP1;
@@ -989,7 +1008,7 @@ namespace WellaVo.ViewModel
                     // This is the same per-TP lot scaling as for TP2, applied to TP3's lots.
                     if (SettingsManager.Options.TradeRisk == MainTradeRisk.EachTP || SettingsManager.Options.TradeRisk == MainTradeRisk.Lots && SettingsManager.Options.DivideLotByTpCount
                                                                              || SettingsManager.Options.TradeRisk 
-                                                                             == MainTradeRisk.Percentage && SettingsManager.Options.DividePercentageByTpCount || SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && trader.RiskChannel == RiskChannel.EachTP)
+                                                                             == MainTradeRisk.Percentage && SettingsManager.Options.DividePercentageByTpCount || SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel && trader.RiskChannel == ChannelTradeRisk.EachTP)
                     {
                         var tp3Usd = lForexItem.LotsTP3 * forexItemLotModelServerResult.Data.MicroLotValueUSDResult /
                                      lForexItem.LotsTP1;
@@ -1058,7 +1077,7 @@ namespace WellaVo.ViewModel
                         lForexItem.TicketID == e.TicketID) != null))
                 {
                     //Smart Modification
-                    lock (MainWindowViewModel.syncModificationObject)
+                    lock (HistoricalLock)
                     {
                         ForexItem forexItemToModif = isTicket
                             ? SettingsManager.Historical.RunningsTradeList.FirstOrDefault(e =>
@@ -1093,7 +1112,7 @@ namespace WellaVo.ViewModel
                                         {
                                             if (!lForexItem.IsSLOpen)
                                             {
-                                                if (this.ModifyOrder(forexItemToModif.OrderNumberTP1,
+                                                if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP1,
                                                             (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP2,
                                                             (double)forexItemToModif.TP1, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
@@ -1115,7 +1134,7 @@ namespace WellaVo.ViewModel
                                         {
                                             if (!lForexItem.IsSLOpen)
                                             {
-                                                if (this.ModifyOrder(forexItemToModif.OrderNumberTP2,
+                                                if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
                                                             (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP2,
                                                             (double)forexItemToModif.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
@@ -1137,7 +1156,7 @@ namespace WellaVo.ViewModel
                                         {
                                             if (!lForexItem.IsSLOpen)
                                             {
-                                                if (this.ModifyOrder(forexItemToModif.OrderNumberTP3,
+                                                if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
                                                             (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP3,
                                                             (double)forexItemToModif.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
@@ -1169,7 +1188,7 @@ namespace WellaVo.ViewModel
                                             {
                                                 if (!lForexItem.IsTP1Open)
                                                 {
-                                                    if (this.ModifyOrder(forexItemToModif.OrderNumberTP1,
+                                                    if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP1,
                                                                 (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP1,
                                                                 (double)lForexItem.TP1, DateTime.MaxValue, forexItemToModif, true, true)
                                                             .Result
@@ -1201,7 +1220,7 @@ namespace WellaVo.ViewModel
                                         {
                                             if (!lForexItem.IsTP2Open)
                                             {
-                                                if (this.ModifyOrder(forexItemToModif.OrderNumberTP2,
+                                                if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
                                                             (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP2,
                                                             (double)lForexItem.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
@@ -1230,7 +1249,7 @@ namespace WellaVo.ViewModel
                                         {
                                             if (!lForexItem.IsTP3Open)
                                             {
-                                                if (this.ModifyOrder(forexItemToModif.OrderNumberTP3,
+                                                if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
                                                             (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP3,
                                                             (double)lForexItem.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result

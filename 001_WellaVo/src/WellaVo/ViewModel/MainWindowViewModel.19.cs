@@ -4,10 +4,6 @@ using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
 using WellaVo.Settings;
-using WellaVo.Signal.News;
-using WellaVo.Signal.Sentiment;
-using WellaVo.Signal.Smart;
-using WellaVo.Signal.Technical;
 using WellaVo.ViewModel.ItemViewModel;
 using WellaVo.ViewModel.Views;
 using MetatraderApi;
@@ -28,35 +24,9 @@ namespace WellaVo.ViewModel
 
         #region Static Members
 
-        /// <summary>
-        /// Filter items.
-        /// </summary>
-        /// <typeparam name="T"> Element type.</typeparam>
-        /// <param name="source"> Collections of elements.</param>
-        /// <param name="N"> Number of elements to get.</param>
-        /// <returns> List of elements</returns>
-        public static IEnumerable<T> TakeLast<T>(IEnumerable<T> source, int N)
-        {
-            // Count() enumerates the source once and Skip enumerates it again, so a lazy source is
-            // walked twice. Math.Max keeps the skip at zero when N exceeds the count, which
-            // returns the whole source. For example, 3 items with N = 5 give all 3, and 10 items
-            // with N = 4 skip 6.
-            return source.Skip(Math.Max(0, source.Count() - N));
-        }
-
         #endregion
 
         #region Main Window Members
-
-        /// <summary>
-        /// Event changed value.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>
-        /// Should update running tarde UI.
-        /// </summary>
-        public bool UpdateRunningList { get; set; } = false;
 
         /// <summary>
         /// Get the current top running bot.
@@ -67,25 +37,9 @@ namespace WellaVo.ViewModel
 
         #region MainWindowViewModel
 
-        /// <summary>
-        /// Event changed value.
-        /// </summary>
-        /// <param name="propertyName"> Property changed name.</param>
-        protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null)
-        {
-            // The CallerMemberName attribute fills in the calling property's name when the
-            // argument is left out.
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
         #endregion
 
         #region Command  
-
-        /// <summary>
-        /// Command to send direct trade.
-        /// </summary>
-        public bool sendingTradeBusy;
-        public ICommand sendTradeCommand;
 
         #endregion
 
@@ -111,11 +65,6 @@ namespace WellaVo.ViewModel
         /// A menu item key and value.
         /// </summary>
         private readonly Dictionary<string, string> _settingsWindowDictionary = new();
-
-        /// <summary>
-        /// Controls the verison.
-        /// </summary>
-        private static string? Version = null;
 
         /// <summary>
         /// Controls the is latest version.
@@ -260,8 +209,6 @@ namespace WellaVo.ViewModel
         /// </summary>
         private ObservableCollection<TelegramChatViewModel>? telegramChatsViewModel = new ObservableCollection<TelegramChatViewModel>();
 
-        public ICommand? clearHistoricalCommand;
-        public ICommand? exportToCSVCommand;
         private string? searchChartsText;
         private Brush? searchChartsForeground;
         private string? progressTextMessage;
@@ -300,242 +247,23 @@ namespace WellaVo.ViewModel
         private double historyMaxLost;
         private string? bottyLabel;
 
-        /// <summary>
-        /// The order of steps matters: the collections and views are set up, then the events are
-        /// subscribed, then the current states are pushed, and the upgrade reconnect runs last.
-        /// </summary>
-        public MainWindowViewModel()
-        {
-
-            // Start the background tasks.
-            BackgroundTasksManager.Initalize();
-            // The background tasks are initialised and the smart-bot timer started before any
-            // handler below is attached. An elapsed event fired in that gap is not seen by this
-            // instance.
-            BackgroundTasksManager.SmartBotTimer.Start();
-
-            // Window title.
-            Title = GenericEULAViewModel.azj(120);
-
-            // View state.
-            TelegramConnectingVisibility = Visibility.Visible;
-
-            // Update views.
-            newSettingsLoaded();
-
-            // Default connection states.
-            ConnectionTelegramStatus = UIResources.lblDisconnected;
-            // The default is Disconnected until the state calls near the end of the constructor
-            // run.
-            ConnectionStatus = UIResources.lblDisconnected;
-
-            // Collection views.
-            historyCollectionViewSource = new CollectionViewSource { Source = HistoricList };
-            // Both views share one filter handler, so a filter change affects the history view and
-            // the running-trades view alike.
-            historyCollectionViewSource.Filter += onCollectionFilter;
-            // These views must be built after the source collections exist. They are assigned only
-            // here, which the readonly fields require.
-            traderTabCollectionViewSource = new CollectionViewSource { Source = RunningList };
-            traderTabCollectionViewSource.Filter += onCollectionFilter;
-
-            // Default selection.
-            SelectedMs = SettingsManager.delay_1h;
-
-            // Wait setup.
-            if (SettingsManager.Historical.ConversationHistorical.Count == 0)
-            {
-
-                // Welcome.
-                var welcomeItem = new ConversationItem(UIResources.lblWelcomeMessage.Replace(GenericEULAViewModel.azj(139), GenericEULAViewModel.azj(120)), true);
-                // On first run there is no stored conversation. The welcome item is shown at once
-                // and saved on a background task, so the save may finish after the constructor
-                // returns.
-                ConversationList.Add(new ConversationViewModel(welcomeItem));
-
-                // Handle the welcome message.
-                Task.Run(() => saveWelcomeMessage(welcomeItem));
-            }
-            else
-            {
-
-                // Foreach.
-                foreach (ConversationItem dialog in TakeLast(SettingsManager.Historical.ConversationHistorical, SettingsManager.delay_5m))
-                {
-                    // Only the most recent delay_5m entries of the stored conversation are loaded
-                    // into the list. SettingsManager.delay_5m is used here as an item count.
-                    ConversationList!.Add(new ConversationViewModel(dialog));
-                }
-
-
-                // Is updated.
-                IsConversationChanged = true;
-
-            }
-
-            // History to list view model.
-            foreach (var forexItem in SettingsManager.Historical.HistoricalForexTradeTransaction)
-            {
-                // Every stored trade is wrapped, with no limit, unlike the conversation list.
-                HistoricList!.Add(new ForexItemViewModel(forexItem));
-            }
-
-            // Add signals.
-            TelegramClientManager.OnClientReceivedMessage += onClientReceivedMessage;
-            // These handlers are attached here and never detached in this code, so the managers
-            // keep this instance alive through their events.
-            TelegramClientManager.OnBottyCustomMessage += onCustomMessage;
-            TelegramClientManager.OnConnectionChanged += onTelegramConnectionChanged;
-            TelegramBotManager.OnConnectionChanged += onTelegramBotConnectionChanged;
-            BackgroundTasksManager.OnUpdateAccountBalance += onProfit;
-            BackgroundTasksManager.OnCheckNewUpdate += onNewUpdate;
-            BackgroundTasksManager.OnSmartBotElapsed += onSmartBotEvent;
-            BackgroundTasksManager.OnKeepMetatraderConnectedElapsed += onKeepMetatraderConnectedEvent;
-
-            // This is a different MetaTraderManager from WellaVo.Managers.MetaTraderManager,
-            // which is used further down. Its namespace must stay fully qualified.
-            MetatraderApi.MetaTraderManager.ConnectionStateChanged += onMetatraderStateChanged;
-
-            // Connect to telegram.
-            Task.Run(connectTelegram);
-
-            // Settings and license signals.
-            LicenseManager.OnRegistrationChanged += OnLicenseInfo;
-            // Both the direct newSettingsLoaded call above and this event refresh the view from
-            // settings, so the refresh code must be safe to run more than once.
-            SettingsManager.OnNewSettingsLoaded += onNewSettingsLoaded;
-
-            // Do the start connection
-            onMetatraderStateChanged(MetatraderApi.MetaTraderManager.IsConnected ? MetatraderConnectionState.DoConnectState : MetatraderConnectionState.DoInitializeState);
-            // The handlers are called directly with the current states. A connection made before
-            // the subscriptions above would otherwise never reach the UI.
-            onTelegramConnectionChanged(TelegramClientManager.IsConnected);
-            OnLicenseInfo(LicenseManager.IsRegistered);
-            onTelegramBotConnectionChanged(TelegramBotManager.IsConnected);
-
-            // The default loaded settings.
-            if (SettingsManager.Options.UpgradeMetatraderDone)
-            {
-
-                // Reconnect metatrader.
-                WellaVo.Managers.MetaTraderManager.ReconnectMetatraderUpgrade();
-
-                // Break.
-                return;
-            }
-            
-        }
-
         #endregion
             
         #region Helpers
 
         /// <summary>
-        /// Update the running trades in background.
+        /// Shows a trade event in the conversation; with smart notifications on it also goes to
+        /// the bot chat.
         /// </summary>
-        public void UpdateRunningTrade()
+        private void LogTrade(string description, ActionType action, string symbol, string message, string title)
         {
-            // This call does not wait for the task. Exceptions from UpdateRunningTradeAsync are
-            // not observed here.
-            Task.Run(UpdateRunningTradeAsync);
-        }
-
-        /// <summary>
-        /// Get the risk percentage.
-        /// </summary>
-        /// <param name="chat"> The telegram chat.</param>
-        /// <returns> The result.</returns>
-        private static double GetRiskPercentage(TelegramChat chat)
-        {
-
-            // Returns a risk percentage, or 0 where the chosen mode is lot based rather than
-            // percentage based. Only the per-channel Percentage branch, the per-channel default
-            // and the outer default replace a zero global RiskPercentage with 1. The outer
-            // Percentage mode returns it unchanged, so it can return 0.
-            switch (SettingsManager.Options.TradeRisk)
+            var notification = GetSmartNotificationMessage(message, action, title, symbol, description);
+            if (string.IsNullOrEmpty(notification) || CurrentBottyId == -1)
             {
-                case MainTradeRisk.EachChannel:
-
-                    // Percentage based.
-                    switch (chat.RiskChannel)
-                    {
-
-                        // Lots based.
-                        case ChannelTradeRisk.Percentage:
-
-                            // The result.
-                            return (chat.RiskPercentage == 0 ? SettingsManager.Options.RiskPercentage == 0 ? 1 : SettingsManager.Options.RiskPercentage : chat.RiskPercentage);
-
-                        // Lots based.
-                        case ChannelTradeRisk.Lots:
-
-                            // Get the current value.
-                            return 0;
-
-                        // Lots based.
-                        case ChannelTradeRisk.EachTP:
-
-                            // Get the current value.
-                            TPTradeRisk item = chat.TpRisk.TradeRiskType;
-                            // Inside a per-channel EachTP risk, TP1 takes the first non-zero of
-                            // RiskPercentageTP1, TP2, TP3 in that order, and returns 0 if all
-                            // three are zero. TP2 and any other value always return 0.
-                            switch (item)
-                            {
-
-                                // Lots based.
-                                case TPTradeRisk.TP1:
-
-                                    // Get the first set value.
-                                    return (chat.TpRisk.RiskPercentageTP1 != 0 ? chat.TpRisk.RiskPercentageTP1 : chat.TpRisk.RiskPercentageTP2 != 0 ? chat.TpRisk.RiskPercentageTP2 : chat.TpRisk.RiskPercentageTP3);
-
-                                // Lots based.
-                                case TPTradeRisk.TP2:
-
-                                    // Get the current value.
-                                    return 0;
-
-                                // Lots based.
-                                default:
-
-                                    // Get the current value.
-                                    return 0;
-                            }
-
-                        // Default.
-                        default:
-
-                            // The result.
-                            return (SettingsManager.Options.RiskPercentage == 0 ? 1 : SettingsManager.Options.RiskPercentage);
-                    }
-                // Percentage based.
-                case MainTradeRisk.Percentage:
-
-                    // The result.
-                    return SettingsManager.Options.RiskPercentage;
-
-                // Lots based.
-                case MainTradeRisk.Lots:
-                // EachPair shares the Lots result of 0.
-                case MainTradeRisk.EachPair:
-
-                    // Get the current value.
-                    return 0;
-
-                // Lots based.
-                case MainTradeRisk.EachTP:
-
-                    // Get the current value.
-                    return (SettingsManager.Options.TradeRiskTP == TPTradeRisk.TP2 ? 0 : SettingsManager.Options.RiskPercentageTP1);
-
-                // Lots based.
-                default:
-
-                    // The result.
-                    return (SettingsManager.Options.RiskPercentage == 0 ? 1 : SettingsManager.Options.RiskPercentage);
-
+                AddToHistoricList($"{title}: {message}");
+                return;
             }
-
+            _ = Sendmessagetousers(notification, CurrentBottyId);
         }
 
         /// <summary>

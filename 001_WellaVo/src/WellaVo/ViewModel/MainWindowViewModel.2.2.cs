@@ -13,6 +13,7 @@ using WellaVo.Helper;
 using WellaVo.Managers;
 using WellaVo.ViewModel.Views;
 using Application = System.Windows.Application;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 
 namespace WellaVo.ViewModel
 {
@@ -26,7 +27,7 @@ namespace WellaVo.ViewModel
         /// </summary>
         private static bool IsSignalInTime(ForexItem signal)
         {
-            lock (lr)
+            lock (HistoricalLock)
             {
                 foreach (var s in SettingsManager.Historical.RunningsTradeList)
                     if (s.Symbol.Contains(signal.Symbol) &&
@@ -59,7 +60,7 @@ namespace WellaVo.ViewModel
         {
             itSVolatile = false;
 
-            lock (lr)
+            lock (HistoricalLock)
             {
                 // Only an exact similarity of 1 counts, so any small difference in wording gives
                 // no match.
@@ -70,7 +71,7 @@ namespace WellaVo.ViewModel
                     de BotChat envolvendo o texto enviado*.");
 
                     var similarList = SettingsManager.Historical.RunningsTradeList
-                        .Where(x => x.ChatId == channel.ChatID &&
+                        .Where(x => x.ChannelID == channel.ChatID &&
                                     StringHelper.CalculateSimilarity(x.OriginalMessage, text) == 1).ToList();
 
                     if (similarList.Count == 0)
@@ -80,7 +81,7 @@ namespace WellaVo.ViewModel
                 }
 
                 var list = SettingsManager.Historical.RunningsTradeList
-                    .Where(x => x.Symbol.Contains(text) && x.ChatId == channel.ChatID).ToList();
+                    .Where(x => x.Symbol.Contains(text) && x.ChannelID == channel.ChatID).ToList();
 
 
                 if (list.Count == 0)
@@ -102,7 +103,7 @@ namespace WellaVo.ViewModel
                         message.Message = Const.CHANNEL + " " + channel.Name + " : " + message.Message;
 
                     var ret = SettingsManager.Historical.RunningsTradeList
-                        .Where(x => x.ChatId == channel.ChatID && x.ActionType == ActionTypeEnum.InMessage)
+                        .Where(x => x.ChannelID == channel.ChatID)
                         .ToArray();
 
                     foreach (var m in ret)
@@ -117,52 +118,27 @@ namespace WellaVo.ViewModel
                 // in the trade history.
                 if (list.Count == 0)
                     itSVolatile = SettingsManager.Historical.HistoricalForexTradeTransaction.Count(x =>
-                                      x.MessageId == messageId) >
+                                      x.MessageID == messageId.ToString()) >
                                   0;
 
                 return list.ToArray();
             }
         }
 
-        private void AddToHistoricList(string messageReceived, bool messageĺSentToChannel)
+        private void AddToHistoricList(string messageReceived, bool messageĺSentToChannel = true)
         {
             var conversation = new ConversationItem(messageReceived, messageĺSentToChannel);
 
             // The UI list is updated on the main thread. The stored history and its save are
             // guarded by lr.
-            ThreadManager.InvokeOnMainThread(() => ConversationList.Add(conversation));
+            ThreadManager.InvokeOnMainThread(() => ConversationList.Add(new ConversationViewModel(conversation)));
 
-            lock (lr)
+            lock (HistoricalLock)
             {
                 SettingsManager.Historical.ConversationHistorical.Add(conversation);
 
                 SettingsManager.SaveHistorical();
             }
-        }
-
-        private void AddRunningTrade(ForexItem forexItem)
-        {
-            forexItem.TradeDate = DateTime.Now;
-
-            if (forexItem.HasTP1 && !forexItem.TP1Finish && !MetaTraderManager.IsOderAction(forexItem.ActionType))
-            {
-                // The opening price of the TP1 order replaces SymbolValue only when MtApi reports
-                // no error.
-                var orderNumberTP1 = OrderNumberTP1(forexItem.OrderNumberTP1).Result;
-
-                if (orderNumberTP1 != null && orderNumberTP1.ErrorFromMtApi == false)
-                {
-                    forexItem.SymbolValue = (decimal)orderNumberTP1.OpenPrice;
-                }
-            }
-
-            lock (lr)
-            {
-                SettingsManager.Historical.RunningsTradeList.Add(forexItem);
-            }
-
-            // The save runs outside the lock, unlike in AddToHistoricList.
-            SettingsManager.SaveHistorical();
         }
 
         private void HistoricListRemover()

@@ -40,7 +40,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             MainTradeRisk.EachPair => 0,
             MainTradeRisk.EachTP => SettingsManager.Options.TradeRiskTP switch
             {
-                TPTradeRiskMain.Lots => 0,
+                TPTradeRisk.Lots => 0,
                 _ => SettingsManager.Options.RiskPercentageTP1 != 0 ? SettingsManager.Options.RiskPercentageTP1 :
                     SettingsManager.Options.RiskPercentageTP2 != 0 ? SettingsManager.Options.RiskPercentageTP2 : SettingsManager.Options.RiskPercentageTP3
             },
@@ -76,7 +76,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
     /// </summary>
     private static bool IsDuplicateMessage(ForexItem item)
     {
-        lock (ng)
+        lock (HistoricalLock)
         {
             foreach (var tx in SettingsManager.Historical.RunningsTradeList)
             {
@@ -107,7 +107,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
     /// </summary>
     private static ForexItem[]? GetValuesToChange(TelegramChat chat, long channelId, string SIGNAL_ID_WITH_VALUE_OBJ, bool editOrder, bool checkWhenChannelIMG, long editMessageID, out bool anyForexItems)
     {
-        lock (ng)
+        lock (HistoricalLock)
         {
             anyForexItems = false;
 
@@ -125,7 +125,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             }
             else
             {
-                var _valuesToChangeList = SettingsManager.Historical.RunningsTradeList.Where(tx => tx.ChatID == editMessageID).ToList();
+                var _valuesToChangeList = SettingsManager.Historical.RunningsTradeList.Where(tx => tx.ChannelID == editMessageID).ToList();
 
                 if (_valuesToChangeList.Count == 0)
                 {
@@ -174,7 +174,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 
         ThreadManager.InvokeOnMainThread(() =>
         {
-            lock (ng)
+            lock (HistoricalLock)
             {
                 SettingsManager.Historical.ConversationHistorical.Add(item);
 
@@ -195,9 +195,9 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 
         // For market actions with an open TP1, the stored price becomes the terminal's actual open
         // price. It stays unchanged if the order is missing or the API reports an error.
-        if (item.HasTP1 && !item.TP1Finish && !MetaTraderManager.IsOderAction(item.ActionType))
+        if (item.HasTP1 && !item.TP1Finish && !WellaVo.Managers.MetaTraderManager.IsOderAction(item.ActionType))
         {
-            var order = GetOrder(item.OrderNumberTP1).Result;
+            var order = GetOrderByTicketAsync(item.OrderNumberTP1).Result;
 
             if (order != null)
             {
@@ -207,7 +207,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             }
         }
 
-        lock (ng)
+        lock (HistoricalLock)
         {
             SettingsManager.Historical.RunningsTradeList.Add(item);
         }

@@ -12,101 +12,18 @@ namespace WellaVo.ViewModel
 {
     public partial class MainWindowViewModel : INotifyPropertyChanged
     {
+        private bool _sendToMyMetatrader;
+        private string _lastActionTypeSelected;
+
         #region Properties
-
-        public ObservableCollection<string> ActionTypeList
-        {
-            get=>mt;
-            set => mt = value;
-        }
-
-        public string ActionTypeSelected => mf;
-
-        public string AtPrice
-        {
-            get=> mg;
-            set
-            {
-                mg = value;
-                // ph runs on every set, even when the value has not changed.
-                ph();
-               OnPropertyChanged(nameof(AtPrice));
-            }
-        }
-
-        public ObservableCollection<string> ListSymbols
-        {
-            get=>mu;
-            set => mu = value;
-        }
-
-        public string MessageTosend
-        {
-            get=>mh;
-            set
-            {
-                mh = value;
-                OnPropertyChanged(nameof(MessageTosend));
-            }
-        }
-
-        public bool SendingTradeBusy
-        {
-            get=>sendingTradeBusy;
-            set
-            {
-                sendingTradeBusy = value;
-                OnPropertyChanged(nameof(SendingTradeBusy));
-            }
-        }
-
-        public string SendResult
-        {
-            get=>mi;
-            set
-            {
-                mi = value;
-                OnPropertyChanged(nameof(SendResult));
-            }
-        }
 
         public bool SendToMyMetatrader
         {
-            get=>mj;
+            get=>_sendToMyMetatrader;
             set
             {
-                mj = value;
+                _sendToMyMetatrader = value;
                 OnPropertyChanged("SendToMyFillingChannel");
-            }
-        }
-
-        public bool SendToTelegramChannel => mk;
-
-        public ICommand SendTradeCommand
-        {
-            get
-            {
-                // Created on first access and cached, so bindings always get the same command
-                // instance.
-                var icommand = sendTradeCommand;
-                if (icommand == null)
-                {
-                    icommand = sendTradeCommand = new CommandHandler(@or);
-                }
-
-                return icommand;
-            }
-        }
-
-        public string StopLoss
-        {
-            get=>ml;
-            set
-            {
-                ml = value;
-                // ph runs on every set, even when the value has not changed.
-                ph();
-               OnPropertyChanged("StopLoss");
             }
         }
 
@@ -116,7 +33,7 @@ namespace WellaVo.ViewModel
 
         private void ActionsOnAction()
         {
-            ok();
+            UpdateOrderDynamic();
         }
 
         private void AddActionTask(ref List<Task> fillingTasks, bool sendToTelegramChannel)
@@ -124,8 +41,8 @@ namespace WellaVo.ViewModel
             // The task is created but not started; the caller must start it. Only one of pt or pu
             // is queued per call.
             fillingTasks.Add(sendToTelegramChannel
-                ? new Task(pt)
-                : new Task(pu));
+                ? new Task(SendMessageToTelegramChannel)
+                : new Task(SendTrade));
         }
 
         private void ShowBotChatState()
@@ -137,13 +54,13 @@ namespace WellaVo.ViewModel
             {
                 // Runs pr on the thread pool without awaiting it, so its exceptions are not
                 // observed here.
-                Task.Run(pr);
+                Task.Run(LoadEventAsync);
             }
             else
             {
                 // The current TextChat is passed to oc before it is cleared below.
-                oc(TextChat, false);
-                oc(TelegramClientManager.IsConnected
+                AddToHistoricList(TextChat, false);
+                AddToHistoricList(TelegramClientManager.IsConnected
                     ? UIResources.lblBottyNotLinkForTheMomentPleaseConnectYourTelegramAccountAndSetup
                     : UIResources.lblYourTelegramAccountIsNotConnected, true);
                 TextChat = string.Empty;
@@ -153,31 +70,31 @@ namespace WellaVo.ViewModel
         private void AddMessageText(string actionTypeSelected)
         {
             // Reselecting the same action type does nothing.
-            if (actionTypeSelected == lv)
+            if (actionTypeSelected == _lastActionTypeSelected)
             {
                 return;
             }
 
             // lv is updated before sending, so if the send fails, picking the same action again is
             // still skipped.
-            lv = actionTypeSelected;
+            _lastActionTypeSelected = actionTypeSelected;
             var botChat = SettingsManager.Options.Bot?.BotChat;
             if (botChat == null)
             {
-                oc(actionTypeSelected, true);
+                AddToHistoricList(actionTypeSelected, true);
             }
             else
             {
                 // Wait blocks the calling thread until of finishes, and any failure surfaces here
                 // as an AggregateException.
-                of(actionTypeSelected, qb, 0).Wait();
+                Sendmessagetousers(actionTypeSelected, BotChatId, 0).Wait();
             }
         }
 
         private void StartBackgroundTask()
         {
             // Runs pv without awaiting it.
-            Task.Run(pv);
+            Task.Run(startMetatraderTask);
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace WellaVo.ViewModel
             {
                 if (!a.TP1Finish)
                 {
-                    mO = GetTrade(a.OrderNumberTP1).Result;
+                    mO = GetOrderByTicketAsync(a.OrderNumberTP1).Result;
                     // Skip this pass and return null when the terminal is disconnected, the API
                     // reported an error, or the order is still open with a profit of exactly zero.
                     // No stop is moved on such a reading.
@@ -59,7 +59,7 @@ namespace WellaVo.ViewModel
                                 }
                                 else
                                 {
-                                    num2 = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPrice, a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol) ? 50m : 5m, a.ActionType);
+                                    num2 = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPrice, a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol) ? 50 : 5, a.ActionType);
                                 }
                                 if (MoneyManager.UniqueBreakevenAllowModification(a, mO.OpenPrice, (double)num2, mO.StopLoss))
                                 {
@@ -74,11 +74,11 @@ namespace WellaVo.ViewModel
                                         Bot.Resources.UIResources.lblfor,
                                         " " + Bot.Resources.UIResources.lblthe + " " + Bot.Resources.UIResources.lblTP1
                                     };
-                                    LocalTradeMessage(message, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartPips);
+                                    LogTrade(message, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartPips);
                                     // The partial closure argument follows
                                     // UsePartialClosureSmartPips here, whereas the trailing stop
                                     // below always passes true.
-                                    Result result = ModifyTrade(a.OrderNumberTP1, (double)num2, currentPrice, mO.TakeProfit, mO.Expiration, a, !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
+                                    Result result = SetNewStopLossPrice(a.OrderNumberTP1, (double)num2, currentPrice, mO.TakeProfit, mO.Expiration, a, !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
                                     if (!result.Success && !string.IsNullOrEmpty(result.ErrorMessage))
                                     {
                                         TelegramClientManager.SendCustomMessage(result.ErrorMessage);
@@ -127,8 +127,8 @@ namespace WellaVo.ViewModel
                                         Bot.Resources.UIResources.lblfor,
                                         " " + Bot.Resources.UIResources.lblthe + " " + Bot.Resources.UIResources.lblTP1
                                     };
-                                    LocalTradeMessage(message2, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartTrailingStop);
-                                    Result result2 = ModifyTrade(a.OrderNumberTP1, (double)num3, currentPrice2, mO.TakeProfit, mO.Expiration, a, true, false).Result;
+                                    LogTrade(message2, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartTrailingStop);
+                                    Result result2 = SetNewStopLossPrice(a.OrderNumberTP1, (double)num3, currentPrice2, mO.TakeProfit, mO.Expiration, a, true, false).Result;
                                     if (!result2.Success && !string.IsNullOrEmpty(result2.ErrorMessage))
                                     {
                                         TelegramClientManager.SendCustomMessage(result2.ErrorMessage);
@@ -157,10 +157,10 @@ namespace WellaVo.ViewModel
                             }
                             bool flag2 = false;
                             decimal num = 0m;
-                            // Momentum compares the gained pips directly. Proportional compares
+                            // Pips compares the gained pips directly. Percentage compares
                             // the gain as a percentage of the distance to TP1, so 30 pips gained
                             // of 60 gives 50, which fires when SmartEntry is 50 or less.
-                            if (SettingsManager.Options.SmartEntryType == SmartEntryType.Momentum)
+                            if (SettingsManager.Options.SmartEntryType == SmartEntryType.Pips)
                             {
                                 if (num4 >= (decimal)SettingsManager.Options.SmartEntry)
                                 {
@@ -185,7 +185,7 @@ namespace WellaVo.ViewModel
                                 decimal num7 = MoneyManager.GetNewSlFromTP(a, SLType.FromTP1, mO);
                                 if (MoneyManager.UniqueBreakevenAllowModification(a, mO.OpenPrice, (double)num7, mO.StopLoss))
                                 {
-                                    bool isProportional = SettingsManager.Options.SmartEntryType == SmartEntryType.Proportional;
+                                    bool isProportional = SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage;
                                     string message3 = a.Description();
                                     string[] obj = new string[]
                                     {
@@ -197,7 +197,7 @@ namespace WellaVo.ViewModel
                                         Bot.Resources.UIResources.lblfor,
                                         " " + Bot.Resources.UIResources.lblthe + " " + Bot.Resources.UIResources.lblTP1
                                     };
-                                    LocalTradeMessage(message3, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartEntry);
+                                    LogTrade(message3, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartEntry);
                                     Result result3 = ModifyTradeWithDynamicBreakeven(a.OrderNumberTP1, (double)num7, currentPrice3, mO.TakeProfit, mO.Expiration, a, !SettingsManager.Options.UsePartialClosureSmartEntry, false, 0);
                                     if (!result3.Success && !string.IsNullOrEmpty(result3.ErrorMessage))
                                     {
@@ -232,7 +232,7 @@ namespace WellaVo.ViewModel
                         // iteration multiple as the smart pips step.
                         if (num5 >= (decimal)(SettingsManager.Options.SmartSLValue * a.SmartSL.SmartSLIteration_TP1))
                         {
-                            decimal num8 = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPrice4, a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol) ? 50m : 5m, a.ActionType);
+                            decimal num8 = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPrice4, a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol) ? 50 : 5, a.ActionType);
                             decimal pips = MoneyManager.GetPips(a.Symbol, num8, a.SymbolValue, a.ActionType);
                             if (MoneyManager.ShouldAjustPips(a.Symbol) && pips != 0m)
                             {
@@ -256,7 +256,7 @@ namespace WellaVo.ViewModel
                                 Bot.Resources.UIResources.lblfor,
                                 " " + Bot.Resources.UIResources.lblthe + " " + Bot.Resources.UIResources.lblTP1
                             };
-                            LocalTradeMessage(message4, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartSL);
+                            LogTrade(message4, a.ActionType, a.Symbol, string.Concat(obj), Bot.Resources.UIResources.lblSmartSL);
                             // This price is only kept on the item. It is not sent to the broker
                             // and is checked against the price below.
                             a.SmartSL.SmartPartialSL_TP1 = num8;
@@ -291,7 +291,7 @@ namespace WellaVo.ViewModel
                             Bot.Resources.UIResources.lblfor,
                             " " + Bot.Resources.UIResources.lblthe + " " + Bot.Resources.UIResources.lblTP1
                         };
-                        LocalTradeMessage(message5, a.ActionType, a.Symbol, string.Concat(ghostObj), Bot.Resources.UIResources.lblSmartSL);
+                        LogTrade(message5, a.ActionType, a.Symbol, string.Concat(ghostObj), Bot.Resources.UIResources.lblSmartSL);
                         // Wait for the partial closure before flagging it. The flag keeps it to
                         // one closure per trade, and the iteration goes back to 1.
                         JobPartialClosure(a.OrderNumberTP1, a, false, null, true).Wait();
@@ -321,12 +321,12 @@ namespace WellaVo.ViewModel
                         {
                             if (a.IsPendingTP2)
                             {
-                                CloseOrDelete(a.OrderNumberTP2).Wait();
+                                CloseTradeAsync(a.OrderNumberTP2).Wait();
                                 a.TP2Finish = true;
                             }
                             if (a.IsPendingTP3)
                             {
-                                CloseOrDelete(a.OrderNumberTP3).Wait();
+                                CloseTradeAsync(a.OrderNumberTP3).Wait();
                                 a.TP3Finish = true;
                             }
                         }

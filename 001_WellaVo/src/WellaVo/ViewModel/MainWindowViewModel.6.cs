@@ -1,47 +1,20 @@
 using Bot.Resources;
 using WellaVo;
-using WellaVo.Application.Shared;
-using WellaVo.Controllers;
-using WellaVo.Controls;
-using WellaVo.Localization;
 using WellaVo.Managers;
-using WellaVo.MetaTrader;
 using WellaVo.Model;
-using WellaVo.Model.Client;
 using WellaVo.Model.Enums;
-using WellaVo.Model.McSheets;
-using WellaVo.Model.Telegram;
-using WellaVo.Model.View;
-using WellaVo.Notifications;
-using WellaVo.Security.Managers;
-using WellaVo.Security;
 using WellaVo.Settings;
-using WellaVo.SignalsRobot.Common;
-using WellaVo.Status;
-using WellaVo.TaskScheduler;
 using WellaVo.Utils;
-using WellaVo.View;
-using WellaVo.ViewModel.Base;
-using WellaVo.WPF;
-using WellaVo.WPF.HelpFiles;
-using WellaVo.WPF.View;
-using Google.Api;
 using Google.Cloud.Firestore;
-using ICSharpCode.AvalonEdit.Highlighting;
 using MahApps.Metro.Controls.Dialogs;
 using Microsoft.Win32;
-using MtApi;
-using MtApi5;
-using MetatraderApi.Classes;
 using MetatraderApi;
 using Newtonsoft.Json;
 using OpenAPI.Net;
 using OpenAPI.Net.Helpers;
 using OpenAPI.Net.Auth;
-using ProtoBufHelper = WellaVo.Managers.ProtoBufHelper;
 using QRCoder;
 using RestClientIxtario;
-using Rebex.Security.Certificates;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -50,8 +23,6 @@ using Telegram.Bot.Args;
 using Telegram.Bot.Exceptions;
 using Telegram.Bot.Types;
 using Telegram.Bot.Types.Enums;
-using WTelegram;
-using MtApi.Events;
 
 namespace WellaVo.ViewModel
 {
@@ -70,7 +41,7 @@ namespace WellaVo.ViewModel
 			{
 				// Blocks until the order lookup completes, so every step below works from one
 				// snapshot of the order.
-				currentOrderTP3 = GetOrderAsync(forex.OrderNumberTP3).Result;
+				currentOrderTP3 = GetOrderByTicketAsync(forex.OrderNumberTP3).Result;
 				// An API error, or zero profit on an open order, is read as incomplete data.
 				// Returning without touching any flag lets the next pass try again.
 				if (MetatraderApi.MetaTraderManager.IsConnected && currentOrderTP3 != null && (currentOrderTP3.ErrorFromMtApi || currentOrderTP3.Profit == 0 && !currentOrderTP3.IsClosed))
@@ -104,7 +75,7 @@ namespace WellaVo.ViewModel
 							if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)slPrice, currentOrderTP3.StopLoss))
 							{
 								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(currentPips7) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartPips);
-								Result finalResponse = ModifyTradeAsync(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
+								Result finalResponse = SetNewStopLossPrice(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
 								if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 								{
 									TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
@@ -139,7 +110,7 @@ namespace WellaVo.ViewModel
 							if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)slPrice, currentOrderTP3.StopLoss))
 							{
 								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(currentPips8) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartTrailingStop);
-								Result finalResponse2 = ModifyTradeAsync(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false).Result;
+								Result finalResponse2 = SetNewStopLossPrice(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false).Result;
 								if (!finalResponse2.Success && !string.IsNullOrEmpty(finalResponse2.ErrorMessage))
 								{
 									TelegramClientManager.SendCustomMessage(finalResponse2.ErrorMessage);
@@ -413,7 +384,7 @@ namespace WellaVo.ViewModel
 				{
 					// A missing order counts as finished only once IsOrderClosed confirms it;
 					// otherwise the next pass checks again.
-					if (!IsOrderClosed(forex.OrderNumberTP3))
+					if (!IsOrderInHistory(forex.OrderNumberTP3))
 					{
 						return null;
 					}

@@ -17,7 +17,6 @@ using WellaVo.Settings;
 using Google.Cloud.Firestore;
 using MetatraderApi;
 using OpenAPI.Net.Auth;
-using MtApi;
 using QRCoder;
 using RestClientBotty;
 using Telegram.Bot.Types;
@@ -26,6 +25,10 @@ using Button = System.Windows.Controls.Button;
 using Control = System.Windows.Controls.Control;
 using Label = System.Windows.Controls.Label;
 using MessageBox = System.Windows.MessageBox;
+using Result = WellaVo.Model.Result;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
+using WellaVo.Model.Enums;
+using WellaVo.Utils;
 
 namespace WellaVo.ViewModel
 {
@@ -34,28 +37,28 @@ namespace WellaVo.ViewModel
         /// <summary>
         /// Retries a failed stop-loss change by pulling the stop further from the open price on
         /// each retry. The recursion stops once sequence reaches
-        /// Constants.DynamicBreakevenRetryCount, or when dynamic breakeven is off.
+        /// Const.DynamicBreakevenRetryCount, or when dynamic breakeven is off.
         /// </summary>
         private Result ModifyTradeWithDynamicBreakeven(long orderNumber, double sl, double tp1, double tp2, DateTime htf, ForexItem forexItem, bool breakevenTp1, bool breakevenTp2, int sequence = 0)
         {
             // Blocks on the task. The caller waits for the broker reply before deciding whether to
             // retry.
-            var result = ModifyTrade(orderNumber, sl, tp1, tp2, htf, forexItem, breakevenTp1, breakevenTp2).Result;
-            if (!result.Success && sequence < Constants.DynamicBreakevenRetryCount)
+            var result = SetNewStopLossPrice(orderNumber, sl, tp1, tp2, htf, forexItem, breakevenTp1, breakevenTp2).Result;
+            if (!result.Success && sequence < Const.DynamicBreakevenRetryCount)
             {
                 if (SettingsManager.Options.DynamicBreakeven)
                 {
                     sequence++;
                     // The base gap depends on the symbol: BTCUSD and XAUUSD have their own values,
                     // and every other symbol uses the forex value.
-                    var minimumSeparationInPips = forexItem.Symbol == "BTCUSD" ? Constants.DynamicBreakevenSeparationInPipsBTCUSD : forexItem.Symbol == "XAUUSD" ? Constants.DynamicBreakevenSeparationInPipsXAUUSD : Constants.DynamicBreakevenSeparationInPipsForex;
+                    var minimumSeparationInPips = forexItem.Symbol == "BTCUSD" ? Const.DynamicBreakevenSeparationInPipsBTCUSD : forexItem.Symbol == "XAUUSD" ? Const.DynamicBreakevenSeparationInPipsXAUUSD : Const.DynamicBreakevenSeparationInPipsForex;
                     // The gap grows with each retry. With a base of 5 pips, the first retry uses 5
                     // pips, the second 10 and the third 15.
                     minimumSeparationInPips *= sequence;
                     // The new stop is computed from the broker's current open price. If that
                     // lookup fails or returns an error, the first failed result is returned
                     // unchanged.
-                    var orderStatus = GetOpenOrder(orderNumber).Result;
+                    var orderStatus = GetOrderByTicketAsync(orderNumber).Result;
                     if (orderStatus != null && !orderStatus.ErrorFromMtApi)
                     {
                         var newSl = MoneyManager.GetNewSlWithPipsUnder((decimal)orderStatus.OpenPrice, forexItem.Symbol, minimumSeparationInPips, forexItem.ActionType);
@@ -80,6 +83,19 @@ namespace WellaVo.ViewModel
         }
 
         /// <summary>
+        /// Moves a trade whose legs are all finished from the running trades to the history.
+        /// </summary>
+        private void removeAndReorganizeFinishedTrade(ForexItem item)
+        {
+            lock (HistoricalLock)
+            {
+                SettingsManager.Historical.RunningsTradeList.Remove(item);
+                SettingsManager.Historical.HistoricalForexTradeTransaction.Add(item);
+            }
+            AddForexItem(item);
+        }
+
+        /// <summary>
         /// One monitoring pass. It reconnects if needed, closes trades ahead of calendar events,
         /// then drops trades whose every leg is finished.
         /// </summary>
@@ -88,7 +104,7 @@ namespace WellaVo.ViewModel
             string closeResult = default;
             try
             {
-                lock (nh)
+                lock (_LocalOrderLock)
                 {
                     if (!MetaTraderManager.IsConnected)
                     {
@@ -102,14 +118,14 @@ namespace WellaVo.ViewModel
                                 // thread may have reconnected meanwhile. The counter allows six
                                 // attempts (0 through 5). A user disconnect suppresses
                                 // reconnecting.
-                                if (!MetaTraderManager.IsConnected && no <= 5 && !MetaTraderManager.DisconnectedbyUser)
+                                if (!MetaTraderManager.IsConnected && _reconnectAttempts <= 5 && !MetaTraderManager.DisconnectedbyUser)
                                 {
-                                    no++;
-                                    _ = MetaTraderManager.BeginConnect(string.Empty, 0, string.Empty, ref closeResult, SettingsManager.Options.MetatraderPort);
-                                    np = new ManualResetEvent(false);
+                                    _reconnectAttempts++;
+                                    MetaTraderManager.BeginConnect(string.Empty, 0, string.Empty, out closeResult, SettingsManager.Options.MetatraderPort);
+                                    _reconnectPause = new ManualResetEvent(false);
                                     // Pauses while still holding both locks, so other passes
                                     // cannot start another connect during the wait.
-                                    _ = np.WaitOne(Constants.ConnectionPauseInSeconds * 1000);
+                                    _ = _reconnectPause.WaitOne(Const.ConnectionPauseInSeconds * 1000);
                                 }
                             }
                         }
@@ -117,10 +133,10 @@ namespace WellaVo.ViewModel
                         return;
                     }
                     // A live connection resets the retry budget.
-                    no = 0;
+                    _reconnectAttempts = 0;
 
                     ForexItem[] runningsTradeListArray;
-                    lock (ng)
+                    lock (HistoricalLock)
                     {
                         // Snapshot taken under the list lock. The loop runs over the copy, and
                         // removals are deferred until after the loop.
@@ -129,9 +145,9 @@ namespace WellaVo.ViewModel
                     var finishedTradesToRemove = new List<ForexItem>();
                     foreach (var runningsTrade in runningsTradeListArray)
                     {
-                        var orderStatusTp1 = GetOrderStatusTp1(runningsTrade);
-                        var orderStatusTp2 = GetOrderStatusTp2(runningsTrade);
-                        var orderStatusTp3 = GetOrderStatusTp3(runningsTrade);
+                        var orderStatusTp1 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP1).Result;
+                        var orderStatusTp2 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP2).Result;
+                        var orderStatusTp3 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP3).Result;
 
                         if (EconomicCalendarScheduleManager.ShouldStopTrade(runningsTrade, out var targetEvents))
                         {
@@ -141,7 +157,7 @@ namespace WellaVo.ViewModel
                                 eventDetails = "\n" + Bot.Resources.UIResources.lblBefore + "\n" + targetEvents.Aggregate(string.Empty,
                                                        (current, item)
                                                            => current +
-                                                              $"\n{Bot.Resources.UIResources.lblDate}: {item.EventDateUtc.ToString("yyyy-MM-dd HH:mm")}\n{Bot.Resources.UIResources.lblBefore}: {(DateTime.Now - item.EventDateUtc).ToString()}");
+                                                              $"\n{Bot.Resources.UIResources.lblDate}: {item.Date?.ToString("yyyy-MM-dd HH:mm")}\n{Bot.Resources.UIResources.lblBefore}: {(DateTime.Now - item.Date).ToString()}");
                                 eventDetails = eventDetails + "\n" + Bot.Resources.UIResources.lblCurrentUTC + DateTime.UtcNow.TimeOfDay.ToString(@"hh\:mm");
                             }
 
@@ -151,7 +167,7 @@ namespace WellaVo.ViewModel
                             // A leg with no TP, or one already finished, always counts as stopped.
                             // A leg whose status is null keeps the trade open in both profit-based
                             // modes.
-                            if (SettingsManager.Options.StopTradeAction == StopTradeAction.EconomicCalendarStopSL)
+                            if (SettingsManager.Options.StopTradeAction == StopTradeAction.StopNegativeProfit)
                             {
                                 // Stop-on-SL mode closes only when every open leg is currently in
                                 // loss.
@@ -159,7 +175,7 @@ namespace WellaVo.ViewModel
                                 orderTp2StatusStopped = !runningsTrade.HasTP2 || runningsTrade.TP2Finish || (orderStatusTp2 is not null && orderStatusTp2.Profit < 0);
                                 orderTp3StatusStopped = !runningsTrade.HasTP3 || runningsTrade.TP3Finish || (orderStatusTp3 is not null && orderStatusTp3.Profit < 0);
                             }
-                            else if (SettingsManager.Options.StopTradeAction == StopTradeAction.EconomicCalendarStopTP)
+                            else if (SettingsManager.Options.StopTradeAction == StopTradeAction.StopPositiveProfit)
                             {
                                 // Stop-on-TP mode closes only when every open leg is currently in
                                 // profit.
@@ -179,7 +195,7 @@ namespace WellaVo.ViewModel
                             if (orderTp1StatusStopped && orderTp2StatusStopped && orderTp3StatusStopped)
                             {
                                 // The user is notified before the close calls are made.
-                                SendError(runningsTrade.Description(), runningsTrade.ActionType, runningsTrade.Symbol, $"{Bot.Resources.UIResources.gbEconomicCalendarStopped}{eventDetails}", Bot.Resources.UIResources.gbEconomicCalendar);
+                                LogTrade(runningsTrade.Description(), runningsTrade.ActionType, runningsTrade.Symbol, $"{Bot.Resources.UIResources.gbEconomicCalendarStopped}{eventDetails}", Bot.Resources.UIResources.gbEconomicCalendar);
                                 if (runningsTrade.HasTP1 && !runningsTrade.TP1Finish)
                                 {
                                     // Each close is awaited synchronously so the legs close one
@@ -220,7 +236,7 @@ namespace WellaVo.ViewModel
                         removeAndReorganizeFinishedTrade(finishedTradeItem);
                     }
                     // History is saved after every connected pass, even when nothing was removed.
-                    _ = SettingsManager.SaveHistorical();
+                    SettingsManager.SaveHistorical();
                     return;
                 }
             }
@@ -228,17 +244,26 @@ namespace WellaVo.ViewModel
             {
                 // Errors are logged and swallowed. The lock statement releases the locks, and the
                 // next pass tries again.
-                _ = Logger.Log(ex);
+                Logger.Log(ex);
             }
         }
 
         public ObservableCollection<string> ActionTypeList
         {
-            get => oj;
-            set => oj = value;
+            get => _actionTypeList;
+            set => _actionTypeList = value;
         }
 
-        public string ActionTypeSelected => nw;
+        public string ActionTypeSelected
+        {
+            get => _actionTypeSelected;
+            set
+            {
+                _actionTypeSelected = value;
+                OnPropertyChanged(nameof(ActionTypeSelected));
+                UpdateOrderDynamic();
+            }
+        }
 
         private bool IsBuyAction
         {
@@ -252,12 +277,12 @@ namespace WellaVo.ViewModel
 
         public string AtPrice
         {
-            get => nx; set
+            get => _atPrice; set
             {
-                nx = value;
+                _atPrice = value;
                 OnPropertyChanged(nameof(AtPrice));
                 // Validation runs as a fire-and-forget call, so its result is not awaited.
-                _ = VerifyInputFormatToColor();
+                UpdateOrderDynamic();
             }
         }
 
@@ -265,20 +290,20 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return ok;
+                return _allCurrencyList;
             }
             set
             {
-                ok = value;
+                _allCurrencyList = value;
             }
         }
 
         public string MessageTosend
         {
-            get { return ny; }
+            get { return _lastMessage; }
             set
             {
-                ny = value;
+                _lastMessage = value;
                 OnPropertyChanged(nameof(MessageTosend));
             }
         }
@@ -295,10 +320,10 @@ namespace WellaVo.ViewModel
 
         public string SendResult
         {
-            get { return nz; }
+            get { return _sendResult; }
             set
             {
-                nz = value;
+                _sendResult = value;
                 OnPropertyChanged(nameof(SendResult));
             }
         }
@@ -307,11 +332,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return oa;
+                return _sendToTelegramChannel;
             }
             set
             {
-                oa = value;
+                _sendToTelegramChannel = value;
                 if (value)
                 {
                     // The channel list reloads only when the option is switched on while Telegram
@@ -322,7 +347,7 @@ namespace WellaVo.ViewModel
                         TelegramChatViewModelsList.Clear();
                         // The clear happens on the calling thread before the background load
                         // starts, so old entries never mix with new ones.
-                        _ = Task.Run(loadTelegramChannelsAsync);
+                        _ = Task.Run(LoadLatestMessages);
                     }
                 }
                 OnPropertyChanged(nameof(SendToTelegramChannel));
@@ -340,55 +365,55 @@ namespace WellaVo.ViewModel
 
         public string StopLoss
         {
-            get { return ob; }
+            get { return _stopLoss; }
             set
             {
-                ob = value;
+                _stopLoss = value;
                 OnPropertyChanged(nameof(StopLoss));
-                _ = VerifyInputFormatToColor();
+                UpdateOrderDynamic();
             }
         }
 
         public string SymbolSelected
         {
-            get { return oc; }
+            get { return _selectedCurrency; }
             set
             {
-                oc = value;
+                _selectedCurrency = value;
                 OnPropertyChanged(nameof(SymbolSelected));
                 // Not awaited. The setter returns before the symbol check finishes.
-                _ = CheckIfPairNeedsSpecialActionAsync();
+                GetSymbolValueToPrice();
             }
         }
 
         public string SymbolValue
         {
-            get { return iu; }
+            get { return _symbolValue; }
             set
             {
-                iu = value;
+                _symbolValue = value;
                 OnPropertyChanged(nameof(SymbolValue));
             }
         }
 
         public ObservableCollection<TelegramChatViewModel> TelegramChatViewModelsList
         {
-            get => ol;
-            set => ol = value;
+            get => _telegramChatList;
+            set => _telegramChatList = value;
         }
 
         public string TP1
         {
             get
             {
-                return od;
+                return _tp1;
             }
             set
             {
-                od = value;
+                _tp1 = value;
                 // Unlike the other fields, validation starts here before the change notification
                 // is raised.
-                _ = VerifyInputFormatToColor();
+                UpdateOrderDynamic();
                 OnPropertyChanged(nameof(TP1));
             }
         }

@@ -1,11 +1,8 @@
-using Bot.Data;
 using MetatraderApi;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Settings;
-using WellaVo.WPF;
 using MahApps.Metro.Controls.Dialogs;
-using MtApi;
 using RestClientBotty;
 using System;
 using System.Collections.Generic;
@@ -18,9 +15,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using TelegramWrapper.Model;
 using Bot.Resources;
-using Botty.Properties;
 using WellaVo.Command;
-using WellaVo.Managers.TrendFilterManager;
 
 namespace WellaVo.ViewModel
 {
@@ -28,10 +23,10 @@ namespace WellaVo.ViewModel
     {
         public string TP2
         {
-            get => oe;
+            get => _tp2;
             set
             {
-                oe = value;
+                _tp2 = value;
                 OnPropertyChanged();
 
                 // Each of these setters rebuilds MessageTosend, so the preview follows every edit.
@@ -41,10 +36,10 @@ namespace WellaVo.ViewModel
 
         public string TP3
         {
-            get => of;
+            get => _tp3;
             set
             {
-                of = value;
+                _tp3 = value;
                 OnPropertyChanged();
 
                 UpdateOrderDynamic();
@@ -53,10 +48,10 @@ namespace WellaVo.ViewModel
 
         public bool UsePendingOrder
         {
-            get => og;
+            get => _usePendingOrder;
             set
             {
-                og = value;
+                _usePendingOrder = value;
                 OnPropertyChanged();
 
                 UpdateOrderDynamic();
@@ -65,10 +60,10 @@ namespace WellaVo.ViewModel
 
         public bool UseTP2
         {
-            get => oh;
+            get => _useTP2;
             set
             {
-                oh = value;
+                _useTP2 = value;
                 OnPropertyChanged();
 
                 UpdateOrderDynamic();
@@ -77,31 +72,31 @@ namespace WellaVo.ViewModel
 
         public bool UseTP3
         {
-            get => oi;
+            get => _useTP3;
             set
             {
-                oi = value;
+                _useTP3 = value;
                 OnPropertyChanged();
 
                 UpdateOrderDynamic();
             }
         }
 
-        private bool IsAtPriceActionType => ActionTypeSelected == ActionType.BuyAtPrice.ToString() || ActionTypeSelected == ActionType.SellAtPrice.ToString();
+        private bool IsAtPriceActionType => Enum.TryParse(ActionTypeSelected, out ActionType actionType) && WellaVo.Managers.MetaTraderManager.IsOderAction(actionType);
 
         private void UpdateOrderDynamic()
         {
             // With only UseTP2 set this gives "{TP title} TP1 | {TP2 title} TP2". TP3 is added
             // after it only when UseTP3 is set.
-            var tp1 = $"{Strings.lblTPTitle} {TP1}";
+            var tp1 = $"{UIResources.lblTPTitle} {TP1}";
             if (UseTP2)
-                tp1 += $" | {Strings.lblTP2Title} {TP2}";
+                tp1 += $" | {UIResources.lblTP2Title} {TP2}";
             if (UseTP3)
-                tp1 += $" | {Strings.lblTP3Title} {TP3}";
+                tp1 += $" | {UIResources.lblTP3Title} {TP3}";
 
             // BuyAtPrice and SellAtPrice trade at AtPrice. Every other action uses SymbolValue.
             var tradeAtValue = IsAtPriceActionType ? AtPrice : SymbolValue;
-            MessageTosend = string.Format(Strings.lblMessageToSendTrade, ActionTypeSelected, SymbolSelected, tradeAtValue, StopLoss, tp1);
+            MessageTosend = string.Format(UIResources.lblMessageToSendTrade, ActionTypeSelected, SymbolSelected, tradeAtValue, StopLoss, tp1);
         }
 
         private void SendTrade()
@@ -138,30 +133,16 @@ namespace WellaVo.ViewModel
             {
                 try
                 {
-                    // Orders are refreshed first because ExecuteTrade is given
-                    // MetaTraderManager.Orders. A lost connection opens the connect window on the
-                    // main thread and clears the busy flag so the screen does not stay busy.
-                    await MetatraderApi.MetaTraderManager.LoadOrders();
-                }
-                catch (MtConnectionException exc)
-                {
-                    await ThreadManager.InvokeOnMainThreadAsync(UIManager.OpenConnectMetatraderWindow);
-
-                    SendingTradeBusy = false;
-
-                    return;
-                }
-
-                try
-                {
-                    ExecuteTrade.Execute(this, ActionTypeSelected, SymbolSelected, SymbolValue, StopLoss, TP1, TP2, TP3, AtPrice, MetatraderApi.MetaTraderManager.Orders);
+                    // The trade text goes to the bot chat; it comes back as a bot message and runs
+                    // through the signal flow (parse, lots, order, notice).
+                    await TelegramClientManager.SendMessageAsync(MessageTosend, BotChatId);
 
                     SendResult = "";
                     SendingTradeBusy = false;
                 }
                 catch (Exception exc)
                 {
-                    LogManager.CreateLog(exc);
+                    Logger.Log(exc);
 
                     // The exception text becomes the result shown. A successful send leaves it
                     // empty.
@@ -174,7 +155,7 @@ namespace WellaVo.ViewModel
         private void LoadSymbolsToComboBox()
         {
             // must work on main thread
-            ThreadManager.InvokeOnMainThreadAsync(LoadMetatrade).Wait();
+            ThreadManager.InvokeOnMainThreadAsync(RefreshMetatraderTrades).Wait();
 
             var metatraderData = Managers.MetaTraderManager.UpdateAliasSymbols(false);
             var symbols = 0;
@@ -184,64 +165,38 @@ namespace WellaVo.ViewModel
                 var symbol = metatraderData[symbols];
                 ThreadManager.InvokeOnMainThreadAsync(() =>
                 {
-                    nv.Add(symbol.SymbolName, symbol.Symbol);
+                    mappingOrderDict.Add(symbol.Pair, symbol.Alias);
                 }).Wait();
             }
 
             // must work on main thread
-            ThreadManager.InvokeOnMainThreadAsync(RunTelegram).Wait();
+            ThreadManager.InvokeOnMainThreadAsync(StartupChangedEventHandler).Wait();
         }
 
         public Visibility IsNotDalnoVel
         {
-            get => om;
+            get => _isNotDalnoVel;
             set
             {
-                om = value;
+                _isNotDalnoVel = value;
                 OnPropertyChanged(nameof(IsNotDalnoVel));
             }
         }
 
-        public ICommand ClearHistoricalCommand => clearHistoricalCommand ??= new CommandHandler(ClearOrders);
+        public ICommand ClearHistoricalCommand => clearHistoricalCommand ??= new CommandHandler(HistoricListRemover);
 
-        public ICommand CloseAllCommand => pe ??= new CommandHandler(async () => await CloseAllOrders());
+        public ICommand CloseAllCommand => _closeAllTradesCommand ??= new CommandHandler(() => CloseOrders(TypeClose.All));
 
-        public ICommand CloseAllPositiveCommand => pf ??= new CommandHandler(async () => await CloseAllPositiveOrders());
+        public ICommand CloseAllPositiveCommand => _closeAllPositiveCommand ??= new CommandHandler(() => CloseOrders(TypeClose.AllProfit));
 
-        public ICommand CloseAllNegativeCommand => pg ??= new CommandHandler(async () => await CloseAllNegativeOrders());
-
-        private static void SendingToTelegram(RunCommandModel args)
-        {
-            // Until one-click mode is on and its agreement accepted, a call only offers the
-            // agreement and returns. Accepting turns the mode on and saves it, but this message is
-            // still not sent; a later call sends.
-            if (!SettingsManager.Options.OneClickingMode || !SettingsManager.Options.EULAOneClickingMode.Accepted)
-            {
-                if (UIManager.ShowOneClickingModeEULA())
-                {
-                    SettingsManager.Options.EULAOneClickingMode.Accepted = true;
-                    SettingsManager.Options.EULAOneClickingMode.Asked = true;
-                    SettingsManager.Options.OneClickingMode = true;
-
-                    Task.Run(SettingsManager.SaveSettings);
-                }
-
-                return;
-            }
-
-            // Without a connection the message is dropped with no feedback.
-            if (!MetatraderApi.MetaTraderManager.IsConnected)
-                return;
-
-            Task.Run(() => SendTelegramMessage(args));
-        }
+        public ICommand CloseAllNegativeCommand => _closeAllNegativeCommand ??= new CommandHandler(() => CloseOrders(TypeClose.AllLoss));
 
         public string ConnectionBotStatus
         {
-            get => on;
+            get => _connectionBotStatus;
             set
             {
-                on = value;
+                _connectionBotStatus = value;
                 // Only an exact match with the connected or connecting text gives green or orange.
                 // Any other status shows red.
                 ConnectionBotStatusColor = value == Bot.Resources.UIResources.lblConnected

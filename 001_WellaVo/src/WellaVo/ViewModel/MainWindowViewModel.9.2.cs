@@ -19,23 +19,13 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
     #region Private Methods
 
     /// <summary>
-    /// Select the first action type and the first symbol
-    /// </summary>
-    private void SelectDefaultItems()
-    {
-        // FirstOrDefault leaves the selection null when a list is empty.
-        ActionTypeSelected = ActionTypeList.FirstOrDefault();
-        SymbolSelected = ListSymbols.FirstOrDefault();
-    }
-
-    /// <summary>
     /// Load all the events
     /// </summary>
     private async Task LoadEventAsync()
     {
         TelegramClientManager.SendMessage(TextChat, SettingsManager.Options.Bot.BotChat.ChatId);
         // LoadEvents is marshalled to the main thread because it runs after an await.
-        await ThreadManager.InvokeOnMainThreadAsync(LoadEvents);
+        await ThreadManager.InvokeOnMainThreadAsync(SendChat);
     }
 
     /// <summary>
@@ -67,7 +57,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
     /// </summary>
     private static void PreRequirementFunctionCheck()
     {
-        var task = Task.Run(MetaTraderManager.KeepMetatraderAlive);
+        var task = Task.Run(WellaVo.Managers.MetaTraderManager.KeepMetatraderAlive);
         // Waits at most 20 seconds for the keep-alive task. Blocking on Result stalls the calling
         // thread for that time, and on timeout the task keeps running in the background; only a
         // log entry is written.
@@ -141,14 +131,14 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
     /// <summary>
     /// Add the new chat to the chat list
     /// </summary>
-    /// <param name="user"></param>
+    /// <param name="pictureSource"></param>
     /// <param name="chat"></param>
-    private void SendFirstMessageNewChat(IUser user, IChat chat)
+    private void SendFirstMessageNewChat(string pictureSource, IChat chat)
     {
         // The new chat starts with default risk and not-found action, zero numeric values and null
         // optional fields.
         TelegramChatViewModelsList.Add(new TelegramChatViewModel(
-            new TelegramChat(chat.ChatId, chat.Title, user.Username, default(ChannelTradeRisk), 0, 0, null, false, null, default(NotFoundAction)),
+            new TelegramChat(chat.ChatId, chat.Title, pictureSource, default(ChannelTradeRisk), 0, 0, null, false, null, default(NotFoundAction)),
             null, null, true, false));
     }
 

@@ -17,6 +17,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Diagnostics;
 
 #endregion Using
 
@@ -30,10 +31,10 @@ namespace WellaVo.ViewModel
 
         public Brush ConnectionBotStatusColor
         {
-            get => oo;
+            get => _connectionBotStatusColor;
             set
             {
-                oo = value;
+                _connectionBotStatusColor = value;
 
                 OnPropertyChanged(nameof(ConnectionBotStatusColor));
             }
@@ -41,10 +42,10 @@ namespace WellaVo.ViewModel
 
         public string ConnectionStatus
         {
-            get => op;
+            get => _connectionStatus;
             set
             {
-                op = value;
+                _connectionStatus = value;
                 // Connected maps to light green, connecting to orange, and any other text,
                 // including null, to red. The colour is set before the status change is raised.
                 ConnectionStatusColor = value == UIResources.lblConnected
@@ -58,10 +59,10 @@ namespace WellaVo.ViewModel
 
         public Brush ConnectionStatusColor
         {
-            get => oq;
+            get => _connectionStatusColor;
             set
             {
-                oq = value;
+                _connectionStatusColor = value;
 
                 OnPropertyChanged(nameof(ConnectionStatusColor));
             }
@@ -69,10 +70,10 @@ namespace WellaVo.ViewModel
 
         public string ConnectionTelegramStatus
         {
-            get => @or;
+            get => _connectionTelegramStatus;
             set
             {
-                @or = value;
+                _connectionTelegramStatus = value;
 
                 ConnectionTelegramStatusColor = value == UIResources.lblConnected
                     ? Brushes.LightGreen
@@ -86,10 +87,10 @@ namespace WellaVo.ViewModel
 
         public Brush ConnectionTelegramStatusColor
         {
-            get => os;
+            get => _connectionTelegramStatusColor;
             set
             {
-                os = value;
+                _connectionTelegramStatusColor = value;
 
                 OnPropertyChanged(nameof(ConnectionTelegramStatusColor));
             }
@@ -101,36 +102,36 @@ namespace WellaVo.ViewModel
         /// Created on first access and reused afterwards.
         /// </summary>
         public ICommand ContactSupportCommand =>
-            ot ??= new CommandHandler(async () => await ContactSupportAsync());
+            _contactSupportCommand ??= new CommandHandler(() => SendMessageCommand());
 
         public ObservableCollection<ConversationViewModel> ConversationList
         {
-            get => pj;
-            set => pj = value;
+            get => _conversationList;
+            set => _conversationList = value;
         }
 
         public ICommand ExportToCSVCommand =>
-            exportToCSVCommand ??= new CommandHandler(() => ExportToCSV());
+            exportToCSVCommand ??= new CommandHandler(() => ExportHistoricToCSV());
 
-        public ICollectionView HistoricalSourceCollection => ov.View;
-        public ICollectionView RunningSourceCollection => ow.View;
+        public ICollectionView HistoricalSourceCollection => historicalTradeViewSource.View;
+        public ICollectionView RunningSourceCollection => runningTradeViewSource.View;
 
         public ObservableCollection<ForexItemViewModel> HistoricList
         {
-            get => pk;
-            set => pk = value;
+            get => _historicList;
+            set => _historicList = value;
         }
 
         public ObservableCollection<int> DelayList
         {
-            get => pl;
-            set => pl = value;
+            get => _timeFrameList;
+            set => _timeFrameList = value;
         }
 
         public ObservableCollection<MetatraderOrderViewModel> RunningList
         {
-            get => pm;
-            set => pm = value;
+            get => _runningList;
+            set => _runningList = value;
         }
 
         /// <summary>
@@ -139,15 +140,15 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string HistorySearchText
         {
-            get => ox;
+            get => _searchText;
             set
             {
-                ox = value;
+                _searchText = value;
 
                 {
-                    ow.View.Refresh();
+                    runningTradeViewSource.View.Refresh();
                     OnPropertyChanged("totalPagesText");
-                    ov.View.Refresh();
+                    historicalTradeViewSource.View.Refresh();
                 }
             }
         }
@@ -156,10 +157,10 @@ namespace WellaVo.ViewModel
 
         public bool IsConversationChanged
         {
-            get => oy;
+            get => _isConversationChanged;
             set
             {
-                oy = value;
+                _isConversationChanged = value;
                 OnPropertyChanged(nameof(IsConversationChanged));
             }
         }
@@ -170,20 +171,20 @@ namespace WellaVo.ViewModel
 
         public Brush LicenseStateColor
         {
-            get => oz;
+            get => _licenseBrush;
             set
             {
-                oz = value;
+                _licenseBrush = value;
                 OnPropertyChanged(nameof(LicenseStateColor));
             }
         }
 
         public string LicenseStatus
         {
-            get => pa;
+            get => _licenseText;
             set
             {
-                pa = value;
+                _licenseText = value;
                 OnPropertyChanged(nameof(LicenseStatus));
             }
         }
@@ -194,68 +195,68 @@ namespace WellaVo.ViewModel
 
         public int SelectedMs
         {
-            get => pn;
+            get => _selectedMs;
             set
             {
-                pn = value;
+                _selectedMs = value;
                 OnPropertyChanged(nameof(SelectedMs));
             }
         }
 
         public double Balance
         {
-            get => po;
+            get => _balance;
             set
             {
-                po = value;
+                _balance = value;
                 OnPropertyChanged(nameof(Balance));
             }
         }
 
         public double Equity
         {
-            get => pp;
+            get => _equity;
             set
             {
-                pp = value;
+                _equity = value;
                 OnPropertyChanged(nameof(Equity));
             }
         }
 
         #endregion Refresh
 
-        public ICommand SettingsCommand => pb ??= new CommandHandler(async () => await Settings());
+        public ICommand SettingsCommand => _openSettingsCommand ??= new CommandHandler(() => OpenSettingsCommand());
 
-        public ICommand NavigateCommand => ou ??= new RelayCommand<string>(async r => await Navigate(r));
+        public ICommand NavigateCommand => _navigateCommand ??= new RelayCommand<string>(async r => await Navigate(r));
 
         public bool ShowStatus
         {
-            get => pc;
+            get => _showStatus;
             set
             {
-                pc = value;
+                _showStatus = value;
                 OnPropertyChanged(nameof(ShowStatus));
             }
         }
 
-        public ICommand ShowStatusCommand => pd ??= new CommandHandler(() => ShowHideStatus());
+        public ICommand ShowStatusCommand => _showStatusCommand ??= new CommandHandler(() => ShowHideConsoleCommand());
 
         public Visibility TelegramConnectingVisibility
         {
-            get { return ph; }
+            get { return _telegramConnectingVisibility; }
             set
             {
-                ph = value;
+                _telegramConnectingVisibility = value;
                 OnPropertyChanged(nameof(TelegramConnectingVisibility));
             }
         }
 
         public string TextChat
         {
-            get { return pi; }
+            get { return _messageText; }
             set
             {
-                pi = value;
+                _messageText = value;
                 OnPropertyChanged(nameof(TextChat));
             }
         }
@@ -264,10 +265,10 @@ namespace WellaVo.ViewModel
 
         public string Title
         {
-            get => pq;
+            get => _title;
             set
             {
-                pq = value;
+                _title = value;
                 OnPropertyChanged(nameof(Title));
             }
         }
@@ -280,14 +281,14 @@ namespace WellaVo.ViewModel
         {
             // A new task is created only when none exists or the previous one was cancelled or
             // faulted. Start is called only when the task is not already running.
-            if (nq == null || nq.Status == TaskStatus.Canceled || nq.Status == TaskStatus.Faulted)
+            if (taskUpdateAccount == null || taskUpdateAccount.Status == TaskStatus.Canceled || taskUpdateAccount.Status == TaskStatus.Faulted)
             {
-                nq = new Task(async () => await UpdateStaticItems());
+                taskUpdateAccount = new Task(() => UpdateAccountInfo());
             }
 
-            if (nq.Status != TaskStatus.Running)
+            if (taskUpdateAccount.Status != TaskStatus.Running)
             {
-                nq.Start();
+                taskUpdateAccount.Start();
             }
         }
 
@@ -296,19 +297,19 @@ namespace WellaVo.ViewModel
             if (WellaVo.Managers.MetaTraderManager.Log)
             {
                 Logger.Log("startTask");
-                Logger.Log("updateListTask: " + (nr == null ? "null" : "not null"));
-                Logger.Log($"updateListTask status: {nr?.Status}");
+                Logger.Log("updateListTask: " + (taskUpdateRunningList == null ? "null" : "not null"));
+                Logger.Log($"updateListTask status: {taskUpdateRunningList?.Status}");
             }
 
             // Follows the same recreate-then-start rule as startTask, for the running-list loop.
-            if (nr == null || nr.Status == TaskStatus.Canceled || nr.Status == TaskStatus.Faulted)
+            if (taskUpdateRunningList == null || taskUpdateRunningList.Status == TaskStatus.Canceled || taskUpdateRunningList.Status == TaskStatus.Faulted)
             {
-                nr = new Task(() => UpdateRunningListLoop());
+                taskUpdateRunningList = new Task(() => UpdateRunningListLoop());
             }
 
-            if (nr.Status != TaskStatus.Running)
+            if (taskUpdateRunningList.Status != TaskStatus.Running)
             {
-                nr.Start();
+                taskUpdateRunningList.Start();
             }
         }
 
@@ -339,7 +340,7 @@ namespace WellaVo.ViewModel
                     .Select(vm => new
                     {
                         vm,
-                        isOpened = openedOrders.Any(order => order.Ticket == vm.TicketIndex)
+                        isOpened = openedOrders.Any(order => order.Ticket == vm.Ticket)
                     })
                     .Where(x => !x.isOpened)
                     .Select(x => x.vm)
@@ -350,7 +351,7 @@ namespace WellaVo.ViewModel
                     .Select(order => new
                     {
                         order,
-                        exists = RunningList.Any(vm => vm.TicketIndex == order.Ticket)
+                        exists = RunningList.Any(vm => vm.Ticket == order.Ticket)
                     })
                     .Where(x => !x.exists)
                     .Select(x => x.order)
@@ -400,11 +401,11 @@ namespace WellaVo.ViewModel
                 foreach (var order in openedOrders)
                 {
                     var resetEvent = new ManualResetEvent(false);
-                    var matchOrder = RunningList.FirstOrDefault(x => x.TicketIndex == order.Ticket);
+                    var matchOrder = RunningList.FirstOrDefault(x => x.Ticket == order.Ticket);
 
                     ThreadManager.InvokeOnMainThread(() =>
                     {
-                        matchOrder?.Update(order);
+                        matchOrder?.UpdateUI(order);
                         resetEvent.Set();
                     });
 
@@ -414,16 +415,24 @@ namespace WellaVo.ViewModel
             }
         }
 
+        /// <summary>
+        /// Opens the link in the default browser.
+        /// </summary>
+        private Task Navigate(string url)
+        {
+            return Task.Run(() => Process.Start(new ProcessStartInfo(url) { UseShellExecute = true }));
+        }
+
         private void EditTradeHelpText()
         {
             // Wait blocks the calling thread until the message is sent. A failure surfaces as an
             // AggregateException.
-            SendHelpText(UIResources.lblSmartModifyTradeAlreadyFinished, SettingsManager.Options.Bot.BotChat.ChatId).Wait();
+            Sendmessagetousers(UIResources.lblSmartModifyTradeAlreadyFinished, SettingsManager.Options.Bot.BotChat.ChatId).Wait();
         }
 
         private void ModifiedHelpText()
         {
-            SendHelpText(UIResources.lblTradeNotFound, SettingsManager.Options.Bot.BotChat.ChatId).Wait();
+            Sendmessagetousers(UIResources.lblTradeNotFound, SettingsManager.Options.Bot.BotChat.ChatId).Wait();
         }
 
         #endregion Methods

@@ -22,7 +22,7 @@ public partial class MainWindowViewModel
         if (a.HasTP2 && !a.TP2Finish)
         {
             // Blocks on the async read; the rest of the method works on this single result.
-            bu = GetMetatraderOrderAsync(a.OrderNumberTP2).Result;
+            bu = GetOrderByTicketAsync(a.OrderNumberTP2).Result;
             // Skip this cycle without touching state when the terminal is disconnected, when the
             // order read reported an error, or when an open order shows exactly zero profit; the
             // caller gets null, as it does when no order exists.
@@ -93,9 +93,9 @@ public partial class MainWindowViewModel
                                     var msgPips = $"{Bot.Resources.UIResources.lblSlMovedAt} {newSl} {decimal.Truncate(pips)}   {Bot.Resources.UIResources.lblfor}      {SettingsManager.Options.SmartPips}";
                                     // The server log is sent before the modify, so it records the
                                     // move even when the modify fails.
-                                    sendLogToServer(riskDescriptionPips, 
+                                    LogTrade(riskDescriptionPips, 
                                         actionTypePips, symbolPips, msgPips, Bot.Resources.UIResources.lblSmartPips);
-                                    var modifyResultPips = ModifyTradeAsync(a.OrderNumberTP2, 
+                                    var modifyResultPips = SetNewStopLossPrice(a.OrderNumberTP2, 
                                         (double)newSl, 
                                         currentPrice, 
                                         bu.TakeProfit, 
@@ -161,10 +161,10 @@ public partial class MainWindowViewModel
                                     var actionTypeTrailing = a.ActionType;
                                     var symbolTrailing = a.Symbol;
                                     var msgTrailing = $"{Bot.Resources.UIResources.lblSlMovedAt} {newSl} {decimal.Truncate(pips)}   {Bot.Resources.UIResources.lblfor}      {smartTrailingStopValue}";
-                                    sendLogToServer(riskDescriptionTrailing, 
+                                    LogTrade(riskDescriptionTrailing, 
                                         actionTypeTrailing, symbolTrailing, msgTrailing, 
                                         Bot.Resources.UIResources.lblSmartTrailingStop);
-                                    var modifyResultTrailingStop = ModifyTradeAsync(a.OrderNumberTP2, 
+                                    var modifyResultTrailingStop = SetNewStopLossPrice(a.OrderNumberTP2, 
                                         (double)newSl, 
                                         currentPrice, 
                                         bu.TakeProfit, 
@@ -207,9 +207,9 @@ public partial class MainWindowViewModel
                                                 : pips / 10;
                                 var validEntry = false;
                                 decimal tp1Pips = default;
-                                // Any type other than SmartIxtario uses the percentage rule,
-                                // while the message below checks SmartTP1 by name.
-                                if (SettingsManager.Options.SmartEntryType == SmartEntryType.SmartIxtario)
+                                // Any type other than Pips uses the percentage rule, and the
+                                // message below reports the TP1 distance for it.
+                                if (SettingsManager.Options.SmartEntryType == SmartEntryType.Pips)
                                 {
                                     if (pips >= SettingsManager.Options.SmartEntry)
                                         validEntry = true;
@@ -252,8 +252,8 @@ public partial class MainWindowViewModel
                                         var riskDescriptionEntry = a.Description();
                                         var actionTypeEntry = a.ActionType;
                                         var symbolEntry = a.Symbol;
-                                        var msgEntry = $"{Bot.Resources.UIResources.lblSlMovedAt} {newSl} {decimal.Truncate(SettingsManager.Options.SmartEntryType == SmartEntryType.SmartTP1 ? tp1Pips : pips)}   {(SettingsManager.Options.SmartEntryType == SmartEntryType.SmartTP1 ? Bot.Resources.UIResources.lblfore : Bot.Resources.UIResources.lblfor)}      {SettingsManager.Options.SmartEntry}";
-                                        sendLogToServer(riskDescriptionEntry, 
+                                        var msgEntry = $"{Bot.Resources.UIResources.lblSlMovedAt} {newSl} {decimal.Truncate(SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage ? tp1Pips : pips)}   {(SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage ? Bot.Resources.UIResources.lblfore : Bot.Resources.UIResources.lblfor)}      {SettingsManager.Options.SmartEntry}";
+                                        LogTrade(riskDescriptionEntry, 
                                             actionTypeEntry, symbolEntry, msgEntry, Bot.Resources.UIResources.lblSmartEntry);
                                         var modifyResultEntry = ModifyTradeWithDynamicBreakeven(a.OrderNumberTP2,
                                             (double)newSl,
@@ -327,7 +327,7 @@ public partial class MainWindowViewModel
                                     var actionTypeSmartSl = a.ActionType;
                                     var symbolSmartSl = a.Symbol;
                                     var msgSmartSl = $"{Bot.Resources.UIResources.lblbGhostSlCreatedAt} {newSl} {decimal.Truncate(pips)}   {Bot.Resources.UIResources.lblfor}      {SettingsManager.Options.SmartSLValue}";
-                                    sendLogToServer(riskDescriptionSmartSl, 
+                                    LogTrade(riskDescriptionSmartSl, 
                                         actionTypeSmartSl, symbolSmartSl, msgSmartSl, 
                                         Bot.Resources.UIResources.lblSmartSL);
                                     // A nonzero value arms the ghost stop checked below; it is not
@@ -353,7 +353,7 @@ public partial class MainWindowViewModel
                                                     var actionTypeGhostSl = a.ActionType;
                                                     var symbolGhostSl = a.Symbol;
                                                     var msgGhostSl = $"{Bot.Resources.UIResources.lblGhostSLHitPartialClotureOf} {SettingsManager.Options.PartialClosureTP2}!   {Bot.Resources.UIResources.lblfor}      { Bot.Resources.UIResources.lblSmartSL}";
-                                                    sendLogToServer(riskDescriptionGhostSl, 
+                                                    LogTrade(riskDescriptionGhostSl, 
                                                         actionTypeGhostSl, symbolGhostSl, msgGhostSl, 
                                                         Bot.Resources.UIResources.lblSmartSL);
                                                     // Blocks until the partial close finishes so the
@@ -376,7 +376,7 @@ public partial class MainWindowViewModel
                                                     var actionTypeGhostSl2 = a.ActionType;
                                                     var symbolGhostSl2 = a.Symbol;
                                                     var msgGhostSl2 = $"{Bot.Resources.UIResources.lblGhostSLHitPartialClotureOf} {SettingsManager.Options.PartialClosureTP2}!   {Bot.Resources.UIResources.lblfor}      { Bot.Resources.UIResources.lblSmartSL}";
-                                                    sendLogToServer(riskDescriptionGhostSl2, 
+                                                    LogTrade(riskDescriptionGhostSl2, 
                                                         actionTypeGhostSl2, symbolGhostSl2, 
                                                         msgGhostSl2, 
                                                         Bot.Resources.UIResources.lblSmartSL);
@@ -415,7 +415,7 @@ public partial class MainWindowViewModel
                                                 var actionTypeTpMultiple = a.ActionType;
                                                 var symbolTpMultiple = a.Symbol;
                                                 var msgTpMultiple = $"{Bot.Resources.UIResources.lblSlMovedAt}    {newSl}   {Bot.Resources.UIResources.lblfor}      {Bot.Resources.UIResources.lblSmartTpMultiple}";
-                                                sendLogToServer(riskDescriptionTpMultiple, 
+                                                LogTrade(riskDescriptionTpMultiple, 
                                                     actionTypeTpMultiple, symbolTpMultiple, msgTpMultiple, 
                                                     Bot.Resources.UIResources.lblSmartTpMultiple);
 
@@ -449,7 +449,7 @@ public partial class MainWindowViewModel
                                             else if (SettingsManager.Options.UseUniqueBreakeven && !a.TPMultipleSkipLoggedTP2)
                                             {
                                                 a.TPMultipleSkipLoggedTP2 = true;
-                                                sendLogToServer(
+                                                LogTrade(
                                                     a.Description(), a.ActionType, a.Symbol,
                                                     $"{Bot.Resources.UIResources.lblTPMultipleSkippedAlreadyBE}{FmtBreakevenMinPips(a.Symbol)}",
                                                     Bot.Resources.UIResources.lblSmartTpMultiple);
@@ -486,7 +486,7 @@ public partial class MainWindowViewModel
                                         var actionTypeTpUnique = a.ActionType;
                                         var symbolTpUnique = a.Symbol;
                                         var msgTpUnique = $"{Bot.Resources.UIResources.lblSlMovedAt}    {newSl}   {Bot.Resources.UIResources.lblfor}      {Bot.Resources.UIResources.lblSmartTpUnique}";
-                                        sendLogToServer(riskDescriptionTpUnique, 
+                                        LogTrade(riskDescriptionTpUnique, 
                                             actionTypeTpUnique, symbolTpUnique, msgTpUnique, 
                                             Bot.Resources.UIResources.lblSmartTpUnique);
 
@@ -545,7 +545,7 @@ public partial class MainWindowViewModel
                 // No order found: keep waiting unless the position is confirmed closed.
                 if (bu is null)
                 {
-                    if (!isPositionClosed(a.OrderNumberTP2))
+                    if (!IsOrderInHistory(a.OrderNumberTP2))
                         return null;
                     a.TP2Finish = true;
                     a.EndDateTP2 = DateTime.Now;
@@ -560,7 +560,7 @@ public partial class MainWindowViewModel
                     {
                         if (a.IsPendingTP3)
                         {
-                            CancelPendingOrderAsync(a.OrderNumberTP3).Wait();
+                            CloseTradeAsync(a.OrderNumberTP3).Wait();
                             a.TP3Finish = true;
                         }
                     }

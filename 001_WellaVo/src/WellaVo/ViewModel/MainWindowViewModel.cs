@@ -24,6 +24,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using TelegramWrapper.Model;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
+using WellaVo.Model.Enums;
 
 namespace WellaVo.ViewModel
 {
@@ -109,6 +111,34 @@ namespace WellaVo.ViewModel
         private double _totalProfit;
         private double _totalLoss;
         private string _version;
+        private Brush _connectionBotStatusColor;
+        private Brush _connectionStatusColor;
+        private Brush _connectionTelegramStatusColor;
+        private ICommand _contactSupportCommand;
+        private ICommand _navigateCommand;
+        private ICommand _showStatusCommand;
+        private ICommand _closeAllPositiveCommand;
+        private ICommand _closeAllNegativeCommand;
+        private bool _showStatus;
+        private double _balance;
+        private double _equity;
+        private ObservableCollection<string> _actionTypeList = new();
+        private string _actionTypeSelected;
+        private string _atPrice;
+        private string _sendResult;
+        private bool _sendToTelegramChannel;
+        private string _stopLoss;
+        private string _symbolValue;
+        private string _tp1;
+        private string _tp2;
+        private string _tp3;
+        private bool _usePendingOrder;
+        private bool _useTP2;
+        private bool _useTP3;
+        private Visibility _isNotDalnoVel;
+        private int _reconnectAttempts;
+        private ManualResetEvent _reconnectPause;
+        private static readonly object HistoricalLock = new object();
         #endregion
 
         #region native
@@ -205,7 +235,7 @@ namespace WellaVo.ViewModel
             BackgroundTasksManager.SmartBotTimer.Start();
             Title = Const.PRODUCT_NAME;
             TelegramConnectingVisibility = Visibility.Visible;
-            LastTradeViewConfig();
+            LoadManualTradeSettings();
             ConnectionTelegramStatus = UIResources.lblConnecting;
             ConnectionStatus = UIResources.lblConnecting;
             ConnectionBotStatus = UIResources.lblConnecting;
@@ -232,7 +262,7 @@ namespace WellaVo.ViewModel
                             await FirebaseManager.UpdateUserAsync(WellaVo.Settings.SettingsManager.Options.UserInfo.Name, useBotLastOpenedTime: true).ConfigureAwait(false);
                         }
                         // Reached only on the first-run path, after both Firebase calls complete.
-                        BackgroundTasksManager.OnCheckNewUpdate += PushNotificationManager.CheckNotifications;
+                        BackgroundTasksManager.OnCheckNewUpdate += PostRequirementFunctionCheck;
                     });
                     break;
                 default:
@@ -263,7 +293,7 @@ namespace WellaVo.ViewModel
             //metatrader
             BackgroundTasksManager.OnSmartBotElapsed += BackgroundTasksManager_OnSmartBotElapsed;
             BackgroundTasksManager.OnKeepMetatraderConnectedElapsed += BackgroundTasksManager_OnKeepMetatraderConnectedElapsed;
-            MetaTraderManager.ConnectionStateChanged += MetaTraderManager_ConnectionStateChanged;
+            MetaTraderManager.ConnectionStateChanged += OnMetaConnectionChange;
 
             // Runs on every start with whatever name is stored, unlike the welcome path above,
             // which skips an empty name.
@@ -275,14 +305,105 @@ namespace WellaVo.ViewModel
 
             #region start background manager
             WellaVo.Managers.LicenseManager.OnRegistrationChanged += OnLicenseInfo;
-            SettingsManager.OnNewSettingsLoaded += SettingsManager_OnNewSettingsLoaded;
+            SettingsManager.OnNewSettingsLoaded += LoadManualTradeSettings;
             // Each handler is called once with the current state after subscribing, so the status
             // text reflects connections made before this constructor ran.
-            MetaTraderManager_ConnectionStateChanged(MetaTraderManager.IsConnected ? MetatraderConnectionState.Connected : MetatraderConnectionState.Disconnected);
+            OnMetaConnectionChange(MetaTraderManager.IsConnected ? MetatraderConnectionState.Connected : MetatraderConnectionState.Disconnected);
             OnLicenseInfo(WellaVo.Managers.LicenseManager.IsRegistered);
             TelegramBotManager_OnConnectionChanged(TelegramBotManager.IsConnected);
             TelegramClientManager_OnConnectionChanged(TelegramClientManager.IsConnected);
             #endregion
+        }
+        #endregion
+
+        /// <summary>
+        /// Values of the candle-count list; each value is its count.
+        /// </summary>
+        public enum OHLCCandleLimit
+        {
+            _0Candle = 0,
+            _15Candle = 15,
+            _24Candle = 24,
+            _34Candle = 34,
+            _50Candle = 50
+        }
+
+        #region event handlers
+        /// <summary>
+        /// A message of the bot chat goes to the dashboard commands, a message of a chat picked
+        /// for copying goes to the signal flow; any other chat is ignored.
+        /// </summary>
+        private void TelegramClientManager_OnClientReceivedMessage(IMessage message, bool recovered)
+        {
+            bool fromBot = message.ChatID == BotChatId;
+            var chat = SettingsManager.Options.ForwardChats?.FirstOrDefault(c => c.ChatID == message.ChatID);
+            if (!fromBot && chat == null) return;
+            // The bot's own notices in its chat are not commands.
+            if (fromBot && message.FromID == TelegramBotManager.BotID) return;
+            // The bot chat is no chat picked for copying: it gets a chat entry of its own, with
+            // the default risk and not-found action.
+            chat ??= new TelegramChat(message.ChatID, Const.PRODUCT_NAME, null, default(ChannelTradeRisk), 0, 0, null, false, null, default(NotFoundAction));
+
+            Task.Run(async () => await RunSignalTasks(await TL_OnNewMessageReceived(message, chat, fromBot, null)));
+        }
+
+        /// <summary>
+        /// A command or signal of the Firebase feed goes through the signal flow as a message of
+        /// the Firebase chat; a reply keeps the id of the signal it answers.
+        /// </summary>
+        private async Task RunFirebaseMsgCommand(string text, long messageId, long replyToMessageId, string firebaseId)
+        {
+            var message = new IMessage { Message = text, Id = messageId, ReplyToMsgID = replyToMessageId, ChatID = FirebaseManager.FIREBASE_CHAT.ChatID, AuthorSignature = string.Empty };
+            await RunSignalTasks(await TL_OnNewMessageReceived(message, FirebaseManager.FIREBASE_CHAT, false, firebaseId));
+        }
+
+        /// <summary>
+        /// Starts the notices the signal flow queued, in order, and waits for them.
+        /// </summary>
+        private static async Task RunSignalTasks(List<Task> tasks)
+        {
+            if (tasks == null) return;
+            foreach (var task in tasks)
+            {
+                if (task.Status == TaskStatus.Created) task.Start();
+                await task;
+            }
+        }
+
+        private void TelegramClientManager_OnBottyCustomMessage(string message)
+        {
+            AddToHistoricList(message);
+        }
+
+        private void TelegramClientManager_OnConnectionChanged(bool isConnected)
+        {
+            ThreadManager.InvokeOnMainThread(() =>
+            {
+                ConnectionTelegramStatus = isConnected ? UIResources.lblConnected : UIResources.lblDisconnected;
+                TelegramConnectingVisibility = Visibility.Collapsed;
+            });
+            if (isConnected) TelegramClientManager.StartListenerChat();
+        }
+
+        private void TelegramBotManager_OnConnectionChanged(bool isConnected)
+        {
+            ThreadManager.InvokeOnMainThread(() => ConnectionBotStatus = isConnected ? UIResources.lblConnected : UIResources.lblDisconnected);
+        }
+
+        private void BackgroundTasksManager_OnUpdateAccountBalance() => UpdateAccountInfo();
+
+        private void BackgroundTasksManager_OnSmartBotElapsed() => MonitorTrade();
+
+        private void BackgroundTasksManager_OnKeepMetatraderConnectedElapsed() => PreRequirementFunctionCheck();
+
+        /// <summary>
+        /// Shared filter of the history and running-trades views: an empty search text shows all,
+        /// otherwise the rows whose symbol holds the text, case ignored.
+        /// </summary>
+        private void Strings_Filter(object sender, FilterEventArgs e)
+        {
+            var symbol = e.Item is ForexItemViewModel forexItem ? forexItem.Symbol : (e.Item as MetatraderOrderViewModel)?.Symbol;
+            e.Accepted = string.IsNullOrEmpty(HistorySearchText) || (symbol ?? string.Empty).Contains(HistorySearchText, StringComparison.OrdinalIgnoreCase);
         }
         #endregion
 
@@ -292,6 +413,7 @@ namespace WellaVo.ViewModel
         /// </summary>
         private void FirebaseManager_OnNewMessage(string json, long read, long length, string lastModified)
         {
+            var signal = json;
             json = string.Concat(Const.CHANNEL, "", FirebaseManager.FIREBASE_CHAT.Name, "", json);
             // A key equal to the previous one is dropped. lastOpenedchat is static, so this holds
             // across all instances.
@@ -303,39 +425,11 @@ namespace WellaVo.ViewModel
             lastOpenedchat = json;
             Task.Run(async () =>
             {
-                // Acts only on the currently connected alias, and only once the Telegram
-                // connecting indicator is no longer visible.
-                if (json.Equals(ApplicationUIViewModel.Instance.LastConnectedAlias) && Visibility.Visible != TelegramConnectingVisibility)
+                // Acts only once the Telegram connecting indicator is no longer visible; the
+                // signal then runs through the signal flow as a message of the Firebase chat.
+                if (Visibility.Visible != TelegramConnectingVisibility)
                 {
-                    if (length >= read)
-                    {
-                        if (ConversationList.Count > 0)
-                        {
-                            // Matches entries whose Message equals the key or whose Now equals
-                            // lastModified. The last match supplies the command text.
-                            var msgs = new ObservableCollection<ConversationViewModel>(ConversationList.Where(m => m.Message.Equals(json) || m.Now.Equals(lastModified)).ToList());
-                            if (msgs.Count > 0)
-                            {
-                                var newMsg = msgs.Last().MessageContent;
-                                if (string.IsNullOrEmpty(newMsg))
-                                {
-                                    return;
-                                }
-
-                                // Runs of whitespace, including tabs and line breaks, become
-                                // single spaces: "buy  EUR\nUSD" becomes "buy EUR USD".
-                                if (Regex.IsMatch(newMsg, @"\s+"))
-                                {
-                                    newMsg = Regex.Replace(newMsg, @"\s+", " ");
-                                }
-
-                                await DispatcherHelper.DispatchInvokeAsync(async () =>
-                                {
-                                    await RunFirebaseMsgCommand(newMsg);
-                                });
-                            }
-                        }
-                    }
+                    await RunFirebaseMsgCommand(signal, read, length, lastModified);
                 }
             });
         }
@@ -400,7 +494,7 @@ namespace WellaVo.ViewModel
                             TransactionID = forexItem.SymbolQuote
                         }).Result;
 
-                        if (valueData.Result == enumMessageType.OK)
+                        if (valueData.Result == RestClientBotty.Result.Ok)
                         {
                             forexItem.QuoteHomeCurrencyValue = valueData.Data;
                         }

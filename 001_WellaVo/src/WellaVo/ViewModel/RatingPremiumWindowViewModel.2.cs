@@ -23,6 +23,8 @@ namespace WellaVo.ViewModel
 
         private readonly IDialogCoordinator m_Instance;
 
+        private readonly PremiumLinksV2 m_Link;
+
         private ICommand SendCommand_;
         private string SendString_;
         private readonly double intialRating;
@@ -81,6 +83,14 @@ namespace WellaVo.ViewModel
                 intialRating = SelectedValue;
         }
 
+        /// <summary>
+        /// Rates a premium channel of the backend's list: the rating goes to that entry's channel.
+        /// </summary>
+        public RatingPremiumWindowViewModel(IDialogCoordinator instance, IChatLink chatLink, PremiumLinksV2 link) : this(instance, chatLink)
+        {
+            m_Link = link;
+        }
+
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             var handler = PropertyChanged;
@@ -106,7 +116,7 @@ namespace WellaVo.ViewModel
                     return;
                 var entity = RequestServerManager.PostBottyPremiumRating(new RatingPremium() 
                 {
-                    ChannelID = m_ChatLink.ChatId,
+                    ChannelID = m_Link?.ChannelID ?? m_ChatLink.ChatId,
                     RatingAverage = rating,
                     License = new LicenseModel()
                     {
@@ -115,7 +125,7 @@ namespace WellaVo.ViewModel
                     }
                 }).Result;
 
-                if (entity.Result != RestSharp.ResultCode.OK)
+                if (entity.Result != Result.Ok)
                 {
                     await m_Instance.ShowMessageAsync(this, Bot.Resources.UIResources.lblError, entity.ErrorMessage);
                     return;

@@ -10,7 +10,6 @@ using WellaVo.Managers;
 using WellaVo.Model;
 using Bot.Resources;
 using WellaVo.Model.Enums;
-using WellaVo.Model.Orders;
 using WellaVo.Settings;
 using RestClientBotty;
 
@@ -188,7 +187,7 @@ private async Task PopulateChannelsAsync()
             {
                 TelegramChatViewModelsList.Add(new TelegramChatViewModel(
                     new TelegramChat(item.ChatId, item.Title, channelPhoto,
-                        ChannelTradeRisk.SL_TP_Both, 0, 0, null, false,
+                        ChannelTradeRisk.NoSet, 0, 0, null, false,
                         null, default(NotFoundAction)), null, null,
                     true, false));
 

@@ -2,6 +2,7 @@
 
 using WellaVo.Command;
 using WellaVo.Managers;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 using WellaVo.Settings;
 using WellaVo.Utils;
 using MahApps.Metro.Controls.Dialogs;

@@ -16,6 +16,7 @@ using static WellaVo.Utils.Const;
 using System.Windows;
 using WellaVo.Settings;
 using WellaVo.Managers;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using WellaVo.Model.Enums;
 
 namespace WellaVo.ViewModel;
@@ -278,7 +279,7 @@ public class SendSupportErrorMessageWindowViewModel : INotifyPropertyChanged
                 // SendEnabled all run on the UI thread.
                 Application.Current.Dispatcher.Invoke<Task>(async () =>
                 {
-                    if (response.Result == RestClientBotty.SaveInfoEntity.ResultType.OK)
+                    if (response.Result == Result.Ok)
                     {
                         await dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblSuccess, Bot.Resources.UIResources.msgYourApplicationErrorReportWasSentToUsThankYou, MessageDialogStyle.Affirmative);
                         // The window closes only after the user dismisses the success dialog. On

@@ -13,58 +13,58 @@ namespace WellaVo.ViewModel {
         /// </summary>
         public bool UseMaxSLSize {
             get {
-                return akl;
+                return flag41;
             }
             set {
-                akl = value;
+                flag41 = value;
                 OnPropertyChanged(nameof(UseMaxSLSize));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseMediumAfter {
             get {
-                return akm;
+                return flag42;
             }
             set {
-                akm = value;
+                flag42 = value;
                 OnPropertyChanged(nameof(UseMediumAfter));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseMediumBefore {
             get {
-                return akn;
+                return flag43;
             }
             set {
-                akn = value;
+                flag43 = value;
                 OnPropertyChanged(nameof(UseMediumBefore));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseMediumBeforeStopper {
             get {
-                return ako;
+                return flag44;
             }
             set {
-                ako = value;
-                // The stopper is applied only while afk is set. Otherwise only the flag is stored.
-                if (afk) {
-                    ApplyMediumBeforeStopper();
+                flag44 = value;
+                // The stopper is applied only while isInitialized is set. Otherwise only the flag is stored.
+                if (isInitialized) {
+                    UpdateTradeStopperVisibility();
                 }
                 OnPropertyChanged(nameof(UseMediumBeforeStopper));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseMediumImpact {
             get {
-                return akp;
+                return flag45;
             }
             set {
-                akp = value;
+                flag45 = value;
                 // Turning medium impact off first clears its three dependent switches. Each of
                 // those setters saves on its own, so one change can write settings several times.
                 if (!value) {
@@ -73,34 +73,34 @@ namespace WellaVo.ViewModel {
                     UseMediumAfter = false;
                 }
                 OnPropertyChanged(nameof(UseMediumImpact));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseMinSLSize {
             get {
-                return akq;
+                return flag46;
             }
             set {
-                akq = value;
+                flag46 = value;
                 OnPropertyChanged(nameof(UseMinSLSize));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseOneClickingMode {
             get {
-                return akr;
+                return flag47;
             }
             set {
-                akr = value;
+                flag47 = value;
                 OnPropertyChanged(nameof(UseOneClickingMode));
                 // The change is raised before the terms prompt, so a refusal shows on screen as on
                 // and then off.
                 if (value) {
-                    // No prompt appears while afk is set, or once the terms have been both asked
+                    // No prompt appears while isInitialized is set, or once the terms have been both asked
                     // and accepted.
-                    if (!afk) {
+                    if (!isInitialized) {
                         if (!SettingsManager.Options.EULAOneClickingMode.Accepted || !SettingsManager.Options.EULAOneClickingMode.Asked) {
                             if (!UIManager.ShowOneClickingModeEULA()) {
                                 SettingsManager.Options.EULAOneClickingMode.Accepted = false;
@@ -120,132 +120,132 @@ namespace WellaVo.ViewModel {
                         }
                     }
                 }
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseOverrideSLPips {
             get {
-                return aks;
+                return flag48;
             }
             set {
-                aks = value;
+                flag48 = value;
                 OnPropertyChanged(nameof(UseOverrideSLPips));
                 // Overrides are reapplied on both enabling and disabling, after the change is
                 // raised.
-                ApplyOverridePips();
-                SaveSettings();
+                SaveCurrentSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseOverrideTPPips {
             get {
-                return akt;
+                return flag49;
             }
             set {
-                akt = value;
+                flag49 = value;
                 OnPropertyChanged(nameof(UseOverrideTPPips));
-                ApplyOverridePips();
-                SaveSettings();
+                SaveCurrentSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UsePartialClosure {
             get {
-                return aku;
+                return flag50;
             }
             set {
-                aku = value;
+                flag50 = value;
                 OnPropertyChanged(nameof(UsePartialClosure));
                 if (value) {
-                    // afk is held false while the five dependent switches are cleared, so their
+                    // isInitialized is held false while the five dependent switches are cleared, so their
                     // setters all run with it false. It is set back only if it was set before.
-                    var temp = afk;
-                    afk = false;
+                    var temp = isInitialized;
+                    isInitialized = false;
                     UseWhenTpIsHit = false;
                     UseSmartPartialSmartSecure = false;
                     UseSmartPartialSmartEntry = false;
                     UseSmartPartialSmartPips = false;
                     UseSmartSL = false;
                     if (temp) {
-                        afk = true;
+                        isInitialized = true;
                     }
                     // Enabling saves once here and returns, so the save below runs only when
                     // disabling.
-                    SaveSettings();
+                    SaveCurrentSettings();
                     return;
                 }
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseRiskOnEachPair {
             get {
-                return akv;
+                return flag51;
             }
             set {
-                akv = value;
-                // Enabling per-pair risk resets ahq to None. Disabling leaves ahq unchanged.
+                flag51 = value;
+                // Enabling per-pair risk sets mainTradeRisk to EachPair. Disabling leaves mainTradeRisk unchanged.
                 if (value) {
-                    ahq = MainTradeRisk.None;
+                    mainTradeRisk = MainTradeRisk.EachPair;
                 }
                 OnPropertyChanged(nameof(UseRiskOnEachPair));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseSmartBreakeven {
             get {
-                return akw;
+                return flag52;
             }
             set {
-                akw = value;
+                flag52 = value;
                 OnPropertyChanged(nameof(UseSmartBreakeven));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseSmartClose {
             get {
-                return akx;
+                return flag53;
             }
             set {
-                akx = value;
+                flag53 = value;
                 OnPropertyChanged(nameof(UseSmartClose));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseSmartLaunch {
             get {
-                return ala;
+                return flag56;
             }
             set {
-                ala = value;
+                flag56 = value;
                 OnPropertyChanged(nameof(UseSmartLaunch));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseSmartCloseHalf {
             get {
-                return aky;
+                return flag54;
             }
             set {
-                aky = value;
+                flag54 = value;
                 OnPropertyChanged(nameof(UseSmartCloseHalf));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
 
         public bool UseSmartEntry {
             get {
-                return akz;
+                return flag55;
             }
             set {
-                akz = value;
+                flag55 = value;
                 OnPropertyChanged(nameof(UseSmartEntry));
-                SaveSettings();
+                SaveCurrentSettings();
             }
         }
     }

@@ -9,27 +9,27 @@ namespace WellaVo.ViewModel
     {
         /// <summary>
         /// No setter checks whether the value changed, so assigning the same value still raises
-        /// PropertyChanged and runs iz(). Here the event fires before iz(), so handlers read the
-        /// new value before iz() acts on it.
+        /// PropertyChanged and runs SaveCurrentSettings(). Here the event fires before SaveCurrentSettings(), so handlers read the
+        /// new value before SaveCurrentSettings() acts on it.
         /// </summary>
-        public bool UseSmartNotification { get => alb; set { alb = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); iz(); } }
-        public bool IntelliSpread { get => alc; set { alc = value; OnPropertyChanged("lgaaAwZQHRqbCEDpWxXtVxCfGYIrwBmW"[30..]); iz(); } }
+        public bool UseSmartNotification { get => flag57; set { flag57 = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); SaveCurrentSettings(); } }
+        public bool IntelliSpread { get => flag58; set { flag58 = value; OnPropertyChanged("lgaaAwZQHRqbCEDpWxXtVxCfGYIrwBmW"[30..]); SaveCurrentSettings(); } }
         /// <summary>
-        /// Here iz() runs before the event, so handlers see its effects as well as the new value.
+        /// Here SaveCurrentSettings() runs before the event, so handlers see its effects as well as the new value.
         /// Setters that swap this order notify first.
         /// </summary>
-        public bool DynamicBreakeven { get => ald; set { ald = value; iz(); OnPropertyChanged("cyLHJpDVbojplGbIiDOJAFoWABBgSDyU"[30..]); } }
-        public bool UseSmartPartialSmartEntry { get => ale; set { ale = value; iz(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
-        public bool UseSmartPartialSmartPips { get => alf; set { alf = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); iz(); } }
-        public bool UseSmartPartialSmartSecure { get => alg; set { alg = value; iz(); OnPropertyChanged("HLqYJULrsWJUhMgFkHxujAqCOaDaxwND"[30..]); } }
-        public bool UseSmartPendingOrders { get => alh; set { alh = value; iz(); OnPropertyChanged("MlBGUbeItRAVCYCGoUMfBikZlnvipeCo"[30..]); } }
-        public bool UseSmartPips { get => ali; set { ali = value; OnPropertyChanged("ecIHQHmDoUobaIhNvKVMeedlKfUhNeGJ"[30..]); iz(); } }
-        public bool UseSmartRiskyTrade { get => alj; set { alj = value; iz(); OnPropertyChanged("phKmapoBVKMheTwSjBCfhKxRgzwlPryE"[30..]); } }
-        public bool UseSmartSecure { get => alk; set { alk = value; iz(); OnPropertyChanged("oxEqMENCWpLLpFrFeGwMthybDdzbMBIa"[30..]); } }
-        public bool UseSmartShift { get => all; set { all = value; iz(); OnPropertyChanged("DBTaANYTFnANhFcngRzqtcYnfeSpFMGe"[30..]); } }
-        public bool UseSmartSL { get => alm; set { alm = value; iz(); OnPropertyChanged("KDLWHHqxryyCgJBbkCzbWbImeuklSrxR"[30..]); } }
-        public bool SkipValidation { get => aln; set { aln = value; iz(); OnPropertyChanged("oqVxZsPyEsOrcAEKMcwNBvDNVEaxpGaJ"[30..]); } }
-        public bool UseSmartTpMultiple { get => alo; set { alo = value; iz(); OnPropertyChanged("hKHANYkXCwkMWmFGUQhqloojDMDFHNSg"[30..]); } }
-        public bool UseSmartTpUnique { get => alp; set { alp = value; OnPropertyChanged("DijGtmmPwTKEPXnjJjopbaICICsLObZi"[30..]); iz(); } }
+        public bool DynamicBreakeven { get => flag59; set { flag59 = value; SaveCurrentSettings(); OnPropertyChanged("cyLHJpDVbojplGbIiDOJAFoWABBgSDyU"[30..]); } }
+        public bool UseSmartPartialSmartEntry { get => flag60; set { flag60 = value; SaveCurrentSettings(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
+        public bool UseSmartPartialSmartPips { get => flag61; set { flag61 = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartPartialSmartSecure { get => flag62; set { flag62 = value; SaveCurrentSettings(); OnPropertyChanged("HLqYJULrsWJUhMgFkHxujAqCOaDaxwND"[30..]); } }
+        public bool UseSmartPendingOrders { get => flag63; set { flag63 = value; SaveCurrentSettings(); OnPropertyChanged("MlBGUbeItRAVCYCGoUMfBikZlnvipeCo"[30..]); } }
+        public bool UseSmartPips { get => flag64; set { flag64 = value; OnPropertyChanged("ecIHQHmDoUobaIhNvKVMeedlKfUhNeGJ"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartRiskyTrade { get => flag65; set { flag65 = value; SaveCurrentSettings(); OnPropertyChanged("phKmapoBVKMheTwSjBCfhKxRgzwlPryE"[30..]); } }
+        public bool UseSmartSecure { get => flag66; set { flag66 = value; SaveCurrentSettings(); OnPropertyChanged("oxEqMENCWpLLpFrFeGwMthybDdzbMBIa"[30..]); } }
+        public bool UseSmartShift { get => flag67; set { flag67 = value; SaveCurrentSettings(); OnPropertyChanged("DBTaANYTFnANhFcngRzqtcYnfeSpFMGe"[30..]); } }
+        public bool UseSmartSL { get => flag68; set { flag68 = value; SaveCurrentSettings(); OnPropertyChanged("KDLWHHqxryyCgJBbkCzbWbImeuklSrxR"[30..]); } }
+        public bool SkipValidation { get => flag69; set { flag69 = value; SaveCurrentSettings(); OnPropertyChanged("oqVxZsPyEsOrcAEKMcwNBvDNVEaxpGaJ"[30..]); } }
+        public bool UseSmartTpMultiple { get => flag70; set { flag70 = value; SaveCurrentSettings(); OnPropertyChanged("hKHANYkXCwkMWmFGUQhqloojDMDFHNSg"[30..]); } }
+        public bool UseSmartTpUnique { get => flag71; set { flag71 = value; OnPropertyChanged("DijGtmmPwTKEPXnjJjopbaICICsLObZi"[30..]); SaveCurrentSettings(); } }
     }
 }

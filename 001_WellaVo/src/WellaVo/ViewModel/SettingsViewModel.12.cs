@@ -1,5 +1,6 @@
 using MahApps.Metro.Controls.Dialogs;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using OpenAPI.Net;
@@ -10,7 +11,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using WellaVo.Managers;
-using WellaVo.Model.CTrader;
 using WellaVo.Model.Enums;
 using WellaVo.ViewModel.ItemViewModel;
 using System.Net.Http;
@@ -37,12 +37,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alq;
+                return flag72;
             }
             set
             {
-                alq = value;
-                UpdateDanger();
+                flag72 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("SmartTpMultipleWhenTp1Hit");
             }
         }
@@ -51,13 +51,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alr;
+                return flag73;
             }
             set
             {
-                alr = value;
+                flag73 = value;
                 OnPropertyChanged("SmartTpMultipleWhenTp2Hit");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -65,12 +65,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return als;
+                return flag74;
             }
             set
             {
-                als = value;
-                UpdateDanger();
+                flag74 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("SmartTpUniqueWhenTp1Hit");
             }
         }
@@ -79,13 +79,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alt;
+                return flag75;
             }
             set
             {
-                alt = value;
+                flag75 = value;
                 OnPropertyChanged("SmartTpUniqueWhenTp2Hit");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -93,12 +93,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alu;
+                return flag76;
             }
             set
             {
-                alu = value;
-                UpdateDanger();
+                flag76 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("UseSmartTrailingStop");
             }
         }
@@ -107,12 +107,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alv;
+                return flag77;
             }
             set
             {
-                alv = value;
-                UpdateDanger();
+                flag77 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("UseSmartCloseAll");
             }
         }
@@ -121,12 +121,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alw;
+                return flag78;
             }
             set
             {
-                alw = value;
-                UpdateDanger();
+                flag78 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("UseStopTradingWithTarget");
             }
         }
@@ -140,14 +140,14 @@ namespace WellaVo.ViewModel
             set
             {
                 useTradeRiskChannel = value;
-                // Selecting a risk mode records it in ahq; clearing it leaves ahq unchanged, so
+                // Selecting a risk mode records it in mainTradeRisk; clearing it leaves mainTradeRisk unchanged, so
                 // the last mode selected stays in force.
                 if (value)
                 {
-                    ahq = MainTradeRisk.Balance_Percentage;
+                    mainTradeRisk = MainTradeRisk.EachChannel;
                 }
                 OnPropertyChanged("UseTradeRiskChannel");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -155,11 +155,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return om;
+                return visibility10;
             }
             set
             {
-                om = value;
+                visibility10 = value;
                 OnPropertyChanged("IsNotPassionTrading");
             }
         }
@@ -175,10 +175,10 @@ namespace WellaVo.ViewModel
                 useTradeRiskLots = value;
                 if (value)
                 {
-                    ahq = MainTradeRisk.Lots;
+                    mainTradeRisk = MainTradeRisk.Lots;
                 }
                 OnPropertyChanged("UseTradeRiskLots");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -193,10 +193,10 @@ namespace WellaVo.ViewModel
                 useTradeRiskPercentage = value;
                 if (value)
                 {
-                    ahq = MainTradeRisk.DynamicLots;
+                    mainTradeRisk = MainTradeRisk.Percentage;
                 }
-                OnPropertyChanged("UseTradeRiskDynamicLots");
-                UpdateDanger();
+                OnPropertyChanged("UseTradeRiskPercentage");
+                SaveCurrentSettings();
             }
         }
 
@@ -204,17 +204,17 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alx;
+                return flag79;
             }
             set
             {
-                alx = value;
+                flag79 = value;
                 if (value)
                 {
-                    ahq = MainTradeRisk.StrictTP;
+                    mainTradeRisk = MainTradeRisk.EachTP;
                 }
                 OnPropertyChanged("UseTradeRiskTP");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -222,12 +222,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return aly;
+                return flag80;
             }
             set
             {
-                aly = value;
-                UpdateDanger();
+                flag80 = value;
+                SaveCurrentSettings();
                 OnPropertyChanged("UseUniqueTradePerPair");
             }
         }
@@ -236,13 +236,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return alz;
+                return flag81;
             }
             set
             {
-                alz = value;
+                flag81 = value;
                 OnPropertyChanged("UseWhenTpIsHit");
-                UpdateDanger();
+                SaveCurrentSettings();
             }
         }
 
@@ -250,11 +250,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return ama;
+                return text42;
             }
             set
             {
-                ama = value;
+                text42 = value;
                 OnPropertyChanged("WarningTpMessage");
             }
         }
@@ -263,11 +263,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return amb;
+                return visibility08;
             }
             set
             {
-                amb = value;
+                visibility08 = value;
                 OnPropertyChanged("WarningTpVisibility");
             }
         }
@@ -276,25 +276,25 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return anl;
+                return weekDays;
             }
             set
             {
-                anl = value;
+                weekDays = value;
             }
         }
 
         public void LoadPremium()
         {
             // Runs only once, so the three connection handlers are never subscribed twice.
-            if (afl)
+            if (staticFlag)
             {
                 return;
             }
-            afl = true;
-            MetaTraderManager.ConnectionStateChanged += OnMetaConnectionStateChanged;
-            TelegramClientManager.OnConnectionChanged += OnConnectionChanged;
-            TelegramBotManager.OnConnectionChanged += OnConnectionBotChanged;
+            staticFlag = true;
+            MetaTraderManager.ConnectionStateChanged += ChargeBySelectedMetatraderConnectionStatus;
+            TelegramClientManager.OnConnectionChanged += SetTelegramConnectionUI;
+            TelegramBotManager.OnConnectionChanged += SetBotConnectionUI;
             LoadLicense();
             // Cleared before the background load starts.
             ChatLinks.Clear();
@@ -303,7 +303,7 @@ namespace WellaVo.ViewModel
             LoadingPremiumVisibility = Visibility.Visible;
             // Not awaited; the snapshot loads on the thread pool while the screen stays
             // responsive.
-            Task.Run(new Func<Task>(LoadTrendSnapshot));
+            Task.Run(new Func<Task>(UpdateInformationAboutMaterClass));
             // All seven days start enabled, Monday first.
             WeekOfDayViewModel = new ObservableCollection<WeekDayItemViewModel>(new WeekDayItemViewModel[]
             {
@@ -323,16 +323,16 @@ namespace WellaVo.ViewModel
         /// </summary>
         public void Dispose()
         {
-            MetaTraderManager.ConnectionStateChanged -= new Action<MetatraderConnectionState>(OnMetaConnectionStateChanged);
-            TelegramClientManager.OnConnectionChanged -= new Action<bool>(OnConnectionChanged);
-            TelegramBotManager.OnConnectionChanged -= new Action<bool>(OnConnectionBotChanged);
+            MetaTraderManager.ConnectionStateChanged -= new Action<MetatraderConnectionState>(ChargeBySelectedMetatraderConnectionStatus);
+            TelegramClientManager.OnConnectionChanged -= new Action<bool>(SetTelegramConnectionUI);
+            TelegramBotManager.OnConnectionChanged -= new Action<bool>(SetBotConnectionUI);
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             // Copied to a local so a handler removed between the null check and the call cannot
             // cause a null invocation.
-            PropertyChangedEventHandler handler = ip;
+            PropertyChangedEventHandler handler = PropertyChanged;
             if (handler == null)
             {
                 return;
@@ -342,14 +342,14 @@ namespace WellaVo.ViewModel
 
         public void SetDialogCoordinator(IDialogCoordinator dialogCoordinators)
         {
-            ih = dialogCoordinators;
+            dialogCoordinator = dialogCoordinators;
         }
 
         private static void LoadCTraderAccount()
         {
             // Runs on the thread pool and is not awaited, so connection errors do not reach the
             // caller.
-            Task.Run(() => CTraderManager.InitializeConnectionAsync());
+            Task.Run(() => Managers.MetaTraderManager.ConnectMetatraderIfReady());
         }
 
         private void LoadLicense()
@@ -362,7 +362,7 @@ namespace WellaVo.ViewModel
             }
             // Each call flips between the masked and the full key; the first call shows the masked
             // form.
-            if (!ahj)
+            if (!flag12)
             {
                 // Shows the first 21 characters followed by a fixed mask.
                 License = string.Concat(license.Substring(0, 21), "****************");
@@ -373,7 +373,7 @@ namespace WellaVo.ViewModel
                 License = license;
                 LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/GarmenexBotty;component/Images/Eye-06-512.png"));
             }
-            ahj = !ahj;
+            flag12 = !flag12;
         }
 
         private void UpdateConnectionBotStatus()
@@ -392,18 +392,6 @@ namespace WellaVo.ViewModel
         {
             // ShowDialog blocks until the connection window closes.
             new TelegramConnectionWindows().ShowDialog();
-        }
-
-        private void DisconnectMetatrader()
-        {
-            // Set on the calling thread before the background disconnect starts, so the UI sees
-            // the disconnecting state immediately.
-            MetatraderDisconnecting = true;
-            Task.Run(delegate ()
-            {
-                // The task returned by DisconnectAsync is not awaited here.
-                MetaTraderManager.DisconnectAsync();
-            });
         }
 
         private void OnTelegramDisconnected()

@@ -3,9 +3,9 @@ using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
 using WellaVo.Settings;
-using WellaVo.ViewModel.Commands;
 using WellaVo.ViewModel.ItemViewModel;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using System.ComponentModel;
 using System.Globalization;
 using System.Text.Json;
@@ -17,8 +17,6 @@ using Telegram.Bot.Types.ReplyMarkups;
 using System.Linq;
 using System;
 using Google.Cloud.Firestore;
-using WTelegram;
-using WellaVo.Handler;
 using WellaVo.Model.Interface;
 
 namespace WellaVo.ViewModel
@@ -27,9 +25,9 @@ namespace WellaVo.ViewModel
     {
         private void ChargeSettings(bool charge = true)
         {
-            // afk is cleared for the whole load and set back to true at the end only when charge
+            // isInitialized is cleared for the whole load and set back to true at the end only when charge
             // is false; with the default argument it stays false after loading.
-            afk = false;
+            isInitialized = false;
             UseSmartNotification = SettingsManager.Options.UseSmartNotification;
             // Both flags come from one enum. If SmartEntryType is neither Percentage nor Pips,
             // both stay false and neither option shows as selected.
@@ -45,10 +43,10 @@ namespace WellaVo.ViewModel
             SmartTrailingStop = SettingsManager.Options.SmartTrailingStopValue.ToString(CultureInfo.InvariantCulture);
             // Each activation pair is derived from a single TargetType, so at most one of TP1 and
             // TP2 is true; any other target leaves both false.
-            SmartTpMultipleWhenTp1Hit = SettingsManager.Options.SmartTPMultipleActivation == Models.TargetType.TP1;
-            SmartTpMultipleWhenTp2Hit = SettingsManager.Options.SmartTPMultipleActivation == Models.TargetType.TP2;
-            SmartTpUniqueWhenTp1Hit = SettingsManager.Options.SmartTPUniqueActivation == Models.TargetType.TP1;
-            SmartTpUniqueWhenTp2Hit = SettingsManager.Options.SmartTPUniqueActivation == Models.TargetType.TP2;
+            SmartTpMultipleWhenTp1Hit = SettingsManager.Options.SmartTPMultipleActivation == SmartTPActivation.WhenTP1Hit;
+            SmartTpMultipleWhenTp2Hit = SettingsManager.Options.SmartTPMultipleActivation == SmartTPActivation.WhenTP2Hit;
+            SmartTpUniqueWhenTp1Hit = SettingsManager.Options.SmartTPUniqueActivation == SmartTPActivation.WhenTP1Hit;
+            SmartTpUniqueWhenTp2Hit = SettingsManager.Options.SmartTPUniqueActivation == SmartTPActivation.WhenTP2Hit;
             ReversePriceAction = SettingsManager.Options.ReversePriceAction;
             SmartPips = SettingsManager.Options.SmartPips.ToString();
             SmartLaunchPercentage = SettingsManager.Options.SmartLaunchPercentage.ToString(CultureInfo.InvariantCulture);
@@ -81,7 +79,7 @@ namespace WellaVo.ViewModel
             UseSmartTpUnique = SettingsManager.Options.UseSmartTPUnique;
             UseSmartSL = SettingsManager.Options.UseSmartSL;
             UseSmartPips = SettingsManager.Options.UseSmartPips;
-            SelectedPriceRangeSelection = GetSettingsPriceRangeSelection(SettingsManager.Options.PriceRangeSelection);
+            SelectedPriceRangeSelection = GetPriceRangeSelectionLabel(SettingsManager.Options.PriceRangeSelection);
             UseSmartEntry = SettingsManager.Options.UseSmartEntry;
             UseSmartShift = SettingsManager.Options.UseSmartShift;
             UseSmartSecure = SettingsManager.Options.UseSmartSecurise;
@@ -118,7 +116,7 @@ namespace WellaVo.ViewModel
                     StopTradeActionBoth = true;
                     break;
             }
-            ChargeSchedule();
+            UpdateTradeStopperVisibility();
             NoBotMode = SettingsManager.Options.NoBotMode;
             AllowTradingBySchedule = SettingsManager.Options.AllowTradingBySchedule;
             UseCustomSchedule1 = SettingsManager.Options.UseCustomSchedule1;
@@ -208,8 +206,8 @@ namespace WellaVo.ViewModel
             ReplaceTP3ByLast = SettingsManager.Options.ReplaceTP3ByLast;
             UseMaximalTradeCount = SettingsManager.Options.UseMaxTradeCount;
             // Equals is called on each item's Tag, so every item in TargetDateTypeList needs a
-            // non-null Tag. If no tag matches the stored TargetType, the selection becomes null.
-            SelectedTargetDateType = TargetDateTypeList.FirstOrDefault<ComboBoxItem>((Func<ComboBoxItem, bool>)(s => s.Tag.Equals((object)SettingsManager.Options.TargetType)));
+            // non-null Tag. If no tag matches the stored TargetDateType, the selection becomes null.
+            SelectedTargetDateType = TargetDateTypeList.FirstOrDefault<ComboBoxItem>((Func<ComboBoxItem, bool>)(s => s.Tag.Equals((object)SettingsManager.Options.TargetDateType)));
             UseStopTradingWithTarget = SettingsManager.Options.UseStopTradingWithTarget;
             TargetGainPercentage = SettingsManager.Options.TargetWinPercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
             TargetLoosePercentage = SettingsManager.Options.TargetLoosePercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
@@ -247,8 +245,8 @@ namespace WellaVo.ViewModel
                 WeekDayItemViewModel model = new WeekDayItemViewModel(weekdayTradingArray[index]);
                 // Removing before adding keeps OnWeekDayModified attached at most once to this
                 // model.
-                model.OnItemChanged -= new Action(OnWeekDayModified);
-                model.OnItemChanged += new Action(OnWeekDayModified);
+                model.OnItemChanged -= new Action(SaveCurrentSettings);
+                model.OnItemChanged += new Action(SaveCurrentSettings);
                 WeekOfDayViewModel.Add(model);
             }
             PassionTradingCrypto = SettingsManager.Options.PassionTradingCrypto;
@@ -258,33 +256,182 @@ namespace WellaVo.ViewModel
             PassionTradingMontante = SettingsManager.Options.PassionTradingMontante;
             MontanteLots = SettingsManager.Options.MontanteLots.ToString((IFormatProvider)CultureInfo.InvariantCulture);
             if (!charge)
-                afk = true;
+                isInitialized = true;
         }
 
         /// <summary>
-        /// Runs when the licence state changes. All work is marshalled through
-        /// ThreadManager.InvokeOnMainThread so the bound properties and the dispatcher hook are
-        /// changed from the UI side.
+        /// The setters' save step: writes the screen's values back into the options and saves
+        /// them. Skipped while isInitialized is false, so a load does not write back half-loaded
+        /// values. Text that does not parse keeps the stored number.
+        /// </summary>
+        private void SaveCurrentSettings()
+        {
+            if (!isInitialized)
+                return;
+            Options options = SettingsManager.Options;
+            int ToInt(string text, int current) => int.TryParse(text?.TrimEnd('%'), NumberStyles.Any, CultureInfo.InvariantCulture, out int value) ? value : current;
+            double ToDouble(string text, double current) => double.TryParse(text, NumberStyles.Any, CultureInfo.InvariantCulture, out double value) ? value : current;
+            options.UseSmartNotification = UseSmartNotification;
+            if (SmartEntryInPercentage || SmartEntryInPips)
+                options.SmartEntryType = SmartEntryInPercentage ? SmartEntryType.Percentage : SmartEntryType.Pips;
+            options.AllowSmartEdit = AllowSmartEdit;
+            options.SmartEntry = ToInt(SmartEntry, options.SmartEntry);
+            options.IntelliSpread = IntelliSpread;
+            options.SmartShiftValue = ToInt(SmartShift, options.SmartShiftValue);
+            options.SmartSLValue = ToInt(SmartSLValue, options.SmartSLValue);
+            options.SmartTrailingStopValue = ToInt(SmartTrailingStop, options.SmartTrailingStopValue);
+            options.SmartTPMultipleActivation = SmartTpMultipleWhenTp2Hit ? SmartTPActivation.WhenTP2Hit : SmartTPActivation.WhenTP1Hit;
+            options.SmartTPUniqueActivation = SmartTpUniqueWhenTp2Hit ? SmartTPActivation.WhenTP2Hit : SmartTPActivation.WhenTP1Hit;
+            options.ReversePriceAction = ReversePriceAction;
+            options.SmartPips = ToInt(SmartPips, options.SmartPips);
+            options.SmartLaunchPercentage = ToInt(SmartLaunchPercentage, options.SmartLaunchPercentage);
+            options.UseLowBefore = UseLowBefore;
+            options.UseLowBeforeStopper = UseLowBeforeStopper;
+            options.UseMediumBefore = UseMediumBefore;
+            options.UseMediumBeforeStopper = UseMediumBeforeStopper;
+            options.UseHighBefore = UseHighBefore;
+            options.UseHighBeforeStopper = UseHighBeforeStopper;
+            options.UseLowAfter = UseLowAfter;
+            options.UseMediumAfter = UseMediumAfter;
+            options.UseHighAfter = UseHighAfter;
+            options.BeforeEconomicMinLow = ToInt(LowBeforeMin, options.BeforeEconomicMinLow);
+            options.BeforeEconomicMinLowStopper = ToInt(LowBeforeMinStopper, options.BeforeEconomicMinLowStopper);
+            options.BeforeEconomicMinMedium = ToInt(MediumBeforeMin, options.BeforeEconomicMinMedium);
+            options.BeforeEconomicMinMediumStopper = ToInt(MediumBeforeMinStopper, options.BeforeEconomicMinMediumStopper);
+            options.BeforeEconomicMinHigh = ToInt(HighBeforeMin, options.BeforeEconomicMinHigh);
+            options.BeforeEconomicMinHighStopper = ToInt(HighBeforeMinStopper, options.BeforeEconomicMinHighStopper);
+            options.AfterEconomicMinLow = ToInt(LowAfterMin, options.AfterEconomicMinLow);
+            options.AfterEconomicMinMedium = ToInt(MediumAfterMin, options.AfterEconomicMinMedium);
+            options.AfterEconomicMinHigh = ToInt(HighAfterMin, options.AfterEconomicMinHigh);
+            options.UseLowImpact = UseLowImpact;
+            options.UseMediumImpact = UseMediumImpact;
+            options.UseHighImpact = UseHighImpact;
+            options.UseSmartTrailingStop = UseSmartTrailingStop;
+            options.UseSmartLaunch = UseSmartLaunch;
+            options.UseUniqueTradePerPair = UseUniqueTradePerPair;
+            options.UseSmartBreakeven = UseSmartBreakeven;
+            options.UseSmartTPMultiple = UseSmartTpMultiple;
+            options.UseSmartTPUnique = UseSmartTpUnique;
+            options.UseSmartSL = UseSmartSL;
+            options.UseSmartPips = UseSmartPips;
+            options.PriceRangeSelection = GetPriceRangeSelectionFromLabel(SelectedPriceRangeSelection);
+            options.UseSmartEntry = UseSmartEntry;
+            options.UseSmartShift = UseSmartShift;
+            options.UseSmartSecurise = UseSmartSecure;
+            options.UseUniqueBreakeven = UniqueBreakEven;
+            options.AllowModifySL = AllowModifySL;
+            options.AllowModifyTP = AllowModifyTP;
+            options.UsePartialClosure = UsePartialClosure;
+            options.PartialClosureTP1 = ToInt(SelectedPartialClosureTP1, options.PartialClosureTP1);
+            options.PartialClosureTP2 = ToInt(SelectedPartialClosureTP2, options.PartialClosureTP2);
+            options.PartialClosureTP3 = ToInt(SelectedPartialClosureTP3, options.PartialClosureTP3);
+            options.UsePartialClosureSmartPips = UseSmartPartialSmartPips;
+            options.UsePartialClosureSmartEntry = UseSmartPartialSmartEntry;
+            options.UsePartialClosureSmartSecure = UseSmartPartialSmartSecure;
+            options.UseWhenTpIsHit = UseWhenTpIsHit;
+            options.UserSmartClose = UseSmartClose;
+            options.UseSmartCloseHalf = UseSmartCloseHalf;
+            options.SmartCloseHalfPercentage = ToInt(SelectedSmartCloseHalfPercentage, options.SmartCloseHalfPercentage);
+            options.DynamicBreakeven = DynamicBreakeven;
+            options.StopTradeAction = GetSelectedStopTradeBehavior();
+            options.NoBotMode = NoBotMode;
+            options.AllowTradingBySchedule = AllowTradingBySchedule;
+            options.UseCustomSchedule1 = UseCustomSchedule1;
+            options.UseCustomSchedule2 = UseCustomSchedule2;
+            options.StartCustomTime1 = StartCustomTime1;
+            options.StartCustomTime2 = StartCustomTime2;
+            options.EndCustomTime1 = EndCustomTime1;
+            options.EndCustomTime2 = EndCustomTime2;
+            options.UseMinSLSize = UseMinSLSize;
+            options.MinSLSize = ToInt(MinSLSize, options.MinSLSize);
+            options.AllowTradingFuture = AllowTradingFuture;
+            options.AllowTradingByWeekDay = AllowTradingByWeekDay;
+            options.UseTrendFilter = UseTrendFilter;
+            options.TrendFilterMode = TrendFilterModeIndex;
+            options.TrendFilterTimeframe = TrendFilterTimeframes[Math.Clamp(TrendFilterTimeframeIndex, 0, TrendFilterTimeframes.Length - 1)];
+            options.TrendFilterAdxPeriod = ToInt(TrendFilterAdxPeriod, options.TrendFilterAdxPeriod);
+            options.TrendFilterAdxLevel = ToInt(TrendFilterAdxLevel, options.TrendFilterAdxLevel);
+            options.TrendFilterMacdFast = ToInt(TrendFilterMacdFast, options.TrendFilterMacdFast);
+            options.TrendFilterMacdSlow = ToInt(TrendFilterMacdSlow, options.TrendFilterMacdSlow);
+            options.TrendFilterMacdSignal = ToInt(TrendFilterMacdSignal, options.TrendFilterMacdSignal);
+            options.TrendFilterMacdType = TrendFilterMacdTypeIndex;
+            options.TrendFilterMacdCondition = TrendFilterMacdConditionIndex;
+            options.TrendFilterRequireDi = TrendFilterRequireDi;
+            options.TrendFilterPendingOrders = TrendFilterPendingOrders;
+            options.TrendFilterSkipIfNoData = TrendFilterNoDataIndex == 0;
+            options.DuplicateProtection = DuplicateProtection;
+            options.UseSmartRiskyTrade = UseSmartRiskyTrade;
+            options.RiskyTradePercentageRisk = ToDouble(RiskyTradePercentageRisk, options.RiskyTradePercentageRisk);
+            options.MaxSLSize = ToInt(MaxSLSize, options.MaxSLSize);
+            if (Enum.TryParse(AccountCurrency, out Model.AccountCurrency currency))
+                options.AccountCurrency = currency;
+            options.RiskPercentage = ToDouble(RiskPercentage, options.RiskPercentage);
+            options.Autosubmit = Autosubmit;
+            if (Enum.TryParse(Localization, out Language language))
+                options.LocalizationLanguage = language;
+            options.AccountAmount = ToInt(AccountAmount, options.AccountAmount);
+            options.OverrideSLPipsValue = ToInt(OverrideSLPipsValue, options.OverrideSLPipsValue);
+            options.OverrideTPPips = UseOverrideTPPips;
+            options.OverrideTPPipsValue = ToInt(OverrideTPPipsValue, options.OverrideTPPipsValue);
+            options.OverrideTP2PipsValue = ToInt(OverrideTP2PipsValue, options.OverrideTP2PipsValue);
+            options.OverrideTP3PipsValue = ToInt(OverrideTP3PipsValue, options.OverrideTP3PipsValue);
+            options.TakeSLOpen = TakeSlOpen;
+            options.MaxTradeCount = ToInt(MaximalTradeCount, options.MaxTradeCount);
+            options.RiskPercentageLots = ToDouble(RiskPercentageLots, options.RiskPercentageLots);
+            options.AlwaysTakeLastTP = AlwaysTakeLastTp;
+            options.DuplicateTrade = UseDuplicateTrade;
+            options.DuplicateTradeValue = ToInt(DuplicateTradeValue, options.DuplicateTradeValue);
+            options.OverrideSLPips = UseOverrideSLPips;
+            options.PendingOrderExpirationDays = ToInt(PendingOrderExpirationDays, options.PendingOrderExpirationDays);
+            options.PendingOrderExpirationHours = ToInt(PendingOrderExpirationHours, options.PendingOrderExpirationHours);
+            options.PendingOrderExpirationMinuts = ToInt(PendingOrderExpirationMinuts, options.PendingOrderExpirationMinuts);
+            options.DivideLotByTpCount = DivideLotByTpCount;
+            options.DividePercentageByTpCount = DividePercentageByTpCount;
+            options.UseMaxSLSize = UseMaxSLSize;
+            options.Slippage = ToInt(Slippage, options.Slippage);
+            options.OverrideBalance = OverridePrice;
+            options.NotInsertComment = NotInsertComment;
+            options.OneClickingMode = UseOneClickingMode;
+            options.SendTP1 = SendTP1;
+            options.SendTP2 = SendTP2;
+            options.SmartPendingOrders = UseSmartPendingOrders;
+            options.GabPipsPendingOrder = ToInt(GabPipsPendingOrder, options.GabPipsPendingOrder);
+            options.TakeTpOpen = TakeTpOpen;
+            options.AdaptBrokerSpread = AdaptBrokerSpread;
+            options.AdaptTradeInPips = AdaptTradeInPips;
+            options.SendTP3 = SendTP3;
+            options.ReplaceTP3ByLast = ReplaceTP3ByLast;
+            options.UseMaxTradeCount = UseMaximalTradeCount;
+            if (SelectedTargetDateType?.Tag is TargetDateType targetDateType)
+                options.TargetDateType = targetDateType;
+            options.UseStopTradingWithTarget = UseStopTradingWithTarget;
+            options.TargetWinPercentage = ToDouble(TargetGainPercentage, options.TargetWinPercentage);
+            options.TargetLoosePercentage = ToDouble(TargetLoosePercentage, options.TargetLoosePercentage);
+            options.UseMartingaleStrategy = UseMartingaleStrategy;
+            options.SelectedMartingaleMultiplicator = (float)ToDouble(SelectedMartingaleMultiplier, options.SelectedMartingaleMultiplicator);
+            options.SelectedMaximumMartingaleEntries = ToInt(SelectedMaximumMartingaleEntries, options.SelectedMaximumMartingaleEntries);
+            options.SkipValidation = SkipValidation;
+            options.UseSmartCloseAll = UseSmartCloseAll;
+            options.EnforceMinimumLotSize = EnforceMinimumLotSize;
+            options.TradeRisk = mainTradeRisk;
+            options.WeekdayTradingArray = WeekOfDayViewModel.Select(GetWeekDayModel).ToArray();
+            options.PassionTradingCrypto = PassionTradingCrypto;
+            options.PassionTradingForex = PassionTradingForex;
+            options.PassionTradingIndices = PassionTradingIndices;
+            options.PassionTradingGold = PassionTradingGold;
+            options.PassionTradingMontante = PassionTradingMontante;
+            options.MontanteLots = ToDouble(MontanteLots, options.MontanteLots);
+            SettingsManager.SaveSettings();
+        }
+
+        /// <summary>
+        /// Runs when the licence state changes. SetLicenseUI changes the bound licence properties
+        /// on the UI side.
         /// </summary>
         private void OnLicenseInfo(
           bool isServiceActivated)
         {
-            ThreadManager.InvokeOnMainThread((Action)(() =>
-            {
-                SettingsViewModel settingsViewModel = this;
-                bool isServiceActivated1 = isServiceActivated;
-                // Dispatcher.CurrentDispatcher is the dispatcher of the thread running this
-                // callback, so the lookup has to stay inside the invoke. Each activation adds one
-                // AppClosing handler and each deactivation removes one, so repeated activations
-                // without a deactivation stack handlers.
-                if (isServiceActivated1)
-                    Dispatcher.CurrentDispatcher.ShutdownStarted += new EventHandler(settingsViewModel.AppClosing);
-                else
-                    Dispatcher.CurrentDispatcher.ShutdownStarted -= new EventHandler(settingsViewModel.AppClosing);
-                settingsViewModel.IsServiceActivated = isServiceActivated;
-                // The timer runs only while the service is activated.
-                settingsViewModel._timer.Enabled = isServiceActivated;
-            }));
+            SetLicenseUI(isServiceActivated);
         }
 
         /// <summary>
@@ -299,7 +446,7 @@ namespace WellaVo.ViewModel
             {
                 case MetatraderConnectionState.CONNECTED:
                     ConnectionStatus = UIResources.lblConnected;
-                    ValidateTheAccountInformation();
+                    Task.Run(LoadWalletSymbolAsync);
                     break;
                 case MetatraderConnectionState.DISCONNECTED:
                 case MetatraderConnectionState.FAILED:

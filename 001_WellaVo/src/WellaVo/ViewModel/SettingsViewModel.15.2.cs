@@ -1,17 +1,14 @@
-using WellaVo.Bot;
 using WellaVo.ViewModel.ItemViewModel;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
 using WellaVo.Model.Interface;
 using WellaVo.Settings;
-using WellaVo.UI.Pages;
 using WellaVo.ViewModel.Views;
-using WellaVo.ViewModel.Views.UC;
-using WellaVo.Utils.Extensions;
 using RestClientIxtario;
 using MahApps.Metro.Controls.Dialogs;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -23,8 +20,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using static MetatraderApi.MetaTraderManager;
-using WellaVo.Managers.Interface;
-using WellaVo.Controller;
 using WellaVo.Utils;
 using Bot.Resources;
 
@@ -36,7 +31,7 @@ namespace WellaVo.ViewModel
         {
             // Cleared for the whole load. Only a non-startup load sets it back to true at the end,
             // so after a startup load it stays false.
-            _isLoaded = false;
+            mIsInitialized = false;
 
             // Options
             UseSmartEntry = SettingsManager.Options.UseSmartEntry;
@@ -85,8 +80,8 @@ namespace WellaVo.ViewModel
             UniqueBreakEven = SettingsManager.Options.UseUniqueBreakeven;
 
             // At most one of these two is true. Any other entry type leaves both false.
-            SmartEntryInPercentage = SettingsManager.Options.SmartEntryType == SmartEntryType.InPercentage;
-            SmartEntryInPips = SettingsManager.Options.SmartEntryType == SmartEntryType.InPips;
+            SmartEntryInPercentage = SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage;
+            SmartEntryInPips = SettingsManager.Options.SmartEntryType == SmartEntryType.Pips;
 
             AllowModifySL = SettingsManager.Options.AllowModifySL;
             AllowModifyTP = SettingsManager.Options.AllowModifyTP;
@@ -151,8 +146,6 @@ namespace WellaVo.ViewModel
             SendTP3 = SettingsManager.Options.SendTP3;
             ReplaceTP3ByLast = SettingsManager.Options.ReplaceTP3ByLast;
 
-            
-
             StartCustomTime1 = target1;
             StartCustomTime2 = target3;
             EndCustomTime1 = target2;
@@ -198,7 +191,7 @@ namespace WellaVo.ViewModel
                     break;
             }
 
-            UpdateStopTradeActionState();
+            UpdateTradeStopperVisibility();
 
             // Sets only the radio flag for the saved risk mode. An unlisted mode sets none.
             switch (SettingsManager.Options.TradeRisk)
@@ -229,8 +222,8 @@ namespace WellaVo.ViewModel
             {
                 // Each saved weekday gets its own item, and its change handler is attached once.
                 var weekDay = new WeekDayItemViewModel(item);
-                weekDay.OnItemChanged -= WeekDay_OnItemChanged;
-                weekDay.OnItemChanged += WeekDay_OnItemChanged;
+                weekDay.OnItemChanged -= SaveCurrentSettings;
+                weekDay.OnItemChanged += SaveCurrentSettings;
                 WeekOfDayViewModel.Add(weekDay);
             }
 
@@ -241,7 +234,7 @@ namespace WellaVo.ViewModel
             if (isStartup)
                 return;
 
-            _isLoaded = true;
+            mIsInitialized = true;
         }
 
         private void OnConnectionStateChanged(MetatraderApi.MetatraderConnectionState state)
@@ -251,7 +244,7 @@ namespace WellaVo.ViewModel
                 // On connect, the label is updated before OnMetatraderConnected runs.
                 case MetatraderApi.MetatraderConnectionState.Connected:
                     ConnectionStatus = UIResources.lblConnected;
-                    OnMetatraderConnected();
+                    Task.Run(LoadWalletSymbolAsync);
                     break;
 
                 case MetatraderApi.MetatraderConnectionState.Disconnected:
@@ -262,90 +255,8 @@ namespace WellaVo.ViewModel
 
             // Raised for every state, including values not matched above, so commands bound to
             // these properties re-query their availability.
-            OnPropertyChanged(nameof(CanEnableTelegram));
-            OnPropertyChanged(nameof(CanStartCommand));
-        }
-
-        private void OnLicenseInfo(bool startTimer)
-        {
-            // Every bound text and progress value below is written on the main thread.
-            ThreadManager.InvokeOnMainThread(() =>
-            {
-                // More than 90 elapsed days swaps in the update-licence prompt. Otherwise the
-                // existing text is left as it was.
-                if (LicenseObject.Now.Week_EllapsedDays > 90)
-                {
-                    TextWeekLicenseInfo = Bot.Resources.UIResources.lblPleaseUpdateLicense;
-                }
-
-                //https://learn.microsoft.com/en-us/dotnet/standard/base-types/standard-date-and-time-format-strings
-
-                var dateInfo = LicenseObject.Now;
-
-                // The "m" format gives month and day, and the "Y" format below gives month and
-                // year. Both are formatted in the culture of the chosen app language, not the
-                // system culture.
-                TextWeek = dateInfo.Week.DateFrom.ToString("m",
-                    CultureInfo.CreateSpecificCulture(AppSettings.Langauge.CultureShortName));
-
-                // Fills both placeholders of the shared template, for example 3 elapsed of 7 total
-                // replaces [ELLAPSED] with "3" and [TOTAL] with "7".
-                var msg = lblEllapsedDaysValue.Replace("[ELLAPSED]", dateInfo.Week_EllapsedDays.ToString());
-                msg = msg.Replace("[TOTAL]", dateInfo.Week.TotalDays.ToString());
-                TextWeekEllapsed = msg;
-                LoadDataWeekTB.Value = dateInfo.Week_PercentageComplete;
-
-                TextMonth = dateInfo.Month.DateFrom.ToString("Y",
-                    CultureInfo.CreateSpecificCulture(AppSettings.Langauge.CultureShortName));
-
-                msg = lblEllapsedDaysValue.Replace("[ELLAPSED]", dateInfo.Month_EllapsedDays.ToString());
-                msg = msg.Replace("[TOTAL]", dateInfo.Month.TotalDays.ToString());
-                TextMonthEllapsed = msg;
-                LoadDataMonthTB.Value = dateInfo.Month_PercentageComplete;
-
-                TextYear = dateInfo.Year.DateFrom.ToString("yyyy",
-                    CultureInfo.CreateSpecificCulture(AppSettings.Langauge.CultureShortName));
-
-                msg = lblEllapsedDaysValue.Replace("[ELLAPSED]", dateInfo.Year_EllapsedDays.ToString());
-                msg = msg.Replace("[TOTAL]", dateInfo.Year.TotalDays.ToString());
-                TextYearEllapsed = msg;
-                LoadDataYearTB.Value = dateInfo.Year_PercentageComplete;
-
-                TextMyPlan = LicenseObject.MyPlan.ToUpper();
-                var expired = LicenseObject.Expired;
-                // A positive Expired value marks a new edition and a negative one marks an expired
-                // edition. Zero shows no text.
-                TextMyEditionValidate = expired switch
-                {
-                    > 0 => lblNewEdition,
-                    < 0 => lblEditionExpired,
-                    _ => ""
-                };
-
-                if (LicenseObject.License.Valid)
-                    TextMyRenewal = LicenseObject.MyRenewal;
-
-                var email = LicenseObject.License.email;
-
-                // The stored username is used only when the licence email is blank or the literal
-                // "N/A", and only if that credential exists. Otherwise the licence email is kept.
-                if (CredentialManager.TryGetPassword(Const.EMAIL_ID, out var resultPass)
-                    && (string.IsNullOrWhiteSpace(email) || email == "N/A"))
-                {
-                    email = resultPass.Username;
-                }
-
-                // The email is shown lowercased, and CurlyToLine is applied after lowercasing.
-                Helper.OnDispatcher(() => { TextMyEmail = email.ToLower().CurlyToLine(); });
-                // Premium only when Expired is strictly positive, so zero and negative values both
-                // turn it off.
-                EditionObject.IsPremium = expired > 0;
-
-                // The MT4 server check timer starts only when the caller asks for it, after the
-                // licence texts are filled.
-                if (startTimer)
-                    StartTimerCheckServerMT4();
-            });
+            OnPropertyChanged(nameof(MetatraderIsConnected));
+            OnPropertyChanged(nameof(ShowLegacy));
         }
 
         private void CheckLicenseInfo()
@@ -365,17 +276,17 @@ namespace WellaVo.ViewModel
             Task.Run(() =>
             {
                 // A stored licence with a non-empty password ends the task here. Only an empty
-                // password replaces the plan and email with the no-edition text.
-                if (!string.IsNullOrWhiteSpace(loginInfo.Password))
+                // password replaces the licence status and key with the no-edition text.
+                if (!string.IsNullOrWhiteSpace(loginInfo))
                     return;
 
                 var messagePlan = UIResources.lblNoEditionSelected + Environment.NewLine +
                                   UIResources.lblActivateAfterTry;
 
-                Helper.OnDispatcher(() =>
+                ThreadManager.InvokeOnMainThread(() =>
                 {
-                    TextMyPlan = messagePlan.ToUpper();
-                    TextMyEmail = "N/A";
+                    LicenseStatus = messagePlan.ToUpper();
+                    License = "N/A";
                 });
             });
         }
@@ -384,18 +295,8 @@ namespace WellaVo.ViewModel
         {
             // Account information is refreshed on a pool thread so the caller does not wait for
             // it.
-            Task.Run(RefreshAccountInfo);
+            Task.Run(LoadMyAccount);
         }
 
-        /// <summary>
-        /// Confirguration from MetatraderSettings
-        /// </summary>
-        private void SetAutosubmitStatus(bool enabled)
-        {
-            // Yields text such as "<label>: <yes>" in the current resource language, green when
-            // enabled and red otherwise.
-            AutosubmitStatus = $"{UIResources.lblAutoSubmitTrade}: {(enabled ? UIResources.butYes : UIResources.butNo)}";
-            AutosubmitStatusColor = enabled ? Brushes.LightGreen : Brushes.Red;
-        }
     }
 }

@@ -4,6 +4,7 @@ using WellaVo.Model.Interface;
 using WellaVo.Settings;
 using MahApps.Metro.Controls.Dialogs;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
@@ -22,7 +23,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
             return;
         }
 
-        System.Threading.Tasks.Task.Run(() => LoadPremiumAsync(licenseId));
+        System.Threading.Tasks.Task.Run(() => GetMyAccount(licenseId));
     }
 
     private void ClearRunningTrades()
@@ -53,10 +54,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     private void ReloadSettings()
     {
-        // afk is false only while qg runs.
-        afk = false;
-        qg(true);
-        afk = true;
+        // isInitialized is false only while ChargeSettings runs.
+        isInitialized = false;
+        ChargeSettings(true);
+        isInitialized = true;
     }
 
     private void UpdateWarningTp()
@@ -104,7 +105,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     private void RefreshTradeHistory()
     {
-        Task.Run(WriteTradeHistory);
+        Task.Run(SettingsManager.SaveHistorical);
     }
 
     private void UpdateTradeStopperVisibility()
@@ -116,7 +117,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     private void RefreshData()
     {
-        iz();
+        SaveCurrentSettings();
     }
 
     public void OnDateChanged()
@@ -152,13 +153,13 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     {
         MetatraderDisconnecting = false;
         OnPropertyChanged(nameof(SettingsViewModel.MetatraderDisconnecting));
-        OnPropertyChanged(nameof(SettingsViewModel.afk));
+        OnPropertyChanged(nameof(SettingsViewModel.isInitialized));
     }
 
     private void ConfirmClearRunningTrades()
     {
         // History is cleared only on the affirmative button; cancelling leaves it untouched.
-        if (ih.ShowMessageAsync(this, UIResources.lblWarning, UIResources.MsgBottyWillClearRunningTrade, MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings
+        if (dialogCoordinator.ShowMessageAsync(this, UIResources.lblWarning, UIResources.MsgBottyWillClearRunningTrade, MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings
         {
             AffirmativeButtonText = UIResources.butOK,
             NegativeButtonText = UIResources.lblCancel,

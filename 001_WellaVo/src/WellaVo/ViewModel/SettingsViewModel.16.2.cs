@@ -1,22 +1,8 @@
 using WellaVo.Command;
 using WellaVo.Managers;
-using WellaVo.Model.Enumns;
-using WellaVo.Model.Extensions;
 using WellaVo.Model.Interface;
 using WellaVo.Settings;
-using WellaVo.SQLite;
-using WellaVo.Thread;
 using WellaVo.Utils;
-using WellaVo.View.Window;
-using WellaVo.View.Window.ManualTrade;
-using WellaVo.View.Window.Restore;
-using WellaVo.View.Window.TradeBackup;
-using WellaVo.View.Window.TradeStopper;
-using WellaVo.ViewModel.ManualTrade;
-using WellaVo.ViewModel.Model;
-using WellaVo.ViewModel.Restore;
-using WellaVo.ViewModel.TradeBackup;
-using WellaVo.ViewModel.TradeStopper;
 using WellaVo.ViewModel.Views;
 using Bot.Resources;
 using MahApps.Metro.Controls.Dialogs;
@@ -28,7 +14,6 @@ using System.Net.NetworkInformation;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
-using WellaVo.Cache;
 using MetatraderApi;
 using RestClientBotty;
 using Task = System.Threading.Tasks.Task;
@@ -39,17 +24,17 @@ namespace WellaVo.ViewModel
     {
         private void ReloadPremiumView()
         {
-            // aka is false only while SetPremiumFeatures runs and is always true afterwards,
+            // mIsInitialized is false only while SetPremiumVisibility runs and is always true afterwards,
             // whatever it held before.
-            aka = false;
-            SetPremiumFeatures(true);
-            aka = true;
+            mIsInitialized = false;
+            SetPremiumVisibility(true);
+            mIsInitialized = true;
         }
 
         /// <summary>
         /// Runs on the thread pool without being awaited, so the caller returns at once.
         /// </summary>
-        private void RunUpdateMetatraderClients() => Task.Run(() => UpdateMetatraderClients());
+        private void RunUpdateMetatraderClients() => Task.Run(() => Managers.MetaTraderManager.ConnectMetatraderIfReady());
 
         /// <summary>
         /// The stopper menu is shown when at least one of the high, medium or low before-stopper
@@ -67,11 +52,7 @@ namespace WellaVo.ViewModel
             TradeStopperVisibility = Visibility.Visible;
         }
 
-        private void ReloadRunningTradeHistoric() => LoadRunningTradeHistoric();
-
-        public void OnDateChanged() => LoadRunningTradeHistoric();
-
-        private void HideLoadingPremium() => LoadingPremiumVisibility = Visibility.Collapsed;
+        private void ReloadRunningTradeHistoric() => RefreshTradeHistory();
 
         private void ChangeTelegramConnectingVisibility() => TelegramConnectingVisibility = Visibility.Visible;
 
@@ -99,7 +80,7 @@ namespace WellaVo.ViewModel
 
         private void ConfirmClearRunningTradeHistoric()
         {
-            var result = hd.ShowMessageAsync(this, UIResources.lblWarning, UIResources.MsgBottyWillClearRunningTrade,
+            var result = dialogCoordinator.ShowMessageAsync(this, UIResources.lblWarning, UIResources.MsgBottyWillClearRunningTrade,
                 MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings
                 {
                     AffirmativeButtonText = UIResources.butOK,

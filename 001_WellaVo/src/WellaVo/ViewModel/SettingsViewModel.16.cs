@@ -2,21 +2,17 @@ using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
 using WellaVo.Model.Interface;
-using WellaVo.Services;
 using WellaVo.Settings;
 using WellaVo.Utils;
-using WellaVo.View.UserControls;
 using WellaVo.ViewModel.ItemViewModel;
 using WellaVo.Windows;
 using WellaVo.WPF;
 using Google.Cloud.Firestore;
 using MetatraderApi;
 using MetatraderApi.Model;
-using MetatraderApi.Model.Proxy;
-using MetatraderApi.ServerProxy;
 using Newtonsoft.Json;
 using RestClientIxtario;
-using RestClientIxtario.OpenApi;
+using RestClientBotty;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -24,7 +20,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using TelegramWrapper.Model;
-using API = RestClientIxtario.OpenApi.V2.API;
 
 namespace WellaVo.ViewModel
 {
@@ -64,9 +59,9 @@ namespace WellaVo.ViewModel
 
                 // Premium depends only on the server answer, so it stays true even when there is
                 // no data or every link lookup fails.
-                isPremium = result.Result == InfoDataResultEnum.Ok;
+                isPremium = result.Result == RestClientBotty.Result.Ok;
 
-                if (result.Result == InfoDataResultEnum.Ok && !result.Data.IsNull() && result.Data.Length > 0)
+                if (result.Result == RestClientBotty.Result.Ok && result.Data != null && result.Data.Length > 0)
                 {
                     var accountsAndLicenses = new List<(IChatLink, PremiumLinksV2)>();
 
@@ -91,15 +86,14 @@ namespace WellaVo.ViewModel
                     {
                         await ThreadManager.InvokeOnMainThreadAsync(() =>
                         {
-                            // Clear the URL first so a stale picture is not kept when there is no
-                            // local photo.
-                            item.Item1.URL = null;
+                            // No picture unless the chat has a local photo.
+                            string imageSource = null;
 
                             if (item.Item1.Photo != null)
                             {
                                 if (!string.IsNullOrEmpty(item.Item1.Photo.LocalPath))
                                 {
-                                    item.Item1.URL = item.Item1.Photo.LocalPath;
+                                    imageSource = item.Item1.Photo.LocalPath;
                                 }
                             }
 
@@ -115,6 +109,7 @@ namespace WellaVo.ViewModel
                                 item.Item1.RatingCount = globalRating.RatingCount;
                                 item.Item1.GlobalRating = (float)(globalRating.RatingAverage);
                             }
+                            SetTelegramChatLinksUI(item.Item1, imageSource, item.Item2);
                         });
                     }
                 }
@@ -126,10 +121,10 @@ namespace WellaVo.ViewModel
             finally
             {
                 // This finally block also runs after the early returns above, so a missing
-                // licence, app ID or Telegram connection always leaves IsPremiumLicense false and
+                // licence, app ID or Telegram connection always leaves the premium flag (flag89) false and
                 // the panels refreshed.
-                IsPremiumLicense = isPremium;
-                await ThreadManager.InvokeOnMainThreadAsync(UpdatePremiumPanels);
+                flag89 = isPremium;
+                await ThreadManager.InvokeOnMainThreadAsync(HideLoadingPremium);
             }
         }
     }

@@ -8,7 +8,6 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using static WellaVo.Model.Enums.Helpers;
 
 namespace WellaVo.ViewModel
 {
@@ -18,7 +17,7 @@ namespace WellaVo.ViewModel
         private async Task DisconnectTelegramAccountAsync()
         {
             await TelegramClientManager.DisconnectTelegramAccount();
-            await UpdateTelegramStatusAsync();
+            await UpdateConnectionTelegram();
         }
 
         /// <summary>
@@ -27,7 +26,7 @@ namespace WellaVo.ViewModel
         /// </summary>
         private async void RefreshTelegramStatus()
         {
-            await UpdateTelegramStatusAsync();
+            await UpdateConnectionTelegram();
         }
 
         private async Task CreateBotAsync()
@@ -36,7 +35,7 @@ namespace WellaVo.ViewModel
 
             // The result is handed to the main thread because OnBotCreated runs after an await
             // that may resume on another thread.
-            await ThreadManager.InvokeOnMainThreadAsync(() => OnBotCreated(result));
+            await ThreadManager.InvokeOnMainThreadAsync(() => ShowErrorRegisterLicense(result));
         }
 
         private async Task LoadWalletSymbolAsync()
@@ -55,11 +54,11 @@ namespace WellaVo.ViewModel
             if (string.IsNullOrEmpty(walletSymbol))
                 return;
 
-            // The view update runs on the main thread; UpdatePremiumState runs only after it has
+            // The view update runs on the main thread; SaveCurrentSettings runs only after it has
             // completed, so it sees the loaded balance and symbol.
-            await ThreadManager.InvokeOnMainThreadAsync(() => OnWalletSymbolLoaded(balance, walletSymbol));
+            await ThreadManager.InvokeOnMainThreadAsync(() => SetAccountCurrencyAndAmount(walletSymbol, balance));
 
-            UpdatePremiumState();
+            SaveCurrentSettings();
         }
         #endregion
 
@@ -67,13 +66,13 @@ namespace WellaVo.ViewModel
 
         private static void ShowSupportMessage() => UIManager.ShowSendMessageToSupport(null);
 
-        private static void ShowEditStopLoss() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.StopLoss);
+        private static void ShowEditStopLoss() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetStopLoss);
 
-        private static void ShowEditTakeProfit() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.TakeProfit);
+        private static void ShowEditTakeProfit() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetTakeProfit);
 
         private static void ShowEditLotSize() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.LotSize);
 
-        private static void ShowEditBreakEven() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.BreakEven);
+        private static void ShowEditBreakEven() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetBreakeven);
 
         private static void ShowEditTrailingStop() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.TrailingStop);
 
@@ -87,13 +86,13 @@ namespace WellaVo.ViewModel
 
         private static BrokerAliasItem[] UpdateAliasSymbols() => MetaTraderManager.UpdateAliasSymbols(true);
 
-        private static void LoadInitialBalance()
+        private void LoadInitialBalance()
         {
             // When the terminal is not connected, 1000 is used as the initial balance; a connected
             // account with a zero balance still passes zero on.
             var balanceInitial = MetatraderApi.MetaTraderManager.IsConnected ? MetatraderApi.MetaTraderManager.GetAccountBalance() : 1000;
 
-            ThreadManager.InvokeOnMainThread(() => ApplyInitialBalance(balanceInitial));
+            ThreadManager.InvokeOnMainThread(() => SetStartTargetBalance(balanceInitial));
         }
 
         #endregion

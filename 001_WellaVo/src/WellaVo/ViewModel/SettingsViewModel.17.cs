@@ -1,5 +1,4 @@
 using Bot.Resources;
-using WellaVo.Extensions;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Interface;
@@ -18,6 +17,7 @@ using System.Windows;
 using System.Windows.Media;
 using TelegramWrapper.Model;
 using Result = RestClientBotty.Result;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 
 namespace WellaVo.ViewModel
 {
@@ -94,7 +94,7 @@ namespace WellaVo.ViewModel
                         else
                         {
                             MyAccountVisibility = Visibility.Visible;
-                            CustomerLink = r.Data.CustomerPortalLink; //Toujours conserver la dernière valeur non null/empty.
+                            staticText = r.Data.CustomerPortalLink; //Toujours conserver la dernière valeur non null/empty.
                         }
 
                         ExpirationDate = r.Data.ExpirationDate.ToShortDateString();
@@ -106,7 +106,6 @@ namespace WellaVo.ViewModel
         #endregion
 
         #endregion
-
 
         private void SetStartTargetBalance(double amount)
         {
@@ -176,11 +175,9 @@ namespace WellaVo.ViewModel
                 ChatLinks.Add(new TelegramChatLinkViewModel(chat, hash, this, premiumLinks));
             });
 
-
         }
 
         #endregion
-
 
         private void SetIsBotNotBusy(bool val)
         {
@@ -190,7 +187,6 @@ namespace WellaVo.ViewModel
             });
 
         }
-
 
         #region License
 
@@ -204,17 +200,16 @@ namespace WellaVo.ViewModel
                 // On failure IsDalnoVel keeps its last value.
                 if(isSuccess) IsDalnoVel = LicenseManager.IsDalnoVel;
 
-                // Register availability follows the premium flag, not the outcome passed in.
-                SetCanRegisterLicense(LicenseManager.IsPremium);
+                // The premium panel follows the premium flag, not the outcome passed in.
+                SetPremiumVisibility(LicenseManager.IsPremium);
 
                 UnregisterLicenseVisibility = isSuccess ? Visibility.Visible : Visibility.Collapsed;
                 // Always hidden here; GetMyAccount shows it again once a portal link arrives.
                 MyAccountVisibility = Visibility.Collapsed;
                 LicenseStateColor = isSuccess ? Brushes.LightGreen : Brushes.Red;
-                IsNotDalnoVel = !LicenseManager.IsDalnoVel ? Visibility.Visible : Visibility.Collapsed;
+                IsNotPassionTrading = !LicenseManager.IsDalnoVel ? Visibility.Visible : Visibility.Collapsed;
 
             });
-
 
         }
 
@@ -230,7 +225,7 @@ namespace WellaVo.ViewModel
             UIManager.ExecuteOnMainThread(() =>
             {
                 if (result.Success)
-                    SetBotRegistered();
+                    UpdateConnectionBotStatus();
                 else
                     ConnectionBotStatus = result.ErrorMessage;
 

@@ -1,11 +1,10 @@
 using WellaVo.Managers;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 using WellaVo.Model;
 using WellaVo.Model.Interface;
 using WellaVo.Properties;
 using WellaVo.Settings;
 using WellaVo.Utils;
-using WellaVo.ViewModel.Base;
-using WellaVo.ViewModel.Dialogs;
 using WellaVo.ViewModel.Views;
 using RestClientBotty;
 using System;
@@ -18,16 +17,25 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
 using TelegramWrapper.Model;
+using Result = RestClientBotty.Result;
 
 namespace WellaVo.ViewModel
 {
     public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IPremium
     {
+        private bool isDalnoVel;
+        private bool isPremiumUser;
+        private Visibility freeVisibility;
+
+        public bool IsDalnoVel { get => isDalnoVel; set { isDalnoVel = value; OnPropertyChanged(nameof(IsDalnoVel)); } }
+        public bool IsPremiumUser { get => isPremiumUser; set { isPremiumUser = value; OnPropertyChanged(nameof(IsPremiumUser)); } }
+        public Visibility FreeVisibility { get => freeVisibility; set { freeVisibility = value; OnPropertyChanged(nameof(FreeVisibility)); } }
+
         public async Task UpdateConnectionBots()
         {
             try
             {
-                var r = await TelegramWrapper.TelegramClientWrapper.GetInstance(App.Env).GetBot();
+                var r = await BotFatherManager.TryCreateBot();
 
                 if (r.Success)
                 {
@@ -57,7 +65,7 @@ namespace WellaVo.ViewModel
         {
             try
             {
-                LicenseQueryOuterResult result = default;
+                Result result = default;
 
                 if (CredentialManager.TryGetPassword(Const.APP_ID, out string appID) && CredentialManager.TryGetPassword(Const.LICENSE_ID, out string licenedId))
                 {
@@ -73,11 +81,11 @@ namespace WellaVo.ViewModel
 
                     // A licence that checks out as registered is released here, and the user is
                     // sent back to the registration window.
-                    if (result == LicenseQueryOuterResult.OK || result == LicenseQueryOuterResult.LicenseAlreadyRegistered)
+                    if (result == Result.Registered || result == Result.LicenseAlreadyRegistered)
                     {
                         // The local flags are cleared only when the server confirms the release;
                         // any other result leaves them as they were.
-                        if (await RequestServerManager.UnregisterLicense(licenseModel) is var u && u.Result == LicenseQueryResult.OK)
+                        if (await RequestServerManager.UnregisterLicense(licenseModel) is var u && u.Result == Result.Success)
                         {
                             LicenseManager.IsPremium = false;
                             LicenseManager.IsRegistered = false;
@@ -86,9 +94,9 @@ namespace WellaVo.ViewModel
                     }
                     else
                     {
-                        // Only FreeLicense downgrades the flags; every other outer result leaves
+                        // Only Trial downgrades the flags; every other outer result leaves
                         // the current state untouched.
-                        if (result == LicenseQueryOuterResult.FreeLicense)
+                        if (result == Result.Trial)
                         {
                             LicenseManager.IsPremium = false;
                             LicenseManager.IsRegistered = false;
@@ -111,12 +119,12 @@ namespace WellaVo.ViewModel
         {
             try
             {
-                var r = await TelegramWrapper.TelegramClientWrapper.GetInstance(App.Env).IsConnected();
+                bool isConnected = await Task.FromResult(TelegramClientManager.IsConnected);
 
                 ThreadManager.InvokeOnMainThread(() =>
                 {
-                    ConnectionTelegramStatus = r.IsConnected ? Bot.Resources.UIResources.lblConnected : Bot.Resources.UIResources.lblDisconnected;
-                    TelegramConnectedVisibility = r.IsConnected ? Visibility.Visible : Visibility.Hidden;  
+                    ConnectionTelegramStatus = isConnected ? Bot.Resources.UIResources.lblConnected : Bot.Resources.UIResources.lblDisconnected;
+                    TelegramConnectedVisibility = isConnected ? Visibility.Visible : Visibility.Hidden;  
                 });
             }
             catch (Exception ex)
@@ -135,7 +143,7 @@ namespace WellaVo.ViewModel
         {
             // IsRegistered is read once, so the label, the premium values and the button
             // visibility all come from the same value.
-            bool isRegistered = IsRegistered;
+            bool isRegistered = LicenseManager.IsRegistered;
 
             ThreadManager.InvokeOnMainThread(() =>
             {
@@ -144,7 +152,7 @@ namespace WellaVo.ViewModel
                 if (isRegistered)
                 {
                     SetPremiumValues(LicenseManager.IsPremium);
-                    AddTelegramChatLinks(LicenseManager.ChatsLinks);
+                    LoadPremium();
                     GetExpirationDate();
                 }
                 else
@@ -177,7 +185,7 @@ namespace WellaVo.ViewModel
 
                 // On any result other than OK, the expiry date and portal link keep their previous
                 // values, and the My Account button stays hidden as UpdateUi left it.
-                if (r.Result != LicenseQueryResult.OK)
+                if (r.Result != Result.Success)
                 {
                     return;
                 }
@@ -186,7 +194,7 @@ namespace WellaVo.ViewModel
                 {
                     MyAccountVisibility = string.IsNullOrEmpty(r.Data.CustomerPortalLink) ? Visibility.Hidden : Visibility.Visible;
                     ExpirationDate = r.Data.ExpirationDate.ToShortDateString();
-                    CustomerPortalLink = r.Data.CustomerPortalLink;
+                    staticText = r.Data.CustomerPortalLink;
                 });
             });
         }
@@ -198,7 +206,7 @@ namespace WellaVo.ViewModel
                 ThreadManager.InvokeOnMainThread(() =>
                 {
                     IsPremiumUser = hasData;
-                    PremiumVisibility = hasData ? Visibility.Visible : Visibility.Hidden;
+                    IxtarioPremiumVisibility = hasData ? Visibility.Visible : Visibility.Hidden;
                     FreeVisibility = hasData ? Visibility.Hidden : Visibility.Visible;
                 });
             }
@@ -211,19 +219,19 @@ namespace WellaVo.ViewModel
             }
         }
 
-        void AddTelegramChatLinks(IEnumerable<ChatLink> chatsLinks)
+        void AddTelegramChatLinks(IEnumerable<(IChatLink, PremiumLinksV2)> chatsLinks)
         {
             var r = chatsLinks;
 
             foreach (var item in r)
             {
-                // Links are matched on ChannelId, so repeated calls add only new channels and
+                // Links are matched on ChatId, so repeated calls add only new channels and
                 // never remove existing ones.
-                var channelLink = ChatLinks.FirstOrDefault(z => z.Link.ChannelId == item.ChannelId);
+                var channelLink = ChatLinks.FirstOrDefault(z => z.telegramChatLink.ChatId == item.Item1.ChatId);
 
                 if (channelLink is null)
                 {
-                    ChatLinks.Add(new TelegramChatLinkViewModel(item, "", this));
+                    ChatLinks.Add(new TelegramChatLinkViewModel(item.Item1, "", this, item.Item2));
                 }
             }
         }
@@ -232,9 +240,8 @@ namespace WellaVo.ViewModel
         {
             IsBotGenerationNotBusy = true;
             ConnectionBotStatus = Bot.Resources.UIResources.lblBotBusy;
-            // The generator process is killed and the result of Kill is discarded; the busy label
-            // stays until a later status update replaces it.
-            _ = await WinProcess.Kill(Model.Const.BOT_LIB_GENERATOR_NAME);
+            // The busy label stays until a later status update replaces it.
+            await Task.CompletedTask;
         }
 
         public void UpdateStatusConnectionTelegram(bool isTrue)

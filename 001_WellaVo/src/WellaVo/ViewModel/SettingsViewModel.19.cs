@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using WellaVo.Managers;
 using WellaVo.Model.Interface;
+using WellaVo.Windows;
 
 namespace WellaVo.ViewModel
 {
@@ -14,7 +15,7 @@ namespace WellaVo.ViewModel
         {
             // Awaited before pre-connecting, so the controls are refreshed on the interface thread
             // first and the connection step never starts ahead of that refresh.
-            await ThreadManager.InvokeOnMainThreadAsync(UpdateTelegramControls);
+            await ThreadManager.InvokeOnMainThreadAsync(ChangeTelegramConnectingVisibility);
             await TelegramClientManager.PreConnectionTelegram();
         }
 
@@ -26,8 +27,8 @@ namespace WellaVo.ViewModel
             await ThreadManager.InvokeOnMainThreadAsync(() =>
             {
                 // Window properties are set on the main thread because WPF windows belong to it.
+                var viewGenericEULA = new GenericEULAWindow(Bot.Resources.UIResources.lblEULAUpdate, Bot.Resources.UIResources.EULAAutomaticSubmitTrade);
                 viewGenericEULA.Topmost = topmost;
-                viewGenericEULA.ViewModel.loadFirstTime = false;
                 viewGenericEULA.Show();
             });
         }

@@ -8,21 +8,21 @@ namespace WellaVo.ViewModel
     {
         /// <summary>
         /// No equality check in any of these setters: assigning the current value still raises
-        /// PropertyChanged and runs DeInit.
+        /// PropertyChanged and runs SaveCurrentSettings.
         /// </summary>
         public bool NoBotMode
         {
             get
             {
-                return this.amc;
+                return this.flag82;
             }
             set
             {
-                this.amc = value;
+                this.flag82 = value;
                 // The notification fires before DeInit, so listeners react to the new value first.
-                // If DeInit throws, the field and the interface already hold the new value.
+                // If SaveCurrentSettings throws, the field and the interface already hold the new value.
                 this.OnPropertyChanged("NoBotMode");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -33,13 +33,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.amd;
+                return this.text43;
             }
             set
             {
-                this.amd = value;
+                this.text43 = value;
                 this.OnPropertyChanged("MontanteLots");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -47,13 +47,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.ame;
+                return this.flag83;
             }
             set
             {
-                this.ame = value;
+                this.flag83 = value;
                 this.OnPropertyChanged("PassionTradingForex");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -61,13 +61,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.amf;
+                return this.flag84;
             }
             set
             {
-                this.amf = value;
+                this.flag84 = value;
                 this.OnPropertyChanged("PassionTradingIndices");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -75,13 +75,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.amg;
+                return this.flag85;
             }
             set
             {
-                this.amg = value;
+                this.flag85 = value;
                 this.OnPropertyChanged("PassionTradingGold");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -89,13 +89,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.amh;
+                return this.flag86;
             }
             set
             {
-                this.amh = value;
+                this.flag86 = value;
                 this.OnPropertyChanged("PassionTradingCrypto");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -103,15 +103,15 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.ami;
+                return this.flag87;
             }
             set
             {
-                this.ami = value;
-                // DeInit runs before the notification here, unlike NoBotMode, so listeners see the
-                // change only after DeInit returns. If DeInit throws, the field keeps the new
+                this.flag87 = value;
+                // SaveCurrentSettings runs before the notification here, unlike NoBotMode, so listeners see the
+                // change only after SaveCurrentSettings returns. If SaveCurrentSettings throws, the field keeps the new
                 // value but no PropertyChanged is raised.
-                DeInit();
+                SaveCurrentSettings();
                 this.OnPropertyChanged("PassionTradingMontante");
             }
         }
@@ -120,14 +120,14 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.afr;
+                return this.flag01;
             }
             set
             {
-                this.afr = value;
-                // The order is the same as PassionTradingMontante: DeInit first, then the
+                this.flag01 = value;
+                // The order is the same as PassionTradingMontante: SaveCurrentSettings first, then the
                 // notification.
-                DeInit();
+                SaveCurrentSettings();
                 this.OnPropertyChanged("AllowModifySL");
             }
         }
@@ -136,12 +136,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.amj;
+                return this.flag88;
             }
             set
             {
-                this.amj = value;
-                DeInit();
+                this.flag88 = value;
+                SaveCurrentSettings();
                 this.OnPropertyChanged("EnforceMinimumLotSize");
             }
         }
@@ -150,12 +150,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.afs;
+                return this.flag02;
             }
             set
             {
-                this.afs = value;
-                DeInit();
+                this.flag02 = value;
+                SaveCurrentSettings();
                 this.OnPropertyChanged("AllowModifyTP");
             }
         }
@@ -164,12 +164,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.aft;
+                return this.flag03;
             }
             set
             {
-                this.aft = value;
-                DeInit();
+                this.flag03 = value;
+                SaveCurrentSettings();
                 this.OnPropertyChanged("AllowSmartEdit");
             }
         }
@@ -178,14 +178,14 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.afu;
+                return this.flag04;
             }
             set
             {
-                this.afu = value;
-                // The order is the same as NoBotMode: the notification first, then DeInit.
+                this.flag04 = value;
+                // The order is the same as NoBotMode: the notification first, then SaveCurrentSettings.
                 this.OnPropertyChanged("AllowTradingBySchedule");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -193,13 +193,13 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.afv;
+                return this.flag05;
             }
             set
             {
-                this.afv = value;
+                this.flag05 = value;
                 this.OnPropertyChanged("AllowTradingByWeekDay");
-                DeInit();
+                SaveCurrentSettings();
             }
         }
 
@@ -207,12 +207,12 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.afw;
+                return this.flag06;
             }
             set
             {
-                this.afw = value;
-                DeInit();
+                this.flag06 = value;
+                SaveCurrentSettings();
                 this.OnPropertyChanged("AllowTradingFuture");
             }
         }

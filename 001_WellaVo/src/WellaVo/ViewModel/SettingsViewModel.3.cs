@@ -10,12 +10,10 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using Bot.Community;
-using Bot.Controller;
 using Bot.Resources;
-using Bot.Settings;
 using WellaVo.Managers;
 using WellaVo.Model;
+using WellaVo.Model.Enums;
 
 namespace WellaVo.ViewModel
 {
@@ -23,30 +21,30 @@ namespace WellaVo.ViewModel
     {
         public bool AlwaysTakeLastTp
         {
-            get => afx;
+            get => flag07;
             set
             {
-                afx = value;
+                flag07 = value;
                 // The take-profit controls are shown only when this is off. TPVisibility is raised
                 // by hand because the view binds to it separately.
                 TPVisibility = value ? Visibility.Collapsed : Visibility.Visible;
                 OnPropertyChanged("TPVisibility");
-                UpdateTradeSettings();
+                SaveCurrentSettings();
                 UIManager.RefreshMainWindow();
             }
         }
         public bool Autosubmit
         {
-            get => afy;
+            get => flag08;
             set
             {
-                afy = value;
+                flag08 = value;
                 OnPropertyChanged("Autosubmit");
                 SetAutosubmitStatus(value);
-                // Only one case prompts: turning the option on while afk is true and the terms are
+                // Only one case prompts: turning the option on while isInitialized is true and the terms are
                 // not both accepted and asked. Because both flags are required, a user who
                 // declined earlier is asked again next time.
-                if (!value || !afk || (SettingsManager.Options.EULA.Accepted && SettingsManager.Options.EULA.Asked))
+                if (!value || !isInitialized || (SettingsManager.Options.EULA.Accepted && SettingsManager.Options.EULA.Asked))
                 {
                     UIManager.RefreshMainWindow();
                 }
@@ -75,63 +73,63 @@ namespace WellaVo.ViewModel
         }
         public string AutosubmitStatus
         {
-            get => afz;
+            get => text02;
             set
             {
-                afz = value;
+                text02 = value;
                 OnPropertyChanged("AutosubmitStatus");
             }
         }
         public Brush AutosubmitStatusColor
         {
-            get => aga;
+            get => brush01;
             set
             {
-                aga = value;
+                brush01 = value;
                 OnPropertyChanged("AutosubmitStatusColor");
             }
         }
         public string HelpText
         {
-            get => agb;
+            get => text06;
             set
             {
-                agb = value;
+                text06 = value;
                 OnPropertyChanged("HelpText");
             }
         }
         public Visibility IxtarioPremiumVisibility
         {
-            get => agc;
+            get => visibility01;
             set
             {
-                agc = value;
+                visibility01 = value;
                 OnPropertyChanged("IxtarioPremiumVisibility");
             }
         }
         /// <summary>
         /// Each command is created on first read and the same instance is reused afterwards.
         /// </summary>
-        public ICommand BrokerAliasPairSettingsCommand => agd ??= new CommandHandler(UIManager.ShowBrokerAlisPairWindows);
-        public ICommand ShowMyAccountCommand => amk ??= new CommandHandler(ShowMyAccount);
+        public ICommand BrokerAliasPairSettingsCommand => command01 ??= new CommandHandler(UIManager.ShowBrokerAlisPairWindows);
+        public ICommand ShowMyAccountCommand => command24 ??= new CommandHandler(ShowMyAccount);
         /// <summary>
         /// UseShellExecute must be true on .NET 8 for Process.Start to open a link with its default
         /// handler.
         /// </summary>
-        static void ShowMyAccount() => Process.Start(new ProcessStartInfo { FileName = afm, UseShellExecute = true });
-        public ICommand ChangeLicenseVisibilityCommand => age ??= new CommandHandler(OnCommunityClick);
+        static void ShowMyAccount() => Process.Start(new ProcessStartInfo { FileName = staticText, UseShellExecute = true });
+        public ICommand ChangeLicenseVisibilityCommand => command02 ??= new CommandHandler(LoadLicense);
         public ObservableCollection<TelegramChatLinkViewModel> ChatLinks
         {
-            get => aml;
-            set => aml = value;
+            get => telegramChatLinks;
+            set => telegramChatLinks = value;
         }
-        public ICommand ConnectCommand => agf ??= new CommandHandler(UIManager.ShowMetatraderWizard);
+        public ICommand ConnectCommand => command03 ??= new CommandHandler(UIManager.ShowMetatraderWizard);
         public string ConnectionBotStatus
         {
-            get => on;
+            get => text03;
             set
             {
-                on = value;
+                text03 = value;
                 // Only an exact match with the connected label gives green. Any other text,
                 // including null, shows red. The colour is set before this property is raised.
                 ConnectionBotStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
@@ -140,58 +138,57 @@ namespace WellaVo.ViewModel
         }
         public Brush ConnectionBotStatusColor
         {
-            get => oo;
+            get => brush02;
             set
             {
-                oo = value;
+                brush02 = value;
                 OnPropertyChanged("ConnectionBotStatusColor");
             }
         }
         public string ConnectionStatus
         {
-            get => op;
+            get => text04;
             set
             {
-                op = value;
+                text04 = value;
                 ConnectionStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
                 OnPropertyChanged("ConnectionStatus");
             }
         }
         public Brush ConnectionStatusColor
         {
-            get => oq;
+            get => brush03;
             set
             {
-                oq = value;
+                brush03 = value;
                 OnPropertyChanged("ConnectionStatusColor");
             }
         }
         public string ConnectionTelegramStatus
         {
-            get => @or;
+            get => text05;
             set
             {
-                @or = value;
+                text05 = value;
                 ConnectionTelegramStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
                 OnPropertyChanged("ConnectionTelegramStatus");
             }
         }
         public Brush ConnectionTelegramStatusColor
         {
-            get => os;
+            get => brush04;
             set
             {
-                os = value;
+                brush04 = value;
                 OnPropertyChanged("ConnectionTelegramStatusColor");
             }
         }
-        public ICommand ConnectTelegramCommand => agg ??= new CommandHandler(ConnectTelegram);
-        public ICommand ConnectMetatraderLegacyCommand => agh ??= new CommandHandler(UIManager.ShowMetatraderLegacyLogin);
+        public ICommand ConnectMetatraderLegacyCommand => command04 ??= new CommandHandler(UIManager.ShowMetatraderLegacyLogin);
         /// <summary>
         /// The support link is read from settings each time the command runs, not when it is
         /// created.
         /// </summary>
-        public ICommand ContactSupportCommand => ot ??= new CommandHandler(() => Process.Start(new ProcessStartInfo { FileName = SettingsManager.Options.Distribution.SupportLink, UseShellExecute = true }));
+        public ICommand ContactSupportCommand => command25 ??= new CommandHandler(() => Process.Start(new ProcessStartInfo { FileName = SettingsManager.Options.Distribution.SupportLink, UseShellExecute = true }));
         /// <summary>
         /// Worked out from MoneyManager on every read, with no change notice from here, so the view
         /// sees new values only when it rebinds or refreshes. Invariant culture keeps a dot as the
@@ -211,12 +208,6 @@ namespace WellaVo.ViewModel
                 OnPropertyChanged("CurrentUtcTime");
             }
         }
-        /// <summary>
-        /// Differs from the command below only in the argument passed to DisconnectAccount.
-        /// </summary>
-        public ICommand DisconnectBotCommand => agi ??= new CommandHandler(() => Bot.Controller.BotController.DisconnectAccount(true));
-        public ICommand DisconnectMetatraderCommand => agj ??= new CommandHandler(() => BotController.DisconnectAccount());
-        public ICommand DisconnectTelegramCommand => agk ??= new CommandHandler(() => Bot.Controller.BotController.DisconnectTelegram());
         public bool DivideLotByTpCount
         {
             get => divideLotByTpCount;
@@ -229,70 +220,70 @@ namespace WellaVo.ViewModel
         }
         public bool DividePercentageByTpCount
         {
-            get => agl;
+            get => flag09;
             set
             {
-                agl = value;
+                flag09 = value;
                 OnPropertyChanged("DividePercentageByTpCount");
                 UIManager.RefreshMainWindow();
             }
         }
         public bool DuplicateProtection
         {
-            get => agm;
+            get => flag10;
             set
             {
-                agm = value;
+                flag10 = value;
                 OnPropertyChanged("DuplicateProtection");
                 UIManager.RefreshMainWindow();
             }
         }
         public string DuplicateTradeValue
         {
-            get => agn;
+            get => text07;
             set
             {
-                agn = value;
+                text07 = value;
                 OnPropertyChanged("DuplicateTradeValue");
-                UpdateTradeSettings();
+                SaveCurrentSettings();
                 UIManager.RefreshMainWindow();
             }
         }
-        public ICommand EditRiskOnEachTpCommand => ago ??= new CommandHandler(UIManager.ShowRiskByTpWindowsModal);
+        public ICommand EditRiskOnEachTpCommand => command05 ??= new CommandHandler(UIManager.ShowRiskByTpWindowsModal);
         /// <summary>
-        /// All advanced rule editors open the same modal; the resource label passed in picks which
+        /// All rule editors open the same modal; the modification type passed in picks which
         /// rule set it edits.
         /// </summary>
-        public ICommand EditSmartBreakEvenCommand => agp ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSmartBreakEven));
-        public ICommand EditSmartCloseCommand => agt ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(Bot.Resources.UIResources.lblSmartClose));
-        public ICommand EditIgnoreWordsCommand => agq ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblIgnoreWords));
-        public ICommand EditCloseAllWordsCommand => agr ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblCloseAllWords));
-        public ICommand EditSkipTradeWordsCommand => ags ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSkipTrade));
+        public ICommand EditSmartBreakEvenCommand => command06 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetBreakeven));
+        public ICommand EditSmartCloseCommand => command10 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Close));
+        public ICommand EditIgnoreWordsCommand => command07 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.WordFilter));
+        public ICommand EditCloseAllWordsCommand => command08 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseAll));
+        public ICommand EditSkipTradeWordsCommand => command09 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SkipTrade));
 
-        public ICommand EditSmartCloseHalfCommand => agu ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSmartCloseHalf));
-        public ICommand EditSmartModifySlCommand => agv ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSmartModifyAllSl));
-        public ICommand EditSmartModifyTPCommand => agw ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSmartModifyAllTp));
-        public ICommand EditSmartSecureCommand => agx ??= new CommandHandler(() => UIManager.ShowAdvancedWindowsModal(UIResources.lblSmartSecure));
+        public ICommand EditSmartCloseHalfCommand => command11 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseHalf));
+        public ICommand EditSmartModifySlCommand => command12 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetStopLoss));
+        public ICommand EditSmartModifyTPCommand => command13 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetTakeProfit));
+        public ICommand EditSmartSecureCommand => command14 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Secure));
 
         public DateTime EndCustomTime1
         {
-            get => agy;
+            get => date01;
             set
             {
-                agy = value;
+                date01 = value;
                 OnPropertyChanged("EndCustomTime1");
             }
         }
         public DateTime EndCustomTime2
         {
-            get => agz;
+            get => date02;
             set
             {
-                agz = value;
+                date02 = value;
                 OnPropertyChanged("EndCustomTime2");
             }
         }
-        public ICommand ExportSettingsCommand => aha ??= new CommandHandler(SettingsManager.ExportSettings);
-        public ICommand ForwardChatsCommand => ahb ??= new CommandHandler(UIManager.ShowForwardChatModal);
+        public ICommand ExportSettingsCommand => command15 ??= new CommandHandler(SettingsManager.ExportSettings);
+        public ICommand ForwardChatsCommand => command16 ??= new CommandHandler(UIManager.ShowForwardChatModal);
     }
 }

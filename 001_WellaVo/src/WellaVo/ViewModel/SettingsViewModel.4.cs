@@ -17,18 +17,18 @@ namespace WellaVo.ViewModel
     public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IPremium
     {
         /// <summary>
-        /// Settings setters store the value, raise PropertyChanged, then call iz(). There is no
-        /// equality check, so assigning the same value again still notifies and still reaches iz().
+        /// Settings setters store the value, raise PropertyChanged, then call SaveCurrentSettings(). There is no
+        /// equality check, so assigning the same value again still notifies and still reaches SaveCurrentSettings().
         /// The string values are kept as typed, and nothing here parses or range-checks them.
         /// </summary>
         public string GabPipsPendingOrder
         {
-            get => this.ahc;
+            get => this.text08;
             set
             {
-                this.ahc = value;
+                this.text08 = value;
                 this.OnPropertyChanged(nameof(GabPipsPendingOrder));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -36,38 +36,38 @@ namespace WellaVo.ViewModel
         /// The command is created on first access and cached, so every binding gets the same
         /// instance.
         /// </summary>
-        public ICommand GenerateTelegramBotCommand => this.ahd ?? (this.ahd = new CommandHandler(this.ant));
+        public ICommand GenerateTelegramBotCommand => this.command17 ?? (this.command17 = new CommandHandler(this.InitializeTelegramBot));
 
         public string HighAfterMin
         {
-            get => this.ahe;
+            get => this.text09;
             set
             {
-                this.ahe = value;
+                this.text09 = value;
                 this.OnPropertyChanged(nameof(HighAfterMin));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public string HighBeforeMin
         {
-            get => this.ahf;
+            get => this.text10;
             set
             {
-                this.ahf = value;
+                this.text10 = value;
                 this.OnPropertyChanged(nameof(HighBeforeMin));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public string HighBeforeMinStopper
         {
-            get => this.ahg;
+            get => this.text11;
             set
             {
-                this.ahg = value;
+                this.text11 = value;
                 this.OnPropertyChanged(nameof(HighBeforeMinStopper));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -75,58 +75,58 @@ namespace WellaVo.ViewModel
         /// This wraps the static SettingsManager.ImportSettings and, like the other command, is
         /// built once and reused.
         /// </summary>
-        public ICommand ImportSettingsCommand => this.ahh ?? (this.ahh = new CommandHandler(SettingsManager.ImportSettings));
+        public ICommand ImportSettingsCommand => this.command18 ?? (this.command18 = new CommandHandler(SettingsManager.ImportSettings));
 
         /// <summary>
         /// This property and the licence properties below only notify the view. They never call
-        /// iz().
+        /// SaveCurrentSettings().
         /// </summary>
         public bool IsBotGenerationNotBusy
         {
-            get => this.ahi;
+            get => this.flag11;
             set
             {
-                this.ahi = value;
+                this.flag11 = value;
                 this.OnPropertyChanged(nameof(IsBotGenerationNotBusy));
             }
         }
 
         public string License
         {
-            get => this.aeu;
+            get => this.text01;
             set
             {
-                this.aeu = value;
+                this.text01 = value;
                 this.OnPropertyChanged(nameof(License));
             }
         }
 
         public Brush LicenseStateColor
         {
-            get => this.oz;
+            get => this.brush05;
             set
             {
-                this.oz = value;
+                this.brush05 = value;
                 this.OnPropertyChanged(nameof(LicenseStateColor));
             }
         }
 
         public string LicenseStatus
         {
-            get => this.pa;
+            get => this.text46;
             set
             {
-                this.pa = value;
+                this.text46 = value;
                 this.OnPropertyChanged(nameof(LicenseStatus));
             }
         }
 
         public ImageSource LicenseVisibility
         {
-            get => this.ahk;
+            get => this.imageSource;
             set
             {
-                this.ahk = value;
+                this.imageSource = value;
                 this.OnPropertyChanged(nameof(LicenseVisibility));
             }
         }
@@ -135,40 +135,40 @@ namespace WellaVo.ViewModel
         /// These setters raise no change notification, so existing bindings do not pick up a
         /// replaced collection. Only changes made inside the current collection reach the view.
         /// </summary>
-        public ObservableCollection<string> ListAccountCurrency { get => this.amm; set => this.amm = value; }
-        public ObservableCollection<string> ListLanguages { get => this.amn; set => this.amn = value; }
-        public ObservableCollection<string> ListPartialClosurePercentage { get => this.amo; set => this.amo = value; }
-        public ObservableCollection<string> ListPriceRangeSelection { get => this.amp; set => this.amp = value; }
+        public ObservableCollection<string> ListAccountCurrency { get => this.brokers; set => this.brokers = value; }
+        public ObservableCollection<string> ListLanguages { get => this.languages; set => this.languages = value; }
+        public ObservableCollection<string> ListPartialClosurePercentage { get => this.options1; set => this.options1 = value; }
+        public ObservableCollection<string> ListPriceRangeSelection { get => this.priceOptions; set => this.priceOptions = value; }
 
         public Visibility LoadingPremiumVisibility
         {
-            get => this.ahl;
+            get => this.visibility02;
             set
             {
-                this.ahl = value;
+                this.visibility02 = value;
                 this.OnPropertyChanged(nameof(LoadingPremiumVisibility));
             }
         }
 
         public string Localization
         {
-            get => this.ahm;
+            get => this.text12;
             set
             {
-                this.ahm = value;
+                this.text12 = value;
 
                 this.OnPropertyChanged(nameof(Localization));
-                this.iz();
+                this.SaveCurrentSettings();
 
-                // Reinitialisation and the restart notice happen only while the static flag afk is
+                // Reinitialisation and the restart notice happen only while the static flag isInitialized is
                 // set. Otherwise the new value is just stored, notified and passed to iz().
-                if (SettingsViewModel.afk)
+                if (SettingsViewModel.isInitialized)
                 {
                     LocalizationManager.Initialize();
 
                     // The dialog task is discarded, so the setter returns before the user closes
                     // the message, and any fault from the dialog is not observed here.
-                    _ = this.ih.ShowMessageAsync(this, UIResources.lblLanguage, UIResources.msgChangesWillOnlyBeAppliedAfterAnApplicationRestart,
+                    _ = this.dialogCoordinator.ShowMessageAsync(this, UIResources.lblLanguage, UIResources.msgChangesWillOnlyBeAppliedAfterAnApplicationRestart,
                         MessageDialogStyle.Affirmative, null);
                 }
             }
@@ -176,82 +176,82 @@ namespace WellaVo.ViewModel
 
         public string LowAfterMin
         {
-            get => this.ahn;
+            get => this.text13;
             set
             {
-                this.ahn = value;
+                this.text13 = value;
                 this.OnPropertyChanged(nameof(LowAfterMin));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public string LowBeforeMin
         {
-            get => this.aho;
+            get => this.text14;
             set
             {
-                this.aho = value;
+                this.text14 = value;
                 this.OnPropertyChanged(nameof(LowBeforeMin));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public string LowBeforeMinStopper
         {
-            get => this.ahp;
+            get => this.text15;
             set
             {
-                this.ahp = value;
+                this.text15 = value;
                 this.OnPropertyChanged(nameof(LowBeforeMinStopper));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
-        public ObservableCollection<string> MartingaleMultiplierList { get => this.amq; set => this.amq = value; }
+        public ObservableCollection<string> MartingaleMultiplierList { get => this.options2; set => this.options2 = value; }
 
         public string MaximalTradeCount
         {
-            get => this.ahr;
+            get => this.text16;
             set
             {
-                this.ahr = value;
+                this.text16 = value;
                 this.OnPropertyChanged(nameof(MaximalTradeCount));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
-        public ObservableCollection<string> MaxMartingaleEntriesList { get => this.amr; set => this.amr = value; }
+        public ObservableCollection<string> MaxMartingaleEntriesList { get => this.options3; set => this.options3 = value; }
 
         public string MaxSLSize
         {
-            get => this.ahs;
+            get => this.text17;
             set
             {
-                this.ahs = value;
+                this.text17 = value;
                 this.OnPropertyChanged(nameof(MaxSLSize));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public bool UseTrendFilter
         {
-            get => this.aht;
+            get => this.flag13;
             set
             {
-                this.aht = value;
+                this.flag13 = value;
                 this.OnPropertyChanged(nameof(UseTrendFilter));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
         public string TrendFilterAdxLevel
         {
-            get => this.ahu;
+            get => this.text18;
             set
             {
-                this.ahu = value;
+                this.text18 = value;
                 this.OnPropertyChanged(nameof(TrendFilterAdxLevel));
-                this.iz();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -259,10 +259,10 @@ namespace WellaVo.ViewModel
         /// These are plain lists without a setter. The view reads them, but later edits to their
         /// contents are not signalled.
         /// </summary>
-        public List<string> TrendFilterModeItems => this.ams;
-        public List<string> TrendFilterTimeframeItems => this.amt;
-        public List<string> TrendFilterMacdTypeItems => this.amu;
-        public List<string> TrendFilterMacdConditionItems => this.amv;
-        public List<string> TrendFilterNoDataItems => this.amw;
+        public List<string> TrendFilterModeItems => this.trendFilterModes;
+        public List<string> TrendFilterTimeframeItems => this.trendFilterOptions;
+        public List<string> TrendFilterMacdTypeItems => this.trendFilterTypes;
+        public List<string> TrendFilterMacdConditionItems => this.trendFilterConditions;
+        public List<string> TrendFilterNoDataItems => this.trendFilterNoDataOptions;
     }
 }

@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Net.Mail;
 using System.Threading;
 using System.Windows;
-using WTelegram;
 using Thread = System.Threading.Thread;
 
 namespace WellaVo.ViewModel;
@@ -51,7 +50,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterModeIndex = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterModeIndex));
         }
     }
@@ -62,7 +61,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterTimeframeIndex = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterTimeframeIndex));
         }
     }
@@ -77,7 +76,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterAdxPeriod = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterAdxPeriod));
         }
     }
@@ -88,7 +87,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterRequireDi = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterRequireDi));
         }
     }
@@ -99,7 +98,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterMacdFast = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterMacdFast));
         }
     }
@@ -110,7 +109,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterMacdSlow = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterMacdSlow));
         }
     }
@@ -121,7 +120,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterMacdSignal = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterMacdSignal));
         }
     }
@@ -132,7 +131,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterMacdTypeIndex = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterMacdTypeIndex));
         }
     }
@@ -143,7 +142,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterMacdConditionIndex = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterMacdConditionIndex));
         }
     }
@@ -154,7 +153,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterPendingOrders = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterPendingOrders));
         }
     }
@@ -165,7 +164,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _trendFilterNoDataIndex = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(TrendFilterNoDataIndex));
         }
     }
@@ -179,7 +178,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _mediumAfterMin = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(MediumAfterMin));
         }
     }
@@ -190,7 +189,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _mediumBeforeMin = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(MediumBeforeMin));
         }
     }
@@ -201,7 +200,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _mediumBeforeMinStopper = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(MediumBeforeMinStopper));
         }
     }
@@ -212,7 +211,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable , W
         set
         {
             _metatraderDisconnecting = value;
-            Save();
+            SaveCurrentSettings();
             OnPropertyChanged(nameof(MetatraderDisconnecting));
         }
     }

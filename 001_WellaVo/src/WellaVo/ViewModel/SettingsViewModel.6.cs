@@ -3,6 +3,7 @@ using WellaVo.Model.Interface;
 using WellaVo.Managers;
 using WellaVo.Settings;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -19,92 +20,92 @@ namespace WellaVo.ViewModel
 
         public string MinSLSize
         {
-            get { return this.ahz; }
+            get { return this.text19; }
             set
             {
                 // Setters store the raw text without parsing or comparing, so assigning an
                 // unchanged value still notifies and bumps the version.
-                this.ahz = value;
+                this.text19 = value;
                 this.OnPropertyChanged("MinSLSize");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public bool NotInsertComment
         {
-            get { return this.aia; }
+            get { return this.flag14; }
             set
             {
-                this.aia = value;
+                this.flag14 = value;
                 this.OnPropertyChanged("NotInsertComment");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public bool OverridePrice
         {
-            get { return this.aib; }
+            get { return this.flag15; }
             set
             {
-                this.aib = value;
-                // OnOverridePriceDisabled runs only when switching off while the terminal is
+                this.flag15 = value;
+                // LoadInitialBalance runs only when switching off while the terminal is
                 // connected. It runs before the change is announced, and setting false again calls
                 // it again.
                 if (!value && MetaTraderManager.IsConnected)
                 {
-                    this.OnOverridePriceDisabled();
+                    LoadInitialBalance();
                 }
                 this.OnPropertyChanged("OverridePrice");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public string OverrideSLPipsValue
         {
-            get { return this.aic; }
+            get { return this.text20; }
             set
             {
-                this.aic = value;
+                this.text20 = value;
                 this.OnPropertyChanged("OverrideSLPipsValue");
-                // Only the SL and TP setters call UpdateOverrideValues, while TP2 and TP3 changes
-                // just notify and bump the version. The call comes after the notification, so
+                // The SL and TP setters save once more after the notification, while TP2 and TP3 changes
+                // just notify and save. The call comes after the notification, so
                 // PropertyChanged subscribers see the new text first.
-                this.UpdateOverrideValues();
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
+                this.SaveCurrentSettings();
             }
         }
 
         public string OverrideTPPipsValue
         {
-            get { return this.aid; }
+            get { return this.text21; }
             set
             {
-                this.aid = value;
+                this.text21 = value;
                 this.OnPropertyChanged("OverrideTPPipsValue");
-                this.UpdateOverrideValues();
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
+                this.SaveCurrentSettings();
             }
         }
 
         public string OverrideTP2PipsValue
         {
-            get { return this.aie; }
+            get { return this.text22; }
             set
             {
-                this.aie = value;
+                this.text22 = value;
                 this.OnPropertyChanged("OverrideTP2PipsValue");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public string OverrideTP3PipsValue
         {
-            get { return this.aif; }
+            get { return this.text23; }
             set
             {
-                this.aif = value;
+                this.text23 = value;
                 this.OnPropertyChanged("OverrideTP3PipsValue");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -119,49 +120,49 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string PendingOrderExpirationDays
         {
-            get { return this.aig; }
+            get { return this.text24; }
             set
             {
-                this.aig = value;
+                this.text24 = value;
                 this.OnPropertyChanged("PendingOrderExpirationDays");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public string PendingOrderExpirationHours
         {
-            get { return this.aih; }
+            get { return this.text25; }
             set
             {
-                this.aih = value;
+                this.text25 = value;
                 this.OnPropertyChanged("PendingOrderExpirationHours");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
         public string PendingOrderExpirationMinuts
         {
-            get { return this.aii; }
+            get { return this.text26; }
             set
             {
-                this.aii = value;
+                this.text26 = value;
                 this.OnPropertyChanged("PendingOrderExpirationMinuts");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
-        public ICommand RecoverTradeCommand { get { return this.aij ?? (this.aij = new CommandHandler(() => UIManager.ShowRecoverTradeFromMessage())); } }
+        public ICommand RecoverTradeCommand { get { return this.command19 ?? (this.command19 = new CommandHandler(() => UIManager.ShowRecoverTradeFromMessage())); } }
 
-        public ICommand RemoveRunningTradesCommand { get { return this.ail ?? (this.ail = new CommandHandler(() => RemoveRunningTrades())); } }
+        public ICommand RemoveRunningTradesCommand { get { return this.command20 ?? (this.command20 = new CommandHandler(() => ClearRunningTrades())); } }
 
         public bool ReplaceTP3ByLast
         {
-            get { return this.aim; }
+            get { return this.flag16; }
             set
             {
-                this.aim = value;
+                this.flag16 = value;
                 this.OnPropertyChanged("ReplaceTP3ByLast");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -172,7 +173,7 @@ namespace WellaVo.ViewModel
             {
                 this.reversePriceAction = value;
                 this.OnPropertyChanged("ReversePriceAction");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -182,12 +183,12 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string RiskPercentage
         {
-            get { return this.lx; }
+            get { return this.text45; }
             set
             {
-                this.lx = value;
+                this.text45 = value;
                 this.OnPropertyChanged("RiskPercentage");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
 
@@ -198,7 +199,7 @@ namespace WellaVo.ViewModel
             {
                 this.riskPercentageLots = value;
                 this.OnPropertyChanged("RiskPercentageLots");
-                this.IncrementVersion();
+                this.SaveCurrentSettings();
             }
         }
     }

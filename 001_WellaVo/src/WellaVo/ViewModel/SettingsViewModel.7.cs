@@ -8,96 +8,96 @@ namespace WellaVo.ViewModel;
 public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IPremium
 {
     /// <summary>
-    /// Every setter here follows one order: store the field, raise PropertyChanged, then call iz().
-    /// The field is written first, so bound readers and iz() both see the new value.
+    /// Every setter here follows one order: store the field, raise PropertyChanged, then call SaveCurrentSettings().
+    /// The field is written first, so bound readers and SaveCurrentSettings() both see the new value.
     /// </summary>
     public string RiskyTradePercentageRisk
     {
         get => riskyTradePercentageRisk;
         // There is no equality check and no parsing. Assigning the same text again, or text that
-        // is empty or not numeric, still raises the notification and runs iz().
+        // is empty or not numeric, still raises the notification and runs SaveCurrentSettings().
         set
         {
             riskyTradePercentageRisk = value;
             OnPropertyChanged(nameof(RiskyTradePercentageRisk));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedMartingaleMultiplier
     {
-        get => ain;
+        get => text27;
         set
         {
-            ain = value;
+            text27 = value;
             OnPropertyChanged(nameof(SelectedMartingaleMultiplier));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedMaximumMartingaleEntries
     {
-        get => aio;
+        get => text28;
         set
         {
-            aio = value;
+            text28 = value;
             OnPropertyChanged(nameof(SelectedMaximumMartingaleEntries));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedPartialClosureTP1
     {
-        get => aip;
+        get => text29;
         set
         {
-            aip = value;
+            text29 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP1));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedPartialClosureTP2
     {
-        get => aiq;
+        get => text30;
         set
         {
-            aiq = value;
+            text30 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP2));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedPartialClosureTP3
     {
-        get => air;
+        get => text31;
         set
         {
-            air = value;
+            text31 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP3));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedSmartCloseHalfPercentage
     {
-        get => ais;
+        get => text32;
         set
         {
-            ais = value;
+            text32 = value;
             OnPropertyChanged(nameof(SelectedSmartCloseHalfPercentage));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string SelectedPriceRangeSelection
     {
-        get => ait;
+        get => text33;
         set
         {
-            ait = value;
+            text33 = value;
             OnPropertyChanged(nameof(SelectedPriceRangeSelection));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
@@ -107,61 +107,61 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     /// </summary>
     public ComboBoxItem SelectedTargetDateType
     {
-        get => aiu;
+        get => selectedComboBoxItem;
         set
         {
-            aiu = value;
+            selectedComboBoxItem = value;
             OnPropertyChanged(nameof(SelectedTargetDateType));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool SendTP1
     {
-        get => aiv;
+        get => flag17;
         set
         {
-            aiv = value;
+            flag17 = value;
             OnPropertyChanged(nameof(SendTP1));
-            // aoa() runs before iz(), so iz() sees whatever aoa() has changed. The same order
+            // UpdateWarningTp() runs before SaveCurrentSettings(), so SaveCurrentSettings() sees whatever UpdateWarningTp() has changed. The same order
             // applies to SendTP2 and SendTP3.
-            aoa();
-            iz();
+            UpdateWarningTp();
+            SaveCurrentSettings();
         }
     }
 
     public bool SendTP2
     {
-        get => aiw;
+        get => flag18;
         set
         {
-            aiw = value;
+            flag18 = value;
             OnPropertyChanged(nameof(SendTP2));
-            aoa();
-            iz();
+            UpdateWarningTp();
+            SaveCurrentSettings();
         }
     }
 
     public bool SendTP3
     {
-        get => aix;
+        get => flag19;
         set
         {
-            aix = value;
+            flag19 = value;
             OnPropertyChanged(nameof(SendTP3));
-            aoa();
-            iz();
+            UpdateWarningTp();
+            SaveCurrentSettings();
         }
     }
 
     public string Slippage
     {
-        get => aiy;
+        get => text34;
         set
         {
-            aiy = value;
+            text34 = value;
             OnPropertyChanged(nameof(Slippage));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
@@ -172,7 +172,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         {
             smartEntry = value;
             OnPropertyChanged(nameof(SmartEntry));
-            iz();
+            SaveCurrentSettings();
         }
     }
 }

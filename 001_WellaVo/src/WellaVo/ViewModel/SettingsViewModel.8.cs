@@ -12,9 +12,6 @@ using WellaVo.WPF;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestClientBotty;
-using static WellaVo.Const.Extras;
-using static WellaVo.Const.Trading;
-using static Helper.MTConstants;
 using static System.Net.HttpStatusCode;
 
 namespace WellaVo.ViewModel
@@ -28,24 +25,24 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public bool SmartEntryInPercentage
         {
-            get => aiz;
+            get => flag20;
             set
             {
-                aiz = value;
+                flag20 = value;
                 OnPropertyChanged(nameof(SmartEntryInPercentage));
                 // The screen is notified first, then the settings logic is told of the change.
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public bool SmartEntryInPips
         {
-            get => aja;
+            get => flag21;
             set
             {
-                aja = value;
+                flag21 = value;
                 OnPropertyChanged(nameof(SmartEntryInPips));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
@@ -56,59 +53,59 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         public string
             SmartLaunchPercentage
         {
-            get => ajb;
+            get => text35;
             set
             {
-                ajb = value;
+                text35 = value;
                 OnPropertyChanged(nameof(SmartLaunchPercentage));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public string
             SmartPips
         {
-            get => ajc;
+            get => text36;
             set
             {
-                ajc = value;
+                text36 = value;
                 OnPropertyChanged(nameof(SmartPips));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public string
             SmartShift
         {
-            get => ajd;
+            get => text37;
             set
             {
-                ajd = value;
+                text37 = value;
                 OnPropertyChanged(nameof(SmartShift));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public string
             SmartSLValue
         {
-            get => aje;
+            get => text38;
             set
             {
-                aje = value;
+                text38 = value;
                 OnPropertyChanged(nameof(SmartSLValue));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public string SmartTrailingStop
         {
-            get => ajf;
+            get => text39;
             set
             {
-                ajf = value;
+                text39 = value;
                 OnPropertyChanged(nameof(SmartTrailingStop));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
@@ -119,29 +116,29 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public DateTime StartCustomTime1
         {
-            get => ajg;
+            get => date03;
             set
             {
-                ajg = value;
+                date03 = value;
                 OnPropertyChanged("StartCustomTime1");
             }
         }
 
         public DateTime StartCustomTime2
         {
-            get => ajh;
+            get => date04;
             set
             {
-                ajh = value;
+                date04 = value;
                 OnPropertyChanged("StartCustomTime2");
             }
         }
 
         /// <summary>
-        /// Built on first read and cached in aji, so every read returns the same command instance.
+        /// Built on first read and cached in command21, so every read returns the same command instance.
         /// </summary>
         public ICommand StartTutorialCommand =>
-            aji ?? (aji = new CommandHandler(StartTutorial));
+            command21 ?? (command21 = new CommandHandler(ShowFirstTutorialStep));
 
         /// <summary>
         /// Setting this does not clear StopTradeActionBoth or StopTradeActionDeficit; each flag is
@@ -149,56 +146,56 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public bool StopTradeActionBenefit
         {
-            get => ajj;
+            get => flag22;
             set
             {
-                ajj = value;
+                flag22 = value;
                 OnPropertyChanged(nameof(StopTradeActionBenefit));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public bool StopTradeActionBoth
         {
-            get => ajk;
+            get => flag23;
             set
             {
-                ajk = value;
+                flag23 = value;
                 OnPropertyChanged(nameof(StopTradeActionBoth));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public bool StopTradeActionDeficit
         {
-            get => ajl;
+            get => flag24;
             set
             {
-                ajl = value;
+                flag24 = value;
                 OnPropertyChanged(nameof(StopTradeActionDeficit));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public bool TakeSlOpen
         {
-            get => ajm;
+            get => flag25;
             set
             {
-                ajm = value;
+                flag25 = value;
                 OnPropertyChanged(nameof(TakeSlOpen));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public bool TakeTpOpen
         {
-            get => ajn;
+            get => flag26;
             set
             {
-                ajn = value;
+                flag26 = value;
                 OnPropertyChanged(nameof(TakeTpOpen));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
@@ -212,61 +209,62 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public ObservableCollection<ComboBoxItem> TargetDateTypeList
         {
-            get => ani;
-            set => ani = value;
+            get => targetDateTypes;
+            set => targetDateTypes = value;
         }
 
-     
         /// <summary>
         /// Display state only, so it never triggers OnSettingChanged.
         /// </summary>
         public Visibility TelegramBotConnectedVisibility
         {
-            get => ajq;
+            get => visibility03;
             set
             {
-                ajq = value;
+                visibility03 = value;
                 OnPropertyChanged("TelegramBotConnectedVisibility");
             }
         }
 
-        /// <summary>
-        /// Read-only here, and no notification is raised from this class for it.
-        /// </summary>
-        public Visibility TelegramConnectedVisibility => ajr;
+        public Visibility TelegramConnectedVisibility
+        {
+            get => visibility04;
+            set
+            {
+                visibility04 = value;
+                OnPropertyChanged(nameof(TelegramConnectedVisibility));
+            }
+        }
 
         public Visibility TelegramConnectingVisibility
         {
-            get => ph;
+            get => visibility11;
             set
             {
-                ph = value;
+                visibility11 = value;
                 OnPropertyChanged(nameof(TelegramConnectingVisibility));
             }
         }
-        
-
-
 
         public string TargetGainPercentage
         {
-            get => ajo;
+            get => text40;
             set
             {
-                ajo = value;
+                text40 = value;
                 OnPropertyChanged(nameof(TargetGainPercentage));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 
         public string TargetLoosePercentage
         {
-            get => ajp;
+            get => text41;
             set
             {
-                ajp = value;
+                text41 = value;
                 OnPropertyChanged(nameof(TargetLoosePercentage));
-                OnSettingChanged();
+                SaveCurrentSettings();
             }
         }
 

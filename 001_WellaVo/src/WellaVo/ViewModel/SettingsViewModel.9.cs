@@ -13,166 +13,166 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     /// <summary>
     /// The command is created on first access and the same instance is reused afterwards.
     /// </summary>
-    public ICommand TPSlOpenSettingCommand => ajs ?? (ajs = new CommandHandler(UIManager.ShowTpSlOpenSettingCommand));
+    public ICommand TPSlOpenSettingCommand => command22 ?? (command22 = new CommandHandler(UIManager.ShowTpSlOpenSettingCommand));
 
     /// <summary>
     /// Visibility setters only raise change notifications; unlike the option setters they never
-    /// call iz().
+    /// call SaveCurrentSettings().
     /// </summary>
     public Visibility TPVisibility
     {
-        get => ajt;
+        get => visibility05;
         set
         {
-            ajt = value;
+            visibility05 = value;
             OnPropertyChanged(nameof(TPVisibility));
         }
     }
 
     public Visibility TradeStopperVisibility
     {
-        get => aju;
+        get => visibility06;
         set
         {
-            aju = value;
+            visibility06 = value;
             OnPropertyChanged(nameof(TradeStopperVisibility));
         }
     }
 
     public bool UniqueBreakEven
     {
-        get => ajv;
+        get => flag27;
 
         set
         {
-            ajv = value;
+            flag27 = value;
             OnPropertyChanged(nameof(UniqueBreakEven));
             // There is no equality check, so assigning the current value still notifies and calls
-            // iz().
-            iz();
+            // SaveCurrentSettings().
+            SaveCurrentSettings();
         }
     }
 
     public ICommand UnregisterLicenseCommand =>
-        ajw ?? (ajw = new CommandHandler(aez));
+        command23 ?? (command23 = new CommandHandler(() => UnregisterLicense()));
 
     public Visibility UnregisterLicenseVisibility
     {
-        get => ajx;
+        get => visibility07;
         set
         {
-            ajx = value;
+            visibility07 = value;
             OnPropertyChanged(nameof(UnregisterLicenseVisibility));
         }
     }
 
     public Visibility MyAccountVisibility
     {
-        get => anj;
+        get => visibility09;
         set
         {
-            anj = value;
+            visibility09 = value;
             OnPropertyChanged(nameof(MyAccountVisibility));
         }
     }
 
     public bool UseCustomSchedule1
     {
-        get => ajy;
+        get => flag28;
 
         set
         {
-            ajy = value;
+            flag28 = value;
             OnPropertyChanged(nameof(UseCustomSchedule1));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public string ExpirationDate
     {
-        get => ank;
+        get => text44;
 
         set
         {
-            ank = value;
+            text44 = value;
             OnPropertyChanged(nameof(ExpirationDate));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseCustomSchedule2
     {
-        get => ajz;
+        get => flag29;
 
         set
         {
-            ajz = value;
+            flag29 = value;
             OnPropertyChanged(nameof(UseCustomSchedule2));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseDuplicateTrade
     {
-        get => aka;
+        get => flag30;
 
         set
         {
-            aka = value;
+            flag30 = value;
             OnPropertyChanged(nameof(UseDuplicateTrade));
-            // aoa() runs before iz(), so iz() sees whatever aoa() changed.
-            aoa();
-            iz();
+            // UpdateWarningTp() runs before SaveCurrentSettings(), so SaveCurrentSettings() sees whatever UpdateWarningTp() changed.
+            UpdateWarningTp();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseHighAfter
     {
-        get => akb;
+        get => flag31;
 
         set
         {
-            akb = value;
+            flag31 = value;
             OnPropertyChanged(nameof(UseHighAfter));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseHighBefore
     {
-        get => akc;
+        get => flag32;
 
         set
         {
-            akc = value;
+            flag32 = value;
             OnPropertyChanged(nameof(UseHighBefore));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseHighBeforeStopper
     {
-        get => akd;
+        get => flag33;
 
         set
         {
-            akd = value;
-            // aoe() runs only while afk is true, and before the change is announced.
-            if (afk) aoe();
+            flag33 = value;
+            // UpdateTradeStopperVisibility() runs only while isInitialized is true, and before the change is announced.
+            if (isInitialized) UpdateTradeStopperVisibility();
             OnPropertyChanged(nameof(UseHighBeforeStopper));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseHighImpact
     {
-        get => ake;
+        get => flag34;
 
         set
         {
-            ake = value;
+            flag34 = value;
             // Turning impact off also clears its before, before-stopper and after options. Each of
-            // those setters notifies and calls iz() itself, so one change runs iz() several times.
+            // those setters notifies and calls SaveCurrentSettings() itself, so one change runs SaveCurrentSettings() several times.
             // Turning impact on leaves them as they were.
             if (!value)
             {
@@ -181,55 +181,55 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
                 UseHighAfter = false;
             }
             OnPropertyChanged(nameof(UseHighImpact));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseLowAfter
     {
-        get => akf;
+        get => flag35;
 
         set
         {
-            akf = value;
+            flag35 = value;
             OnPropertyChanged(nameof(UseLowAfter));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseLowBefore
     {
-        get => akg;
+        get => flag36;
 
         set
         {
-            akg = value;
+            flag36 = value;
             OnPropertyChanged(nameof(UseLowBefore));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseLowBeforeStopper
     {
-        get => akh;
+        get => flag37;
 
         set
         {
-            akh = value;
-            // aoe() runs only while afk is true, and before the change is announced.
-            if (afk) aoe();
+            flag37 = value;
+            // UpdateTradeStopperVisibility() runs only while isInitialized is true, and before the change is announced.
+            if (isInitialized) UpdateTradeStopperVisibility();
             OnPropertyChanged(nameof(UseLowBeforeStopper));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseLowImpact
     {
-        get => aki;
+        get => flag38;
 
         set
         {
-            aki = value;
+            flag38 = value;
             // Same cascade as the high-impact switch: clearing low impact clears its dependent
             // options.
             if (!value)
@@ -239,31 +239,31 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
                 UseLowAfter = false;
             }
             OnPropertyChanged(nameof(UseLowImpact));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseMartingaleStrategy
     {
-        get => akj;
+        get => flag39;
 
         set
         {
-            akj = value;
+            flag39 = value;
             OnPropertyChanged(nameof(UseMartingaleStrategy));
-            iz();
+            SaveCurrentSettings();
         }
     }
 
     public bool UseMaximalTradeCount
     {
-        get => akk;
+        get => flag40;
 
         set
         {
-            akk = value;
+            flag40 = value;
             OnPropertyChanged(nameof(UseMaximalTradeCount));
-            iz();
+            SaveCurrentSettings();
         }
     }
 }

@@ -1,25 +1,18 @@
-using WellaVo.ApiServerSetup;
 using WellaVo.Managers;
 using WellaVo.Model;
-using WellaVo.Model.Brokers;
 using WellaVo.Model.Enums;
 using WellaVo.Model.Interface;
-using WellaVo.Model.License;
-using WellaVo.Servers.Interface;
-using WellaVo.Servers.Server;
 using WellaVo.Settings;
 using WellaVo.Utils;
-using WellaVo.View;
 using WellaVo.ViewModel.ItemViewModel;
 using WellaVo.WPF;
 using Google.Cloud.Firestore;
 using MahApps.Metro.Controls.Dialogs;
 using MetatraderApi;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using Microsoft.Win32;
 using MtApi;
 using MtApi5;
-using RestClientBotty.Model.Type;
-using RestClientBotty.ViewModel;
 using System.Collections.ObjectModel;
 using System;
 using System.Collections.Generic;
@@ -30,12 +23,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using WTelegram;
 using Bot.Resources;
-using Bot.Utils;
-using WellaVo.Model.Constants;
 using System.Windows;
-using View.UserControl;
 using Color = System.Windows.Media.Color;
 using ColorConverter = System.Windows.Media.ColorConverter;
 using LicenseManager = WellaVo.Managers.LicenseManager;
@@ -367,26 +356,26 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         };
         weekDays = new ObservableCollection<WeekDayItemViewModel>();
         // Runs before any manager event is attached below.
-        LoadTradeRiskSettings(true);
+        ChargeSettings(true);
         HelpText = string.Empty;
         // Hidden, unlike Collapsed, keeps the element's layout space while it is not shown.
         LoadingPremiumVisibility = Visibility.Hidden;
         // These static events hold a reference to this instance for as long as the handler stays
         // attached.
-        MetaTraderManager.ConnectionStateChanged += OnMetatraderManagerConnectionStateChanged;
-        TelegramBotManager.OnConnectionChanged += OnTelegramBotManagerEvent;
-        TelegramClientManager.OnConnectionChanged += OnTelegramClientManagerEvent;
+        MetaTraderManager.ConnectionStateChanged += ChargeBySelectedMetatraderConnectionStatus;
+        TelegramBotManager.OnConnectionChanged += SetBotConnectionUI;
+        TelegramClientManager.OnConnectionChanged += SetTelegramConnectionUI;
         LicenseManager.OnRegistrationChanged += OnLicenseInfo;
-        // Removing before adding keeps one LoadCurrentSettings subscription per instance even if
+        // Removing before adding keeps one ReloadSettings subscription per instance even if
         // this line runs twice. The static event keeps this instance reachable until the handler
         // is removed.
-        SettingsManager.OnNewSettingsLoaded -= LoadCurrentSettings;
-        SettingsManager.OnNewSettingsLoaded += LoadCurrentSettings;
+        SettingsManager.OnNewSettingsLoaded -= ReloadSettings;
+        SettingsManager.OnNewSettingsLoaded += ReloadSettings;
         // The handlers are called once by hand with the present state, so the view does not wait
         // for the next change event to show it.
-        OnMetatraderManagerConnectionStateChanged(MetaTraderManager.IsConnected ? MetatraderConnectionState.Connected : MetatraderConnectionState.Disconnected);
-        OnTelegramClientManagerEvent(TelegramClientManager.IsConnected);
-        OnTelegramBotManagerEvent(TelegramBotManager.IsConnected);
+        ChargeBySelectedMetatraderConnectionStatus(MetaTraderManager.IsConnected ? MetatraderConnectionState.Connected : MetatraderConnectionState.Disconnected);
+        SetTelegramConnectionUI(TelegramClientManager.IsConnected);
+        SetBotConnectionUI(TelegramBotManager.IsConnected);
         OnLicenseInfo(LicenseManager.IsRegistered);
         string label = UIResources.lblCurrentUTC;
         DateTime utcNow = DateTime.UtcNow;
@@ -402,7 +391,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     /// <summary>
     /// Setters have no equality check: every assignment raises PropertyChanged and calls
-    /// Instance(), even when the value is unchanged.
+    /// SaveCurrentSettings(), even when the value is unchanged.
     /// </summary>
     public string AccountAmount
     {
@@ -412,7 +401,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
             accountAmount = value;
             // The string has to match the property name exactly, or bound views will not refresh.
             OnPropertyChanged("AccountAmount");
-            Instance();
+            SaveCurrentSettings();
         }
     }
 
@@ -423,7 +412,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         {
             accountCurrency = value;
             OnPropertyChanged("AccountCurrency");
-            Instance();
+            SaveCurrentSettings();
         }
     }
 
@@ -434,7 +423,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         {
             adaptBrokerSpread = value;
             OnPropertyChanged("AdaptBrokerSpread");
-            Instance();
+            SaveCurrentSettings();
         }
     }
 
@@ -445,7 +434,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         {
             adaptTradeInPips = value;
             OnPropertyChanged("AdaptTradeInPips");
-            Instance();
+            SaveCurrentSettings();
         }
     }
 }

@@ -8,9 +8,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Media;
-using Util;
-using WTelegram;
-using TL;
+using RestClientBotty;
 using TelegramWrapper.Model;
 using WellaVo.Model.Interface;
 
@@ -55,15 +53,13 @@ namespace WellaVo.ViewModel
                 // Null is never stored. It is replaced by an avatar built from the chat name.
                 if (value == null)
                 {
-                    chatPicture = ImageManager.GetAvatarImage(Name, UIResourcesLocalizationKeys.blackMarketIcon);
+                    chatPicture = ImageManager.GetAvatarImage(Name, 24);
                 }
                 else
                 {
                     chatPicture = value;
                 }
-                // The name comes from a constant, not CallerMemberName, so it must equal
-                // "ChatPicture" for bindings to refresh.
-                OnPropertyChanged(UIResourcesLocalizationKeys.ChatPicture);
+                OnPropertyChanged(nameof(ChatPicture));
             }
         }
 

@@ -1,6 +1,7 @@
 using WellaVo.Command;
 using WellaVo.Managers;
 using WellaVo.Model;
+using WellaVo.Model.Enums;
 using WellaVo.Settings;
 using WellaVo.Utils;
 using WellaVo.ViewModel.ItemViewModel;
@@ -9,7 +10,7 @@ using MahApps.Metro.Controls.Dialogs;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
-using static RestClientBotty;
+using RestClientBotty;
 
 namespace WellaVo.ViewModel
 {
@@ -45,6 +46,53 @@ namespace WellaVo.ViewModel
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         private readonly object lockObject = new object();
         private System.Collections.ObjectModel.ObservableCollection<AuthorItemViewModel> authorList;
+        private readonly object parent;
+
+        /// <summary>
+        /// Builds the row of one chat. The parent view model is the dialog context of the rename
+        /// dialog. A chat shown in the forward list (atBottom false) takes back its saved forward
+        /// settings, when it has some; a chat appended as a new entry (atBottom true) keeps the
+        /// values it was built with.
+        /// </summary>
+        public TelegramChatViewModel(TelegramChat telegramChat, object parent, IDialogCoordinator dialogCoordinator, bool atBottom, bool advancedMode)
+        {
+            this.telegramChat = telegramChat;
+            this.parent = parent ?? lockObject;
+            this.dialogCoordinator = dialogCoordinator;
+            SetAdvancedModeVisibility(advancedMode);
+
+            TelegramChat saved = atBottom ? null : SettingsManager.Options.ForwardChats?.FirstOrDefault(c => c.ChatID == telegramChat.ChatID);
+            TelegramChat source = saved ?? telegramChat;
+            if (!string.IsNullOrEmpty(saved?.Alias))
+                telegramChat.Alias = saved.Alias;
+            IsChecked = saved != null;
+            UseRiskOnEachTP = source.RiskChannel == ChannelTradeRisk.EachTP;
+            UseRiskLot = source.RiskChannel == ChannelTradeRisk.Lots;
+            UseRiskPercentage = !UseRiskOnEachTP && !UseRiskLot;
+            RiskPercentage = source.RiskPercentage.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            RiskPercentageLots = source.RiskLot.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            TpRiskModel = source.TpRisk ?? TpRiskModel;
+            TakeTradeByTraderName = source.TakeTradeByTraderName;
+            PopulateNameOfActionBool(source.IsNotFoundAction);
+
+            // Authors seen in the recent messages, then the saved ones no longer seen; a saved
+            // author keeps its enabled state.
+            var authors = telegramChat.Authors.ToList();
+            if (saved != null)
+                authors.AddRange(saved.Authors.Where(a => authors.All(b => b.AuthorName != a.AuthorName)));
+            AuthorList = new System.Collections.ObjectModel.ObservableCollection<AuthorItemViewModel>(authors.Select(a =>
+                new AuthorItemViewModel(saved?.Authors.FirstOrDefault(b => b.AuthorName == a.AuthorName) ?? a)));
+            HasAuthor = AuthorList.Count > 0;
+
+            try
+            {
+                ChatPicture = string.IsNullOrEmpty(telegramChat.PictureSource) ? null : ImageManager.Convert(telegramChat.PictureSource);
+            }
+            catch
+            {
+                ChatPicture = null;
+            }
+        }
 
         /// <summary>
         /// Advanced options are collapsed rather than hidden, so they take no layout space when
@@ -82,7 +130,7 @@ namespace WellaVo.ViewModel
             get => chatPicture;
             set
             {
-                chatPicture = value == null ? ImageManager.GetAvatarImage(Name) : value;
+                chatPicture = value == null ? ImageManager.GetAvatarImage(Name, 24) : value;
                 OnPropertyChanged("ChatPicture");
             }
         }
@@ -270,7 +318,7 @@ namespace WellaVo.ViewModel
         /// Read once per binding and never notified, so a change in the global trade-risk option is
         /// only reflected when the view re-reads the property.
         /// </summary>
-        public Visibility UseChannelRisk => (SettingsManager.Options.TradeRisk == TraderRisk.FromSettings) ? Visibility.Visible : Visibility.Collapsed;
+        public Visibility UseChannelRisk => (SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel) ? Visibility.Visible : Visibility.Collapsed;
 
         public System.Windows.Visibility AdvancedModeVisibility
         {
@@ -342,6 +390,38 @@ namespace WellaVo.ViewModel
                 return;
 
             TpRiskModel = tpRiskWindows.GetChannelTpRiskModel();
+        }
+
+        private async System.Threading.Tasks.Task AskUserAndEditChatNameAsync()
+        {
+            var result = await dialogCoordinator.ShowInputAsync(parent, string.Concat(Bot.Resources.UIResources.butEdit, ":", Bot.Resources.UIResources.lblChannelName), Name, new MetroDialogSettings
+            {
+                DefaultText = NameString,
+                AffirmativeButtonText = Bot.Resources.UIResources.butOK,
+                NegativeButtonText = Bot.Resources.UIResources.butReset
+            });
+
+            // Null (the negative "Reset" button), empty text, or the unchanged name reset the
+            // alias rather than storing it.
+            if (string.IsNullOrEmpty(result) || Name == result)
+            {
+                await ThreadManager.InvokeOnMainThreadAsync(ResetAlias);
+            }
+            else
+            {
+                await ThreadManager.InvokeOnMainThreadAsync(() =>
+                {
+                    telegramChat.Alias = result;
+                    OnPropertyChanged("NameString");
+                });
+            }
+        }
+
+        private void ResetAlias()
+        {
+            // The alias is set to Name rather than cleared. NameString shows the same text either way.
+            telegramChat.Alias = Name;
+            OnPropertyChanged("NameString");
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Bot.Resources;
 using WellaVo.Command;
-using WellaVo.Extension;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
@@ -8,6 +7,7 @@ using WellaVo.Settings;
 using WellaVo.ViewModel.ItemViewModel;
 using MahApps.Metro.Controls.Dialogs;
 using RestClientIxtario;
+using NotFoundAction = RestClientBotty.NotFoundAction;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -221,7 +221,7 @@ namespace WellaVo.ViewModel
             });
             // The second argument asks for non-channel chats too, unless the user chose channels
             // only.
-            var telegramChats = await App.Telegram.GetChats(100, !ShowOnlyChannels);
+            var telegramChats = (await TelegramClientManager.GetUserChatsList()).Where(c => !ShowOnlyChannels || c.IsChannel).Take(100).ToList();
             await Application.Current.Dispatcher.InvokeAsync(() => IsIndeterminate = false);
             // This pads the divisor to a multiple of 100. With 50 chats, addToAdd is 50 and each
             // step is 100/100 = 1, so the bar ends at 50. With 250 chats, each step is
@@ -232,9 +232,9 @@ namespace WellaVo.ViewModel
             {
                 // The step is rounded to 4 decimal places.
                 double percentageCounterAdd = (double)(Math.Round((double)(100) / (telegramChats.Count + addToAdd) * 10000) / 10000);
-                // The news channel and any chat already listed are skipped, but they still advance
-                // the progress so the bar keeps moving.
-                if (chat.ChatId == SettingsManager.Options.NewsChannelId || ChatsList.Any(p => p.ChatID == chat.ChatId))
+                // The notification bot's chat and any chat already listed are skipped, but they
+                // still advance the progress so the bar keeps moving.
+                if (chat.ChatId == SettingsManager.Options.Bot?.BotChat?.ChatId || ChatsList.Any(p => p.ChatID == chat.ChatId))
                 {
                     await Application.Current.Dispatcher.InvokeAsync(() => Percentage += percentageCounterAdd);
                     continue;
@@ -245,7 +245,7 @@ namespace WellaVo.ViewModel
                 List<IMessage> chatLastMessagesWithAuthor = new List<IMessage>();
                 List<IMessage>.Enumerator enumArray;
                 IMessage chatLastMessage;
-                chatLastMessages = await App.Telegram.GetLastMessages(chat.ChatId, 100);
+                chatLastMessages = await TelegramClientManager.GetChatHistory(chat.ChatId);
                 enumArray = chatLastMessages.GetEnumerator();
                 try
                 {
@@ -276,22 +276,21 @@ namespace WellaVo.ViewModel
                     List<AuthorTelegramItem> usersSignatures = new List<AuthorTelegramItem>();
                     foreach (var message in chatLastMessagesWithAuthor)
                     {
-                        AuthorTelegramItem signature = new AuthorTelegramItem();
-                        signature.Author = message.AuthorSignature;
+                        AuthorTelegramItem signature = new AuthorTelegramItem(message.AuthorSignature, false);
                         usersSignatures.Add(signature);
                     }
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
-                        // New chats start unchecked, with Percentage risk set to 0 and the Market
-                        // not-found action.
-                        ChatsList.Add(new TelegramChatViewModel(new Model.TelegramChat(chat.ChatId, chat.Title, chatUserName, ChannelTradeRisk.Percentage, 0, 0, usersSignatures, false, null, NotFoundAction.Market), this, _dialogCoordinator, false, _advancedModeEnabled));
+                        // A chat of the saved forward list takes back its settings; any other starts
+                        // unchecked, with Percentage risk set to 0 and the None not-found action.
+                        ChatsList.Add(new TelegramChatViewModel(new Model.TelegramChat(chat.ChatId, chat.Title, chatUserName, ChannelTradeRisk.Percentage, 0, 0, usersSignatures, false, null, NotFoundAction.None), this, _dialogCoordinator, false, _advancedModeEnabled));
                         Percentage += (double)percentageCounterAdd;
                     });
                     continue;
                 }
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
-                    ChatsList.Add(new TelegramChatViewModel(new Model.TelegramChat(chat.ChatId, chat.Title, chatUserName, ChannelTradeRisk.Percentage, 0, 0, null, false, null, NotFoundAction.Market), this, _dialogCoordinator, false, _advancedModeEnabled));
+                    ChatsList.Add(new TelegramChatViewModel(new Model.TelegramChat(chat.ChatId, chat.Title, chatUserName, ChannelTradeRisk.Percentage, 0, 0, null, false, null, NotFoundAction.None), this, _dialogCoordinator, false, _advancedModeEnabled));
                     Percentage += (double)percentageCounterAdd;
                 });
             }
@@ -328,9 +327,9 @@ namespace WellaVo.ViewModel
             // The options are checked in a fixed order: TP risk, then lot, then percentage.
             // Percentage is also used when no option is set.
             if (chat.UseRiskOnEachTP)
-                risk = ChannelTradeRisk.TpRisk;
+                risk = ChannelTradeRisk.EachTP;
             else if(chat.UseRiskLot)
-                risk = ChannelTradeRisk.Lot;
+                risk = ChannelTradeRisk.Lots;
             else if(chat.UseRiskPercentage)
                 risk = ChannelTradeRisk.Percentage;
             else
@@ -359,9 +358,9 @@ namespace WellaVo.ViewModel
                     author.AuthorTelegramItem.IsEnabled = author.IsChecked;
                 }
                 // Risk values are validated and saved only when the global risk type is
-                // Percentage. Under any other global type, each chat is saved with Percentage risk
+                // EachChannel. Under any other global type, each chat is saved with Percentage risk
                 // and zero amounts.
-                if(SettingsManager.Options.TradeRisk == ChannelTradeRisk.Percentage)
+                if(SettingsManager.Options.TradeRisk == MainTradeRisk.EachChannel)
                 {
                     useRiskLot = chat.UseRiskLot;
                     // These are reset for each chat, so a value from the previous chat cannot
@@ -405,11 +404,11 @@ namespace WellaVo.ViewModel
                         }
                     }
                     // The not-found action chosen per chat applies only in advanced mode.
-                    // Otherwise Market is stored.
-                    forwardChatList.Add(new TelegramChat(chat.ChatID, chat.Name, null, GetRisk(chat), channelLotNumber, channelRiskNumber, authorsEnabled, chat.TakeTradeByTraderName, chat.TpRiskModel, AdvancedMode ? chat.SelectedNotFoundAction : NotFoundAction.Market){Alias = chat.Alias});
+                    // Otherwise None is stored.
+                    forwardChatList.Add(new TelegramChat(chat.ChatID, chat.Name, null, GetRisk(chat), channelLotNumber, channelRiskNumber, authorsEnabled, chat.TakeTradeByTraderName, chat.TpRiskModel, AdvancedMode ? chat.SelectedNotFoundAction : NotFoundAction.None){Alias = chat.Alias});
                     continue;
                 }
-                forwardChatList.Add(new TelegramChat(chat.ChatID, chat.Name, null, ChannelTradeRisk.Percentage, 0, 0, authorsEnabled, chat.TakeTradeByTraderName, chat.TpRiskModel, AdvancedMode ? chat.SelectedNotFoundAction : NotFoundAction.Market){Alias = chat.Alias});
+                forwardChatList.Add(new TelegramChat(chat.ChatID, chat.Name, null, ChannelTradeRisk.Percentage, 0, 0, authorsEnabled, chat.TakeTradeByTraderName, chat.TpRiskModel, AdvancedMode ? chat.SelectedNotFoundAction : NotFoundAction.None){Alias = chat.Alias});
             }
             SettingsManager.Options.ShowOnlyChannels = ShowOnlyChannels;
             // Saving runs off the UI thread under the shared lock, so writes to the forward list

@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using TelegramBotty;
 using TelegramWrapper.Model;
 
 #endregion
@@ -26,7 +25,7 @@ namespace WellaVo.ViewModel
     /// <summary>
     /// View model for the phone-login dialog: a first step sends the phone number, a second step
     /// sends the login code, and an optional password step follows. Visibility properties decide
-    /// which step is shown, and OnCloseWindows fires once the state becomes Online.
+    /// which step is shown, and OnCloseWindows fires once the state becomes Connected.
     /// </summary>
     public class TelegramConnectionViewModel : INotifyPropertyChanged
     {
@@ -73,7 +72,7 @@ namespace WellaVo.ViewModel
         #region Public
 
         /// <summary>
-        /// Raised when login reaches Online; the view closes the window in response.
+        /// Raised when login reaches Connected; the view closes the window in response.
         /// </summary>
         public event Action OnCloseWindows;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -385,7 +384,7 @@ namespace WellaVo.ViewModel
 
             // OnCloseWindows is raised on the calling pool thread, not on the dispatcher, so
             // handlers must marshal to the UI thread themselves.
-            if (_authorizationState == AuthorizationStateBotty.Online)
+            if (_authorizationState == AuthorizationStateBotty.Connected)
                 OnCloseWindows?.Invoke();
         }
 
@@ -405,7 +404,7 @@ namespace WellaVo.ViewModel
                 ErrorMesage = item2;
                 // The password step reuses SendCode for its input, so the field is cleared to stop
                 // the login code from being resent as the password.
-                if (_authorizationState.GetValueOrDefault() == AuthorizationStateBotty.WaitPassword)
+                if (_authorizationState.GetValueOrDefault() == AuthorizationStateBotty.Password)
                 {
                     SecondStepVisibility = Visibility.Collapsed;
                     ClearCacheVisibility = Visibility.Collapsed;
@@ -414,9 +413,9 @@ namespace WellaVo.ViewModel
                 }
             });
 
-            // Any state other than WaitPassword or Online leaves the second step on screen,
+            // Any state other than Password or Connected leaves the second step on screen,
             // showing the message returned by the client.
-            if (_authorizationState == AuthorizationStateBotty.Online)
+            if (_authorizationState == AuthorizationStateBotty.Connected)
                 OnCloseWindows?.Invoke();
         }
     }

@@ -12,6 +12,7 @@ namespace WellaVo.ViewModel
         Telegram,
         TransfertChats,
         MonneyManagement,
-        SmartBotty
+        SmartIxtario,
+        Start = Langue
     }
 }

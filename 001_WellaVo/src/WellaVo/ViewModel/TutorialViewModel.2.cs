@@ -1,5 +1,6 @@
 using WellaVo.Command;
 using WellaVo.Managers;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 using WellaVo.Model;
 using WellaVo.Model.Interface;
 using WellaVo.Settings;
@@ -25,10 +26,11 @@ namespace WellaVo.ViewModel
         private string message;
         private TutorialSteps currentStep;
         /// <summary>
-        /// Total number of TutorialSteps values, used as the denominator of the step counter. The
-        /// counter assumes the enum values run 0, 1, 2 and so on with no gaps.
+        /// Total number of distinct TutorialSteps values (Start names the first step again), used
+        /// as the denominator of the step counter. The counter assumes the enum values run 0, 1, 2
+        /// and so on with no gaps.
         /// </summary>
-        private static readonly int stepCount = Enum.GetValues(typeof(TutorialSteps)).Length;
+        private static readonly int stepCount = Enum.GetValues(typeof(TutorialSteps)).Cast<TutorialSteps>().Distinct().Count();
         private bool backIsEnabled;
         private ICommand backCommand;
         private bool nextIsEnabled;
@@ -168,6 +170,25 @@ namespace WellaVo.ViewModel
 
             Task.Run(PreviousStepAsync);
         }
+        private async Task PreviousStepAsync()
+        {
+            // The steps that validation skips going forward (Telegram when connected, License when
+            // registered) are skipped going back too, from later to earlier.
+            currentStep -= 1;
+
+            if (currentStep == TutorialSteps.Telegram && TelegramClientManager.IsConnected)
+                currentStep -= 1;
+
+            if (currentStep == TutorialSteps.License && await LicenseManager.IsRegisteredAsync())
+                currentStep -= 1;
+
+            await ThreadManager.InvokeOnMainThreadAsync(() =>
+            {
+                BackIsEnabled = true;
+                ConfigureCurrentLicenceType();
+                NextIsEnabled = true;
+            });
+        }
         public async Task<bool> Register(string email, string license)
         {
             bool result;
@@ -186,9 +207,9 @@ namespace WellaVo.ViewModel
                 await dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblError, registerResult.Item2, MahApps.Metro.Controls.Dialogs.MessageDialogStyle.Affirmative);
             }
 
-            // This runs after the dialog is closed. An Unregistered result reveals the unregister
-            // option on the registration view, which must be done on the UI thread.
-            if (registerResult.Item3 == RestClientIxtario.Result.Unregistered)
+            // This runs after the dialog is closed. A licence already registered elsewhere reveals
+            // the unregister option on the registration view, which must be done on the UI thread.
+            if (registerResult.Item3 == RestClientBotty.Result.LicenseExists)
             {
                 await ThreadManager.InvokeOnMainThreadAsync(() =>
                 {
@@ -299,7 +320,7 @@ namespace WellaVo.ViewModel
                     {
                         Control = new TransfertChatView();
                         SmartTips = Bot.Resources.UIResources.lblTipsChannelTransfert;
-                        Title = $"{CurrentStateString}{Bot.Resources.UIResources.gbChannelTransfert}";
+                        Title = $"{CurrentStateString}{Bot.Resources.UIResources.gbChannelTransfer}";
                         Message = Bot.Resources.UIResources.lblTutorialMessageChannelTransfert;
                         break;
                     }

@@ -6,8 +6,9 @@ using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Bot.Resources;
 using WellaVo.Command;
-using WellaVo.Enums;
+using WellaVo.Model.Enums;
 using WellaVo.Managers;
+using MetaTraderManager = MetatraderApi.MetaTraderManager;
 using WellaVo.Settings;
 using WellaVo.Utils;
 using MahApps.Metro.Controls.Dialogs;
@@ -30,7 +31,7 @@ namespace WellaVo.ViewModel
         {
             User = MetaTraderManager.GetAccountNumber();
             m_dialogCoordinator = dialogCoordinator;
-            m_company = MetaTraderManager.GetCompanyName();
+            m_company = MetaTraderManager.AccountCompanyName();
             m_host = MetaTraderManager.GetAccountServer();
         }
 
@@ -131,7 +132,7 @@ namespace WellaVo.ViewModel
 
         private static void OpenRoadmapCommandAction()
         {
-            if (SettingsManager.Options.LocalizationLanguage == LocalizationLanguage.FR)
+            if (SettingsManager.Options.LocalizationLanguage == Language.French)
             {
                 Process.Start(new ProcessStartInfo(Const.ROADMAP_BLOG_FR));
             }

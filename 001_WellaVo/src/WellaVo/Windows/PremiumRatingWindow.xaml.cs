@@ -1,6 +1,6 @@
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
-using RestClientIxtario;
+using RestClientBotty;
 using System.Windows;
 using WellaVo.Managers;
 using WellaVo.ViewModel;

@@ -3,7 +3,6 @@ using WellaVo.ViewModel;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 
-using MetatraderApi.ResponseModel;
 
 using System.Windows;
 

@@ -7,6 +7,11 @@ namespace WellaVo.Model.Enums {
         Professor = 1,
         Smart = 2,
         Slick = 3,
-        VerySmart = 4
+        VerySmart = 4,
+        Percentage = 5,
+        Lots = 6,
+        EachTP = 7,
+        EachChannel = 8,
+        EachPair = 9
     }
 }

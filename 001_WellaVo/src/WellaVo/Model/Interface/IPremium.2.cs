@@ -3,7 +3,7 @@ namespace WellaVo.Model.Interface
     /// <summary>
     /// Kept apart from ISave so a type can load without saving.
     /// </summary>
-    public interface IPremium
+    public partial interface IPremium
     {
         void LoadPremium();
     }

@@ -6,7 +6,7 @@ namespace WellaVo.Model.Interface {
     /// INotifyPropertyChanged, bindings can observe changes to these switches through the interface
     /// alone.
     /// </summary>
-    public interface IPremium : INotifyPropertyChanged {
+    public partial interface IPremium : INotifyPropertyChanged {
         public bool UseSmartPartialSmartEntry { get; set; }
         public bool UseSmartPartialSmartPips { get; set; }
         public bool UseSmartPartialSmartSecure { get; set; }

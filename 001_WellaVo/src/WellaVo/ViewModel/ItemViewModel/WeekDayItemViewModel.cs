@@ -17,6 +17,17 @@ namespace WellaVo.ViewModel.ItemViewModel
             this.Model = model;
         }
 
+        /// <summary>
+        /// A day of its own model, shown with the given short label (for example "MO").
+        /// </summary>
+        public WeekDayItemViewModel(DayOfWeek day, string shortName, bool enabled)
+            : this(new WeekDayTradingModel { DayOfWeek = day, IsEnabled = enabled })
+        {
+            this.ShortName = shortName;
+        }
+
+        public string ShortName { get; }
+
 
         public bool IsEnabled
         {

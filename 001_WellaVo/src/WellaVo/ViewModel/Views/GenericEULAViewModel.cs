@@ -83,6 +83,14 @@ namespace WellaVo.ViewModel.Views
         }
         #endregion
 
+        #region Hidden strings
+        /// <summary>
+        /// Reads one of the program's hidden strings by id. Its table is not in the tree; the
+        /// HiddenStrings stand-in answers a marker that names the id.
+        /// </summary>
+        public static string azj(int id) => global::a.e.ciz(id);
+        #endregion
+
         #region Private Methods
 
         private void OnDenyAction()

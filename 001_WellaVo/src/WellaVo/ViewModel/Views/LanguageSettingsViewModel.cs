@@ -42,11 +42,11 @@ public class LanguageSettingsViewModel : INotifyPropertyChanged, ISave
     /// These are enum names, so whichever entry is chosen parses back in Save.
     /// </summary>
     private ObservableCollection<string> languages = new ObservableCollection<string>() {
-        Language.deDE.ToString(),
-        Language.enUS.ToString(),
-        Language.zhCN.ToString(),
-        Language.esES.ToString(),
-        Language.frFR.ToString()
+        Language.German.ToString(),
+        Language.English.ToString(),
+        Language.Chinese.ToString(),
+        Language.Spanish.ToString(),
+        Language.French.ToString()
     };
     private string localization;
 

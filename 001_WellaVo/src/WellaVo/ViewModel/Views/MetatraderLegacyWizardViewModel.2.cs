@@ -370,19 +370,19 @@ namespace WellaVo.ViewModel.Views
 
             // In-progress states leave the pending wait untouched, so ScriptableStart keeps
             // blocking until a final state arrives.
-            if (state == MetatraderConnectionState.MetatraderConnectionInProgress)
+            if (state == MetatraderConnectionState.Connecting)
             {
                 return;
             }
 
-            if (state == MetatraderConnectionState.MetatraderConnected)
+            if (state == MetatraderConnectionState.Connected)
             {
                 taskCompletationSourceConnected.TrySetResult(true);
 
                 return;
             }
 
-            if (state == MetatraderConnectionState.MetatraderConnectionFailed || state == MetatraderConnectionState.MetatraderConnectionError)
+            if (state == MetatraderConnectionState.Failed || state == MetatraderConnectionState.ConnectionFailed || state == MetatraderConnectionState.Error)
             {
                 // The first failed or errored state triggers one automatic reconnect on the same
                 // port instead of reporting failure; only a second failure completes the wait with
@@ -396,7 +396,7 @@ namespace WellaVo.ViewModel.Views
                     // that thread for one second before the single retry.
                     Task.Delay(1000).Wait();
 
-                    MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, ref disconnectionError, SettingsManager.Options.MetatraderPort);
+                    MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, out disconnectionError, SettingsManager.Options.MetatraderPort);
 
                     return;
                 }
@@ -552,7 +552,7 @@ namespace WellaVo.ViewModel.Views
 
                     ThreadManager.InvokeOnMainThread(() => MtApiPort = SettingsManager.Options.MetatraderPort.ToString());
 
-                    SettingsManager.Options.MetaTraderChoice = SelectedMetatraderPath.IsMt4 ? Metatrader.MetaTrader4 : Metatrader.MetaTrader5;
+                    SettingsManager.Options.MetaTraderChoice = SelectedMetatraderPath.IsMt4 ? Metatrader.MT4 : Metatrader.MT5;
 
                     SettingsManager.Options.IsMetatraderLegacy = true;
 
@@ -579,7 +579,7 @@ namespace WellaVo.ViewModel.Views
 
                     bool isMt4 = SelectedMetatraderPath.IsMt4;
 
-                    MetaTraderApiManager.SetIxtarioProfile(SelectedMetatraderPath.MetatraderAppLocalPath, isMt4, isNexusLabsPath, isNexusPath);
+                    MetaTraderApiManager.SetBottyProfile(SelectedMetatraderPath.MetatraderAppLocalPath, isMt4, isNexusLabsPath, isNexusPath);
 
                     // Without the bridge expert nothing can answer on the port, so the run stops
                     // here with a message instead of restarting the terminal.
@@ -678,7 +678,7 @@ namespace WellaVo.ViewModel.Views
 
                     ThreadManager.InvokeOnMainThread(() => UpdatePercentage(40, UIResources.loadConnectionIxtarioToMetatrader));
 
-                    MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, ref disconnectionError, SettingsManager.Options.MetatraderPort);
+                    MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, out disconnectionError, SettingsManager.Options.MetatraderPort);
 
                     // Blocks this worker thread until ShowMetatraderTIDStatus sets a result; no
                     // timeout, so a connection that never reaches a final state keeps this run and
@@ -758,7 +758,7 @@ namespace WellaVo.ViewModel.Views
                             // the second BeginConnect.
                             taskCompletationSourceConnected = new TaskCompletionSource<bool>();
 
-                            MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, ref disconnectionError, SettingsManager.Options.MetatraderPort);
+                            MetaTraderApiManager.BeginConnect(string.Empty, 0, string.Empty, out disconnectionError, SettingsManager.Options.MetatraderPort);
 
                             bool result = taskCompletationSourceConnected.Task.Result;
 

@@ -240,7 +240,7 @@ public class MetatraderWizardViewModel : INotifyPropertyChanged
 						string error = null;
 						// Host, login and password are passed empty; only the stored cTrader token
 						// is supplied.
-						MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, 0L, string.Empty, ref error, 10000, Settings.SettingsManager.Options.CTradeToken);
+						MetatraderApi.MetaTraderManager.BeginConnect(string.Empty, 0L, string.Empty, out error, 10000, Settings.SettingsManager.Options.CTradeToken);
 						// On failure only the error is shown; no settings are changed.
 						if (!MetatraderApi.MetaTraderManager.WasConnected)
 						{
@@ -734,7 +734,7 @@ public class MetatraderWizardViewModel : INotifyPropertyChanged
 		Settings.SettingsManager.SaveSettings();
 		string error = null;
 		CTraderClient client = new CTraderClient((string)null);
-		client.BeginConnect(string.Empty, 0L, string.Empty, ref error, 10000, token);
+		client.BeginConnect(string.Empty, 0L, string.Empty, out error, 10000, token);
 		CTraderAccount[] accounts = client.GetAccountIDList().Result;
 		if (accounts == null)
 		{

@@ -1,14 +1,11 @@
 using Bot.Resources;
 using WellaVo.Command;
 using WellaVo.Managers;
-using WellaVo.Messaging;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 using WellaVo.Model;
-using WellaVo.Services;
-using WellaVo.Services.Application.License.Dto;
 using WellaVo.Settings;
 using WellaVo.Utils;
 using WellaVo.ViewModel;
-using WellaVo.WPF;
 using QRCoder;
 using System;
 using System.ComponentModel;

@@ -1,5 +1,6 @@
 using WellaVo.Command;
 using WellaVo.Managers;
+using LicenseManager = WellaVo.Managers.LicenseManager;
 using WellaVo.Settings;
 using WellaVo.Utils;
 using System;
@@ -256,7 +257,7 @@ namespace WellaVo.ViewModel.Views
                     switch (LicenseManager.BrokerPremium)
                     {
                         case RestClientBotty.Enums.BrokerPremium.AdmiralMarkets:
-                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.AdmiralMarkets, out string admiralBroker))
+                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.ADMIRAL_MARKETS, out string admiralBroker))
                                 MetatraderBroker.Add(admiralBroker);
                             break;
 
@@ -271,12 +272,12 @@ namespace WellaVo.ViewModel.Views
                             break;
 
                         case RestClientBotty.Enums.BrokerPremium.Axitrader:
-                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.Axitrader, out string axitrader))
+                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.AXI_AM_LLC, out string axitrader))
                                 MetatraderBroker.Add(axitrader);
                             break;
 
                         case RestClientBotty.Enums.BrokerPremium.FXCM:
-                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.FXCM, out string fxcm))
+                            if (Const.BrokerListMT4Legacy.TryGetValue(Model.Enums.Broker.FXCM_EUROPE, out string fxcm))
                                 MetatraderBroker.Add(fxcm);
                             break;
 
@@ -294,7 +295,7 @@ namespace WellaVo.ViewModel.Views
                     switch (LicenseManager.BrokerPremium)
                     {
                         case RestClientBotty.Enums.BrokerPremium.AdmiralMarkets:
-                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.AdmiralMarkets, out string admiralBroker))
+                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.ADMIRAL_MARKETS, out string admiralBroker))
                                 MetatraderBroker.Add(admiralBroker);
                             break;
 
@@ -309,12 +310,12 @@ namespace WellaVo.ViewModel.Views
                             break;
 
                         case RestClientBotty.Enums.BrokerPremium.Axitrader:
-                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.Axitrader, out string axitrader))
+                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.AXI_AM_LLC, out string axitrader))
                                 MetatraderBroker.Add(axitrader);
                             break;
 
                         case RestClientBotty.Enums.BrokerPremium.FXCM:
-                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.FXCM, out string fxcm))
+                            if (Const.BrokerListMT5Legacy.TryGetValue(Model.Enums.Broker.FXCM_EUROPE, out string fxcm))
                                 MetatraderBroker.Add(fxcm);
                             break;
 

@@ -1,7 +1,6 @@
 using WellaVo.Managers;
 using System.Windows;
 using System.Windows.Controls;
-using WellaVo.Interfaces;
 
 namespace WellaVo.Views.Tutorial
 {

@@ -1,4 +1,5 @@
 using WellaVo.Managers;
+using WellaVo.ViewModel.Views;
 using System;
 using System.Linq;
 using System.Reflection;
@@ -6,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
-using WellaVo.Interfaces;
 
 namespace WellaVo.Views.Tutorial
 {
@@ -62,6 +62,12 @@ namespace WellaVo.Views.Tutorial
             Regex regex = new Regex(@"[^.A-Za-z0-9_@\-]+");
             e.Handled = regex.IsMatch(e.Text);
 
+        }
+
+        private void MetatraderPasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is MetatraderWizardViewModel viewModel)
+                viewModel.Password = MetatraderPasswordBox.Password;
         }
 
         private void SearchBox_TextChanged(object sender, TextChangedEventArgs e)
