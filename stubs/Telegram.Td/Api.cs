@@ -85,7 +85,7 @@ namespace Telegram.Td.Api
         public int Date { get; set; }
         public int EditDate { get; set; }
         public MessageReplyTo ReplyTo { get; set; }
-        public string AuthorSignature { get; set; }
+        public string AuthorSignature { get; set; } = "";
         public MessageContent Content { get; set; }
         public ReplyMarkup ReplyMarkup { get; set; }
     }

@@ -18,7 +18,6 @@ using TelegramWrapper.Model;
 using WellaVo.ViewModel;
 using WellaVo.Model;
 using System.Reflection;
-using WellaVo.Settings;
 
 namespace WellaVo.Managers
 {
@@ -341,18 +340,28 @@ namespace WellaVo.Managers
         }
 
         /// <summary>
-        /// Binds the main window to its view model again, so that it shows the settings just changed.
+        /// Reads every binding of the main window again from its view model, so that it shows the
+        /// settings just changed.
         /// </summary>
         public static void RefreshMainWindow()
         {
             ThreadManager.InvokeOnMainThread(() =>
             {
-                var window = Application.Current.MainWindow;
-                if (window?.DataContext is not MainWindowViewModel viewModel)
-                    return;
-                window.DataContext = null;
-                window.DataContext = viewModel;
+                if (Application.Current.MainWindow is MetroWindow window)
+                    UpdateBindingTargets(window);
             });
+        }
+
+        private static void UpdateBindingTargets(DependencyObject element)
+        {
+            var values = element.GetLocalValueEnumerator();
+            while (values.MoveNext())
+                System.Windows.Data.BindingOperations.GetBindingExpressionBase(element, values.Current.Property)?.UpdateTarget();
+            foreach (var child in LogicalTreeHelper.GetChildren(element))
+            {
+                if (child is DependencyObject dependencyObject)
+                    UpdateBindingTargets(dependencyObject);
+            }
         }
 
         public static void ExecuteOnMainThread(Action action)
@@ -363,17 +372,6 @@ namespace WellaVo.Managers
         public static void ShowMessageBox(string message, string title)
         {
             ThreadManager.InvokeOnMainThread(() => MessageBox.Show(message, title));
-        }
-
-        /// <summary>
-        /// Opens the window that connects the account the way the settings use: legacy terminal or wizard.
-        /// </summary>
-        public static void OpenConnectMetatraderWindow()
-        {
-            if (SettingsManager.Options.IsMetatraderLegacy)
-                ShowMetatraderLegacyLogin();
-            else
-                ShowMetatraderWizard();
         }
     }
 }

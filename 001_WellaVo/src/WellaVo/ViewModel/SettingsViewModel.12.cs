@@ -366,12 +366,12 @@ namespace WellaVo.ViewModel
             {
                 // Shows the first 21 characters followed by a fixed mask.
                 License = string.Concat(license.Substring(0, 21), "****************");
-                LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/GarmenexBotty;component/Images/Eye-05-512.png"));
+                LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/WellaVo;component/Images/Eye-05-512.png"));
             }
             else
             {
                 License = license;
-                LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/GarmenexBotty;component/Images/Eye-06-512.png"));
+                LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/WellaVo;component/Images/Eye-06-512.png"));
             }
             flag12 = !flag12;
         }

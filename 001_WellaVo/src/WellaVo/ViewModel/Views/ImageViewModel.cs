@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -7,15 +8,16 @@ using WellaVo.Managers;
 namespace WellaVo.ViewModel.Views
 {
     /// <summary>
-    /// Backs the tutorial's picture page. A path that is empty or names no file shows no picture.
+    /// Backs the tutorial's picture page. A relative path is taken beside the program; a path
+    /// that is empty or names no file shows no picture.
     /// </summary>
     public class ImageViewModel : INotifyPropertyChanged
     {
         public ImageViewModel(string imagePath)
         {
-            ImagePath = imagePath;
-            if (!string.IsNullOrEmpty(imagePath) && File.Exists(imagePath))
-                Image = ImageManager.Convert(Path.GetFullPath(imagePath));
+            ImagePath = string.IsNullOrEmpty(imagePath) ? imagePath : Path.Combine(AppContext.BaseDirectory, imagePath);
+            if (!string.IsNullOrEmpty(ImagePath) && File.Exists(ImagePath))
+                Image = ImageManager.Convert(Path.GetFullPath(ImagePath));
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
