@@ -153,7 +153,10 @@ namespace OpenAPI.Net
             }
             catch (Exception e)
             {
-                Push(new ProtoOAErrorRes { ErrorCode = "INVALID_REQUEST", Description = e.Message });
+                // A refused trade request is answered with an order error event, as the server does.
+                Push(message is ProtoOANewOrderReq or ProtoOAClosePositionReq or ProtoOACancelOrderReq or ProtoOAAmendOrderReq or ProtoOAAmendPositionSLTPReq
+                    ? new ProtoOAOrderErrorEvent { ErrorCode = "TRADING_BAD_REQUEST", Description = e.Message }
+                    : new ProtoOAErrorRes { ErrorCode = "INVALID_REQUEST", Description = e.Message });
             }
             return Task.CompletedTask;
         }

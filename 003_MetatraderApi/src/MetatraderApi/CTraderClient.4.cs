@@ -195,7 +195,7 @@ namespace MetatraderApi
                     order.LimitPrice = itemSymbolValue;
                 }
 
-                if (type == ProtoOAOrderType.StopLimit)
+                if (type is ProtoOAOrderType.Stop or ProtoOAOrderType.StopLimit)
                 {
                     order.StopPrice = itemSymbolValue;
                 }
@@ -293,7 +293,9 @@ namespace MetatraderApi
                 }
                 // Each Add skips an id that is already listed, so the Update after it merges the
                 // new values into the entry that is already there. Both ignore null.
-                AddRunningPosition(item.Position);
+                // A pending order's position is only created, not running, until the order fills.
+                if (!MetatraderHelper.IsOderAction(tradeOperation))
+                    AddRunningPosition(item.Position);
                 UpdateRunningPosition(item.Position);
                 AddOrder(item.Order);
                 UpdateOrder(item.Order);

@@ -70,7 +70,7 @@ public static class MetaTraderManager
     public static event Action<MetatraderConnectionState> ConnectionStateChanged;
     private static IMetaTraderClient metaTraderClient => metaTraderClient1;
     
-    public static bool IsConnected => metaTraderClient.IsConnected();
+    public static bool IsConnected => metaTraderClient?.IsConnected() == true;
     public static bool WasConnected => metaTraderClient.WasConnected;
 
     /// <summary>

@@ -224,6 +224,10 @@ namespace WellaVo.Managers
         public static void Initialize()
         {
             MetatraderApi.MetaTraderManager.OnLog += LogMetatraderApi;
+            // The client of the platform the settings name is made at start, so a ready account connects
+            // without the wizard (which makes it otherwise).
+            MetatraderApi.MetaTraderManager.Initialize(SettingsManager.Options.MetaTraderChoice == Model.Enums.Metatrader.MT4,
+                SettingsManager.Options.IsMetatraderLegacy, SettingsManager.Options.IsCTrade);
         }
 
         public static bool IsAccountReady()

@@ -27,7 +27,19 @@ namespace WellaVo.ViewModel
         private void AddTradeNotFoundMessage(ref List<Task> tasks, bool alreadyInHistory)
         {
             var notice = alreadyInHistory ? Bot.Resources.UIResources.lblSmartModifyTradeAlreadyFinished : Bot.Resources.UIResources.lblTradeNotFound;
-            tasks.Add(new Task(() => AddToHistoricList(notice)));
+            tasks.Add(new Task(() => PrintMessage(notice)));
+        }
+
+        /// <summary>
+        /// Shows a line of the flow in the conversation; a notice (the default) also goes to the
+        /// bot chat, when one is set.
+        /// </summary>
+        private void PrintMessage(string message, bool sendToChannel = true)
+        {
+            if (sendToChannel && BotChatId != -1)
+                _ = Sendmessagetousers(message, BotChatId);
+            else
+                AddToHistoricList(message, sendToChannel);
         }
 
         private async Task<List<Task>> TL_OnNewMessageReceived(IMessage tl, TelegramChat chat, bool fromBot, string firebaseId)
@@ -51,7 +63,7 @@ namespace WellaVo.ViewModel
 
             if (!fromBot)
             {
-                tasks.Add(new Task(() => AddToHistoricList($"Nouveau message reçu de {chat.Name}.")));
+                tasks.Add(new Task(() => PrintMessage($"Nouveau message reçu de {chat.Name}.")));
             }
 
             try
@@ -60,7 +72,7 @@ namespace WellaVo.ViewModel
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
                 {
-                    AddToHistoricList(data, false);
+                    PrintMessage(data, false);
 
                     return tasks;
                 }
@@ -89,7 +101,7 @@ namespace WellaVo.ViewModel
                         {
                             if (data.ToLower().Contains(value.ToLower()))
                             {
-                                AddToHistoricList($"[{DateTime.Now:HH:mm:ss}] Votre message \"{data}\" ne peut pas être traité en utilisant votre filtre «{value}».", false);
+                                PrintMessage($"[{DateTime.Now:HH:mm:ss}] Votre message \"{data}\" ne peut pas être traité en utilisant votre filtre «{value}».", false);
 
                                 return tasks;
                             }
@@ -106,7 +118,7 @@ namespace WellaVo.ViewModel
 
                 bool isTicketEdited = tl.IsEdit || isModifyingTP_Or_SL_With_TicketSystem;
 
-                AddToHistoricList($"[{DateTime.Now:HH:mm:ss}] {data}", false);
+                PrintMessage($"[{DateTime.Now:HH:mm:ss}] {data}", false);
 
                 if (!isTicketEdited)
                 {
@@ -116,7 +128,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.AD876saF__sa = true;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la confirmation du mode développeur...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la confirmation du mode développeur...")));
 
                             SettingsManager.SaveSettings();
 
@@ -126,7 +138,7 @@ namespace WellaVo.ViewModel
 
                             WellaVo.Managers.MetaTraderManager.Log = !WellaVo.Managers.MetaTraderManager.Log;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"Journalisation Metatrader {(WellaVo.Managers.MetaTraderManager.Log ? "activée" : "désactivée")}.")));
+                            tasks.Add(new Task(() => PrintMessage($"Journalisation Metatrader {(WellaVo.Managers.MetaTraderManager.Log ? "activée" : "désactivée")}.")));
 
                             return tasks;
 
@@ -134,7 +146,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.AD876saF__sa = false;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la desactivation du mode développeur...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la desactivation du mode développeur...")));
 
                             SettingsManager.SaveSettings();
 
@@ -144,7 +156,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.LegacyEnabled = !SettingsManager.Options.LegacyEnabled;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection d'envoie vers Metatrader 4/5...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection d'envoie vers Metatrader 4/5...")));
 
                             SettingsManager.SaveSettings();
 
@@ -152,13 +164,13 @@ namespace WellaVo.ViewModel
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_HELP):
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de l'aide du bot...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de l'aide du bot...")));
 
                             return tasks;
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_TEST):
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente du message de test du bot...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente du message de test du bot...")));
 
                             return tasks;
 
@@ -167,7 +179,7 @@ namespace WellaVo.ViewModel
                             {
                                 if (!SettingsManager.Options.OneClickingMode || !SettingsManager.Options.EULAOneClickingMode.Accepted || !SettingsManager.Options.EULAOneClickingMode.Asked)
                                 {
-                                    tasks.Add(new Task(() => AddToHistoricList("Le mode un clic doit être activé et accepté pour fermer les trades.")));
+                                    tasks.Add(new Task(() => PrintMessage("Le mode un clic doit être activé et accepté pour fermer les trades.")));
 
                                     return tasks;
                                 }
@@ -197,7 +209,7 @@ namespace WellaVo.ViewModel
 
                                 CloseOrders(closeType);
 
-                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de fermeture des trade ({closeType})...")));
+                                tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de fermeture des trade ({closeType})...")));
 
                                 SettingsManager.SaveSettings();
 
@@ -208,14 +220,14 @@ namespace WellaVo.ViewModel
 
                             if (!SettingsManager.Options.EULA.Accepted || !SettingsManager.Options.EULA.Asked)
                             {
-                                tasks.Add(new Task(() => AddToHistoricList("Vous devez accepter les conditions d'utilisation pour activer le bot.")));
+                                tasks.Add(new Task(() => PrintMessage("Vous devez accepter les conditions d'utilisation pour activer le bot.")));
 
                                 return tasks;
                             }
 
                             SettingsManager.Options.Autosubmit = true;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection d'activation du bot...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection d'activation du bot...")));
 
                             SettingsManager.SaveSettings();
 
@@ -225,7 +237,7 @@ namespace WellaVo.ViewModel
 
                             SettingsManager.Options.Autosubmit = false;
 
-                            tasks.Add(new Task(() => AddToHistoricList($"En attente de la redirection de désactivation du bot...")));
+                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de désactivation du bot...")));
 
                             SettingsManager.SaveSettings();
 
@@ -236,7 +248,7 @@ namespace WellaVo.ViewModel
                             {
                                 if (SettingsManager.Historical.PendingTradeList.Count == 0)
                                 {
-                                    tasks.Add(new Task(() => AddToHistoricList("Aucun ordre en attente.")));
+                                    tasks.Add(new Task(() => PrintMessage("Aucun ordre en attente.")));
 
                                     return tasks;
                                 }
@@ -247,7 +259,7 @@ namespace WellaVo.ViewModel
 
                                     string pendingText = pendingTrade?.ToString() + " " + confirmCommand;
 
-                                    tasks.Add(new Task(() => AddToHistoricList(pendingText)));
+                                    tasks.Add(new Task(() => PrintMessage(pendingText)));
                                 }
 
                                 return tasks;
@@ -258,7 +270,7 @@ namespace WellaVo.ViewModel
                             {
                                 SettingsManager.Historical.PendingTradeList.Clear();
 
-                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la suppression des ordres en attente...")));
+                                tasks.Add(new Task(() => PrintMessage($"En attente de la suppression des ordres en attente...")));
 
                                 return tasks;
                             }
@@ -268,9 +280,9 @@ namespace WellaVo.ViewModel
                             {
                                 SettingsManager.Historical.ConversationHistorical.Clear();
 
-                                tasks.Add(new Task(() => AddToHistoricList($"En attente de la suppression de la conversation...")));
+                                tasks.Add(new Task(() => PrintMessage($"En attente de la suppression de la conversation...")));
 
-                                tasks.Add(new Task(() => AddToHistoricList("Historique des conversations vidé.")));
+                                tasks.Add(new Task(() => PrintMessage("Historique des conversations vidé.")));
 
                                 return tasks;
                             }
@@ -302,7 +314,7 @@ namespace WellaVo.ViewModel
 
                     if (!MetatraderApi.MetaTraderManager.IsConnected)
                     {
-                        tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblMTNotFounded}")));
+                        tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblMTNotFounded}")));
 
                         return tasks;
                     }
@@ -312,7 +324,7 @@ namespace WellaVo.ViewModel
 
                 if (!isAnalytValid)
                 {
-                    tasks.Add(new Task(() => AddToHistoricList(message)));
+                    tasks.Add(new Task(() => PrintMessage(message)));
 
                     return tasks;
                 }
@@ -321,7 +333,7 @@ namespace WellaVo.ViewModel
 
                 if (serverHealth.Result != RestClientBotty.Result.Success && !serverHealth.Data)
                 {
-                    tasks.Add(new Task(() => AddToHistoricList("Le serveur est indisponible, le message ne peut pas être traité.")));
+                    tasks.Add(new Task(() => PrintMessage("Le serveur est indisponible, le message ne peut pas être traité.")));
 
                     return tasks;
                 }
@@ -358,7 +370,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblReceiveMessageCloseTrade}")));
+                    tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblReceiveMessageCloseTrade}")));
 
                     return tasks;
                 }
@@ -377,7 +389,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UseSmartSecurise && !SettingsManager.Options.UseSmartBreakeven)
                         {
-                            tasks.Add(new Task(() => AddToHistoricList("Les options Smart BE et Smart SL sont désactivées, le breakeven n'est pas appliqué.")));
+                            tasks.Add(new Task(() => PrintMessage("Les options Smart BE et Smart SL sont désactivées, le breakeven n'est pas appliqué.")));
 
                             handled = true;
                         }
@@ -398,7 +410,7 @@ namespace WellaVo.ViewModel
                                 {
                                     if (forexItem.SmartBreakevenHit && SettingsManager.Options.UseSmartBreakeven)
                                     {
-                                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblIsAlreadyBE, $"{tl.Message}"))));
+                                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblIsAlreadyBE, $"{tl.Message}"))));
 
                                         continue;
                                     }
@@ -413,7 +425,7 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => AddToHistoricList(isModified.ErrorMessage)));
+                                            tasks.Add(new Task(() => PrintMessage(isModified.ErrorMessage)));
                                         }
                                     }
 
@@ -425,7 +437,7 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => AddToHistoricList(isTP2Modified.ErrorMessage)));
+                                            tasks.Add(new Task(() => PrintMessage(isTP2Modified.ErrorMessage)));
                                         }
                                     }
 
@@ -437,7 +449,7 @@ namespace WellaVo.ViewModel
                                         {
                                             found = false;
 
-                                            tasks.Add(new Task(() => AddToHistoricList(isTP3Modified.ErrorMessage)));
+                                            tasks.Add(new Task(() => PrintMessage(isTP3Modified.ErrorMessage)));
                                         }
                                     }
 
@@ -451,7 +463,7 @@ namespace WellaVo.ViewModel
 
                             if (found)
                             {
-                                tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblTp1Test}")));
+                                tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblTp1Test}")));
                             }
 
                             handled = true;
@@ -462,7 +474,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.AllowModifySL)
                         {
-                            tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblForbidenModifySL)));
+                            tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblForbidenModifySL)));
 
                             handled = true;
                         }
@@ -518,7 +530,7 @@ namespace WellaVo.ViewModel
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -537,7 +549,7 @@ namespace WellaVo.ViewModel
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -556,7 +568,7 @@ namespace WellaVo.ViewModel
 
                                                         if (!slModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -579,7 +591,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => AddToHistoricList(slModified ? $"Le stop loss a été déplacé à {stopLoss}." : "Le stop loss n'a pas pu être modifié.")));
+                            tasks.Add(new Task(() => PrintMessage(slModified ? $"Le stop loss a été déplacé à {stopLoss}." : "Le stop loss n'a pas pu être modifié.")));
 
                             handled = true;
                         }
@@ -589,7 +601,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.AllowModifyTP)
                         {
-                            tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblForbidenModifyTP)));
+                            tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblForbidenModifyTP)));
 
                             handled = true;
                         }
@@ -642,7 +654,7 @@ namespace WellaVo.ViewModel
 
                                                         if (!tpModified && !string.IsNullOrEmpty(isEdited.ErrorMessage))
                                                         {
-                                                            tasks.Add(new Task(() => AddToHistoricList(isEdited.ErrorMessage)));
+                                                            tasks.Add(new Task(() => PrintMessage(isEdited.ErrorMessage)));
                                                         }
                                                     }
                                                 }
@@ -664,7 +676,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => AddToHistoricList(tpModified ? $"Le take profit a été déplacé à {takeProfit}." : "Le take profit n'a pas pu être modifié.")));
+                            tasks.Add(new Task(() => PrintMessage(tpModified ? $"Le take profit a été déplacé à {takeProfit}." : "Le take profit n'a pas pu être modifié.")));
 
                             handled = true;
                         }
@@ -674,7 +686,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UseSmartCloseHalf)
                         {
-                            tasks.Add(new Task(() => AddToHistoricList("La fermeture partielle intelligente est désactivée.")));
+                            tasks.Add(new Task(() => PrintMessage("La fermeture partielle intelligente est désactivée.")));
 
                             handled = true;
                         }
@@ -699,7 +711,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP1))
                                         {
-                                            tasks.Add(new Task(() => AddToHistoricList(resultTP1)));
+                                            tasks.Add(new Task(() => PrintMessage(resultTP1)));
                                         }
                                     }
 
@@ -711,7 +723,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP2))
                                         {
-                                            tasks.Add(new Task(() => AddToHistoricList(resultTP2)));
+                                            tasks.Add(new Task(() => PrintMessage(resultTP2)));
                                         }
                                     }
 
@@ -723,7 +735,7 @@ namespace WellaVo.ViewModel
 
                                         if (!string.IsNullOrEmpty(resultTP3))
                                         {
-                                            tasks.Add(new Task(() => AddToHistoricList(resultTP3)));
+                                            tasks.Add(new Task(() => PrintMessage(resultTP3)));
                                         }
                                     }
 
@@ -731,7 +743,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => AddToHistoricList("Fermeture partielle terminée.")));
+                            tasks.Add(new Task(() => PrintMessage("Fermeture partielle terminée.")));
 
                             handled = true;
                         }
@@ -741,7 +753,7 @@ namespace WellaVo.ViewModel
                     {
                         if (!SettingsManager.Options.UserSmartClose)
                         {
-                            tasks.Add(new Task(() => AddToHistoricList("La fermeture intelligente est désactivée.")));
+                            tasks.Add(new Task(() => PrintMessage("La fermeture intelligente est désactivée.")));
 
                             handled = true;
                         }
@@ -780,7 +792,7 @@ namespace WellaVo.ViewModel
                                 }
                             }
 
-                            tasks.Add(new Task(() => AddToHistoricList("Fermeture des trades terminée.")));
+                            tasks.Add(new Task(() => PrintMessage("Fermeture des trades terminée.")));
 
                             handled = true;
                         }
@@ -808,7 +820,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    tasks.Add(new Task(() => AddToHistoricList(pendingTrade == null ? "Aucun ordre en attente ne correspond à cette confirmation." : $"Confirmation de l'ordre en attente {pendingTrade}...")));
+                    tasks.Add(new Task(() => PrintMessage(pendingTrade == null ? "Aucun ordre en attente ne correspond à cette confirmation." : $"Confirmation de l'ordre en attente {pendingTrade}...")));
 
                     if (pendingTrade == null)
                     {
@@ -826,7 +838,7 @@ namespace WellaVo.ViewModel
 
                     if (SettingsManager.Options.DuplicateTrade && pendingSent)
                     {
-                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
+                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
 
                         for (int i = 0; i < SettingsManager.Options.DuplicateTradeValue; i++)
                         {
@@ -845,7 +857,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    tasks.Add(new Task(() => AddToHistoricList(pendingMessage)));
+                    tasks.Add(new Task(() => PrintMessage(pendingMessage)));
 
                     SettingsManager.Historical.PendingTradeList.Remove(pendingTrade);
 
@@ -860,7 +872,7 @@ namespace WellaVo.ViewModel
 
                     if (regex.Match(data.Replace(Const._replacePoint, string.Empty)).Success)
                     {
-                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
+                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
 
                         return tasks;
                     }
@@ -872,17 +884,17 @@ namespace WellaVo.ViewModel
 
                     if (count.Result >= SettingsManager.Options.MaxTradeCount)
                     {
-                        tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblSendMessageTradeNumberMessage, $"{tl.Message}"))));
+                        tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblSendMessageTradeNumberMessage, $"{tl.Message}"))));
 
                         return tasks;
                     }
                 }
 
-                tasks.Add(new Task(() => AddToHistoricList($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
+                tasks.Add(new Task(() => PrintMessage($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
 
                 var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature);
 
-                tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblStartProcess)));
+                tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartProcess)));
 
                 if (!forexItemResult.Success)
                 {
@@ -896,7 +908,7 @@ namespace WellaVo.ViewModel
                 {
                     if (SettingsManager.Options.DuplicateProtection)
                     {
-                        tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblMessageFoundForTrade} {tl.Message}{Bot.Resources.UIResources.lblMessageFoundForTradeNotice}")));
+                        tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblMessageFoundForTrade} {tl.Message}{Bot.Resources.UIResources.lblMessageFoundForTradeNotice}")));
 
                         SettingsManager.Historical.PendingTradeList.Add(forexItemResult.Item);
 
@@ -910,7 +922,7 @@ namespace WellaVo.ViewModel
                 {
                     var (outcome, reason) = await TrendFilterManager.CheckAsync(forexItemResult.Item);
 
-                    tasks.Add(new Task(() => AddToHistoricList(reason)));
+                    tasks.Add(new Task(() => PrintMessage(reason)));
 
                     if (outcome != TrendFilterOutcome.Allowed)
                     {
@@ -926,7 +938,7 @@ namespace WellaVo.ViewModel
                 {
                     string lblMessageError = CanTrade ? Bot.Resources.UIResources.lblAutoSubmitFalse : AlertClosingTrades ? string.Format(Bot.Resources.UIResources.lblTargetInLossTouch, MoneyManager.GetCurrentTargetPercentage(), EnumLocalizeHelper.GetTargetDateTypeLocalize(SettingsManager.Options.TargetDateType)) : string.Format(Bot.Resources.UIResources.lblTargetInGainTouch, MoneyManager.GetCurrentTargetPercentage(), EnumLocalizeHelper.GetTargetDateTypeLocalize(SettingsManager.Options.TargetDateType));
 
-                    tasks.Add(new Task(() => AddToHistoricList(lblMessageError)));
+                    tasks.Add(new Task(() => PrintMessage(lblMessageError)));
 
                     SettingsManager.Historical.PendingTradeList.Add(forexItemResult.Item);
 
@@ -935,7 +947,7 @@ namespace WellaVo.ViewModel
                     return tasks;
                 }
 
-                tasks.Add(new Task(() => AddToHistoricList(Bot.Resources.UIResources.lblStartTestTrade)));
+                tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartTestTrade)));
 
                 (long order, string tradeMessage) = await SendTrade(forexItemResult.Item, false);
 
@@ -948,7 +960,7 @@ namespace WellaVo.ViewModel
 
                 if (SettingsManager.Options.DuplicateTrade && sent)
                 {
-                    tasks.Add(new Task(() => AddToHistoricList(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
+                    tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblEntrySendSimultaneously, SettingsManager.Options.DuplicateTradeValue))));
 
                     for (int i = 0; i < SettingsManager.Options.DuplicateTradeValue; i++)
                     {
@@ -967,13 +979,13 @@ namespace WellaVo.ViewModel
                     }
                 }
 
-                tasks.Add(new Task(() => AddToHistoricList(tradeMessage)));
+                tasks.Add(new Task(() => PrintMessage(tradeMessage)));
             }
             catch (Exception ex)
             {
                 Logger.Log(ex);
 
-                tasks.Add(new Task(() => AddToHistoricList($"{Bot.Resources.UIResources.lblErrorMessageBotNotify} {ex.Message}")));
+                tasks.Add(new Task(() => PrintMessage($"{Bot.Resources.UIResources.lblErrorMessageBotNotify} {ex.Message}")));
             }
 
             return tasks;

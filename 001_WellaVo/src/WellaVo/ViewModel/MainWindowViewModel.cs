@@ -372,7 +372,7 @@ namespace WellaVo.ViewModel
 
         private void TelegramClientManager_OnBottyCustomMessage(string message)
         {
-            AddToHistoricList(message);
+            PrintMessage(message);
         }
 
         private void TelegramClientManager_OnConnectionChanged(bool isConnected)
