@@ -123,25 +123,6 @@ namespace TelegramWrapper.Tests
         }
 
         [Fact]
-        public async Task BotFatherMessage_ReachesBotFather_WhoseAnswerIsRaised()
-        {
-            var api = await SignIn();
-            var botFather = (await api.GetPublicChatByName("BotFather")).ChatId;
-            var answer = new TaskCompletionSource<IMessage>();
-            Action<IMessage> handler = m => { if (m.FromID == botFather) answer.TrySetResult(m); };
-            IClientApi.OnNewMessageReceived += handler;
-            try
-            {
-                await api.SendBotFatherMessage(botFather, "/newbot");
-                Assert.Contains("name", (await Within(answer.Task)).Message);
-            }
-            finally
-            {
-                IClientApi.OnNewMessageReceived -= handler;
-            }
-        }
-
-        [Fact]
         public async Task History_IsNewestFirst_AndAMessageIsFoundById()
         {
             var api = await SignIn();

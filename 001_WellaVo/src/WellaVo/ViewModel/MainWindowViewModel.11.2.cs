@@ -113,7 +113,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 
         bool ModifyOrder(long ticket, double stopLoss, double takeProfit, double closePrice, DateTime originalCloseTime)
         {
-            return MetatraderApi.MetaTraderManager.OrderModify(ticket, stopLoss, takeProfit, closePrice, originalCloseTime);
+            return MetatraderApi.MetaTraderManager.OrderModify(ticket, closePrice, stopLoss, takeProfit, originalCloseTime);
         }
 
         /// <summary>

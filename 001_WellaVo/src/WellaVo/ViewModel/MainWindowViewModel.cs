@@ -313,6 +313,12 @@ namespace WellaVo.ViewModel
             TelegramBotManager_OnConnectionChanged(TelegramBotManager.IsConnected);
             TelegramClientManager_OnConnectionChanged(TelegramClientManager.IsConnected);
             #endregion
+
+            // After the upgrade, the account is connected again.
+            if (SettingsManager.Options.UpgradeMetatraderDone)
+            {
+                WellaVo.Managers.MetaTraderManager.ReconnectMetatraderUpgrade();
+            }
         }
         #endregion
 
