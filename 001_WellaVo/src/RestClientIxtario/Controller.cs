@@ -5,11 +5,11 @@ using System.IO;
 namespace RestClientIxtario
 {
     /// <summary>
-    /// Gives access to the program's settings file, appsettings.json beside the program.
+    /// Gives access to the program's settings file, appsettings.json beside the program (another file can be set in its place).
     /// </summary>
     public static class Controller
     {
-        public static AppSettings Settings { get; } = new AppSettings(Path.Combine(AppContext.BaseDirectory, "appsettings.json"));
+        public static AppSettings Settings { get; set; } = new AppSettings(Path.Combine(AppContext.BaseDirectory, "appsettings.json"));
     }
 
     /// <summary>
