@@ -153,7 +153,9 @@ namespace WellaVo.Settings
             {
                 try
                 {
-                    return Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+                    // The program's own folder; the process's main module is the .NET host when the
+                    // program runs as "dotnet WellaVo.dll".
+                    return AppContext.BaseDirectory;
                 }
                 catch (Exception ex2)
                 {
