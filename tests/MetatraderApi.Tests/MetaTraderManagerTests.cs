@@ -162,8 +162,50 @@ public class MetaTraderManagerTests : IDisposable
         var ticket = Send(ACTION_TYPE.SELL);
         var rest = MetaTraderManager.OrderClosePartial(ticket, 0.04);
         Until(() => Math.Abs(MetaTraderManager.GetAllOpenedOrders().Sum(o => o.Lots) - 0.06) < 1e-9);
-        // The direct MT5 client answers 0: its update cache keeps the first snapshot of a ticket, without the "from #" comment.
-        if (kind != Kind.Mt5) Assert.Equal(0.06, Opened(rest)?.Lots ?? 0, 6);
+        Assert.Equal(0.06, Opened(rest)?.Lots ?? 0, 6);
+    }
+
+    [Theory, MemberData(nameof(All))]
+    public void History_shows_the_profit_of_each_closed_part(Kind kind)
+    {
+        Connect(kind);
+        var ticket = Send(ACTION_TYPE.BUY, 0.2);
+        BrokerAccount.SetPrice("EURUSD", 1.101, 1.1012);
+        var rest = MetaTraderManager.OrderClosePartial(ticket, 0.1);
+        BrokerAccount.SetPrice("EURUSD", 1.1012, 1.1014);
+        Assert.True(MetaTraderManager.OrderClose(rest));
+        Until(() => MetaTraderManager.GetHistoricOrder(rest)?.Profit == 10);
+        Assert.Equal(8, MetaTraderManager.GetHistoricOrder(ticket).Profit);
+        Assert.Equal(10018, MetaTraderManager.GetAccountBalance());
+    }
+
+    [Theory, MemberData(nameof(All))]
+    public void Open_orders_read_as_running_and_closed_ones_as_closed(Kind kind)
+    {
+        Connect(kind);
+        var ticket = Send(ACTION_TYPE.BUY);
+        Assert.False(Opened(ticket).IsClosed);
+        Assert.False(MetaTraderManager.GetRunningOrder(ticket).IsClosed);
+        Assert.True(MetaTraderManager.OrderClose(ticket));
+        Until(() => MetaTraderManager.GetRunningOrder(ticket)?.IsClosed == true);
+    }
+
+    [Theory, MemberData(nameof(All))]
+    public void Positions_and_pending_orders_are_listed_once_each(Kind kind)
+    {
+        Connect(kind);
+        var buy = Send(ACTION_TYPE.BUY, 0.2);
+        var limit = MetaTraderManager.OrderSend("GBPUSD", ACTION_TYPE.SELL_LIMIT, 0.1, 1.3, 0, 0, "test", DateTime.Now.AddDays(1), 10);
+        var rest = MetaTraderManager.OrderClosePartial(buy, 0.1);
+        Assert.Equal(new[] { limit, rest }.Order(), MetaTraderManager.GetAllOpenedOrders().Select(o => o?.Ticket ?? 0).Order());
+    }
+
+    [Theory, MemberData(nameof(All))]
+    public void Pending_order_keeps_its_stop_loss_and_take_profit(Kind kind)
+    {
+        Connect(kind);
+        var ticket = MetaTraderManager.OrderSend("EURUSD", ACTION_TYPE.BUY_LIMIT, 0.1, 1.05, 1.04, 1.07, "test", DateTime.Now.AddDays(1), 10);
+        Assert.Equal((1.04, 1.07), (Opened(ticket).StopLoss, Opened(ticket).TakeProfit));
     }
 
     [Theory, MemberData(nameof(All))]

@@ -231,7 +231,7 @@ public partial class Metatrader5Client : IMetaTraderClient
             case UpdateType.PositionOpenedPartially:
             case UpdateType.PositionClosedPartially:
                 // Every matching update is appended, so one ticket can appear many times. Lookups
-                // with FirstOrDefault return its oldest entry.
+                // with LastOrDefault return its newest entry.
                 lock (Orders)
                 {
                     Orders.Add(order);
@@ -362,7 +362,7 @@ public partial class Metatrader5Client : IMetaTraderClient
     {
         // The local update cache is checked first, and history is downloaded only on a miss. A
         // download timeout reaches the caller.
-        Order? order = Orders.FirstOrDefault(x => x.Ticket == (int)orderNumber);
+        Order? order = Orders.LastOrDefault(x => x.Ticket == (int)orderNumber);
 
         if (order != null)
         {
@@ -478,7 +478,7 @@ public partial class Metatrader5Client : IMetaTraderClient
         }
         catch (Exception exception)
         {
-            order = Orders.FirstOrDefault(item => item.Ticket == (int)orderNumber);
+            order = Orders.LastOrDefault(item => item.Ticket == (int)orderNumber);
             if (order != null)
             {
                 return new MetatraderOrder(order, true);

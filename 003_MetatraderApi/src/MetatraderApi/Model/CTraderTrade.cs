@@ -138,6 +138,9 @@ public class CTraderTrade : IMetatraderOrder
 
         Symbol = symbol;
         Profit = profit;
+        // A pending order carries its levels as prices; relative levels, when set, replace them below.
+        StopLoss = result.StopLoss;
+        TakeProfit = result.TakeProfit;
 
         // Relative levels are distances from the open price. Buys put stop-loss below and
         // take-profit above, and sells reverse this. Zero means unset.

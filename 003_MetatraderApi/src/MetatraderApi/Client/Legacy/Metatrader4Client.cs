@@ -260,13 +260,13 @@ namespace MetatraderApi.Client.Legacy
         {
             try
             {
-                return new MetatraderOrder(client.GetOrder((int)orderNumber, OrderSelectMode.SELECT_BY_TICKET, OrderSelectSource.MODE_TRADES) , true);
+                return new MetatraderOrder(client.GetOrder((int)orderNumber, OrderSelectMode.SELECT_BY_TICKET, OrderSelectSource.MODE_TRADES) , false);
             }
             catch
             {
-                // Any failure in the open-trades lookup retries in history. The false flag marks
-                // the order as not running.
-                return new MetatraderOrder(client.GetOrder((int)orderNumber, OrderSelectMode.SELECT_BY_TICKET, OrderSelectSource.MODE_HISTORY) , false);
+                // Any failure in the open-trades lookup retries in history. The true flag marks
+                // the order as closed.
+                return new MetatraderOrder(client.GetOrder((int)orderNumber, OrderSelectMode.SELECT_BY_TICKET, OrderSelectSource.MODE_HISTORY) , true);
             }
         }
 
@@ -707,7 +707,7 @@ namespace MetatraderApi.Client.Legacy
 
             foreach(var order in client.GetOrders(OrderSelectSource.MODE_TRADES))
             {
-                result.Add(new MetatraderOrder(order, true));
+                result.Add(new MetatraderOrder(order, false));
             }
             
             return result.ToArray();

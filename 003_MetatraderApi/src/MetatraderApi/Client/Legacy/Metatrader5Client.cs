@@ -281,9 +281,10 @@ namespace MetatraderApi.Client.Legacy
                                                                isClosed: false);
                                 }
                             }
-                            if (apiClient?.PositionGetTicket((int)orderNumber) >= 0)
+                            // By position, the open positions are counted after the pending orders.
+                            if (apiClient?.PositionGetTicket((int)orderNumber - apiClient.OrdersTotal()) >= 0)
                             {
-                                if (apiClient.PositionSelectByTicket(apiClient.PositionGetTicket((int)orderNumber)))
+                                if (apiClient.PositionSelectByTicket(apiClient.PositionGetTicket((int)orderNumber - apiClient.OrdersTotal())))
                                 {
                                     return new MetatraderOrder(symbol: apiClient.PositionGetString(MtApi5.ENUM_POSITION_PROPERTY_STRING.POSITION_SYMBOL),
                                                                lots: apiClient.PositionGetDouble(MtApi5.ENUM_POSITION_PROPERTY_DOUBLE.POSITION_VOLUME),
