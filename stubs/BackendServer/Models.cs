@@ -4,7 +4,7 @@ namespace BackendServer;
 
 public enum ActionType { Sell, Buy, SellLimit, BuyLimit, BuyStop, SellStop }
 public enum NotFoundAction { None, CreateTpOpen, CreateSlOpen, CreateTpSlOpen }
-public enum RiskType { Percentage, Lot, Money }
+public enum RiskType { Percentage, Lot, RiskMoney }
 
 /// <summary>Every reply: Result by name (the client reads names or numbers), an error text and the data.</summary>
 public record Envelope(string Result, string ErrorMessage, object Data = null);

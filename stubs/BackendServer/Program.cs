@@ -118,7 +118,7 @@ public static class Program
         }
         else
         {
-            double money = m.RisqueType == RiskType.Money ? m.RiskPercentageDouble : m.AccountAmount * m.RiskPercentageDouble / 100;
+            double money = m.RisqueType == RiskType.RiskMoney ? m.RiskPercentageDouble : m.AccountAmount * m.RiskPercentageDouble / 100;
             if (money <= 0) return Reply("Error", "The risk or the account balance is zero.", m);
             lots = money / lossPerLot;
             if (m.LotStep > 0) lots = Math.Floor(Math.Round(lots / m.LotStep, 6)) * m.LotStep;

@@ -94,19 +94,21 @@ public class BackendTests : IClassFixture<BackendTests.Server>
         Assert.Contains(error, parsed.Data.ErrorMessage.ToLower());
     }
 
-    [Fact]
-    public async Task LotsFollowTheRisk()
+    [Theory]
+    [InlineData(RiskType.Percentage, 1, 0.2, 100)]
+    [InlineData(RiskType.RiskMoney, 50, 0.1, 50)]
+    public async Task LotsFollowTheRisk(RiskType type, double risk, decimal lot, decimal money)
     {
         var model = new ForexItemLotModel
         {
-            Symbol = "EURUSD", ExecutionType = ActionType.Buy, RiskPercentageDouble = 1, RisqueType = RiskType.Percentage,
+            Symbol = "EURUSD", ExecutionType = ActionType.Buy, RiskPercentageDouble = risk, RisqueType = type,
             AccountAmount = 10000, AccountCurrency = AccountCurrency.USD.ToString(), CloseSubOpen = 0.005, ContractSize = 100000,
             QuoteHomeCurrencyValue = 1, MinLot = 0.01, LotStep = 0.01, LotMax = 50
         };
         var lots = await _client.PostRequestAsync<ForexItemLotModel, InfoDataEntity<ForexItemLotModel>>(Const.GET_LOTS_V4, model);
 
         Assert.Equal(Result.Success, lots.Result);
-        Assert.Equal((0.2m, 100m), (lots.Data.MicroLotResult, lots.Data.MicroLotValueUSDResult));
+        Assert.Equal((lot, money), (lots.Data.MicroLotResult, lots.Data.MicroLotValueUSDResult));
     }
 
     [Fact]
