@@ -74,8 +74,10 @@ public static class Program
         app.MapPost("/pair_value_v2", (LicenseModel m) => PairValue(usd, m.Email, m.TransactionID));
         app.MapPost("/calendar_v2", () => Ok(Calendar(dataFolder)));
 
-        // The licence server always refuses; the billing answers unpaid.
-        app.MapPost("/is_registered_v2", () => Reply("InvalidLicense", "This licence is not registered."));
+        // The licence server always refuses; the billing answers unpaid. The start and the registration read
+        // /register_license_v2 (Ok, InvalidLicense, MachineDiff...); Settings reads /is_registered_v2, where a held
+        // licence would be Registered, Premium or Trial and one not held is NotFound.
+        app.MapPost("/is_registered_v2", () => Reply("NotFound", "This licence is not registered."));
         app.MapPost("/register_license_v2", () => Reply("InvalidLicense", "Invalid licence."));
         app.MapPost("/unregister_license", () => Reply("NotFound", "This licence is not registered."));
         app.MapPost("/force_unregister_license", () => Reply("NotFound", "This licence is not registered."));

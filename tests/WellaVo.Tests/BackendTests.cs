@@ -63,7 +63,7 @@ public class BackendTests : IClassFixture<BackendTests.Server>
         var register = await _client.PostRequestAsync<LicenseModel, InfoDataEntity<LicenseModel>>(Const.REGISTER_LICENSE_V2, new LicenseModel { Email = "a@b.c", License = "LIC-123", AppID = "app-1" });
         var account = await RequestServerManager.GetMyAccount(new LicenseModel { License = "LIC-123" });
 
-        Assert.Equal(Result.InvalidLicense, check.Result);
+        Assert.Equal(Result.NotFound, check.Result);
         Assert.Equal(Result.InvalidLicense, register.Result);
         Assert.Equal(Result.InvalidLicense, account.Result);
         Assert.Equal(Result.EmptyFields, (await LicenseManager.TryRegisterLicense("a@b.c", "")).Item3);

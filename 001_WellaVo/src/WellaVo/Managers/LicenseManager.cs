@@ -77,7 +77,7 @@ public static class LicenseManager
         var info = await RequestServerManager.GetLicenseInfo();
 
         // A null response from the server counts as not registered.
-        return info is { Result: Result.Ok } x && x.Result == Result.Ok;
+        return IsRegistered = info is { Result: Result.Ok } x && x.Result == Result.Ok;
     }
 
     public static async Task<(bool result, string msg, Result)> TryRegisterLicense(string email, string license)

@@ -73,10 +73,12 @@ namespace WellaVo.Managers
         }
         public async static Task<InfoDataEntity<LicenseModel>> GetLicenseInfo()
         {
-            // The check uses the ids stored at registration; without them no request is sent.
+            // The check uses the ids stored at registration; without them no request is sent. It asks
+            // the registration route, which answers Ok as its readers expect; IsRegistered's route
+            // answers Settings' codes (Registered, Trial...).
             if (!CredentialManager.TryGetPassword(Const.LICENSE_ID, out string license) || !CredentialManager.TryGetPassword(Const.APP_ID, out string appId))
                 return new InfoDataEntity<LicenseModel>(Result.InvalidLicense);
-            InfoDataEntity<LicenseModel> data = await IsRegistered(new LicenseModel { License = license, AppID = appId });
+            InfoDataEntity<LicenseModel> data = await RegisterLicense(new LicenseModel { License = license, AppID = appId, Email = Settings.SettingsManager.Options.UserIdentity?.Email });
             if (data.Result == Result.Ok) ApplyLicense(data.Data);
             return data;
         }
@@ -90,6 +92,10 @@ namespace WellaVo.Managers
             if (data.Result != Result.Ok) return data;
             CredentialManager.TryStorePassword(Const.LICENSE_ID, license.License);
             CredentialManager.TryStorePassword(Const.APP_ID, appId);
+            // The e-mail and the server's user name are kept for the unregister, registration and
+            // support forms; the key itself stays in the credential store.
+            Settings.SettingsManager.Options.UserIdentity = new LicenseModel { Email = license.Email, Username = data.Data?.Username };
+            Settings.SettingsManager.SaveSettings();
             ApplyLicense(data.Data);
             return data;
         }
