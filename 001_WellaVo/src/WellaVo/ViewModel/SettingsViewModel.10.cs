@@ -98,9 +98,9 @@ namespace WellaVo.ViewModel {
                 // The change is raised before the terms prompt, so a refusal shows on screen as on
                 // and then off.
                 if (value) {
-                    // No prompt appears while isInitialized is set, or once the terms have been both asked
-                    // and accepted.
-                    if (!isInitialized) {
+                    // No prompt appears while the settings load (isInitialized clear), or once the terms have
+                    // been both asked and accepted.
+                    if (isInitialized) {
                         if (!SettingsManager.Options.EULAOneClickingMode.Accepted || !SettingsManager.Options.EULAOneClickingMode.Asked) {
                             if (!UIManager.ShowOneClickingModeEULA()) {
                                 SettingsManager.Options.EULAOneClickingMode.Accepted = false;
