@@ -261,8 +261,6 @@ namespace WellaVo.ViewModel
                             await FirebaseManager.AddMessageAsync(WellaVo.Settings.SettingsManager.Options.UserInfo.Name, $"{conversationItem.Now} - {UIResources.lblWelcomeMessage}").ConfigureAwait(false);
                             await FirebaseManager.UpdateUserAsync(WellaVo.Settings.SettingsManager.Options.UserInfo.Name, useBotLastOpenedTime: true).ConfigureAwait(false);
                         }
-                        // Reached only on the first-run path, after both Firebase calls complete.
-                        BackgroundTasksManager.OnCheckNewUpdate += PostRequirementFunctionCheck;
                     });
                     break;
                 default:
@@ -289,6 +287,9 @@ namespace WellaVo.ViewModel
             FirebaseManager.OnNewMessage += FirebaseManager_OnNewMessage;
             BackgroundTasksManager.OnUpdateAccountBalance += BackgroundTasksManager_OnUpdateAccountBalance;
             BackgroundTasksManager.OnCheckNewUpdate += async () => await FirebaseManager.InitializeMessageQueue();
+            // The update check runs on every start (DoForexWork) and then on each tick of the timer.
+            BackgroundTasksManager.OnCheckNewUpdate += PostRequirementFunctionCheck;
+            _ = Task.Run(DoForexWork);
 
             //metatrader
             BackgroundTasksManager.OnSmartBotElapsed += BackgroundTasksManager_OnSmartBotElapsed;
