@@ -1,9 +1,11 @@
 // Stands in for the program's REST backend (the routes in Utils/Const.cs, reached through RestClientIxtario.RestClient at the
 // settings' Server_Url and Server_Url_v2): a small ASP.NET Core server on 127.0.0.1 that parses signals, sizes lots, serves
-// keyword lists, calendar, updates, pair values and broker data from the files in data/, and writes support messages to a
-// folder. Its licence routes always refuse and premium answers unpaid. Every reply is 200 with the outcome in Result.
+// keyword lists, calendar, updates (with their packages, zipped from data/update), pair values and broker data from the
+// files in data/, and writes support messages to a folder. Its licence routes always refuse and premium answers unpaid.
+// Every reply is 200 with the outcome in Result.
 // Start: dotnet run --project stubs/BackendServer -- --urls http://127.0.0.1:5080 [--SupportFolder <dir>] [--DataFolder <dir>]
 // or, from a test, BackendServer.Program.Start("http://127.0.0.1:0") and read the bound address from the app's Urls.
+using System.IO.Compression;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
@@ -58,7 +60,9 @@ public static class Program
         app.MapGet("/get_consts_version_v7", () => Ok(consts.Version));
         app.MapGet("/get_consts_count_v6", () => Ok(consts.Lists.Values.Sum(l => l?.Count ?? 0)));
         app.MapGet("/get_consts_v6", () => Ok(consts.Lists));
-        app.MapGet("/get_updates", () => Ok(JsonNode.Parse(File.ReadAllText(Path.Combine(dataFolder, "updates.json")))));
+        app.MapGet("/get_updates", (HttpRequest r) => Ok(Updates(dataFolder, $"{r.Scheme}://{r.Host}")));
+        app.MapGet("/updates/{version}.zip", (string version) => Updates(dataFolder, "").Any(u => (string)u["Version"] == version)
+            ? Results.File(Package(Path.Combine(dataFolder, "update")), "application/zip") : Results.NotFound());
         app.MapGet("/get_broker_mt4_url", () => Ok(brokers.Mt4Url));
         app.MapGet("/get_broker_mt5_url", () => Ok(brokers.Mt5Url));
         app.MapPost("/get_broker_aliases_v2", (BrokerAliasLicenseData d) =>
@@ -157,6 +161,22 @@ public static class Program
             return Reply("NotFound", $"No value for {a}{b}.", 0m);
         }
         return Ok(Math.Round(va / vb, 6));
+    }
+
+    /// <summary>The update list; each release's LinkLDS (the link the program downloads) is its package on this server.</summary>
+    private static JsonArray Updates(string folder, string baseUrl)
+    {
+        var updates = JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "updates.json"))).AsArray();
+        foreach (JsonObject u in updates.Cast<JsonObject>()) u["LinkLDS"] = $"{baseUrl}/updates/{u["Version"]}.zip";
+        return updates;
+    }
+
+    /// <summary>A release's package: the folder zipped, as the program opens it (updater/desktop/Botty.Updater.exe).</summary>
+    private static byte[] Package(string folder)
+    {
+        using var stream = new MemoryStream();
+        ZipFile.CreateFromDirectory(folder, stream);
+        return stream.ToArray();
     }
 
     /// <summary>The calendar file's events dated from today (UTC): "day" is days from today, "time" the hour.</summary>

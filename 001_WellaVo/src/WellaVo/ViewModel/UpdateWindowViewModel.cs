@@ -175,7 +175,7 @@ public class UpdateWindowViewModel : INotifyPropertyChanged
                             if (entry.Name.Contains("Botty.Updater.exe"))
                             {
                                 string? fullPath = Path.GetFullPath(Path.Combine(tempFolder, entry.FullName));
-                                if (fullPath.ToLower().Contains("updater/desktop") == false)
+                                if (entry.FullName.ToLower().Contains("updater/desktop") == false)
                                 {
                                     continue;
                                 }
