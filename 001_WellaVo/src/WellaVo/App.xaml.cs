@@ -119,13 +119,13 @@ namespace WellaVo
                 try
                 {
                     PreConnectionsAction();
+                    await ShowRegistrationWindow();
                     // A first launch opens the tutorial; one left unfinished resumes at its stored step.
                     if (SettingsManager.Options.FirstLaunch || SettingsManager.Options.TutorialPending)
                     {
                         SettingsManager.Options.FirstLaunch = false;
                         UIManager.ShowTutorialModal(SettingsManager.Options.CurrentTutorialStep);
                     }
-                    await ShowRegistrationWindow();
                     ConnectMetatrader();
                 }
                 catch (Exception ex)
