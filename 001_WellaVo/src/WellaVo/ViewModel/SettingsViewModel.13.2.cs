@@ -59,6 +59,7 @@ namespace WellaVo.ViewModel
             // user has finished with it.
             telegramClietnConnectionWindows.ShowDialog();
 
+            Task.Run(PrepareTelegramConnection);
             Task.Run(ConnectionBotMethods);
         }
         #endregion
