@@ -67,10 +67,10 @@ namespace WellaVo.ViewModel
 
         public RatingPremiumWindowViewModel(IDialogCoordinator instance, IChatLink chatLink)
         {
-            ListStarts = new ObservableCollection<double>() { 0, 1, 2, 3, 4 };
+            ListStarts = new ObservableCollection<double>() { 0, 1, 2, 3, 4, 5 };
             m_Instance = instance;
             m_ChatLink = chatLink;
-            // FirstOrDefault returns 0 when the stored rating is not one of 0 to 4, so such a
+            // FirstOrDefault returns 0 when the stored rating is not one of 0 to 5, so such a
             // rating is treated as no earlier rating.
             SelectedValue = ListStarts.FirstOrDefault(a => a == m_ChatLink.UserRating);
             // The check is taken before SelectedValue is set to 4 below, so a first rating keeps

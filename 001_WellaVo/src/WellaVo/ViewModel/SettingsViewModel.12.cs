@@ -286,7 +286,7 @@ namespace WellaVo.ViewModel
 
         public void LoadPremium()
         {
-            // Runs only once, so the three connection handlers are never subscribed twice.
+            // Runs only once per window, so the three connection handlers are never subscribed twice.
             if (staticFlag)
             {
                 return;

@@ -37,7 +37,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     /// Static fields are shared by every SettingsViewModel instance, not kept per screen.
     /// </summary>
     private static bool isInitialized;
-    private static bool staticFlag;
+    private bool staticFlag;
     private static string staticText;
     /// <summary>
     /// Public fields; WPF binding resolves only properties. Writing one of these fields directly

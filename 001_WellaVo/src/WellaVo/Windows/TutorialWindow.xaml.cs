@@ -25,6 +25,9 @@ namespace WellaVo.Windows
                 model.SetState(step);
                 model.SetDialogCoordinator(DialogCoordinator.Instance);
                 model.OnCloseWindows += this.OnCloseWindows;
+                // However the window is left (Skip, Finish, Continue later or closed), the step's
+                // view model is released, so a left Telegram step no longer creates the bot later.
+                this.Closed += (_, _) => (model.Control.DataContext as IDisposable)?.Dispose();
             }
 
             // While KeepFocus is true, the window reactivates itself every time it loses focus.
