@@ -296,10 +296,12 @@ namespace WellaVo.Managers
         }
 
         /// <summary>
-        /// A message holding one of the backend's risky-trade words is a risky trade.
+        /// With UseSmartRiskyTrade, a message holding one of the backend's risky-trade words is a
+        /// risky trade.
         /// </summary>
         public static bool IsSmartRiskyTrade(string message)
         {
+            if (!SettingsManager.Options.UseSmartRiskyTrade) return false;
             var lower = (message ?? string.Empty).ToLowerInvariant();
             return Const.GetSpecificConst(ConstType.RiskyTrade).Any(word => !string.IsNullOrEmpty(word) && lower.Contains(word.ToLowerInvariant()));
         }

@@ -12,6 +12,6 @@ namespace WellaVo.Model.Enums {
         Lots = 6,
         EachTP = 7,
         EachChannel = 8,
-        EachPair = 9
+        EachPair = 17
     }
 }

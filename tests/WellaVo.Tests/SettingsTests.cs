@@ -1,0 +1,73 @@
+using System.Reflection;
+using RestClientBotty;
+using RestClientBotty.Enums;
+using WellaVo.Managers;
+using WellaVo.Model;
+using WellaVo.Model.Enums;
+using WellaVo.Settings;
+using WellaVo.Utils;
+using WellaVo.ViewModel;
+using Xunit;
+
+namespace WellaVo.Tests
+{
+    /// <summary>
+    /// The settings window's jobs below the window: the per-pair rows (EditPairModelViewModel, the
+    /// DataContext of EditPairModelWindows) and the rules that read the saved options.
+    /// </summary>
+    [Collection("Program")]
+    public class SettingsTests
+    {
+        public SettingsTests()
+        {
+            SettingsManager.Options = new Options { PairModelList = new[] { new PairModel("EURUSD", "EUR/USD", true, 0.01d, false, ActionType.Buy, 100, 50, false) } };
+        }
+
+        /// <summary>With risk on each pair chosen, a pair's lots cell is enabled (PairModelViewModel.IsRiskPerPairEnabled).</summary>
+        [Fact]
+        public void Risk_on_each_pair_enables_the_lots_of_a_pair()
+        {
+            SettingsManager.Options.TradeRisk = MainTradeRisk.EachPair;
+
+            Assert.True(new EditPairModelViewModel().PairModelList[0].IsRiskPerPairEnabled);
+        }
+
+        /// <summary>A pair's row set to one action type and saved lets only that action through.</summary>
+        [Fact]
+        public void A_pair_saved_as_sell_only_refuses_a_buy()
+        {
+            var window = new EditPairModelViewModel();
+            window.PairModelList[0].AllowUniqueActionType = true;
+            window.PairModelList[0].IsOn = true;
+
+            window.SaveCommand.Execute(null);
+            File.Delete(SettingsManager.OptionFilePath);
+
+            Assert.True(SymbolsManager.IsActionTypeEnabled("EURUSD", ActionType.Sell));
+            Assert.False(SymbolsManager.IsActionTypeEnabled("EURUSD", ActionType.Buy));
+        }
+
+        /// <summary>
+        /// A message with one of the backend's risky words is risky only while the risky-trade switch
+        /// is on. The backend's word list is put in Const's cache, as its refresh would (App.RestClient
+        /// doesn't load here).
+        /// </summary>
+        [Fact]
+        public void A_risky_word_makes_a_risky_trade_only_with_the_switch_on()
+        {
+            var cache = typeof(Const).GetField("_serverConsts", BindingFlags.NonPublic | BindingFlags.Static)!;
+            var saved = cache.GetValue(null);
+            cache.SetValue(null, new Dictionary<ConstType, List<string>> { [ConstType.RiskyTrade] = new() { "risky" } });
+            try
+            {
+                Assert.False(MoneyManager.IsSmartRiskyTrade("XAUUSD BUY now, risky"));
+                SettingsManager.Options.UseSmartRiskyTrade = true;
+                Assert.True(MoneyManager.IsSmartRiskyTrade("XAUUSD BUY now, risky"));
+            }
+            finally
+            {
+                cache.SetValue(null, saved);
+            }
+        }
+    }
+}
