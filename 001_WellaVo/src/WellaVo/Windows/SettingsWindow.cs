@@ -53,7 +53,7 @@ namespace WellaVo.Windows
                     return;
                 }
             }
-            e.Handled = regex.IsMatch(e.Text);
+            e.Handled = e.Text != "." && !regex.IsMatch(e.Text);
         }
         private void DecimalInt(object sender, TextCompositionEventArgs e)
         {
