@@ -238,8 +238,8 @@ namespace WellaVo.ViewModel
                     break;
             }
             WeekDayTradingModel[] weekdayTradingArray = SettingsManager.Options.WeekdayTradingArray;
-            // The collection is not cleared here, so each call appends one item per saved weekday.
-            // Loading twice without clearing WeekOfDayViewModel shows duplicate days.
+            // Cleared first, so loading again (an import) replaces the days instead of adding seven more.
+            WeekOfDayViewModel.Clear();
             for (int index = 0; index < weekdayTradingArray.Length; ++index)
             {
                 WeekDayItemViewModel model = new WeekDayItemViewModel(weekdayTradingArray[index]);
