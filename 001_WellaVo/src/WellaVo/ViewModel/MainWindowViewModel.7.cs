@@ -145,9 +145,9 @@ namespace WellaVo.ViewModel
                     var finishedTradesToRemove = new List<ForexItem>();
                     foreach (var runningsTrade in runningsTradeListArray)
                     {
-                        var orderStatusTp1 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP1).Result;
-                        var orderStatusTp2 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP2).Result;
-                        var orderStatusTp3 = GetOrderByTicketAsync(runningsTrade.OrderNumberTP3).Result;
+                        var orderStatusTp1 = UpdateTradeAfterTP1(runningsTrade);
+                        var orderStatusTp2 = ManageTP2Order(runningsTrade);
+                        var orderStatusTp3 = ProcessTP3Order(runningsTrade);
 
                         if (EconomicCalendarScheduleManager.ShouldStopTrade(runningsTrade, out var targetEvents))
                         {
