@@ -707,7 +707,7 @@ namespace WellaVo.ViewModel
 
                                     if (forexItem.HasTP1 && !forexItem.TP1Finish && !forexItem.TP1Canceled)
                                     {
-                                        JobPartialClosure(forexItem.OrderNumberTP1, forexItem, true, resultTP1, false).Wait();
+                                        AssignDecreasedLots(true, false, forexItem, forexItem.OrderNumberTP1, resultTP1).Wait();
 
                                         if (!string.IsNullOrEmpty(resultTP1))
                                         {
@@ -719,7 +719,7 @@ namespace WellaVo.ViewModel
 
                                     if (forexItem.HasTP2 && !forexItem.TP2Finish && !forexItem.TP2Canceled)
                                     {
-                                        JobPartialClosure(forexItem.OrderNumberTP2, forexItem, true, resultTP2, false).Wait();
+                                        AssignDecreasedLots(true, false, forexItem, forexItem.OrderNumberTP2, resultTP2).Wait();
 
                                         if (!string.IsNullOrEmpty(resultTP2))
                                         {
@@ -731,7 +731,7 @@ namespace WellaVo.ViewModel
 
                                     if (forexItem.HasTP3 && !forexItem.TP3Finish && !forexItem.TP3Canceled)
                                     {
-                                        JobPartialClosure(forexItem.OrderNumberTP3, forexItem, true, resultTP3, false).Wait();
+                                        AssignDecreasedLots(true, false, forexItem, forexItem.OrderNumberTP3, resultTP3).Wait();
 
                                         if (!string.IsNullOrEmpty(resultTP3))
                                         {
