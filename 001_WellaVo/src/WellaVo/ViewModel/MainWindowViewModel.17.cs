@@ -516,6 +516,12 @@ namespace WellaVo.ViewModel
                 taskQueue.Add(new Task(() => { Logger.Log(strSpreadMessage); }));
             }
 
+            // A symbol the broker lacks has no digits (-1) and only placeholder lots: it stops here.
+            if ((await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetDigitCount(lForexItem.SymbolOrAlias), true)).Result < 0)
+            {
+                return ForexItemResult.FromError(UIResources.lblUnableToFindTheValueOfTheSymbol + lForexItem.SymbolOrAlias);
+            }
+
             // Minimum lot and lot step are read before sizing because the lot splits below snap to
             // them.
             lForexItem.MinLot = (await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.GetMinLot(lForexItem.SymbolOrAlias), true)).Result;
@@ -1113,7 +1119,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsSLOpen)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP1,
-                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP2,
+                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.SymbolValue,
                                                             (double)forexItemToModif.TP1, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1135,7 +1141,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsSLOpen)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
-                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP2,
+                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.SymbolValue,
                                                             (double)forexItemToModif.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1157,7 +1163,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsSLOpen)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
-                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.LotsTP3,
+                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.SymbolValue,
                                                             (double)forexItemToModif.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1189,7 +1195,7 @@ namespace WellaVo.ViewModel
                                                 if (!lForexItem.IsTP1Open)
                                                 {
                                                     if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP1,
-                                                                (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP1,
+                                                                (double)forexItemToModif.StopLoss, (double)forexItemToModif.SymbolValue,
                                                                 (double)lForexItem.TP1, DateTime.MaxValue, forexItemToModif, true, true)
                                                             .Result
                                                             .Success)
@@ -1221,7 +1227,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsTP2Open)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
-                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP2,
+                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.SymbolValue,
                                                             (double)lForexItem.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1250,7 +1256,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsTP3Open)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
-                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.LotsTP3,
+                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.SymbolValue,
                                                             (double)lForexItem.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
