@@ -301,13 +301,13 @@ namespace WellaVo.ViewModel
                 Logger.Log($"updateListTask status: {taskUpdateRunningList?.Status}");
             }
 
-            // Follows the same recreate-then-start rule as startTask, for the running-list loop.
-            if (taskUpdateRunningList == null || taskUpdateRunningList.Status == TaskStatus.Canceled || taskUpdateRunningList.Status == TaskStatus.Faulted)
+            // A loop that has ended (its tab was left) is replaced, since a task starts only once.
+            if (taskUpdateRunningList == null || taskUpdateRunningList.IsCompleted)
             {
                 taskUpdateRunningList = new Task(() => UpdateRunningListLoop());
             }
 
-            if (taskUpdateRunningList.Status != TaskStatus.Running)
+            if (taskUpdateRunningList.Status == TaskStatus.Created)
             {
                 taskUpdateRunningList.Start();
             }

@@ -441,12 +441,13 @@ namespace WellaVo.ViewModel
         }
 
         /// <summary>
-        /// Fire-and-forget: this returns before the refresh finishes, and exceptions from the
-        /// refresh are not observed here.
+        /// Empties the running list on the UI thread, then starts the loop that refills it from
+        /// the terminal while its tab is open.
         /// </summary>
         public void UpdateRunningTrade()
         {
-            Task.Run(() => RefreshRunningTrades());
+            ThreadManager.InvokeOnMainThread(RefreshRunningTrades);
+            StartBackgroundTask();
         }
 
         #region Get Symbol Helper Method
