@@ -185,11 +185,11 @@ namespace WellaVo.ViewModel
 
         public ICommand ClearHistoricalCommand => clearHistoricalCommand ??= new CommandHandler(HistoricListRemover);
 
-        public ICommand CloseAllCommand => _closeAllTradesCommand ??= new CommandHandler(() => CloseOrders(TypeClose.All));
+        public ICommand CloseAllCommand => _closeAllTradesCommand ??= new CommandHandler(() => OneClickingTask(() => CloseOrders(TypeClose.All)));
 
-        public ICommand CloseAllPositiveCommand => _closeAllPositiveCommand ??= new CommandHandler(() => CloseOrders(TypeClose.AllProfit));
+        public ICommand CloseAllPositiveCommand => _closeAllPositiveCommand ??= new CommandHandler(() => OneClickingTask(() => CloseOrders(TypeClose.AllProfit)));
 
-        public ICommand CloseAllNegativeCommand => _closeAllNegativeCommand ??= new CommandHandler(() => CloseOrders(TypeClose.AllLoss));
+        public ICommand CloseAllNegativeCommand => _closeAllNegativeCommand ??= new CommandHandler(() => OneClickingTask(() => CloseOrders(TypeClose.AllLoss)));
 
         public string ConnectionBotStatus
         {
