@@ -32,13 +32,13 @@ namespace WellaVo.Managers
         private static readonly string[] Currencies = { "USD", "EUR", "GBP", "JPY", "CHF", "CAD", "AUD", "NZD" };
 
         /// <summary>
-        /// Digits of the symbol's price: from the terminal when connected, otherwise the usual form
+        /// Digits of the symbol's price: from the terminal when it knows the symbol, otherwise the usual form
         /// (JPY pairs 3, other currency pairs 5, anything else 2).
         /// </summary>
         private static int GetDigits(string symbol)
         {
-            if (MetatraderApi.MetaTraderManager.IsConnected)
-                return (int)MetatraderApi.MetaTraderManager.GetDigitCount(symbol);
+            if (MetatraderApi.MetaTraderManager.IsConnected && MetatraderApi.MetaTraderManager.GetDigitCount(symbol) is var digits and >= 0)
+                return (int)digits;
             var letters = new string((symbol ?? string.Empty).ToUpperInvariant().Where(char.IsLetter).ToArray());
             if (letters.Length < 6 || !Currencies.Contains(letters.Substring(0, 3)) || !Currencies.Contains(letters.Substring(3, 3)))
                 return 2;

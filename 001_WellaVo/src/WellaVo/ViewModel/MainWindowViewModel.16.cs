@@ -76,9 +76,9 @@ namespace WellaVo.ViewModel
                     var tuple = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
                     error = tuple.ErrorMessage;
                     ticket = tuple.Result;
-                    // A ticket of 0 or -2 means the broker call failed. Nothing is recorded on the
-                    // item in that case.
-                    if (ticket == 0L || ticket == -2)
+                    // A ticket of 0 or less (-1 for a symbol the broker lacks) means the broker
+                    // call failed. Nothing is recorded on the item in that case.
+                    if (ticket <= 0L)
                     {
                         return (ticket, error);
                     }
@@ -91,7 +91,7 @@ namespace WellaVo.ViewModel
                     var tuple2 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
                     error = tuple2.ErrorMessage;
                     ticket = tuple2.Result;
-                    if (ticket == 0L || ticket == -2)
+                    if (ticket <= 0L)
                     {
                         return (ticket, error);
                     }
@@ -104,7 +104,7 @@ namespace WellaVo.ViewModel
                     var tuple3 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
                     error = tuple3.ErrorMessage;
                     ticket = tuple3.Result;
-                    if (ticket == 0L || ticket == -2)
+                    if (ticket <= 0L)
                     {
                         return (ticket, error);
                     }
@@ -121,7 +121,7 @@ namespace WellaVo.ViewModel
                     error = tuple4.ErrorMessage;
                     ticket = tuple4.Result;
                     // A TP1 failure ends the whole signal. TP2 and TP3 are never tried without it.
-                    if (ticket == 0L || ticket == -2)
+                    if (ticket <= 0L)
                     {
                         return (ticket, error);
                     }
@@ -165,7 +165,7 @@ namespace WellaVo.ViewModel
                     var tuple5 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
                     error = tuple5.ErrorMessage;
                     ticket = tuple5.Result;
-                    if (ticket == 0L || ticket == -2)
+                    if (ticket <= 0L)
                     {
                         // A TP2 failure aborts only if TP1 was not placed. Otherwise the signal
                         // still counts as opened.
@@ -175,7 +175,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    if (ticket != 0L && ticket != -2)
+                    if (ticket > 0L)
                     {
                         item.OrderNumberTP2 = ticket;
                         item.HasTP2 = true;
@@ -216,7 +216,7 @@ namespace WellaVo.ViewModel
                     var tuple6 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, price3, stopLoss2, item.TP3, tradeDate, item));
                     error = tuple6.ErrorMessage;
                     ticket = tuple6.Result;
-                    if (ticket == 0L || ticket == -2)
+                    if (ticket <= 0L)
                     {
                         // A TP3 failure aborts only if neither lower level was placed.
                         if (!item.HasTP1 && !item.HasTP2)
@@ -225,7 +225,7 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    if (ticket != 0L && ticket != -2)
+                    if (ticket > 0L)
                     {
                         item.OrderNumberTP3 = ticket;
                         item.HasTP3 = true;
