@@ -134,11 +134,11 @@ namespace WellaVo.ViewModel
         {
             if (SettingsManager.Options.LocalizationLanguage == Language.French)
             {
-                Process.Start(new ProcessStartInfo(Const.ROADMAP_BLOG_FR));
+                Process.Start(new ProcessStartInfo(Const.ROADMAP_BLOG_FR) { UseShellExecute = true });
             }
             else
             {
-                Process.Start(new ProcessStartInfo(Const.ROADMAP_BLOG_EN));
+                Process.Start(new ProcessStartInfo(Const.ROADMAP_BLOG_EN) { UseShellExecute = true });
             }
         }
         /// <summary>

@@ -820,5 +820,6 @@ public class MetatraderWizardViewModel : INotifyPropertyChanged
 		// BrokerNameSelected.
 		brokerNameSelected = MetatraderBroker.FirstOrDefault((string a) => a.Contains(Bot.Resources.UIResources.lblOther));
 		BrokerChoiceVisibility = Visibility.Visible;
+		BrokerSearchVisibility = Visibility.Visible;
 	}
 }
