@@ -224,6 +224,7 @@ namespace WellaVo.Managers
         public static void Initialize()
         {
             MetatraderApi.MetaTraderManager.OnLog += LogMetatraderApi;
+            MetatraderApi.MetaTraderManager.OnTokenChanged += SaveCTraderToken;
             // The client of the platform the settings name is made at start, so a ready account connects
             // without the wizard (which makes it otherwise).
             MetatraderApi.MetaTraderManager.Initialize(SettingsManager.Options.MetaTraderChoice == Model.Enums.Metatrader.MT4,
@@ -580,6 +581,13 @@ namespace WellaVo.Managers
         private static void LogMetatraderApi(string message)
         {
             Logger.Log(message);
+        }
+
+        // A refreshed cTrader token is saved with the settings, so the next start connects with it.
+        private static void SaveCTraderToken(Token token)
+        {
+            SettingsManager.Options.CTradeToken = token;
+            SettingsManager.SaveSettings();
         }
     }
 }
