@@ -38,7 +38,8 @@ namespace Telegram.Td
         private readonly Dictionary<int, File> files = new Dictionary<int, File>();
         private long lastOrder;
         private long lastMessage;
-        private long lastBasicGroupId;
+        // Groups it makes get ids from -4000000001 on, as TDLib's, so none is the program's -1 or 0.
+        private long lastBasicGroupId = 4000000000;
         private readonly BotFather botFather = new BotFather();
 
         /// <summary>

@@ -188,22 +188,19 @@ namespace WellaVo.Managers
                                     switch (account)
                                     {
                                         case COLLECTION_CRYPTO:
-                                            // This return leaves the whole snapshot callback, so
-                                            // later changes in the same snapshot are not handled
-                                            // either.
-                                            if (!SettingsManager.Options.PassionTradingCrypto) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingCrypto) continue; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_FOREX:
-                                            if (!SettingsManager.Options.PassionTradingForex) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingForex) continue; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_GOLD:
-                                            if (!SettingsManager.Options.PassionTradingGold) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingGold) continue; // Source disabled in settings
                                             break;
 
                                         case COLLECTION_INDICES:
-                                            if (!SettingsManager.Options.PassionTradingIndices) return; // Source disabled in settings
+                                            if (!SettingsManager.Options.PassionTradingIndices) continue; // Source disabled in settings
                                             break;
                                     }
                                     var isMontante = false;
@@ -211,7 +208,7 @@ namespace WellaVo.Managers
                                     if (dictChange.ContainsKey("isMontante")) isMontante = dictChange["isMontante"] as bool? ?? false;
                                     if (isMontante)
                                     {
-                                        if (!SettingsManager.Options.PassionTradingMontante) return; // Source disabled in settings
+                                        if (!SettingsManager.Options.PassionTradingMontante) continue; // Source disabled in settings
                                         // Relabelled so the broker alias line is appended further
                                         // down.
                                         account = TELEGRAM_BROKER_LAGUENAME;
