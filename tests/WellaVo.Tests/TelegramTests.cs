@@ -20,12 +20,11 @@ namespace WellaVo.Tests
     {
         static readonly Lazy<string> BotApi = new(() => TelegramBotApi.Program.Start("http://127.0.0.1:0").Urls.First());
 
-        /// <summary>Signs the account in, as the login window does, unless it is already; the first load counts as done.</summary>
+        /// <summary>Signs the account in, as the login window does, unless it is already.</summary>
         static async Task SignIn()
         {
             SettingsManager.Options ??= new Options();
             SettingsManager.Options.TelegramBotApiUrl = BotApi.Value;
-            TelegramClientManager.FirstLoadingFinished = true;
             if (TelegramClientManager.IsConnected) return;
             await TelegramClientManager.PreConnectionTelegram();
             await TelegramClientManager.ConnectTelegramFirstStep("+15550100");

@@ -95,6 +95,8 @@ namespace WellaVo
             TelegramBotManager.ConnectTelegramBotClient();
             // Wait blocks the calling thread until the client pre-connection completes.
             TelegramClientManager.PreConnectionTelegram().Wait();
+            // The test message to the bot ends the first loading; live messages pass from then on.
+            _ = TelegramClientManager.TrySendTestMessageToBot();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using WellaVo.Settings;
 using Telegram.Bot;
 using QRCoder;
 using System.Linq;
+using System.Collections.Generic;
 using WellaVo.Model;
 using System.Net.Sockets;
 using System.Net.Http;
@@ -58,6 +59,18 @@ namespace WellaVo.Managers
         }
         private static bool NoBot => SettingsManager.Options.IsBotBan || SettingsManager.Options.NoBotMode;
 
+        // The notices sent through the user's own account (no bot), until they come back from the chat.
+        static readonly List<string> noticesSent = new List<string>();
+
+        /// <summary>
+        /// True for a message the program sent to the bot chat itself: the bot's, or a notice sent without bot.
+        /// </summary>
+        public static bool IsOwnNotice(IMessage message)
+        {
+            if (message.FromID == BotID) return true;
+            lock (noticesSent) return noticesSent.Remove(message.Message);
+        }
+
         public static void ConnectTelegramBotClient()
         {
             try
@@ -110,6 +123,7 @@ namespace WellaVo.Managers
 
             if (NoBot)
             {
+                lock (noticesSent) noticesSent.Add(message);
                 await TelegramClientManager.SendMessageAsync(message, chatID);
             }
 

@@ -91,7 +91,7 @@ namespace WellaVo.ViewModel
                         SettingsManager.Options.ReloadAliasRaiseGroup = true;
                     }
                 }
-                ThreadManager.InvokeOnMainThread(RefreshMetatraderTrades);
+                LoadSymbolsToComboBox();
                 // With no server name, this returns before BrokerName is saved. The stored broker
                 // stays as it was, and RefreshRunningTrades is not queued.
                 if (string.IsNullOrEmpty(accountBroker))

@@ -36,7 +36,6 @@ namespace WellaVo.ViewModel
                         try
                         {
                             var sentMessage = await TelegramClientManager.SendMessageAsync(MessageTosend, chat.ChatID);
-                            TelegramClientManager.ClientNewMessageReceived(sentMessage);
                             _sendResult += chat.Name + " -> Result: " + Bot.Resources.UIResources.lblSent + " <3 \r\n";
                         }
                         catch (Exception ex)

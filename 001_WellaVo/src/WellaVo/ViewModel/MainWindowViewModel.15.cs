@@ -68,6 +68,8 @@ namespace WellaVo.ViewModel
 
             try
             {
+                // A chat's message gets the header line that the parser drops and stored trades carry.
+                if (!fromBot) tl.Message = Const.CHANNEL + " " + chat.Name + " : \n" + tl.Message;
                 var data = tl.Message;
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
@@ -164,13 +166,13 @@ namespace WellaVo.ViewModel
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_HELP):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de l'aide du bot...")));
+                            tasks.Add(new Task(() => MetatraderProcessing(tl)));
 
                             return tasks;
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_TEST):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente du message de test du bot...")));
+                            tasks.Add(new Task(() => PredictionTerm(tl)));
 
                             return tasks;
 
@@ -279,6 +281,7 @@ namespace WellaVo.ViewModel
 
                             {
                                 SettingsManager.Historical.ConversationHistorical.Clear();
+                                ThreadManager_InvokeOnMainThreadAction();
 
                                 tasks.Add(new Task(() => PrintMessage($"En attente de la suppression de la conversation...")));
 
@@ -898,6 +901,8 @@ namespace WellaVo.ViewModel
 
                 if (!forexItemResult.Success)
                 {
+                    tasks.Add(new Task(() => SendForexItemResult(forexItemResult)));
+
                     return tasks;
                 }
 
@@ -979,7 +984,7 @@ namespace WellaVo.ViewModel
                     }
                 }
 
-                tasks.Add(new Task(() => PrintMessage(tradeMessage)));
+                tasks.Add(new Task(() => SendForexItemResult(sent ? forexItemResult : ForexItemResult.FromError(tradeMessage))));
             }
             catch (Exception ex)
             {

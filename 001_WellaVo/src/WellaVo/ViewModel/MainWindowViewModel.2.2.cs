@@ -81,7 +81,7 @@ namespace WellaVo.ViewModel
                 }
 
                 var list = SettingsManager.Historical.RunningsTradeList
-                    .Where(x => x.Symbol.Contains(text) && x.ChannelID == channel.ChatID).ToList();
+                    .Where(x => x.MessageID + Const.BOT_FIREBASE_SEPERATOR + x.ChannelID == text && x.ChannelID == channel.ChatID).ToList();
 
 
                 if (list.Count == 0)
@@ -100,7 +100,7 @@ namespace WellaVo.ViewModel
                     // Channel messages get the same channel-name prefix that stored InMessage
                     // entries carry, so that exact similarity can still match.
                     if (fromBot == false)
-                        message.Message = Const.CHANNEL + " " + channel.Name + " : " + message.Message;
+                        message.Message = Const.CHANNEL + " " + channel.Name + " : \n" + message.Message;
 
                     var ret = SettingsManager.Historical.RunningsTradeList
                         .Where(x => x.ChannelID == channel.ChatID)

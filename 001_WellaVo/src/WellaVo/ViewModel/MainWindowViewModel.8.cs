@@ -129,16 +129,13 @@ namespace WellaVo.ViewModel
             // or not saving succeeds.
             Task.Run(SettingsManager.SaveSettings);
 
-            Task.Run(async () =>
+            Task.Run(() =>
             {
                 try
                 {
-                    // The trade text goes to the bot chat; it comes back as a bot message and runs
-                    // through the signal flow (parse, lots, order, notice).
-                    await TelegramClientManager.SendMessageAsync(MessageTosend, BotChatId);
-
-                    SendResult = "";
-                    SendingTradeBusy = false;
+                    // The trade text goes to the bot chat and the ticked chats, as the form's boxes say; in
+                    // the bot chat it runs through the signal flow (parse, lots, order, notice).
+                    SendMessage(string.Empty);
                 }
                 catch (Exception exc)
                 {
@@ -165,7 +162,7 @@ namespace WellaVo.ViewModel
                 var symbol = metatraderData[symbols];
                 ThreadManager.InvokeOnMainThreadAsync(() =>
                 {
-                    mappingOrderDict.Add(symbol.Pair, symbol.Alias);
+                    AddBrokerAlias(symbol);
                 }).Wait();
             }
 

@@ -122,7 +122,7 @@ namespace WellaVo.ViewModel
         private bool _showStatus;
         private double _balance;
         private double _equity;
-        private ObservableCollection<string> _actionTypeList = new();
+        private ObservableCollection<string> _actionTypeList = new(Enum.GetNames<ActionType>());
         private string _actionTypeSelected;
         private string _atPrice;
         private string _sendResult;
@@ -344,8 +344,8 @@ namespace WellaVo.ViewModel
             bool fromBot = message.ChatID == BotChatId;
             var chat = SettingsManager.Options.ForwardChats?.FirstOrDefault(c => c.ChatID == message.ChatID);
             if (!fromBot && chat == null) return;
-            // The bot's own notices in its chat are not commands.
-            if (fromBot && message.FromID == TelegramBotManager.BotID) return;
+            // The program's own notices in the bot chat are not commands.
+            if (fromBot && TelegramBotManager.IsOwnNotice(message)) return;
             // The bot chat is no chat picked for copying: it gets a chat entry of its own, with
             // the default risk and not-found action.
             chat ??= new TelegramChat(message.ChatID, Const.PRODUCT_NAME, null, default(ChannelTradeRisk), 0, 0, null, false, null, default(NotFoundAction));
