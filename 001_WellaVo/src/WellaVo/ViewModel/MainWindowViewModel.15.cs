@@ -869,11 +869,13 @@ namespace WellaVo.ViewModel
                     return tasks;
                 }
 
-                if (data.Split('\n').Length == 1)
+                // The message's own lines, without a chat's header line.
+                var lines = StringHelper.RemoveFirstLines(data, fromBot ? 0 : 1);
+                if (lines.Split('\n').Length == 1)
                 {
                     var regex = new Regex(Const._regexStopLossTakeProfitPrices, RegexOptions.IgnoreCase);
 
-                    if (regex.Match(data.Replace(Const._replacePoint, string.Empty)).Success)
+                    if (regex.Match(lines.Replace(Const._replacePoint, string.Empty)).Success)
                     {
                         tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
 
@@ -895,7 +897,7 @@ namespace WellaVo.ViewModel
 
                 tasks.Add(new Task(() => PrintMessage($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
 
-                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature);
+                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature, fromBot);
 
                 tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartProcess)));
 

@@ -142,7 +142,7 @@ namespace WellaVo.ViewModel
                 if (modelOfDayWeek != null && !modelOfDayWeek.IsEnabled)
                     return ForexItemResult.FromError(string.Format(UIResources.lblErrorYouHaveDisabledThisDayOfWeek, modelOfDayWeek.Name));
             }
-            // Live messages lose their first line before parsing. Test input is sent unchanged.
+            // A chat's message loses its header line before parsing. Test input (the bot chat's) is sent unchanged.
             var forexItemParsedAsync = await RequestServerManager.GetForexItemParsedAsync(isTest ? pMessage : StringHelper.RemoveFirstLines(pMessage, 1), trader);
             InfoDataEntity<ForexItemModel> forexItemModelServerResult = forexItemParsedAsync;
             if (forexItemModelServerResult.Result != RestClientBotty.Result.Success)
