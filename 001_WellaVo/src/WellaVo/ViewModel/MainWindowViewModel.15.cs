@@ -68,6 +68,8 @@ namespace WellaVo.ViewModel
 
             try
             {
+                // A chat's message gets the header line that the parser drops and stored trades carry.
+                if (!fromBot) tl.Message = Const.CHANNEL + " " + chat.Name + " : \n" + tl.Message;
                 var data = tl.Message;
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
@@ -164,13 +166,13 @@ namespace WellaVo.ViewModel
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_HELP):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente de la redirection de l'aide du bot...")));
+                            tasks.Add(new Task(() => MetatraderProcessing(tl)));
 
                             return tasks;
 
                         case true when data.ToLower().StartsWith(Const.BOT_COMMAND_TEST):
 
-                            tasks.Add(new Task(() => PrintMessage($"En attente du message de test du bot...")));
+                            tasks.Add(new Task(() => PredictionTerm(tl)));
 
                             return tasks;
 
@@ -279,6 +281,7 @@ namespace WellaVo.ViewModel
 
                             {
                                 SettingsManager.Historical.ConversationHistorical.Clear();
+                                ThreadManager_InvokeOnMainThreadAction();
 
                                 tasks.Add(new Task(() => PrintMessage($"En attente de la suppression de la conversation...")));
 
@@ -866,11 +869,13 @@ namespace WellaVo.ViewModel
                     return tasks;
                 }
 
-                if (data.Split('\n').Length == 1)
+                // The message's own lines, without a chat's header line.
+                var lines = StringHelper.RemoveFirstLines(data, fromBot ? 0 : 1);
+                if (lines.Split('\n').Length == 1)
                 {
                     var regex = new Regex(Const._regexStopLossTakeProfitPrices, RegexOptions.IgnoreCase);
 
-                    if (regex.Match(data.Replace(Const._replacePoint, string.Empty)).Success)
+                    if (regex.Match(lines.Replace(Const._replacePoint, string.Empty)).Success)
                     {
                         tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
 
@@ -892,12 +897,14 @@ namespace WellaVo.ViewModel
 
                 tasks.Add(new Task(() => PrintMessage($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
 
-                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature);
+                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature, fromBot);
 
                 tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartProcess)));
 
                 if (!forexItemResult.Success)
                 {
+                    tasks.Add(new Task(() => SendForexItemResult(forexItemResult)));
+
                     return tasks;
                 }
 
@@ -979,7 +986,7 @@ namespace WellaVo.ViewModel
                     }
                 }
 
-                tasks.Add(new Task(() => PrintMessage(tradeMessage)));
+                tasks.Add(new Task(() => SendForexItemResult(sent ? forexItemResult : ForexItemResult.FromError(tradeMessage))));
             }
             catch (Exception ex)
             {
