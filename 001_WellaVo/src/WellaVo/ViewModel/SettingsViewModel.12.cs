@@ -304,17 +304,6 @@ namespace WellaVo.ViewModel
             // Not awaited; the snapshot loads on the thread pool while the screen stays
             // responsive.
             Task.Run(new Func<Task>(UpdateInformationAboutMaterClass));
-            // All seven days start enabled, Monday first.
-            WeekOfDayViewModel = new ObservableCollection<WeekDayItemViewModel>(new WeekDayItemViewModel[]
-            {
-                new WeekDayItemViewModel(DayOfWeek.Monday, "MO", true),
-                new WeekDayItemViewModel(DayOfWeek.Tuesday, "TU", true),
-                new WeekDayItemViewModel(DayOfWeek.Wednesday, "WE", true),
-                new WeekDayItemViewModel(DayOfWeek.Thursday, "TH", true),
-                new WeekDayItemViewModel(DayOfWeek.Friday, "FR", true),
-                new WeekDayItemViewModel(DayOfWeek.Saturday, "SA", true),
-                new WeekDayItemViewModel(DayOfWeek.Sunday, "SU", true)
-            });
         }
 
         /// <summary>

@@ -184,6 +184,11 @@ namespace WellaVo.ViewModel
 
             await ThreadManager.InvokeOnMainThreadAsync(() =>
             {
+                // The Telegram step left by Back is released, as Next releases it.
+                if (Control.DataContext is TelegramLoginViewModel telegramLogin)
+                {
+                    telegramLogin.Dispose();
+                }
                 BackIsEnabled = true;
                 ConfigureCurrentLicenceType();
                 NextIsEnabled = true;
