@@ -26,7 +26,6 @@ namespace WellaVo.Tests
         public async Task SignInFromSettings_StatusAndMessagesComeBack()
         {
             SettingsManager.Options ??= new Options();
-            TelegramClientManager.FirstLoadingFinished = true;
             await TelegramClientManager.PreConnectionTelegram();
             await TelegramClientManager.LogoutAsync();
             Client.Account.Password = "secret";

@@ -59,7 +59,8 @@ namespace WellaVo.Managers
         }
         private static bool NoBot => SettingsManager.Options.IsBotBan || SettingsManager.Options.NoBotMode;
 
-        // The notices sent through the user's own account (no bot), until they come back from the chat.
+        // The notices sent through the user's own account (no bot), until they come back from the chat;
+        // kept without \r and outer blanks, which Telegram drops.
         static readonly List<string> noticesSent = new List<string>();
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace WellaVo.Managers
         public static bool IsOwnNotice(IMessage message)
         {
             if (message.FromID == BotID) return true;
-            lock (noticesSent) return noticesSent.Remove(message.Message);
+            lock (noticesSent) return noticesSent.Remove(message.Message?.Replace("\r", "").Trim());
         }
 
         public static void ConnectTelegramBotClient()
@@ -123,7 +124,7 @@ namespace WellaVo.Managers
 
             if (NoBot)
             {
-                lock (noticesSent) noticesSent.Add(message);
+                lock (noticesSent) noticesSent.Add(message.Replace("\r", "").Trim());
                 await TelegramClientManager.SendMessageAsync(message, chatID);
             }
 

@@ -68,9 +68,10 @@ namespace WellaVo.ViewModel
 
             try
             {
-                // A chat's message gets the header line that the parser drops and stored trades carry.
-                if (!fromBot) tl.Message = Const.CHANNEL + " " + chat.Name + " : \n" + tl.Message;
                 var data = tl.Message;
+                // A chat's message gets the header line that the parser drops and stored trades carry;
+                // the keyword checks below read the message's own text (data).
+                if (!fromBot) tl.Message = Const.CHANNEL + " " + chat.Name + " : \n" + tl.Message;
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
                 {
@@ -869,13 +870,11 @@ namespace WellaVo.ViewModel
                     return tasks;
                 }
 
-                // The message's own lines, without a chat's header line.
-                var lines = StringHelper.RemoveFirstLines(data, fromBot ? 0 : 1);
-                if (lines.Split('\n').Length == 1)
+                if (data.Split('\n').Length == 1)
                 {
                     var regex = new Regex(Const._regexStopLossTakeProfitPrices, RegexOptions.IgnoreCase);
 
-                    if (regex.Match(lines.Replace(Const._replacePoint, string.Empty)).Success)
+                    if (regex.Match(data.Replace(Const._replacePoint, string.Empty)).Success)
                     {
                         tasks.Add(new Task(() => PrintMessage(string.Format(Bot.Resources.UIResources.lblMessageNotFoundedInTradeBooking, $"{tl.Message}"))));
 
