@@ -1022,9 +1022,10 @@ public class IClientApi : ClientResultHandler
                             EnableStorageOptimizer = true,
                         }, null);
                         break;
+                    // As for Ready below, IsConnected is set before the waiter is released.
                     case AuthorizationStateWaitPhoneNumber _:
-                        tcsAuth?.TrySetResult((AuthorizationStateBotty.PhoneNumber, string.Empty));
                         IsConnected = false;
+                        tcsAuth?.TrySetResult((AuthorizationStateBotty.PhoneNumber, string.Empty));
                         break;
                     case AuthorizationStateWaitCode _:
                         tcsAuth?.TrySetResult((AuthorizationStateBotty.Code, string.Empty));
