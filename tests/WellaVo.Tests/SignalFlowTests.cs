@@ -6,7 +6,6 @@ using Telegram.Td;
 using Telegram.Td.Api;
 using Trading;
 using TelegramWrapper.Model;
-using WellaVo.Helper;
 using WellaVo.Managers;
 using WellaVo.Model;
 using WellaVo.Model.Enums;
@@ -80,11 +79,14 @@ namespace WellaVo.Tests
             }
         }
 
-        /// <summary>What ExecuteTradeAsync does with a chat's message: the header line goes, the backend parses the rest, the pair filter decides.</summary>
-        static async Task<ForexItemResult> Parse(IMessage message, string chatName)
+        /// <summary>
+        /// The backend parses the message as the account heard it, the pair filter decides. The view model's header line, which
+        /// ExecuteTradeAsync drops again before parsing, is not reached here.
+        /// </summary>
+        static async Task<ForexItemResult> Parse(IMessage message)
         {
-            var data = Const.CHANNEL + " " + chatName + " : \n" + message.Message;
-            var parsed = await Backend.Value.PostRequestAsync<MessageModel, InfoDataEntity<ForexItemModel>>(Const.PARSE_MESSAGE, new MessageModel { Message = StringHelper.RemoveFirstLines(data.ToLower(), 1), IsBotty = true });
+            var data = message.Message;
+            var parsed = await Backend.Value.PostRequestAsync<MessageModel, InfoDataEntity<ForexItemModel>>(Const.PARSE_MESSAGE, new MessageModel { Message = data.ToLower(), IsBotty = true });
             if (parsed.Result != RestClientBotty.Result.Success) return ForexItemResult.FromError(parsed.Data?.ErrorMessage);
             var item = new ForexItem { MessageID = message.Id.ToString(), ChannelID = message.ChatID, OriginalMessage = data, Symbol = parsed.Data.Symbol, ActionType = parsed.Data.ExecutionType, SymbolValue = parsed.Data.SymbolValue, StopLoss = parsed.Data.StopLoss, TP1 = parsed.Data.TP1, LotsTP1 = 0.01m };
             return SymbolsManager.IsEnabled(item.Symbol) ? ForexItemResult.FromSuccess(item) : ForexItemResult.FromError(Bot.Resources.UIResources.lblThisPairIsDisabled);
@@ -114,7 +116,7 @@ namespace WellaVo.Tests
             try
             {
                 var message = Assert.Single(await Heard(Watched, () => Task.FromResult(Client.Account.ReceiveMessage(Watched, Watched, text))));
-                var result = await Parse(message, "Signals");
+                var result = await Parse(message);
                 var order = await Trade(result, botChat);
 
                 Assert.Equal(accepted, result.Success);
@@ -137,7 +139,7 @@ namespace WellaVo.Tests
             try
             {
                 var signal = Assert.Single(await Heard(Watched, () => Task.FromResult(Client.Account.ReceiveMessage(Watched, Watched, "EURUSD BUY 1.1 SL 1.09 TP 1.11"))));
-                await Trade(await Parse(signal, "Signals"), botChat);
+                await Trade(await Parse(signal), botChat);
                 SettingsManager.Options.CustomModificatorTypeDictionary[SmartBottyModificationType.SetBreakeven] = new[] { "to be" };
 
                 var reply = Assert.Single(await Heard(Watched, () => TelegramClientManager.SendMessageAsync("set to BE", Watched, signal.Id)));
@@ -208,7 +210,7 @@ namespace WellaVo.Tests
 
                 var text = Assert.Single(heard, h => h.Id == "b-on").Text;
                 Assert.DoesNotContain(heard, h => h.Id == "a-off");
-                Assert.StartsWith("XAUUSD BUY", StringHelper.RemoveFirstLines(Const.CHANNEL + " Firebase : \n" + text, 1));
+                Assert.StartsWith("XAUUSD BUY", text);
             }
             finally
             {

@@ -243,13 +243,15 @@ namespace WellaVo.Tests
                 await TelegramBotManager.SendTextMessageAsync(group.Chat.Id, "Trade opened");
                 Assert.Contains(TelegramBotApi.Program.Messages, m => m.BotId == 7000000041 && m.ChatId == group.Chat.Id && m.Text == "Trade opened");
 
-                // A chat the Bot API doesn't know is told through the account's own message.
-                var told = new TaskCompletionSource<string>();
-                Action<string> handler = text => told.TrySetResult(text);
+                // A chat the Bot API doesn't know is told once, to the conversation alone: not sent again to the chat.
+                var told = new List<(string Text, bool SendToChannel)>();
+                Action<string, bool> handler = (text, sendToChannel) => told.Add((text, sendToChannel));
                 TelegramClientManager.OnBottyCustomMessage += handler;
                 await TelegramBotManager.SendTextMessageAsync(0, "lost");
                 TelegramClientManager.OnBottyCustomMessage -= handler;
-                Assert.Contains("chat not found", await Within(told.Task));
+                var relayed = Assert.Single(told);
+                Assert.Contains("chat not found", relayed.Text);
+                Assert.False(relayed.SendToChannel);
 
                 TelegramBotManager.Dispose();
                 SettingsManager.Options.NoBotMode = true;

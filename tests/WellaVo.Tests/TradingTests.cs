@@ -135,7 +135,8 @@ public class TradingTests : IDisposable
     public void A_refused_order_gives_no_ticket_and_tells_the_bot_chat()
     {
         var notices = new List<string>();
-        TelegramClientManager.OnBottyCustomMessage += notices.Add;
+        Action<string, bool> handler = (text, _) => notices.Add(text);
+        TelegramClientManager.OnBottyCustomMessage += handler;
         try
         {
             var item = Signal(ActionType.Buy);
@@ -145,7 +146,7 @@ public class TradingTests : IDisposable
             Assert.Contains("Order rejected", Assert.Single(notices));
             Assert.Empty(BrokerAccount.OpenOrders());
         }
-        finally { TelegramClientManager.OnBottyCustomMessage -= notices.Add; }
+        finally { TelegramClientManager.OnBottyCustomMessage -= handler; }
     }
 
     [Fact]

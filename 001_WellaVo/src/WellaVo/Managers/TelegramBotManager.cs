@@ -141,11 +141,11 @@ namespace WellaVo.Managers
             }
             catch (global::Telegram.Bot.Exceptions.ApiRequestException msgError)
             {
-                // Only "chat not found" failures are relayed through the user account; other API
-                // errors are dropped without logging.
+                // Only "chat not found" failures are relayed, to the conversation alone (a send to
+                // the same chat would fail again); other API errors are dropped without logging.
                 if (msgError.Message.Contains("chat not found"))
                 {
-                    TelegramClientManager.SendCustomMessage($"❌ Send message to bot {chatID} error:\r\nError: {msgError.Message}");
+                    TelegramClientManager.SendCustomMessage($"❌ Send message to bot {chatID} error:\r\nError: {msgError.Message}", false);
                 }
             }
             catch (Exception ex)

@@ -11,7 +11,7 @@ namespace WellaVo.Managers
 {
     public static partial class TelegramClientManager
     {
-        public static event Action<string> OnBottyCustomMessage;
+        public static event Action<string, bool> OnBottyCustomMessage;
 
         public static event Action<IMessage, bool> OnClientReceivedBotFatherMessage;
         public static event Action<IMessage, bool> OnClientReceivedMessage;
@@ -279,9 +279,10 @@ namespace WellaVo.Managers
             }
         }
 
-        public static void SendCustomMessage(string message)
+        /// <summary>A notice for the conversation; sendToChannel false keeps it out of the bot chat.</summary>
+        public static void SendCustomMessage(string message, bool sendToChannel = true)
         {
-            TelegramClientManager.OnBottyCustomMessage?.Invoke(message);
+            TelegramClientManager.OnBottyCustomMessage?.Invoke(message, sendToChannel);
         }
 
         public static void SendMessage(string message, long botConversationID)

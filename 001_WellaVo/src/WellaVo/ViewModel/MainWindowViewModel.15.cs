@@ -70,8 +70,9 @@ namespace WellaVo.ViewModel
             {
                 var data = tl.Message;
                 // A chat's message gets the header line that the parser drops and stored trades carry;
-                // the keyword checks below read the message's own text (data).
-                if (!fromBot) tl.Message = Const.CHANNEL + " " + chat.Name + " : \n" + tl.Message;
+                // the keyword checks below read the message's own text (data), the parser both.
+                var header = fromBot ? string.Empty : Const.CHANNEL + " " + chat.Name + " : \n";
+                tl.Message = header + tl.Message;
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))
                 {
@@ -896,7 +897,7 @@ namespace WellaVo.ViewModel
 
                 tasks.Add(new Task(() => PrintMessage($"{string.Format(Bot.Resources.UIResources.lblReceiveMessage, $"{tl.Message}")}")));
 
-                var forexItemResult = await ExecuteTradeAsync(tl.Message, data.ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature, fromBot);
+                var forexItemResult = await ExecuteTradeAsync(tl.Message, (header + data).ToLower(), isTicketEdited, tl.Id, chat, isStartingTicket, ticketID.ToString(CultureInfo.InvariantCulture), tasks, authorSignature, fromBot);
 
                 tasks.Add(new Task(() => PrintMessage(Bot.Resources.UIResources.lblStartProcess)));
 

@@ -1100,6 +1100,9 @@ namespace WellaVo.ViewModel
                         //Ajout du texte principale.
                         forexItemToModif.OriginalMessage = originalMessage;
                         var dtModificationModificationChanged = false;
+                        // TP2 and TP3 keep the entry they were launched at (smart launch), the others the signal's.
+                        var priceTP2 = (double)(forexItemToModif.SymbolValueSmartLaunchTP2 > 0 ? forexItemToModif.SymbolValueSmartLaunchTP2 : forexItemToModif.SymbolValue);
+                        var priceTP3 = (double)(forexItemToModif.SymbolValueSmartLaunchTP3 > 0 ? forexItemToModif.SymbolValueSmartLaunchTP3 : forexItemToModif.SymbolValue);
                         string stModificationResultMessage = string.Empty;
 
                         // Stop losses move only when the SL override is off, the target is not
@@ -1141,7 +1144,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsSLOpen)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
-                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.SymbolValue,
+                                                            (double)lForexItem.StopLoss, priceTP2,
                                                             (double)forexItemToModif.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1163,7 +1166,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsSLOpen)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
-                                                            (double)lForexItem.StopLoss, (double)forexItemToModif.SymbolValue,
+                                                            (double)lForexItem.StopLoss, priceTP3,
                                                             (double)forexItemToModif.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1227,7 +1230,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsTP2Open)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP2,
-                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.SymbolValue,
+                                                            (double)forexItemToModif.StopLoss, priceTP2,
                                                             (double)lForexItem.TP2, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)
@@ -1256,7 +1259,7 @@ namespace WellaVo.ViewModel
                                             if (!lForexItem.IsTP3Open)
                                             {
                                                 if (this.SetNewStopLossPrice(forexItemToModif.OrderNumberTP3,
-                                                            (double)forexItemToModif.StopLoss, (double)forexItemToModif.SymbolValue,
+                                                            (double)forexItemToModif.StopLoss, priceTP3,
                                                             (double)lForexItem.TP3, DateTime.MaxValue, forexItemToModif, true, true)
                                                         .Result
                                                         .Success)

@@ -377,9 +377,9 @@ namespace WellaVo.ViewModel
             }
         }
 
-        private void TelegramClientManager_OnBottyCustomMessage(string message)
+        private void TelegramClientManager_OnBottyCustomMessage(string message, bool sendToChannel)
         {
-            PrintMessage(message);
+            PrintMessage(message, sendToChannel);
         }
 
         private void TelegramClientManager_OnConnectionChanged(bool isConnected)
