@@ -175,7 +175,11 @@ namespace WellaVo
       {
         await UIManager.ShowMessageModal(UIResources.UpdateTitle, UIResources.UpdateMessage);
         if (!TelegramClientManager.IsConnected)
+        {
           ThreadManager.InvokeOnMainThread((Action) (() => new TelegramConnectionWindows().ShowDialog()));
+          // As after Settings: the watched chats' handlers are attached once the client is connected.
+          await TelegramClientManager.PreConnectionTelegram();
+        }
         // After an upgrade the MetaTrader password is asked again when the account is no longer ready.
         if (!SettingsManager.Options.IsMetatraderLegacy && !WellaVo.Managers.MetaTraderManager.IsAccountReady())
           UIManager.ShowUpdateMetatraderWindowModal();

@@ -286,16 +286,19 @@ namespace WellaVo.ViewModel
 
         public void LoadPremium()
         {
-            // Runs only once per window, so the three connection handlers are never subscribed twice.
-            if (staticFlag)
+            // The handlers and the licence run once per window; removing before adding keeps one
+            // subscription beside the constructor's. The list below reloads on each call.
+            if (!staticFlag)
             {
-                return;
+                staticFlag = true;
+                MetaTraderManager.ConnectionStateChanged -= ChargeBySelectedMetatraderConnectionStatus;
+                MetaTraderManager.ConnectionStateChanged += ChargeBySelectedMetatraderConnectionStatus;
+                TelegramClientManager.OnConnectionChanged -= SetTelegramConnectionUI;
+                TelegramClientManager.OnConnectionChanged += SetTelegramConnectionUI;
+                TelegramBotManager.OnConnectionChanged -= SetBotConnectionUI;
+                TelegramBotManager.OnConnectionChanged += SetBotConnectionUI;
+                LoadLicense();
             }
-            staticFlag = true;
-            MetaTraderManager.ConnectionStateChanged += ChargeBySelectedMetatraderConnectionStatus;
-            TelegramClientManager.OnConnectionChanged += SetTelegramConnectionUI;
-            TelegramBotManager.OnConnectionChanged += SetBotConnectionUI;
-            LoadLicense();
             // Cleared before the background load starts.
             ChatLinks.Clear();
             // Shown before the snapshot task starts so the loading indicator is already visible
@@ -308,13 +311,15 @@ namespace WellaVo.ViewModel
 
         /// <summary>
         /// Removing with new delegates works because delegate equality compares target and method,
-        /// so these detach the handlers added in LoadPremium.
+        /// so these detach the handlers added in the constructor and LoadPremium.
         /// </summary>
         public void Dispose()
         {
             MetaTraderManager.ConnectionStateChanged -= new Action<MetatraderConnectionState>(ChargeBySelectedMetatraderConnectionStatus);
             TelegramClientManager.OnConnectionChanged -= new Action<bool>(SetTelegramConnectionUI);
             TelegramBotManager.OnConnectionChanged -= new Action<bool>(SetBotConnectionUI);
+            WellaVo.Managers.LicenseManager.OnRegistrationChanged -= OnLicenseInfo;
+            Settings.SettingsManager.OnNewSettingsLoaded -= ReloadSettings;
         }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
