@@ -71,7 +71,7 @@ namespace WellaVo.ViewModel
                 var data = tl.Message;
                 // A chat's message gets the header line that the parser drops and stored trades carry;
                 // the keyword checks below read the message's own text (data), the parser both.
-                var header = fromBot ? string.Empty : Const.CHANNEL + " " + chat.Name + " : \n";
+                var header = fromBot ? string.Empty : ChannelHeader(chat);
                 tl.Message = header + tl.Message;
 
                 if (data.StartsWith(TelegramClientManager.TEST_MESSAGE))

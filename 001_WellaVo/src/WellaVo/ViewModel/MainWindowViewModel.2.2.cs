@@ -50,6 +50,9 @@ namespace WellaVo.ViewModel
             }
         }
 
+        /// <summary>The header line a chat's message gets as it enters the flow, which stored trades carry.</summary>
+        private static string ChannelHeader(TelegramChat chat) => Const.CHANNEL + " " + chat.Name + " : \n";
+
         /// <summary>
         /// Returns null when no match is found by similarity or the Telegram message is missing.
         /// Returns an empty array when nothing matches otherwise, so callers must handle both.
@@ -100,7 +103,7 @@ namespace WellaVo.ViewModel
                     // Channel messages get the same channel-name prefix that stored InMessage
                     // entries carry, so that exact similarity can still match.
                     if (fromBot == false)
-                        message.Message = Const.CHANNEL + " " + channel.Name + " : \n" + message.Message;
+                        message.Message = ChannelHeader(channel) + message.Message;
 
                     var ret = SettingsManager.Historical.RunningsTradeList
                         .Where(x => x.ChannelID == channel.ChatID)

@@ -286,17 +286,11 @@ namespace WellaVo.ViewModel
 
         public void LoadPremium()
         {
-            // The handlers and the licence run once per window; removing before adding keeps one
-            // subscription beside the constructor's. The list below reloads on each call.
+            // The licence box is set once per window (each LoadLicense call toggles its mask); the
+            // connection handlers are the constructor's. The list below reloads on each call.
             if (!staticFlag)
             {
                 staticFlag = true;
-                MetaTraderManager.ConnectionStateChanged -= ChargeBySelectedMetatraderConnectionStatus;
-                MetaTraderManager.ConnectionStateChanged += ChargeBySelectedMetatraderConnectionStatus;
-                TelegramClientManager.OnConnectionChanged -= SetTelegramConnectionUI;
-                TelegramClientManager.OnConnectionChanged += SetTelegramConnectionUI;
-                TelegramBotManager.OnConnectionChanged -= SetBotConnectionUI;
-                TelegramBotManager.OnConnectionChanged += SetBotConnectionUI;
                 LoadLicense();
             }
             // Cleared before the background load starts.
@@ -311,7 +305,7 @@ namespace WellaVo.ViewModel
 
         /// <summary>
         /// Removing with new delegates works because delegate equality compares target and method,
-        /// so these detach the handlers added in the constructor and LoadPremium.
+        /// so these detach the handlers added in the constructor.
         /// </summary>
         public void Dispose()
         {
