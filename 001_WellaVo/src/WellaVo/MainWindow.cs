@@ -68,7 +68,8 @@ namespace WellaVo
           WellaVo.Managers.Logger.Log(ex);
         }
       }
-      TelegramBotManager.Dispose();
+      if (!e.Cancel)
+        TelegramBotManager.Dispose();
     }
 
     private void Border_OnMouseUp(object sender, MouseButtonEventArgs e)
