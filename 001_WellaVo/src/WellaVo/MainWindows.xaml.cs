@@ -25,6 +25,7 @@ namespace WellaVo
         /// This counter is static, so logo clicks add up across every MainWindow instance.
         /// </summary>
         private static int _clickCounter;
+        private static bool _toolTipDurationOverridden;
         private System.ComponentModel.ListSortDirection _lastDirection = System.ComponentModel.ListSortDirection.Ascending;
         private System.ComponentModel.ListSortDirection _lastDirection1 = System.ComponentModel.ListSortDirection.Ascending;
         private GridViewColumnHeader _lastHeaderClicked = null;
@@ -39,8 +40,12 @@ namespace WellaVo
             // The metadata override applies to every DependencyObject in the process, so tooltips
             // stay open indefinitely. WPF throws if the same type's metadata is overridden twice,
             // so this must run only once.
-            ToolTipService.ShowDurationProperty.OverrideMetadata(
-                typeof (DependencyObject), new FrameworkPropertyMetadata(Int32.MaxValue));
+            if (!_toolTipDurationOverridden)
+            {
+                ToolTipService.ShowDurationProperty.OverrideMetadata(
+                    typeof (DependencyObject), new FrameworkPropertyMetadata(Int32.MaxValue));
+                _toolTipDurationOverridden = true;
+            }
             Loaded += MainWindow_Loaded;
             var uriSource = @"/Images/logo2.png";
             icon.Source = new ImageSourceConverter().ConvertFromString(uriSource) as ImageSource;
