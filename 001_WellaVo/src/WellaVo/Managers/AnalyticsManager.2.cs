@@ -20,7 +20,7 @@ namespace WellaVo.Managers
 
             var license = LicenseManager.IsRegistered ? "--" : "OFF";
             var mt = MetaTraderManager.IsConnected ? "--" : "OFF";
-            var bot = TelegramBotManager.IsConnected ? "--" : "OFF";
+            var bot = TelegramClientManager.IsConnected ? "--" : "OFF";
             var tg = TelegramBotManager.IsConnected ? "--" : "OFF";
             var eula = IsEulaAccepted ? "--" : "OFF";
             var tcs = SettingsManager.Options.ForwardChats?.Length.ToString() ?? "[ERROR]";
