@@ -21,7 +21,7 @@ namespace WellaVo.Managers
             // When IsDalnoVel is set, the Telegram lines and the channel count stay blank.
             if (!isPassion)
             {
-                telegramUser = TelegramBotManager.IsConnected ? UIResources.gbYes : UIResources.gbNoRed;
+                telegramUser = TelegramClientManager.IsConnected ? UIResources.gbYes : UIResources.gbNoRed;
                 telegramClient = TelegramBotManager.IsConnected ? UIResources.gbYes : UIResources.gbNoRed;
             }
 
