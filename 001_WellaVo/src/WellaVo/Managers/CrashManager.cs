@@ -8,7 +8,7 @@ using WellaVo.Utils;
 
 namespace WellaVo.Managers;
 
-public static class CrashManager
+public static partial class CrashManager
 {
     public static void Initialize()
     {
