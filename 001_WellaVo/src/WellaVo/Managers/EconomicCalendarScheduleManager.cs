@@ -370,6 +370,11 @@ public static class EconomicCalendarScheduleManager
     /// </summary>
     private static bool IsOutsideRange(TimeSpan start, TimeSpan end, TimeSpan current)
     {
+        if (start > end)
+        {
+            return current >= end && current <= start;
+        }
+
         if (current <= start || current >= end)
         {
             return true;
