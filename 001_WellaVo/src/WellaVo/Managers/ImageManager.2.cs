@@ -119,9 +119,9 @@ namespace WellaVo.Managers
                 StringFormat StrFormat = new StringFormat();
                 StrFormat.Alignment = StringAlignment.Center;
                 StrFormat.LineAlignment = StringAlignment.Center;
-                // The font is fixed at 80 pixels whatever the requested size, so small sizes clip
-                // the initials.
-                Font Fnt = new Font("Arial", 80, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+                // The font is at most 80 pixels and shrinks with the requested size so small sizes
+                // still fit the initials.
+                using Font Fnt = new Font("Arial", Math.Min(80f, size / 2f), System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
                 // The whole square is filled with the avatar colour, so the ellipse drawn next in
                 // the same colour is not visible against it.
                 gh.Clear(Color);

@@ -125,6 +125,7 @@ public static class ImageManager
         graphics.DrawString(text, font, System.Drawing.Brushes.White, new RectangleF(2, 2, size, size), format);
 
         graphics.Flush();
+        font.Dispose();
 
         return Convert(objBitmap);
     }
