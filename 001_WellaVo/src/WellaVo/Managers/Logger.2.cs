@@ -118,6 +118,7 @@ namespace WellaVo.Managers
 
         public static void Log(Exception ex)
         {
+            var outer = ex;
             var action = OnLog;
             if (action != null)
                 action($"{DateTime.Now.ToShortDateString()} {DateTime.Now.ToLongTimeString()} {ex.Message}");
@@ -126,8 +127,8 @@ namespace WellaVo.Managers
                 action2($"{DateTime.Now.ToShortDateString()} {DateTime.Now.ToLongTimeString()} {ex.StackTrace}");
 
             // Walks the InnerException chain so every nested message and stack trace reaches
-            // listeners; after the loop ex is the innermost exception, which is the one written to
-            // the file.
+            // listeners; the outer exception, whose ToString holds the inner ones, is written to the
+            // file.
             while (ex.InnerException != null)
             {
                 ex = ex.InnerException;
@@ -142,7 +143,7 @@ namespace WellaVo.Managers
                     act4($"{DateTime.Now.ToShortDateString()} {DateTime.Now.ToLongTimeString()} {ex.StackTrace}");
             }
 
-            Task.Run(() => WriteInLog(ex));
+            Task.Run(() => WriteInLog(outer));
         }
 
         static void WriteInLog(string a)

@@ -89,11 +89,12 @@ namespace WellaVo.Managers
 			}
 		}
 		/// <summary>
-		/// The loop reassigns ex, so by the time the task runs it holds the innermost exception,
-		/// and only that one's ToString reaches the file.
+		/// The loop reassigns ex, but the outer exception is kept for the task, so its ToString,
+		/// which includes the inner exceptions, reaches the file.
 		/// </summary>
 		public static void Log(Exception ex)
 		{
+			Exception outer = ex;
 			if (OnLog != null)
 			{
 				OnLog(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + ex.Message);
@@ -104,6 +105,7 @@ namespace WellaVo.Managers
 			}
 			while (ex.InnerException != null)
 			{
+				ex = ex.InnerException;
 				if (OnLog != null)
 				{
 					OnLog(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + ex.Message);
@@ -112,17 +114,16 @@ namespace WellaVo.Managers
 				{
 					OnLog(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + ex.StackTrace);
 				}
-				ex = ex.InnerException;
 			}
 			Task.Run(delegate
 			{
 				try
 				{
-					Log_(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + ex?.ToString());
+					Log_(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + outer?.ToString());
 				}
 				catch
 				{
-					Log_(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + ex.Message);
+					Log_(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + " " + outer.Message);
 				}
 			});
 		}
