@@ -82,7 +82,7 @@ public static class ParserManager
         if (securiseIsAvailable == false)
             foreach (var item in Const.GetSpecificConst(ConstType.SECURISE_ENTREE_COMPARE))
                 if (tmp.Replace(Const.SL, Const.SL_COMPARE).ToLower().Replace(Const.RISQUE_COMPARE, Const.SL_COMPARE)
-                    .Replace(string.Empty, string.Empty).Contains(item))
+                    .Contains(item))
                 {
                     securiseIsAvailable = true;
                     break;
@@ -90,7 +90,7 @@ public static class ParserManager
 
         if (closeHalfIsAvailable == false)
             foreach (var item in Const.GetSpecificConst(ConstType.CLOSE_HALF_COMPARE))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     closeHalfIsAvailable = true;
                     break;
@@ -100,17 +100,17 @@ public static class ParserManager
         // message.
         if (closeIsAvailable == false)
             foreach (var item in Const.GetSpecificConst(ConstType.CLOSE_COMPARE))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     closeIsAvailable = true;
 
                     foreach (var itemNot in Const.GetSpecificConst(ConstType.NOT_CLOSE))
-                        if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(itemNot))
+                        if (tmp.ToLower().Contains(itemNot))
                         {
                             closeIsAvailable = false;
                             break;
                         }
-                    if (Regex.IsMatch(tmp.ToLower().Replace(string.Empty, string.Empty),
+                    if (!Regex.IsMatch(tmp.ToLower(),
                             @"\b" + item + @"\b"))
                         closeIsAvailable = false;
                     break;
@@ -121,19 +121,19 @@ public static class ParserManager
         if (closeIsAvailable)
         {
             foreach (var item in Const.GetSpecificConst(ConstType.CLOSE_TP_1))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     closeTP1Only = true;
                     break;
                 }
             foreach (var item in Const.GetSpecificConst(ConstType.CLOSE_TP_2))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     closeTP2Only = true;
                     break;
                 }
             foreach (var item in Const.GetSpecificConst(ConstType.CLOSE_TP_3))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     closeTP3Only = true;
                     break;
@@ -144,7 +144,7 @@ public static class ParserManager
         // A custom SL match takes precedence and is never overwritten by a built-in phrase.
         if (string.IsNullOrEmpty(modifySlIsAvailable))
             foreach (var item in Const.GetSpecificConst(ConstType.MODIFY_SL))
-                if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+                if (tmp.ToLower().Contains(item))
                 {
                     modifySlIsAvailable = item;
                     break;
@@ -154,7 +154,7 @@ public static class ParserManager
         if (!string.IsNullOrEmpty(modifyTPIsAvailable))
             return;
         foreach (var item in Const.GetSpecificConst(ConstType.MODIFY_TP))
-            if (tmp.ToLower().Replace(string.Empty, string.Empty).Contains(item))
+            if (tmp.ToLower().Contains(item))
             {
                 modifyTPIsAvailable = item;
                 break;

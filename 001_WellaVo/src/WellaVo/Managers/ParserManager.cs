@@ -242,9 +242,10 @@ namespace WellaVo.Managers
                             }
                         }
 
-                        // The keyword is inserted into the pattern as it is, so regex characters
-                        // in it act as pattern syntax.
-                        if (Regex.IsMatch(parsedMessage.ToLower().Replace("xxx", string.Empty), @"(?<!=[\d\s])\b" + item + @"(?![=\d\s])"))
+                        // Only a keyword that a letter continues, as in "closed", cancels the
+                        // close. The keyword is inserted into the pattern as it is, so regex
+                        // characters in it act as pattern syntax.
+                        if (Regex.IsMatch(parsedMessage.ToLower().Replace("xxx", string.Empty), @"(?<!=[\d\s])\b" + item + @"(?=[^\W\d])"))
                         {
                             closeIsAvailable = false;
                         }
