@@ -139,9 +139,14 @@ public static partial class TelegramClientManager
                     channelUpdate.LocalPts, 15)
                 .WaitAsync(UpdatesCancellationToken);
 
-            // LocalPts moves to the server value before dispatch, so a later check does not
-            // request the same range again.
-            channelUpdate.LocalPts = fullChannel.pts;
+            // LocalPts moves to the pts the difference reached before dispatch, so a later check
+            // does not request the same range again.
+            channelUpdate.LocalPts = channelDifference switch
+            {
+                Updates_ChannelDifference difference => difference.pts,
+                Updates_ChannelDifferenceEmpty emptyDifference => emptyDifference.pts,
+                _ => fullChannel.pts
+            };
 
             if (channelDifference != null)
                 foreach (MessageBase messageBase in channelDifference.NewMessages)
