@@ -204,7 +204,11 @@ public static partial class TelegramClientManager
             return null;
         }
 
-        client.GetPeerCache(new InputPeerChat(chatId));
+        var chat = client.GetPeerCache(new InputPeerChat(chatId));
+        if (chat is not null)
+        {
+            return chat;
+        }
 
         // An id is added to cbt only after a fetch fails to find it, so each missing id costs at
         // most one fetch until ResetChatLookupCache.
