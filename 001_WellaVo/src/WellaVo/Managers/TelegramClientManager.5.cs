@@ -22,6 +22,8 @@ namespace WellaVo.Managers;
 
 public static partial class TelegramClientManager
 {
+	private static readonly SemaphoreSlim cbpGate = new SemaphoreSlim(1, 1);
+
 	/// <summary>
 	/// Creates a new group chat.
 	/// </summary>
@@ -30,9 +32,10 @@ public static partial class TelegramClientManager
 	/// <returns>Telegram Chat Object</returns>
 	public static async Task<IChat> CreateBotGroup(string botUsername, string title)
 	{
-		// Both group-creation methods share the cbp lock. A caller waits up to 2400 seconds (40
-		// minutes) and gets null if the lock isn't obtained in that time.
-		if (!Monitor.TryEnter(cbp, TimeSpan.FromSeconds(2400)))
+		// Both group-creation methods share the cbpGate semaphore, which, unlike a Monitor, may be
+		// released on another thread after an await. A caller waits up to 2400 seconds (40
+		// minutes) and gets null if it isn't obtained in that time.
+		if (!await cbpGate.WaitAsync(TimeSpan.FromSeconds(2400)))
 		{
 			return null;
 		}
@@ -41,15 +44,22 @@ public static partial class TelegramClientManager
 		// Resolving the bot and creating the chat both go through the paid account's client.
 		ResolvedPeer resolvedUser = await TelegramManager.Instance.Resolve(botUsername, paid);
 
-		// If the bot username can't be resolved, cbp is released before returning null so the next
+		// If the bot username can't be resolved, cbpGate is released before returning null so the next
 		// creation call isn't held up.
 		if (resolvedUser == null)
 		{
-			Monitor.Exit(cbp);
+			cbpGate.Release();
 			return null;
 		}
 
-		return await TelegramManager.Instance.CreateChat(new[] { resolvedUser }, title, paid);
+		try
+		{
+			return await TelegramManager.Instance.CreateChat(new[] { resolvedUser }, title, paid);
+		}
+		finally
+		{
+			cbpGate.Release();
+		}
 	}
 	
 	/// <summary>
@@ -60,7 +70,7 @@ public static partial class TelegramClientManager
 	/// <returns>Telegram Chat Object</returns>
 	public static async Task<IChat> CreateNonBotGroup(string title)
 	{
-		if (!Monitor.TryEnter(cbp, TimeSpan.FromSeconds(2400)))
+		if (!await cbpGate.WaitAsync(TimeSpan.FromSeconds(2400)))
 		{
 			return null;
 		}
@@ -69,7 +79,14 @@ public static partial class TelegramClientManager
 		TelegramClientApi paid = PaidClientManager.Instance.ClientAPI;
 
 		// Passing null instead of peers makes the paid account the chat's only member.
-		return await TelegramManager.Instance.CreateChat(null, title, paid);
+		try
+		{
+			return await TelegramManager.Instance.CreateChat(null, title, paid);
+		}
+		finally
+		{
+			cbpGate.Release();
+		}
 	}
 	
 	/// <summary>
