@@ -100,16 +100,14 @@ namespace WellaVo.Managers {
           return null;
         }
 
-        if (invite.photo is not Photo photo) {
-          return null;
-        }
+        var photo = invite.photo as Photo;
 
         var chatLinkModel = new IChatLink {
           InvitationLink = chatLink,
           Title = invite.title,
         };
 
-        if (invite.photo != null) {
+        if (photo != null) {
           var path = Path.Combine(SettingsManager.TelegramFolderPath, invite.photo.ID.ToString(CultureInfo.InvariantCulture) + ".jpg");
           chatLinkModel.Photo = new IPhoto { ID = invite.photo.ID, LocalPath = path };
           // A missing or unreadable cached photo is downloaded again; FileMode.Create truncates
