@@ -149,8 +149,16 @@ namespace WellaVo.Managers
                         catch (WTelegram.WTException ex) when (ex.Message == "Client already logged in") 
                         {
                              // If we connect but are already logged in, just verify current status
-                             await TelegramClient.Connect(); 
-                             await VerifyTelegramClient();
+                             try
+                             {
+                                 await TelegramClient.Connect(); 
+                                 await VerifyTelegramClient();
+                             }
+                             catch (Exception verifyEx)
+                             {
+                                 Log.Info("[TelegramClientManager] Verification error: " + verifyEx.ToString());
+                                 tcsMessage?.TrySetException(verifyEx);
+                             }
                         }
                         catch (Exception ex)
                         {
