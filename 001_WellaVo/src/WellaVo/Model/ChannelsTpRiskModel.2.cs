@@ -117,14 +117,14 @@ namespace WellaVo.Model
 			TradeRiskType = tradeRiskType;
 			// Only the set matching the risk type is filled from the arguments; the other set
 			// keeps its default of 5.0, so 1, 2, 3 as lots leaves all three percentages at 5.0.
-			if (tradeRiskType == TPTradeRisk.RiskLots)
+			if (tradeRiskType == TPTradeRisk.Lots)
 			{
 				RiskLotsTP1 = riskTp1;
 				RiskLotsTP2 = riskTp2;
 				RiskLotsTP3 = riskTp3;
 			}
 			// Any risk type other than these two stores the type but leaves all six values at 5.0.
-			if (tradeRiskType == TPTradeRisk.RiskPercentage)
+			if (tradeRiskType == TPTradeRisk.Percentage)
 			{
 				RiskPercentageTP1 = riskTp1;
 				RiskPercentageTP2 = riskTp2;
