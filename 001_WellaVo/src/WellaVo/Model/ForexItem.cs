@@ -196,6 +196,7 @@ namespace WellaVo.Model
         public decimal StopLossValueTP1 { get; set; }
         public decimal StopLossValueTP2 { get; set; }
         public decimal StopLossValueTP3 { get; set; }
+        [JsonProperty(Order = -2)]
         public string Symbol { get; set; }
 
 
