@@ -23,8 +23,7 @@ namespace WellaVo.Model
 			get => _sendToChats.ToArray();
 			set
 			{
-				// Null clears the list; any other array is appended to what is already held, so
-				// assigning twice keeps both sets.
+				// Null clears the list; any other array replaces what is already held.
 				bool flag = value == null;
 				if (flag)
 				{
@@ -32,6 +31,7 @@ namespace WellaVo.Model
 				}
 				else
 				{
+					_sendToChats.Clear();
 					_sendToChats.AddRange(value);
 				}
 			}
