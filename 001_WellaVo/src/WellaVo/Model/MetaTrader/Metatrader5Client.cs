@@ -158,11 +158,10 @@ namespace WellaVo.Model.MetaTrader
                 }
                 else
                 {
-                    // Both values come from buffer 0, for the current bar and the bar before it,
-                    // so Signal is the previous bar's value from the same buffer. The `shift`
-                    // argument is never passed on.
-                    double[] indicatorBuffer = GetBuffersIndicator(key, 2);
-                    tuple = (indicatorBuffer[0], indicatorBuffer[1]);
+                    // Value is the main line (buffer 0) and Signal the signal line (buffer 1),
+                    // both read at `shift`.
+                    tuple = (GetBufferValue(key, 0, shift), GetBufferValue(key, 1, shift));
+                    mtApi5Client.IndicatorRelease(key);
                 }
             }
             catch
@@ -240,12 +239,12 @@ namespace WellaVo.Model.MetaTrader
             double result = 0.0;
             double[] buffer;
 
-            for (int i = 0; i < count; i++)
+            for (int i = start; i < start + count; i++)
             {
                 mtApi5Client.CopyHigh(symbol, MetaTraderManager.GetMt5TimeFrame(chartPeriod), i, 1, out buffer);
 
                 // A result of 0 means no value has been taken yet, so the first bar read always
-                // wins. Scanning always starts at bar 0 and ignores `start`.
+                // wins. Scanning starts at bar `start`.
                 if (result < buffer.FirstOrDefault() || result == 0)
                 {
                     result = buffer.FirstOrDefault();
@@ -263,7 +262,7 @@ namespace WellaVo.Model.MetaTrader
             double result = 0.0;
             double[] buffer;
 
-            for (int i = 0; i < count; i++)
+            for (int i = start; i < start + count; i++)
             {
                 mtApi5Client.CopyLow(symbol, MetaTraderManager.GetMt5TimeFrame(chartPeriod), i, 1, out buffer);
 
@@ -285,8 +284,10 @@ namespace WellaVo.Model.MetaTrader
 
             if (handle == -1) return 0;
 
-            // The `shift` argument is not used, so this always reads bar 0.
-            return GetBuffersIndicator(handle, 1).FirstOrDefault();
+            // Buffer 0 is read at `shift`.
+            var value = GetBufferValue(handle, 0, shift);
+            mtApi5Client.IndicatorRelease(handle);
+            return value;
         }
 
         public DateTime GetDateTimeFromIndex(string symbol, ChartPeriod chartPeriod, int index)
@@ -846,16 +847,15 @@ namespace WellaVo.Model.MetaTrader
 
             if (key == error) return (0.0, 0.0, 0.0);
 
-            double[] indicatorBuffer = GetBuffersIndicator(key, 3);
+            // Buffer 0 is the middle line, buffer 1 the upper band and buffer 2 the lower band,
+            // all read at `shift`.
+            tuple.Upper = GetBufferValue(key, 1, shift);
 
-            // These three values come from buffer 0 for the current bar and the two bars before
-            // it, so Upper, Middle and Lower are one line at shifts 2, 1 and 0, not three separate
-            // bands.
-            tuple.Upper = indicatorBuffer[2];
+            tuple.Lower = GetBufferValue(key, 2, shift);
 
-            tuple.Lower = indicatorBuffer[0];
+            tuple.Middle = GetBufferValue(key, 0, shift);
 
-            tuple.Middle = indicatorBuffer[1];
+            mtApi5Client.IndicatorRelease(key);
 
             return tuple;
         }
@@ -870,10 +870,11 @@ namespace WellaVo.Model.MetaTrader
 
             if (key == -1) return 0.0;
 
-            // With count 1 this is the value at bar 0 whatever `shift` is passed.
-            double[] indicatorBuffer = GetBuffersIndicator(key);
+            // Buffer 0 is read at `shift`.
+            var value = GetBufferValue(key, 0, shift);
+            mtApi5Client.IndicatorRelease(key);
 
-            return indicatorBuffer.FirstOrDefault();
+            return value;
         }
 
         private double[] GetBuffersIndicator(int handle, int count = 1)
@@ -888,6 +889,13 @@ namespace WellaVo.Model.MetaTrader
             // frees a fresh handle and none is kept between calls.
             mtApi5Client?.IndicatorRelease(handle);
             return buffer;
+        }
+
+        private double GetBufferValue(int handle, int bufferIndex, int shift)
+        {
+            double[] buffer = null;
+            mtApi5Client?.CopyBuffer(handle, bufferIndex, shift, 1, out buffer);
+            return buffer != null && buffer.Length > 0 ? buffer[0] : 0.0;
         }
 
         #endregion Order Send and Pricing Functions
