@@ -421,7 +421,12 @@ namespace WellaVo.Settings
                 string fileName = openFileDialog.FileName;
                 try
                 {
-                    Options = JsonConvert.DeserializeObject<Options>(File.ReadAllText(fileName), SerializerSettings);
+                    var serializer = JsonSerializer.Create(SerializerSettings);
+                    serializer.TypeNameHandling = TypeNameHandling.None;
+                    using (var reader = new JsonTextReader(new StringReader(File.ReadAllText(fileName))))
+                    {
+                        Options = serializer.Deserialize<Options>(reader);
+                    }
                     _onNewSettingsLoaded?.Invoke();
                     SaveSettings();
                 }
