@@ -159,7 +159,7 @@ namespace WellaVo.Utils
             { "DX.f", new List<string> { "DXYEURO" } }
         };
 
-        private static Dictionary<ConstType, List<string>> _constDictionary;
+        private static Dictionary<ConstType, List<string>> _constDictionary = new();
         /// <summary>
         /// Blocks on two server calls through .Result, so calling this on the UI thread stalls it
         /// until both requests finish. The sum of list sizes across all types works as a cheap
@@ -172,8 +172,8 @@ namespace WellaVo.Utils
             if (version.Result)
             {
                 int total = 0;
-                // _constDictionary is only assigned inside this method, so the first call throws
-                // NullReferenceException here unless something else set it beforehand.
+                // _constDictionary starts empty, so the first call totals zero and fetches the
+                // list unless the server also reports zero.
                 foreach (var item in _constDictionary)
                     total += item.Value.Count;
                 // Example: lists of 3 and 5 entries total 8; if the server reports 9, the list is
