@@ -157,23 +157,27 @@ namespace WellaVo.ViewModel
 
         private void GetSymbolInfo()
         {
+            var symbol = SelectedSymbol;
+
             Task.Run((Action)(() =>
             {
-                // This runs on a worker thread, and SelectedSymbol is read when the task starts,
-                // not when the selection was made. An empty or null symbol leaves the previous lot
-                // and profit values on screen.
-                if (string.IsNullOrEmpty(SelectedSymbol))
+                // This runs on a worker thread, and the symbol is captured when the selection was
+                // made. An empty or null symbol leaves the previous lot and profit values on screen.
+                if (string.IsNullOrEmpty(symbol))
                     return;
 
-                var symbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(SelectedSymbol, ACTION_TYPE.OP_BUY);
-                var lotStep = MetatraderApi.MetaTraderManager.GetBrokerPairLotStep(SelectedSymbol);
-                var minLot = MetatraderApi.MetaTraderManager.GetMinLot(SelectedSymbol);
-                var profitCalculation = MetatraderApi.MetaTraderManager.GetProfitCalculationModeString(SelectedSymbol);
+                var symbolValue = MetatraderApi.MetaTraderManager.GetSymbolValue(symbol, ACTION_TYPE.OP_BUY);
+                var lotStep = MetatraderApi.MetaTraderManager.GetBrokerPairLotStep(symbol);
+                var minLot = MetatraderApi.MetaTraderManager.GetMinLot(symbol);
+                var profitCalculation = MetatraderApi.MetaTraderManager.GetProfitCalculationModeString(symbol);
 
                 // The setters raise PropertyChanged for bound controls, so all four values are
                 // applied together on the main thread.
                 ThreadManager.InvokeOnMainThread((Action)(() =>
                 {
+                    if (symbol != SelectedSymbol)
+                        return;
+
                     SymbolValue = symbolValue;
                     LotStep = lotStep;
                     MinLot = minLot;
