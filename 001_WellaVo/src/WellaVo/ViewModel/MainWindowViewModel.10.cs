@@ -198,10 +198,18 @@ namespace WellaVo.ViewModel
             var MetatraderOrderList = MetatraderApi.MetaTraderManager.GetAllOpenedOrders().ToList();
             List<ItemViewModel.MetatraderOrderViewModel> removedOrders = new List<ItemViewModel.MetatraderOrderViewModel>();
 
-            // Where is lazy, so RunningList is read when the foreach below enumerates it. Only
+            // RunningList is copied on the main thread, and this method reads only the copy. Only
             // tickets without a row yet are added, so a refresh never creates a second row for the
             // same order.
-            var newRunningOrders = MetatraderOrderList.Where(a => !RunningList.Any(x => x.GetOrder().Ticket == a.Ticket));
+            List<MetatraderOrderViewModel> runningSnapshot = null;
+            var copied = new ManualResetEvent(false);
+            ThreadManager.InvokeOnMainThread(() =>
+            {
+                runningSnapshot = RunningList.ToList();
+                copied.Set();
+            });
+            copied.WaitOne();
+            var newRunningOrders = MetatraderOrderList.Where(a => !runningSnapshot.Any(x => x.GetOrder().Ticket == a.Ticket)).ToList();
 
             foreach (var order in newRunningOrders)
             {
@@ -218,7 +226,7 @@ namespace WellaVo.ViewModel
             {
                 // This is null when no row has this ticket yet, and then the null-conditional call
                 // below skips the update.
-                var existingOrder = RunningList.FirstOrDefault(x => x.GetOrder().Ticket == order.Ticket);
+                var existingOrder = runningSnapshot.FirstOrDefault(x => x.GetOrder().Ticket == order.Ticket);
                 var updated = new ManualResetEvent(false);
                 ThreadManager.InvokeOnMainThread(() =>
                 {
@@ -232,7 +240,7 @@ namespace WellaVo.ViewModel
 
 
             //Removes the orders not found in metatrader when refreshing
-            foreach (var item in from MetatraderOrderViewModel a in RunningList
+            foreach (var item in from MetatraderOrderViewModel a in runningSnapshot
                                  where !MetatraderOrderList.Any(x => a.GetOrder().Ticket == x.Ticket)
                                  select a)
             {
