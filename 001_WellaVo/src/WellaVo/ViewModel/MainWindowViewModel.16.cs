@@ -156,7 +156,7 @@ namespace WellaVo.ViewModel
                             command = (WellaVo.Managers.MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
                             smartLaunchPrice = (double)item.SymbolValueSmartLaunchTP2;
                             stopLoss = item.StopLossSmartLaunchTP2;
-                            tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
+                            tradeDate = DateTime.Now.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
                             tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
                             tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
                         }
@@ -208,7 +208,7 @@ namespace WellaVo.ViewModel
                         command = (WellaVo.Managers.MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
                         price3 = (double)item.SymbolValueSmartLaunchTP3;
                         stopLoss2 = item.StopLossSmartLaunchTP3;
-                        tradeDate = tradeDate.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
+                        tradeDate = DateTime.Now.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
                         tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
                         tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
                     }
@@ -232,9 +232,9 @@ namespace WellaVo.ViewModel
                     }
                     else
                     {
-                        // As with TP2, the result reports the TP1 order number and keeps the TP3
-                        // error on the item.
-                        ticket = item.OrderNumberTP1;
+                        // The result reports the TP1 order number, or the TP2 one when TP1 was not
+                        // placed, and keeps the TP3 error on the item.
+                        ticket = item.HasTP1 ? item.OrderNumberTP1 : item.OrderNumberTP2;
                         item.ErrorTP3 = error;
                     }
                 }
