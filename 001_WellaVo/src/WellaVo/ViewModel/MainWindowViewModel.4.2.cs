@@ -23,7 +23,7 @@ namespace WellaVo.ViewModel
             set
             {
                 _sendToMyMetatrader = value;
-                OnPropertyChanged("SendToMyFillingChannel");
+                OnPropertyChanged(nameof(SendToMyMetatrader));
             }
         }
 
