@@ -274,8 +274,8 @@ namespace WellaVo.ViewModel
                     AccountCurrency = accountCurrency;
                 }
 
-                // The balance is copied only when OverridePrice is true.
-                if (OverridePrice == true)
+                // The balance is copied only when OverridePrice is not true.
+                if (OverridePrice != true)
                 {
                     // The invariant culture gives plain digits, so 12500 becomes "12500" whatever
                     // the user's locale.
