@@ -81,7 +81,7 @@ public class TelegramChatViewModel : INotifyPropertyChanged
     private void SetTpOpenSlOpenVisibility()
     {
         // Visibilities are left unchanged when the selected item's Value is not a NotFoundAction.
-        if (!(SelectedItem.Value is NotFoundAction action)) return;
+        if (!(SelectedItem?.Value is NotFoundAction action)) return;
 
         switch (action)
         {
@@ -304,7 +304,7 @@ public class TelegramChatViewModel : INotifyPropertyChanged
     /// Falls back to the enum's default value when the selected item does not carry a
     /// NotFoundAction.
     /// </summary>
-    public NotFoundAction SelectedNotFoundAction => SelectedItem.Value is NotFoundAction value ? value : default;
+    public NotFoundAction SelectedNotFoundAction => SelectedItem?.Value is NotFoundAction value ? value : default;
 
     public bool TakeTradeByTraderName
     {
