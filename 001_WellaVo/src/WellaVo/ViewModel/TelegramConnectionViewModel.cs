@@ -50,7 +50,7 @@ public class TelegramConnectionViewModel : INotifyPropertyChanged
         private string _telephoneNumber;
         private readonly CancellationTokenSource _cancellationTokenSource;
         private ObservableCollection<string> _countryCollection;
-        private readonly TaskCompletionSource<string> DrawPageEvent;
+        private TaskCompletionSource<string> DrawPageEvent;
         private bool _countryVisible;
         private ICommand _connectByCode;
         public event Action? OnCloseWindows;
@@ -367,9 +367,11 @@ public class TelegramConnectionViewModel : INotifyPropertyChanged
                 PasswordStepVisibility = Visibility.Visible;
             });
             // Blocks the calling thread until PasswordStepAsync completes DrawPageEvent with the
-            // text in SendCode. The TaskCompletionSource completes only once, so every later call
-            // returns that same first value.
-            return DrawPageEvent.Task.Result;
+            // text in SendCode. A new TaskCompletionSource is then prepared, so a later call waits
+            // for the next entered value.
+            var password = DrawPageEvent.Task.Result;
+            DrawPageEvent = new TaskCompletionSource<string>();
+            return password;
         }
 
         private async Task<TL.User?> DoQRCodeLogin(CancellationToken cancellationToken)
