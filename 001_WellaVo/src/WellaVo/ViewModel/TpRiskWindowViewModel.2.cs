@@ -194,6 +194,13 @@ namespace WellaVo.ViewModel
                         _dialogCoordinator.ShowMessageAsync(this, UIResources.lblError, UIResources.lblErrorTheLotsAreInInvalidFormat);
                         return;
                     }
+
+                    //Check that no risk is zero
+                    if (Math.Abs(riskTp1P) <= 0 || Math.Abs(riskTp2P) <= 0 || Math.Abs(riskTp3P) <= 0)
+                    {
+                        _dialogCoordinator.ShowMessageAsync(this, UIResources.lblError, UIResources.lblAllTheChannelsCheckedMustHaveARiskThatIsNotEqualsToZero);
+                        return;
+                    }
                 }
 
                 if (UseRiskLots)

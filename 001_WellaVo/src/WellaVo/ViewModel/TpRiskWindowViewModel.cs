@@ -267,16 +267,23 @@ namespace WellaVo.ViewModel
                     // point and an exponent, for example "0.25" or "1e-2". It rejects a ','
                     // decimal separator, so "1,5" fails.
                     if (!(double.TryParse(RiskPercentageTP1, NumberStyles.Float, CultureInfo.InvariantCulture,
-                              out _) &&
+                              out var riskPercentageTp1) &&
                           double.TryParse(RiskPercentageTP2, NumberStyles.Float, CultureInfo.InvariantCulture,
-                              out _) &&
+                              out var riskPercentageTp2) &&
                           double.TryParse(RiskPercentageTP3, NumberStyles.Float, CultureInfo.InvariantCulture,
-                              out _)))
+                              out var riskPercentageTp3)))
                     {
                         // The dialog task is discarded and not awaited, so the method returns at
                         // once while the message is still shown.
                         _ = _dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblError,
                             Bot.Resources.UIResources.lblErrorTheLotsAreInInvalidFormat, MessageDialogStyle.Affirmative);
+                        return;
+                    }
+
+                    if (Math.Abs(riskPercentageTp1) <= 0 || Math.Abs(riskPercentageTp2) <= 0 || Math.Abs(riskPercentageTp3) <= 0)
+                    {
+                        _ = _dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblError,
+                        Bot.Resources.UIResources.lblAllTheChannelsCheckedMustHaveARiskThatIsNotEqualsToZero, MessageDialogStyle.Affirmative);
                         return;
                     }
                 }
