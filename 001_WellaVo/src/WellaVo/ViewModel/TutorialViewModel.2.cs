@@ -499,7 +499,11 @@ namespace WellaVo.ViewModel
             }
 
             NextIsEnabled = false;
-            Task.Run(NextStepAsync);
+            _ = Task.Run(NextStepAsync).ContinueWith(t => ThreadManager.InvokeOnMainThread(() =>
+            {
+                NextIsEnabled = true;
+                dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblError, t.Exception!.GetBaseException().Message, MahApps.Metro.Controls.Dialogs.MessageDialogStyle.Affirmative);
+            }), TaskContinuationOptions.OnlyOnFaulted);
         }
         private async Task NextStepAsync()
         {

@@ -479,7 +479,11 @@ namespace WellaVo.ViewModel
 
             NextIsEnabled = false;
 
-            Task.Run(GoNextAsync);
+            _ = Task.Run(GoNextAsync).ContinueWith(t => ThreadManager.InvokeOnMainThread(() =>
+            {
+                EnableNext();
+                _dialogCoordinator.ShowMessageAsync(this, UIResources.lblError, t.Exception!.GetBaseException().Message, MessageDialogStyle.Affirmative);
+            }), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private async Task GoNextAsync()
