@@ -499,9 +499,11 @@ namespace WellaVo.ViewModel
             }
 
             NextIsEnabled = false;
+            BackIsEnabled = false;
             _ = Task.Run(NextStepAsync).ContinueWith(t => ThreadManager.InvokeOnMainThread(() =>
             {
                 NextIsEnabled = true;
+                BackIsEnabled = currentStep != TutorialSteps.Langue;
                 dialogCoordinator.ShowMessageAsync(this, Bot.Resources.UIResources.lblError, t.Exception!.GetBaseException().Message, MahApps.Metro.Controls.Dialogs.MessageDialogStyle.Affirmative);
             }), TaskContinuationOptions.OnlyOnFaulted);
         }
@@ -512,11 +514,12 @@ namespace WellaVo.ViewModel
             bool result = await ValidateCurrentStepAsync();
             if (result == false)
             {
-                // On failure only Next is re-enabled. The step and the other buttons are left as
-                // they were, so the user can correct the input and retry.
+                // On failure Next and Back are re-enabled and the step is left as it was, so the
+                // user can correct the input and retry.
                 await ThreadManager.InvokeOnMainThreadAsync(() =>
                 {
                     NextIsEnabled = true;
+                    BackIsEnabled = currentStep != TutorialSteps.Langue;
                 });
                 return;
             }

@@ -478,6 +478,7 @@ namespace WellaVo.ViewModel
             }
 
             NextIsEnabled = false;
+            BackIsEnabled = false;
 
             _ = Task.Run(GoNextAsync).ContinueWith(t => ThreadManager.InvokeOnMainThread(() =>
             {
@@ -510,6 +511,7 @@ namespace WellaVo.ViewModel
 
         private void EnableNext()
         {
+            BackIsEnabled = _currentStep != TutorialSteps.Langue;
             NextIsEnabled = true;
         }
 
