@@ -24,6 +24,7 @@ public class UpdateWindowViewModel : INotifyPropertyChanged
         private ICommand downloadCommand;
         private bool downloadEnabled;
         private string downloadUrl;
+        private bool installAfterDownload;
         private bool isIndeterminate;
         private string newVersion;
         private double percentage;
@@ -179,6 +180,7 @@ public class UpdateWindowViewModel : INotifyPropertyChanged
             this.ProgressBarVisibility = Visibility.Visible;
             this.DownloadEnabled = false;
             this.IsIndeterminate = false;
+            this.installAfterDownload = install;
 
             await Task.Run(() => this.DownloadUpdateAsync());
 
@@ -217,12 +219,12 @@ public class UpdateWindowViewModel : INotifyPropertyChanged
                             downloadCompleted.Set();
                         });
                     };
-                    await webClient.DownloadFileTaskAsync(this.DownloadUrl.Replace("git", "hub"), fullName);
+                    await webClient.DownloadFileTaskAsync(this.DownloadUrl, fullName);
                     downloadCompleted.WaitOne(300000);
 
                     if (downloadSucceeded)
                     {
-                        Process process = Process.Start(fullName);
+                        Process process = this.installAfterDownload ? Process.Start(fullName) : null;
                         if (process != null)
                         {
                             process.WaitForExit();
