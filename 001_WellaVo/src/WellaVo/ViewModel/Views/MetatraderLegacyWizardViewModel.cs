@@ -235,28 +235,28 @@ namespace WellaVo.ViewModel.Views
         }
 
         /// <summary>
-        /// Events are only acted on while a source exists. Connected is ignored, and only
-        /// Disconnected, Disconnecting or Reconnecting resolve the wait.
+        /// Events are only acted on while a source exists. Connected resolves the wait as success,
+        /// and Disconnected, Disconnecting or Reconnecting resolve it as failure.
         /// </summary>
         private void MetaTraderManager_ConnectionStateChanged(MetatraderApi.MetatraderConnectionState obj)
         {
             if (_justReconnectSource == null) return;
 
+            if (obj == MetatraderApi.MetatraderConnectionState.Connected)
+            {
+                // The reconnect count is reset before the wait is released. The save runs on
+                // the thread pool so the event thread does not block on it.
+                Settings.SettingsManager.Options.ReconnectCount = 0;
+                Task.Run(Settings.SettingsManager.SaveSettings);
+                _justReconnectSource.TrySetResult(true);
+                return;
+            }
+
             if (obj != MetatraderApi.MetatraderConnectionState.Connected)
             {
-                if (obj == MetatraderConnectionState.Disconnected)
+                if (obj == MetatraderConnectionState.Disconnected || obj == MetatraderConnectionState.Disconnecting || obj == MetatraderConnectionState.Reconnecting)
                 {
-                    // The reconnect count is reset before the wait is released. The save runs on
-                    // the thread pool so the event thread does not block on it.
-                    Settings.SettingsManager.Options.ReconnectCount = 0;
-                    Task.Run(Settings.SettingsManager.SaveSettings);
-                    _justReconnectSource.TrySetResult(true);
-                    return;
-                }
-
-                if (obj == MetatraderConnectionState.Disconnecting || obj == MetatraderConnectionState.Reconnecting)
-                {
-                    // The first Disconnecting or Reconnecting seen starts one retry instead of
+                    // The first Disconnected, Disconnecting or Reconnecting seen starts one retry instead of
                     // failing. The flag is only ever set here, so this view model makes at most
                     // one retry in its lifetime.
                     if (!_loopIssuePrevented)
@@ -522,8 +522,8 @@ namespace WellaVo.ViewModel.Views
                     MetaTraderManager.BeginConnect(string.Empty, 0, string.Empty, ref error, Settings.SettingsManager.Options.MetatraderPort, null);
 
                     // Blocks this worker thread, with the lock still held, until the state handler
-                    // resolves the source. Disconnected gives true; a second Disconnecting or
-                    // Reconnecting gives false.
+                    // resolves the source. Connected gives true; a second Disconnected,
+                    // Disconnecting or Reconnecting gives false.
                     if (_justReconnectSource.Task.Result)
                     {
                         try
