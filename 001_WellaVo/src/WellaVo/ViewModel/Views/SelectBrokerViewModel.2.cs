@@ -188,11 +188,15 @@ public class SelectBrokerViewModel : INotifyPropertyChanged
 
         if (!Const.BrokerDownloadList.TryGetValue(pair.Key, out var brokerDownloadValue))
         {
+            DownloadEnabled = true;
+            ProgressBarVisibility = Visibility.Hidden;
             return;
         }
 
         if (!brokerDownloadValue.TryGetValue(metatrader, out var downloadLink))
         {
+            DownloadEnabled = true;
+            ProgressBarVisibility = Visibility.Hidden;
             return;
         }
 

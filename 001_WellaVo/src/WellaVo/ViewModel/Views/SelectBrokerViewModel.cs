@@ -235,11 +235,11 @@ namespace WellaVo.ViewModel.Views
                             Logger.Log(ex);
                         }
                     });
-
-                    DownloadEnabled = true;
-                    ProgressBarVisibility = Visibility.Hidden;
                 }
             }
+
+            DownloadEnabled = true;
+            ProgressBarVisibility = Visibility.Hidden;
         }
 
         private async void StartDownload()
