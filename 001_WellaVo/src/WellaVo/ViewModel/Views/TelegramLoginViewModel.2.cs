@@ -99,6 +99,7 @@ namespace WellaVo.ViewModel.Views
         /// <inheritdoc />
         public void Dispose()
         {
+            _disposed = true;
             TelegramClientManager.OnConnectionChanged -= OnTelegramConnectionChanged;
         }
 
@@ -155,14 +156,15 @@ namespace WellaVo.ViewModel.Views
         {
             if (isConnect)
             {
-                // After the first successful connection the handler unsubscribes itself, so the
-                // bot is created at most once and later disconnects no longer reach this screen.
+                // After a successful connection the handler unsubscribes itself, so the bot is
+                // created at most once at a time. It subscribes again if bot creation fails.
                 TelegramClientManager.OnConnectionChanged -= OnTelegramConnectionChanged;
                 ConnectionStatus = UIResources.lblGeneratingTelegramBot;
             }
 
             // Only one branch runs per event. A disconnect before any successful connection sets
-            // the status to red. After a successful connection nothing further arrives here.
+            // the status to red. After a successful connection nothing further arrives here until
+            // bot creation fails.
             await System.Threading.Tasks.Task.Run(async () =>
             {
                 if (isConnect)
@@ -184,6 +186,8 @@ namespace WellaVo.ViewModel.Views
                             // that text matches neither the connected nor the disconnected label,
                             // it is coloured yellow.
                             ConnectionStatus = result.ErrorMessage;
+                            if (!_disposed)
+                                TelegramClientManager.OnConnectionChanged += OnTelegramConnectionChanged;
                         }
                         // The progress animation is hidden only on this path. On a plain
                         // disconnect it stays in whatever state it was in.
@@ -224,5 +228,10 @@ namespace WellaVo.ViewModel.Views
         /// Видимость анимации
         /// </summary>
         private Visibility _telegramConnectingVisibility;
+
+        /// <summary>
+        /// Set by Dispose, so a bot creation that fails afterwards does not subscribe again
+        /// </summary>
+        private bool _disposed;
     }
 }
