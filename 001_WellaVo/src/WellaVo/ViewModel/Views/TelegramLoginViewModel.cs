@@ -21,6 +21,8 @@ namespace WellaVo.ViewModel.Views
 
         private Visibility _messageVisibility;
         private Visibility _telegramConnectingVisibility;
+        private bool _botSetupFinished;
+        private bool _disposed;
 
 
 
@@ -37,12 +39,16 @@ namespace WellaVo.ViewModel.Views
                         TelegramConnectionWindows tw = new TelegramConnectionWindows();
                         tw.ShowDialog();
                         // ShowDialog blocks until the login window closes, so the progress state
-                        // is shown only if the client reports connected at that point.
+                        // is shown only if the client reports connected at that point and bot
+                        // creation has not already finished.
                         if (TelegramClientManager.IsConnected)
                         {
-                            TelegramConnectingVisibility = Visibility.Visible;
                             MessageVisibility = Visibility.Visible;
-                            ConnectionStatus = UIResources.lblLoading;
+                            if (!_botSetupFinished)
+                            {
+                                TelegramConnectingVisibility = Visibility.Visible;
+                                ConnectionStatus = UIResources.lblLoading;
+                            }
                         }
                     });
                 }
@@ -65,8 +71,8 @@ namespace WellaVo.ViewModel.Views
         {
             if (isConnected == true)
             {
-                // Unsubscribing on the first successful connect means the bot is created only
-                // once, and any later connection change is not handled here.
+                // Unsubscribing on a successful connect means the bot is created only once at a
+                // time. It subscribes again if bot creation fails.
                 TelegramClientManager.OnConnectionChanged -= OnConnectionChanged;
                 ConnectionStatus = UIResources.lblGeneratingTelegramBot;
             }
@@ -83,6 +89,8 @@ namespace WellaVo.ViewModel.Views
                         if (result.Success == false)
                         {
                             ConnectionStatus = result.ErrorMessage;
+                            if (!_disposed)
+                                TelegramClientManager.OnConnectionChanged += OnConnectionChanged;
                         }
                         else
                         {
@@ -91,6 +99,7 @@ namespace WellaVo.ViewModel.Views
                         }
                         // The progress indicator is hidden whether bot creation succeeded or
                         // failed.
+                        _botSetupFinished = true;
                         TelegramConnectingVisibility = Visibility.Hidden;
                     });
                 }
@@ -164,6 +173,7 @@ namespace WellaVo.ViewModel.Views
         /// </summary>
         public void Dispose()
         {
+            _disposed = true;
             TelegramClientManager.OnConnectionChanged -= OnConnectionChanged;
         }
 
