@@ -28,8 +28,8 @@ namespace WellaVo.Views.Tutorial
                 e.CancelCommand();
 
                 TextBox textBox = (TextBox)sender;
-                int caretIndex = textBox.CaretIndex;
-                textBox.Text = textBox.Text.Insert(caretIndex, filtered);
+                int caretIndex = textBox.SelectionStart;
+                textBox.Text = textBox.Text.Remove(caretIndex, textBox.SelectionLength).Insert(caretIndex, filtered);
                 // Moves the caret past the inserted text: caret 3 plus 5 pasted characters gives
                 // 8.
                 textBox.CaretIndex = caretIndex + filtered.Length;
