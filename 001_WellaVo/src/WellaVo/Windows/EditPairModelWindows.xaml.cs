@@ -44,9 +44,10 @@ namespace WellaVo.Windows
                 e.Handled = true;
 
             double number;
-            // This checks the text as it would be with the new input appended at the end, whatever
-            // the caret position.
-            var value = ((TextBox)sender).Text + e.Text;
+            // This checks the text as it would be with the new input inserted at the caret,
+            // replacing any selected text.
+            var textBox = (TextBox)sender;
+            var value = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
             var isnumber = double.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out number);
 
             if (!isnumber)
