@@ -39,7 +39,7 @@ namespace WellaVo.Windows
             // delivers one character.
             var reg = new System.Text.RegularExpressions.Regex(pattern);
 
-            e.Handled = reg.IsMatch(e.Text);
+            e.Handled = !reg.IsMatch(e.Text);
         }
     }
 }
