@@ -34,7 +34,7 @@ namespace WellaVo.Windows
         private void TP_SL_Number_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             var reg = new Regex("^[0-9]");
-            e.Handled = reg.IsMatch(e.Text);
+            e.Handled = !reg.IsMatch(e.Text);
         }
     }
 }
