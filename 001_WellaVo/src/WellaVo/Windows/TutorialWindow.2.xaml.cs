@@ -41,9 +41,9 @@ namespace WellaVo.Windows
             };
             base.Deactivated += delegate(object _, EventArgs args)
             {
-                // Re-activates the window each time it loses activation, unless KeepFocus is set
+                // Re-activates the window each time it loses activation, while KeepFocus is set
                 // on the view model.
-                if (!this.ViewModel.KeepFocus)
+                if (this.ViewModel.KeepFocus)
                 {
                     base.Activate();
                 }
