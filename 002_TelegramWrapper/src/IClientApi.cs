@@ -478,7 +478,7 @@ public class IClientApi : ClientResultHandler
             countChats = ChatListLoaded.Count;
         }
 
-        // The count can include the same chat more than once, because UpdateChatPosition adds
+        // The count can include the same chat more than once, because UpdateNewChat adds
         // without removing. So the 500 cap can be reached with fewer distinct chats.
         if (!haveFullMainChatList && CHAT_LIMIT > countChats)
         {
@@ -1122,7 +1122,7 @@ public class IClientApi : ClientResultHandler
                 }
                 OnNewMessageReceived?.Invoke(IMessage.FromMessage(sendFailUpdate.Message, false, 0));
                 break;
-            // Appends without removing older entries, so a chat can appear more than once in
+            // Replaces the chat's entry, so a position change does not add the chat again to
             // ChatListLoaded.
             case UpdateChatPosition newPosUpdate:
 
@@ -1130,7 +1130,7 @@ public class IClientApi : ClientResultHandler
                 {
                     lock (chatListLock)
                     {
-
+                        ChatListLoaded.RemoveAll(x => x.ChatsID == newPosUpdate.ChatId);
 
                         ChatListLoaded.Add(
                             new IDialogs(
