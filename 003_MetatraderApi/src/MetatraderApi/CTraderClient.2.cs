@@ -236,6 +236,8 @@ namespace MetatraderApi
             };
             ApiClient.SendMessage(dealListReq).Wait();
             var deals = task.Task.Result;
+            if (deals == null)
+                return null;
             foreach (var deal in deals.Deal)
             {
                 // The orderNumber is matched against the deal's position id, and only the first
