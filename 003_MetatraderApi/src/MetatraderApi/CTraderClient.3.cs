@@ -172,7 +172,7 @@ public partial class CTraderClient : IMetaTraderClient
         ProtoOACancelOrderReq request = new()
         {
             CtidTraderAccountId = model.Account.AccountID,
-            OrderId = position is not null ? position.OrderId : ReconcileAccount(false, false).Order.FirstOrDefault(o => o.OrderId == orderNumber)?.OrderId ?? default,
+            OrderId = position is not null ? position.OrderId : ReconcileAccount(false, false)?.Order.FirstOrDefault(o => o.OrderId == orderNumber)?.OrderId ?? default,
         };
         ApiClient.SendMessage(request, null).Wait();
         var resultClose = task.Task.Result;
@@ -254,7 +254,7 @@ public partial class CTraderClient : IMetaTraderClient
             executionEvent = task.Task.Result;
         }
 
-        return executionEvent?.ErrorCode != default;
+        return executionEvent is not null && string.IsNullOrEmpty(executionEvent.ErrorCode);
     }
 
     public string AccountCompanyName()
