@@ -17,9 +17,6 @@ namespace MetatraderApi
         {
             InitializeAccountAsync().Wait();
             ProtoOAPosition position = null;
-            // The awaiter is created before the message is sent, so a reply that comes back
-            // straight away still has somewhere to land.
-            var task = SendRequest<ProtoOAExecutionEvent>();
             ProtoOAExecutionEvent item = null;
             lock (orderLock)
             {
@@ -27,6 +24,9 @@ namespace MetatraderApi
             }
             lock (closeLock)
             {
+                // The awaiter is created before the message is sent, so a reply that comes back
+                // straight away still has somewhere to land.
+                var task = SendRequest<ProtoOAExecutionEvent>();
                 var request = new ProtoOAClosePositionReq
                 {
                     CtidTraderAccountId = model.Account.AccountID,
@@ -94,9 +94,9 @@ namespace MetatraderApi
                 {
                     request.StopLoss = newStopLoss;
                 }
-                // Stop-limit orders are repriced through StopPrice and all other orders through
+                // Stop and stop-limit orders are repriced through StopPrice and all other orders through
                 // LimitPrice. A zero new price sends the current one again.
-                if (order.OrderType == ProtoOAOrderType.StopLimit)
+                if (order.OrderType == ProtoOAOrderType.StopLimit || order.OrderType == ProtoOAOrderType.Stop)
                 {
                     request.StopPrice = newPrice == 0 ? order.StopPrice : newPrice;
                 }
@@ -134,7 +134,7 @@ namespace MetatraderApi
                 }
                 else
                 {
-                    if (running.HasTakeProfit)
+                    if (running != null && running.HasTakeProfit)
                     {
                         request.TakeProfit = running.TakeProfit;
                     }
@@ -145,7 +145,7 @@ namespace MetatraderApi
                 }
                 else
                 {
-                    if (running.HasStopLoss)
+                    if (running != null && running.HasStopLoss)
                     {
                         request.StopLoss = running.StopLoss;
                     }
@@ -278,7 +278,7 @@ namespace MetatraderApi
 
                 // On an immediate fill the order gets the position id, so ApplyPositionEvent can
                 // later find and remove this order by PositionId.
-                if (item.ExecutionType == ProtoOAExecutionType.OrderFilled)
+                if (item != null && item.ExecutionType == ProtoOAExecutionType.OrderFilled)
                 {
                     item.Order.PositionId = item.Position.PositionId;
                 }
