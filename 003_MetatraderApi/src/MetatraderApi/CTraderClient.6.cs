@@ -122,7 +122,7 @@ namespace MetatraderApi
                 // Blocks this event handler until the quote arrives. Buy sides are priced at Ask
                 // and sell sides at Bid.
                 var quote = FetchAccountDataAsync(obj.Position.TradeData.SymbolId).Result;
-                var price = obj.Position.TradeData.TradeSide == ProtoOATradeSide.Buy ? quote.Ask : quote.Bid;
+                var price = quote == null ? 0 : obj.Position.TradeData.TradeSide == ProtoOATradeSide.Buy ? quote.Ask : quote.Bid;
                 if (orderUpdateHandlers != null)
                 {
                     orderUpdateHandlers(new(action,
