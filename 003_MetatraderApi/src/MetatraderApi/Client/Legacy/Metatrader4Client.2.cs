@@ -305,7 +305,7 @@ namespace MetatraderApi.Client.Legacy
 
 		public bool IsInvestor()
 		{
-			bool res = _mtApiClient.TerminalInfoInteger(EnumTerminalInfoInteger.TERMINAL_CONNECTED) == 1;
+			bool res = _mtApiClient.AccountInfoInteger(EnumAccountInfoInteger.ACCOUNT_TRADE_ALLOWED) == 0;
 			return res;
 		}
 
