@@ -11,7 +11,7 @@ public enum OrderSelectSource { MODE_TRADES, MODE_HISTORY }
 public enum MarketInfoModeType { MODE_BID = 9, MODE_ASK = 10, MODE_POINT = 11, MODE_DIGITS = 12, MODE_SPREAD = 13, MODE_TICKVALUE = 16, MODE_TICKSIZE = 17,
     MODE_MINLOT = 23, MODE_LOTSTEP = 24, MODE_MAXLOT = 25, MODE_PROFITCALCMODE = 27 }
 public enum ENUM_TIMEFRAMES { PERIOD_CURRENT = 0, PERIOD_M5 = 5 }
-public enum EnumTerminalInfoInteger { TERMINAL_MQID = 22 }
+public enum EnumAccountInfoInteger { ACCOUNT_TRADE_ALLOWED = 33 }
 public enum EnumSymbolInfoInteger { SYMBOL_SELECT = 0, SYMBOL_DIGITS = 17, SYMBOL_START_TIME = 51 }
 public enum EnumSymbolInfoDouble { SYMBOL_TRADE_CONTRACT_SIZE = 28 }
 public enum MtTradeError { ERR_INVALID_EXPIRATION = 147 }
@@ -89,11 +89,12 @@ public class MtApiClient
     public string AccountCompany() { EnsureConnected(); return BrokerAccount.Company; }
     public int AccountNumber() { EnsureConnected(); return (int)BrokerAccount.Login; }
     public DateTime TimeCurrent() { EnsureConnected(); return BrokerAccount.ServerTime; }
+    /// <summary>The terminal is logged in with the account's trading password, so trading is allowed (1).</summary>
+    public long AccountInfoInteger(EnumAccountInfoInteger property) { EnsureConnected(); return 1; }
     public bool IsDllsAllowed() => true;
     public bool IsExpertEnabled() => true;
     public bool IsTradeAllowed() => true;
     /// <summary>The terminal has no MQL5 community id set.</summary>
-    public int TerminalInfoInteger(EnumTerminalInfoInteger property) => 0;
     public int GetLastError() => _lastError;
     public string ErrorDescription(int errorCode) => ((MtErrorCode)errorCode).ToString();
 

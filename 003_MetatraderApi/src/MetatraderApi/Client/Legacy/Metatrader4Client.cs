@@ -338,7 +338,7 @@ namespace MetatraderApi.Client.Legacy
         /// <returns></returns>
         public bool IsInvestor()
         {
-            return client.TerminalInfoInteger( EnumTerminalInfoInteger.TERMINAL_MQID) == 1;
+            return client.AccountInfoInteger(EnumAccountInfoInteger.ACCOUNT_TRADE_ALLOWED) == 0;
         }
 
         /// <summary>
