@@ -7,7 +7,7 @@ namespace MtApi5;
 public enum Mt5ConnectionState { Disconnected, Connecting, Connected, Failed }
 public enum ENUM_ACCOUNT_INFO_DOUBLE { ACCOUNT_BALANCE, ACCOUNT_EQUITY }
 public enum ENUM_ACCOUNT_INFO_STRING { ACCOUNT_SERVER, ACCOUNT_CURRENCY, ACCOUNT_COMPANY }
-public enum ENUM_ACCOUNT_INFO_INTEGER { ACCOUNT_LOGIN, ACCOUNT_TRADE_MODE }
+public enum ENUM_ACCOUNT_INFO_INTEGER { ACCOUNT_LOGIN, ACCOUNT_TRADE_ALLOWED }
 public enum ENUM_SYMBOL_INFO_INTEGER { SYMBOL_SELECT, SYMBOL_SPREAD, SYMBOL_DIGITS, SYMBOL_TRADE_MODE, SYMBOL_TRADE_CALC_MODE }
 public enum ENUM_SYMBOL_INFO_DOUBLE { SYMBOL_BID, SYMBOL_ASK, SYMBOL_POINT, SYMBOL_TRADE_TICK_VALUE, SYMBOL_TRADE_TICK_SIZE, SYMBOL_TRADE_CONTRACT_SIZE,
     SYMBOL_VOLUME_MIN, SYMBOL_VOLUME_MAX, SYMBOL_VOLUME_STEP }
@@ -110,11 +110,11 @@ public class MtApi5Client
         };
     }
 
-    /// <summary>Trade mode 0 is a demo account (1 would be a contest, read by the client as investor).</summary>
+    /// <summary>The login is the account's trading one, so trading is allowed (1).</summary>
     public long AccountInfoInteger(ENUM_ACCOUNT_INFO_INTEGER property)
     {
         EnsureConnected();
-        return property == ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_LOGIN ? BrokerAccount.Login : 0;
+        return property == ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_LOGIN ? BrokerAccount.Login : 1;
     }
 
     public DateTime TimeCurrent() { EnsureConnected(); return BrokerAccount.ServerTime; }

@@ -277,8 +277,8 @@ namespace MetatraderApi.Client.Legacy
 
         public bool IsInvestor()
         {
-            // A trade mode of 1 is treated as an investor, read only, login.
-            return _client.AccountInfoInteger(ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_TRADE_MODE) == 1;
+            // A login without trade permission is treated as an investor, read only, login.
+            return _client.AccountInfoInteger(ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_TRADE_ALLOWED) == 0;
         }
 
         public bool IsPairDisabled(bool close = true)
@@ -615,9 +615,12 @@ namespace MetatraderApi.Client.Legacy
                     break;
                 case Mt5ConnectionState.Disconnecting:
                     // Clearing the symbol cache on disconnect forces GetAllSymbols to reload the
-                    // list from the next connected terminal. This runs on the event thread without
-                    // taking the symbol lock.
-                    _allSymbols.Clear();
+                    // list from the next connected terminal. This runs on the event thread under
+                    // the symbol lock.
+                    lock (_isAllSymbolsGetLocker)
+                    {
+                        _allSymbols.Clear();
+                    }
                     connectionState = MetatraderConnectionState.DISCONNECTING;
                     break;
                 case Mt5ConnectionState.Disconnected:

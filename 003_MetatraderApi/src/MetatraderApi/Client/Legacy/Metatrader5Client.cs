@@ -481,7 +481,7 @@ namespace MetatraderApi.Client.Legacy
 
         public bool IsConnected() => apiClient.ConnectionState == MtApi5.Mt5ConnectionState.Connected;
 
-        public bool IsInvestor() => (int)apiClient.AccountInfoInteger(MtApi5.ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_TRADE_MODE) == 1;
+        public bool IsInvestor() => apiClient.AccountInfoInteger(MtApi5.ENUM_ACCOUNT_INFO_INTEGER.ACCOUNT_TRADE_ALLOWED) == 0;
 
         /// <summary>
         /// Always inspects chart 0. A trade mode of 0 counts as disabled, and the chart is closed
