@@ -336,9 +336,8 @@ namespace MetatraderApi
             bool checkIfOrderStillOpenOrCreated = historicOrder.Comment.Contains("partial close to ");
             if (checkIfOrderStillOpenOrCreated)
             {
-                // The ticket is parsed as int, so a ticket above int.MaxValue makes the parse fail
-                // and the method returns 0.
-                bool number = int.TryParse(historicOrder.Comment.Replace("partial close to ", string.Empty), out var number2);
+                // The ticket is parsed as long, so tickets above int.MaxValue are read as well.
+                bool number = long.TryParse(historicOrder.Comment.Replace("partial close to ", string.Empty), out var number2);
 
                 if (number)
                 {

@@ -596,7 +596,7 @@ public static class MetaTraderManager
                 if (order != null)
                 {
                     string splitComment = order.Comment;
-                    if (splitComment != null && splitComment.Contains("from #") && int.TryParse(splitComment.Replace("from #", string.Empty).Trim(), out int ticket))
+                    if (splitComment != null && splitComment.Contains("from #") && long.TryParse(splitComment.Replace("from #", string.Empty).Trim(), out long ticket))
                     {
                         IMetatraderOrder? runningOrder = metaTraderClient.GetRunningOrder(ticket);
                         if (runningOrder != null)
