@@ -933,14 +933,14 @@ public static class MetaTraderManager
             }
             else
             {
-                newValue = currentCharsData.Replace("\r","");
+                newValue = string.Empty;
 
-                if (newValue.Contains("mtapitransparency"))
+                if (currentCharsData.Replace("\r","").Contains("mtapitransparency"))
                 {
                     newValue += "mtapitransparency=1\r\n";
                 }
 
-                if (newValue.Contains("live_update=1\n"))
+                if (currentCharsData.Replace("\r","").Contains("live_update=1\n"))
                 {
                     newValue += "live_update=0\r\n";
                     isLine2 = true;
@@ -1078,9 +1078,9 @@ public static class MetaTraderManager
                 if (File.Exists(sourceExpert) == false)
                     return false;
 
-                if (File.Exists(Path.Combine(mtAppLocalPath, mqlMql45)) == false)
+                if (File.Exists(Path.Combine(mtAppLocalPath, Path.GetFileName(mqlMql45))) == false)
                 {
-                    File.Copy(sourceExpert, Path.Combine(mtAppLocalPath, mqlMql45), true);
+                    File.Copy(sourceExpert, Path.Combine(mtAppLocalPath, Path.GetFileName(mqlMql45)), true);
                 }
 
                 return true;
