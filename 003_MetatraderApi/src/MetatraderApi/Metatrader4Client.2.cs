@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using MetatraderApi;
 using MetatraderApi.Client.Legacy;
 using MetatraderApi.Model;
@@ -152,16 +153,17 @@ public class Metatrader4Client : IMetaTraderClient
     public double GetBrokerSpread(string symbol)
     {
         QuoteEventArgs quote = null;
-        // Spins until a quote arrives with no timeout or delay, so an unquoted symbol blocks the
-        // caller indefinitely.
-        while (quote == null)
+        // Polls until a quote arrives, the session drops or 2000 ms pass; then it returns 0.
+        var timeout = DateTime.UtcNow.AddMilliseconds(2000);
+        while (quote == null && IsConnected() && DateTime.UtcNow < timeout)
         {
             quote = QuoteClient.GetQuote(symbol, 0, 0);
+            if (quote == null) Thread.Sleep(10);
         }
+        if (quote == null) return 0;
 
-        // Rounded to two decimals, so for a quote with Ask 1.10025 and Bid 1.10010 the 0.00015
-        // spread comes back as 0.
-        return Math.Round(quote.Ask - quote.Bid, 2);
+        // Rounded to the symbol's digit count.
+        return Math.Round(quote.Ask - quote.Bid, (int)GetDigitCount(symbol));
     }
     /// <summary>
     /// Gets a <see cref="double"/> holding current symbol's contract size.
@@ -184,15 +186,16 @@ public class Metatrader4Client : IMetaTraderClient
     {
         // The buffer is checked first; only a ticket not seen through order updates triggers a
         // history download.
-        var order = GlobalBufOrders.FirstOrDefault(o => o.Ticket == (int)orderNumber);
+        Order order;
+        lock (GlobalBufOrders) order = GlobalBufOrders.LastOrDefault(o => o.Ticket == (int)orderNumber);
         var orderNotFound = order == null;
         if (orderNotFound)
         {
             // History is limited to one day either side of now, sorted by close time; a ticket
-            // outside that window yields null, which is passed to MetatraderOrder as is.
+            // outside that window yields null.
             order = QuoteClient.DownloadOrderHistory(DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), OrderSort.ByCloseTime, true)
                 .FirstOrDefault(o => o.Ticket == (int)orderNumber);
-            return new MetatraderOrder(order, true);
+            return order != null ? new MetatraderOrder(order, true) : null;
         }
         return new MetatraderOrder(order, true);
 
@@ -262,7 +265,8 @@ public class Metatrader4Client : IMetaTraderClient
         {
             // Fallback order: buffered updates, then the two-day history window; the error is
             // logged and null returned only when both miss.
-            var order = GlobalBufOrders.FirstOrDefault(o => o.Ticket == (int)orderNumber);
+            Order order;
+            lock (GlobalBufOrders) order = GlobalBufOrders.LastOrDefault(o => o.Ticket == (int)orderNumber);
             var orderFound = order != null;
             if (orderFound)
             {
@@ -284,16 +288,16 @@ public class Metatrader4Client : IMetaTraderClient
     private void UpdateOrder(object sender, OrderUpdateEventArgs e)
     {
         // Only opening and closing positions are buffered; both cases do the same add, so a ticket
-        // can appear twice and FirstOrDefault returns the earlier entry.
+        // can appear twice and LastOrDefault returns the newer entry.
         var isOrderClosed = e.Action == OrderUpdateAction.PositionOpen || e.Action == OrderUpdateAction.PositionClose;
         if (!isOrderClosed) return;
         switch (e.Action)
         {
             case OrderUpdateAction.PositionOpen:
-                GlobalBufOrders.Add(e.Order);
+                lock (GlobalBufOrders) GlobalBufOrders.Add(e.Order);
                 break;
             case OrderUpdateAction.PositionClose:
-                GlobalBufOrders.Add(e.Order);
+                lock (GlobalBufOrders) GlobalBufOrders.Add(e.Order);
                 break;
         }
     }
@@ -351,7 +355,7 @@ public class Metatrader4Client : IMetaTraderClient
         var infoAskBid = default(QuoteEventArgs);
         if (wait)
         {
-            // Waiting mode polls without a timeout, the same as GetBrokerSpread.
+            // Waiting mode polls without a timeout.
             while (infoAskBid == null)
             {
                 infoAskBid = QuoteClient.GetQuote(symbol, 0, 0);
