@@ -313,13 +313,14 @@ public partial class Metatrader4Client : IMetaTraderClient
     public IMetatraderOrder GetHistoricOrder(long orderNumber)
     {
         // Tickets are compared as int, so orderNumber is truncated by the cast.
-        var order = CachedOrders.FirstOrDefault(x => x.Ticket == (int)orderNumber);
+        Order order;
+        lock (CachedOrders) order = CachedOrders.FirstOrDefault(x => x.Ticket == (int)orderNumber);
         if (order != null)
         {
             return new MetatraderOrder(order, true);
         }
         order = FetchOrderHistory().FirstOrDefault(x => x.Ticket == (int)orderNumber);
-        return new MetatraderOrder(order, true);
+        return order != null ? new MetatraderOrder(order, true) : null;
     }
 
     public double GetLotStep(string symbol) => _client.GetSymbolGroupParams(symbol).LotStep;
@@ -359,7 +360,8 @@ public partial class Metatrader4Client : IMetaTraderClient
         }
         catch (Exception ex)
         {
-            var order = CachedOrders.FirstOrDefault(x => x.Ticket == (int)orderNumber);
+            Order order;
+            lock (CachedOrders) order = CachedOrders.FirstOrDefault(x => x.Ticket == (int)orderNumber);
             if (order != null)
             {
                 return new MetatraderOrder(order, true);

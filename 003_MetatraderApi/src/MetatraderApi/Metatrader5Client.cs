@@ -362,7 +362,8 @@ public partial class Metatrader5Client : IMetaTraderClient
     {
         // The local update cache is checked first, and history is downloaded only on a miss. A
         // download timeout reaches the caller.
-        Order? order = Orders.LastOrDefault(x => x.Ticket == (int)orderNumber);
+        Order? order;
+        lock (Orders) order = Orders.LastOrDefault(x => x.Ticket == (int)orderNumber);
 
         if (order != null)
         {
@@ -370,7 +371,7 @@ public partial class Metatrader5Client : IMetaTraderClient
         }
 
         Order? result = DownloadOrdersHistory()?.FirstOrDefault(x => x.Ticket == (int)orderNumber);
-        return new MetatraderOrder(result, true);
+        return result != null ? new MetatraderOrder(result, true) : null;
     }
 
     private static bool ProbeBrokerTcpEndpoint(string host, int port, TimeSpan timeout)
@@ -478,7 +479,7 @@ public partial class Metatrader5Client : IMetaTraderClient
         }
         catch (Exception exception)
         {
-            order = Orders.LastOrDefault(item => item.Ticket == (int)orderNumber);
+            lock (Orders) order = Orders.LastOrDefault(item => item.Ticket == (int)orderNumber);
             if (order != null)
             {
                 return new MetatraderOrder(order, true);
@@ -602,9 +603,9 @@ public partial class Metatrader5Client : IMetaTraderClient
         try
         {
             Order? order = mtClient.GetOpenedOrders().FirstOrDefault(item => item.Ticket == orderNumber);
-            mtClient.OrderClose(orderNumber, order.Symbol, order.ClosePrice, order.Lots, order.OrderType, comment: order.Comment);
+            var closed = mtClient.OrderClose(orderNumber, order.Symbol, order.ClosePrice, order.Lots, order.OrderType, comment: order.Comment);
 
-            success = true;
+            success = closed != null;
         }
         catch (Exception e)
         {
@@ -621,9 +622,9 @@ public partial class Metatrader5Client : IMetaTraderClient
         try
         {
             Order? order = mtClient.GetOpenedOrders().FirstOrDefault(item => item.Ticket == orderNumber);
-            mtClient.OrderClose(orderNumber, order.Symbol, order.ClosePrice, order.Lots, order.OrderType, comment: order.Comment);
+            var closed = mtClient.OrderClose(orderNumber, order.Symbol, order.ClosePrice, order.Lots, order.OrderType, comment: order.Comment);
 
-            success = true;
+            success = closed != null;
         }
         catch (Exception e)
         {
