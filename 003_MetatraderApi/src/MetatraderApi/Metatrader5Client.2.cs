@@ -102,10 +102,13 @@ namespace MetatraderApi
         private void _mt5Api_OnOrderUpdate(MT5API sender, OrderUpdate update)
         {
             // Only open and close updates are recorded, so the cache holds those order snapshots;
-            // a ticket can appear more than once, and lookups take the first match.
+            // a ticket can appear more than once, and lookups take the last match.
             if (update.Type == OrderUpdateType.Open || update.Type == OrderUpdateType.Close)
             {
-                _allOrders.Add(update.Order);
+                lock (_allOrders)
+                {
+                    _allOrders.Add(update.Order);
+                }
             }
         }
 
@@ -122,9 +125,9 @@ namespace MetatraderApi
 
         public bool IsInvestor()
         {
-            // Masks the trade flags down to AllowTrade and compares against ReadOnly, so the
-            // result depends only on whether AllowTrade is set.
-            return (_mt5Api.Account.TradeFlags & (AccountTradeFlags.AllowTrade)) > AccountTradeFlags.ReadOnly;
+            // Masks the trade flags down to AllowTrade; the session counts as investor when
+            // AllowTrade is not set.
+            return (_mt5Api.Account.TradeFlags & (AccountTradeFlags.AllowTrade)) != AccountTradeFlags.AllowTrade;
         }
 
         public string GetAccountNumber()
@@ -158,16 +161,18 @@ namespace MetatraderApi
         public double GetBrokerSpread(string symbol)
         {
             Quote quote = null;
-            // Spins without delay or limit until a quote arrives; a symbol that never quotes
-            // blocks the caller forever.
-            while (quote == null)
+            // Polls until a quote arrives, the session drops or 2000 ms pass; then it returns 0.
+            var timeout = DateTime.UtcNow.AddMilliseconds(2000);
+            while (quote == null && IsConnected() && DateTime.UtcNow < timeout)
             {
                 quote = _mt5Api.GetQuote(symbol, 0, 0);
+                if (quote == null) System.Threading.Thread.Sleep(10);
             }
+            if (quote == null) return 0;
 
-            // Rounded to two decimals, so for a five-digit pair, Ask 1.10012 and Bid 1.10002 give
-            // a spread of 0.
-            return Math.Round(quote.Ask - quote.Bid, 2);
+            // Rounded to the symbol's digit count, so floating-point noise is dropped from the
+            // difference.
+            return Math.Round(quote.Ask - quote.Bid, (int)GetDigitCount(symbol));
         }
 
         public double GetContractSize(string symbol)
@@ -190,7 +195,11 @@ namespace MetatraderApi
         {
             // The update cache is checked first; when the ticket is missing, only the last 30 days
             // of history are searched.
-            Order order = _allOrders.FirstOrDefault((Order o) => o.Ticket == orderNumber);
+            Order order;
+            lock (_allOrders)
+            {
+                order = _allOrders.LastOrDefault((Order o) => o.Ticket == orderNumber);
+            }
             bool hasOrderBeenFound = order != null;
             
             if (!hasOrderBeenFound)
@@ -291,7 +300,11 @@ namespace MetatraderApi
             }
             catch (Exception e)
             {
-                var running = _allOrders.FirstOrDefault(o => o.Ticket == orderNumber);
+                Order running;
+                lock (_allOrders)
+                {
+                    running = _allOrders.LastOrDefault(o => o.Ticket == orderNumber);
+                }
 
                 var isNotEmpty = running != null;
                 if (isNotEmpty)
@@ -457,14 +470,14 @@ namespace MetatraderApi
                 Order order = _mt5Api.GetOpenedOrders(OrderSort.Ticket, true)
                     .FirstOrDefault(o => o.Ticket == orderNumber);
 
-                _mt5Api.OrderClose(
+                var close = _mt5Api.OrderClose(
                     orderNumber, order.Symbol, order.ClosePrice,
                     order.Lots, order.OrderType, 0,
                     FillPolicy.FillAnyRemain, 0,
                     order.Comment, 0, PlacedType.AnyType);
-                // Success means only that OrderClose did not throw; its return value is not
-                // checked here, unlike in the partial close.
-                return true;
+                // Success means OrderClose did not throw and returned a result, as in the
+                // partial close.
+                return close != null;
             }
             catch (Exception e)
             {
@@ -554,10 +567,8 @@ namespace MetatraderApi
         {
             _mt5Api = new MT5API(_userName, _password, host, port);
 
-            // Handlers are attached only after Connect returns, so progress events raised during
-            // this connect do not reach MtConnectingEvent and WasConnected is not set by them.
-            _mt5Api.Connect();
-
+            // Handlers are attached before Connect, so progress events raised during this connect
+            // reach MtConnectingEvent.
             _mt5Api.OnOrderUpdate -= _mt5Api_OnOrderUpdate;
             _mt5Api.OnOrderUpdate += _mt5Api_OnOrderUpdate;
 
@@ -566,6 +577,8 @@ namespace MetatraderApi
 
             _mt5Api.OnQuote -= QuotesHandler;
             _mt5Api.OnQuote += QuotesHandler;
+
+            _mt5Api.Connect();
 
             if (!IsConnected())
                 return;
