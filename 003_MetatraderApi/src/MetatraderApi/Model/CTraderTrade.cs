@@ -85,14 +85,14 @@ public class CTraderTrade : IMetatraderOrder
     }
 
     /// <summary>
-    /// Market-range orders and unknown types fall to the default branch and become OP_BUY whatever
-    /// the side.
+    /// Unknown types fall to the default branch and become OP_BUY whatever the side.
     /// </summary>
     private static ACTION_TYPE ConvertToAction(ProtoOATradeSide tradeSide, ProtoOAOrderType orderType)
     {
         switch (orderType)
         {
             case ProtoOAOrderType.Market:
+            case ProtoOAOrderType.MarketRange:
             case ProtoOAOrderType.StopLossTakeProfit:
                 return tradeSide == ProtoOATradeSide.Sell ? ACTION_TYPE.OP_SELL : ACTION_TYPE.OP_BUY;
             case ProtoOAOrderType.Limit:
