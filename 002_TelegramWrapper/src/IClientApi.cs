@@ -367,9 +367,8 @@ public class IClientApi : ClientResultHandler
         }
     }
     /// <summary>
-    /// Admin check for basic groups and supergroups. A basic group counts only an Administrator
-    /// status, so its creator gives false there. A supergroup counts both Administrator and
-    /// Creator.
+    /// Admin check for basic groups and supergroups. Both count the Administrator and Creator
+    /// statuses.
     /// </summary>
     public async Task<bool> IsGroupAdmin(long chatID)
     {
@@ -396,6 +395,8 @@ public class IClientApi : ClientResultHandler
                 switch (group.Status)
                 {
                     case ChatMemberStatusAdministrator administrator:
+                        return true;
+                    case ChatMemberStatusCreator creator:
                         return true;
                     default:
                         return false;
@@ -536,15 +537,16 @@ public class IClientApi : ClientResultHandler
         public string Error { get; set; }
         public ChatResult Result { get; set; }
     }
+    private Task updateQueue = Task.CompletedTask;
+
     /// <summary>
     /// Every TDLib update, and every answer sent with this object as handler, moves to the thread
-    /// pool. This keeps the receive loop free; handlers there call Task.Result. As a result,
-    /// updates may be handled out of order and at the same time.
+    /// pool. This keeps the receive loop free; handlers there call Task.Result. They are queued one
+    /// after another, so updates are handled in the order they arrive.
     /// </summary>
     public void OnResult(BaseObject @object)
     {
-        _ = Task.Run(() => OnAuthorizationStateUpdated(@object));
-
+        updateQueue = updateQueue.ContinueWith(_ => OnAuthorizationStateUpdated(@object), TaskScheduler.Default);
     }
 
     /// <summary>

@@ -200,36 +200,36 @@ namespace TelegramWrapper
         /// </summary>
         public Task LoadChats()
         {
+            bool loadMore;
             lock (chatListLock)
             {
-                if (!haveFullMainChatList && CHAT_LIMIT > ChatListLoaded.Count)
-                {
-                    var tcsOk = new TaskCompletionSource<ChatsResultType>();
-                    client.Send(new LoadChats(new ChatListMain(), 100), new GetChatsHandler(tcsOk));
-                    // This blocks while holding the lock until the reply arrives. Updates that add
-                    // entries take the same lock on other threads, so they wait until the page has
-                    // been answered.
-                    var result = tcsOk.Task.Result;
-                    switch (result.Result)
-                    {
-                        case ChatsResultType.ChatResult.IsError:
-                            Logger?.Invoke(result.Error);
-                            break;
-                        case ChatsResultType.ChatResult.Is404:
-                            // A 404 from LoadChats means the main list is exhausted, so no further
-                            // pages are requested for the life of this instance.
-                            haveFullMainChatList = true;
-                            break;
-                        case ChatsResultType.ChatResult.Ok:
-                            // This recurses while the lock is held. Monitor is reentrant, so the
-                            // nested call re-enters. Each Ok adds one level, and with a cap of 200
-                            // and pages of 100 the depth stays small unless the list stops
-                            // growing.
-                            return LoadChats();
-                    }
-                }
-                return Task.CompletedTask;
+                loadMore = !haveFullMainChatList && CHAT_LIMIT > ChatListLoaded.Count;
             }
+            if (loadMore)
+            {
+                var tcsOk = new TaskCompletionSource<ChatsResultType>();
+                client.Send(new LoadChats(new ChatListMain(), 100), new GetChatsHandler(tcsOk));
+                // This blocks until the reply arrives. The lock is not held, so updates that add
+                // entries can run on other threads meanwhile.
+                var result = tcsOk.Task.Result;
+                switch (result.Result)
+                {
+                    case ChatsResultType.ChatResult.IsError:
+                        Logger?.Invoke(result.Error);
+                        break;
+                    case ChatsResultType.ChatResult.Is404:
+                        // A 404 from LoadChats means the main list is exhausted, so no further
+                        // pages are requested for the life of this instance.
+                        haveFullMainChatList = true;
+                        break;
+                    case ChatsResultType.ChatResult.Ok:
+                        // This recurses for the next page. Each Ok adds one level, and with a cap
+                        // of 200 and pages of 100 the depth stays small unless the list stops
+                        // growing.
+                        return LoadChats();
+                }
+            }
+            return Task.CompletedTask;
         }
 
 
@@ -302,8 +302,8 @@ namespace TelegramWrapper
         }
 
         /// <summary>
-        /// A basic group only accepts the Administrator status. For a supergroup, the creator also
-        /// counts, and every other chat type gives false.
+        /// For a basic group or a supergroup, the Administrator and Creator statuses count, and
+        /// every other chat type gives false.
         /// </summary>
         public async Task<bool> IsGroupAdmin(long chatID)
         {
@@ -323,7 +323,7 @@ namespace TelegramWrapper
                     if (basicGroup == null)
                         return false;
 
-                    if (basicGroup.Status is ChatMemberStatusAdministrator)
+                    if (basicGroup.Status is ChatMemberStatusAdministrator || basicGroup.Status is ChatMemberStatusCreator)
                         return true;
 
                     return false;
@@ -366,15 +366,14 @@ namespace TelegramWrapper
             IsConnected = false;
         }
 
+        private Task updateQueue = Task.CompletedTask;
+
         public void OnResult(BaseObject @object)
         {
-            // Results are handed to the thread pool, so handlers may block on Task.Result, as the
-            // edited-message branch does, without stalling the receive loop. Because of this, two
-            // updates can be processed at the same time and in any order.
-            Task.Run(delegate
-            {
-                OnAuthorizationStateUpdated(@object);
-            });
+            // Results are queued to the thread pool one after another, so handlers may block on
+            // Task.Result, as the edited-message branch does, without stalling the receive loop,
+            // and updates are processed in the order they arrive.
+            updateQueue = updateQueue.ContinueWith(_ => OnAuthorizationStateUpdated(@object), TaskScheduler.Default);
         }
         public async Task<(AuthorizationStateBotty auth,string error)> SecondStepCode(string code)
         {
@@ -660,9 +659,12 @@ namespace TelegramWrapper
 
                     lock (chatListLock)
                     {
-                        // This adds without removing any earlier entry, so a chat whose position
-                        // changes can appear several times. That also makes the count in LoadChats
-                        // grow faster than the number of distinct chats.
+                        // The chat's old entry is replaced, so a chat whose position changes keeps
+                        // a single entry from this path.
+                        var find = ChatListLoaded.FirstOrDefault(x => x.ChatsID == updateChatPosition.ChatId);
+                        if (find != null)
+                            ChatListLoaded.Remove(find);
+
                         ChatListLoaded.Add(new IDialogs(updateChatPosition.ChatId,updateChatPosition.Position));
                     }
                     break;
