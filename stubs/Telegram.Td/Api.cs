@@ -119,7 +119,7 @@ namespace Telegram.Td.Api
     public sealed class ChatListMain : ChatList { }
     public sealed class ChatTypePrivate : ChatType { public long UserId { get; set; } }
     public sealed class ChatTypeBasicGroup : ChatType { public long BasicGroupId { get; set; } }
-    public sealed class ChatTypeSupergroup : ChatType { public long SupergroupId { get; set; } }
+    public sealed class ChatTypeSupergroup : ChatType { public long SupergroupId { get; set; } public bool IsChannel { get; set; } }
     public sealed class ChatMemberStatusAdministrator : ChatMemberStatus { }
     public sealed class ChatMemberStatusCreator : ChatMemberStatus { public bool IsMember { get; set; } }
     public sealed class ChatMemberStatusMember : ChatMemberStatus { }

@@ -79,7 +79,7 @@ namespace TelegramWrapper.Tests
         public async Task LoadChats_ListsTheChats_WhichCanBeReadOpenedAndClosed()
         {
             var api = await SignIn();
-            var signals = Client.Account.AddChat("Signals", new ChatTypeSupergroup { SupergroupId = 7 }, "signals").Chat.Id;
+            var signals = Client.Account.AddChat("Signals", new ChatTypeSupergroup { SupergroupId = 7, IsChannel = true }, "signals").Chat.Id;
             var friend = Client.Account.AddChat("Friend", new ChatTypePrivate { UserId = 42 }).Chat.Id;
 
             await api.LoadChats();

@@ -102,7 +102,7 @@ namespace WellaVo.Tests
         {
             await SignIn();
             var quiet = Client.Account.AddChat("Quiet", new ChatTypeSupergroup { SupergroupId = 11 }).Chat.Id;
-            var busy = Client.Account.AddChat("Busy", new ChatTypeSupergroup { SupergroupId = 12 }).Chat.Id;
+            var busy = Client.Account.AddChat("Busy", new ChatTypeSupergroup { SupergroupId = 12, IsChannel = true }).Chat.Id;
             Client.Account.ReceiveMessage(quiet, quiet, "EURUSD sell");
 
             var ids = (await Until(() => TelegramClientManager.GetUserChatsList(), l => l.Any(c => c.ChatId == busy) && l[0].ChatId == quiet)).Select(c => c.ChatId).ToList();
@@ -110,6 +110,7 @@ namespace WellaVo.Tests
             Assert.Equal(quiet, ids[0]);
             Assert.Contains(busy, ids);
             Assert.True((await TelegramClientManager.GetUserChatsList()).First(c => c.ChatId == busy).IsChannel);
+            Assert.False((await TelegramClientManager.GetUserChatsList()).First(c => c.ChatId == quiet).IsChannel);
         }
 
         [Fact]

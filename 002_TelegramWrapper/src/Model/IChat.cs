@@ -31,9 +31,9 @@ namespace TelegramWrapper.Model
 
             iChat.ChatId = chat.Id;
             iChat.Title = chat.Title;
-            // Only supergroups count as channels here, so basic groups and private chats give
-            // false.
-            iChat.IsChannel = chat.Type is ChatTypeSupergroup;
+            // Only supergroups flagged as channels count as channels, so groups and private chats
+            // give false.
+            iChat.IsChannel = chat.Type is ChatTypeSupergroup supergroup && supergroup.IsChannel;
             // The small chat photo is passed as-is, so a chat without a photo still gets a
             // non-null, empty IPhoto.
             iChat.Photo = IPhoto.FromFile(chat.Photo?.Small);

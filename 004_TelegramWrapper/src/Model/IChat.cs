@@ -23,8 +23,8 @@ namespace TelegramWrapper.Model
 
             newChat.ChatId = chat.Id;
             newChat.Title = chat.Title;
-            // Only supergroups count as channels, and basic groups and private chats give false.
-            newChat.IsChannel = chat.Type.GetType() == typeof(ChatTypeSupergroup);
+            // Only supergroups flagged as channels count as channels, and all other chats give false.
+            newChat.IsChannel = chat.Type is ChatTypeSupergroup supergroup && supergroup.IsChannel;
             newChat.Photo = IPhoto.FromFile(chat.Photo?.Small);
 
             return newChat;
