@@ -29,7 +29,7 @@ namespace TelegramWrapper.Model
 
             iChat.ChatId = chat.ChatId;
             iChat.Title = chat.Title;
-            iChat.IsChannel = chat.Type is ChatTypeSupergroup;
+            iChat.IsChannel = chat.Type is ChatTypeSupergroup supergroup && supergroup.IsChannel;
             iChat.Photo = IPhoto.FromFile(chat.Photo?.Small);
             iChat.InvitationLink = invitationLink;
 
