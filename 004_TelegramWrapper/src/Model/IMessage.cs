@@ -62,14 +62,15 @@ namespace TelegramWrapper.Model
             {
                 IsEdit = isEdit,
                 OldId = oldID,
+                PhotoID = -1,
             };
 
             // EditDate is copied only for edits and stays 0 otherwise.
             if (isEdit)
                 msg.EditDate = message.EditDate;
 
-            // Content other than text or photo leaves Message null and PhotoID 0, so HasPicture
-            // reads true.
+            // Content other than text or photo leaves Message null and PhotoID -1, so HasPicture
+            // reads false.
             if (message.Content is MessageText messageText)
             {
                 msg.Message = messageText.Text.Text;
