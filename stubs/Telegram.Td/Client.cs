@@ -1,7 +1,8 @@
 // Stands in for TDLib's .NET binding (Telegram.Td): a stand-in that holds one Telegram account in memory.
 // A Client is one session on that account (Client.Account). It walks the sign-in steps and answers every
 // request itself, with the result or with an Error as TDLib would. Answers and updates are handed over on
-// the thread pool, never on the caller's thread, updates first and then the answer, as TDLib orders them.
+// the thread pool, never on the caller's thread, updates first and then the answer, as TDLib orders them;
+// updates reach the session's handler one after another in the order they happened.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,9 @@ namespace Telegram.Td
         internal readonly HashSet<long> KnownChats = new HashSet<long>();
 
         private bool started;
+
+        /// <summary>The delivery of the latest updates; the next ones follow it. Set under the account's lock.</summary>
+        private Task delivering = Task.CompletedTask;
 
         private Client(ClientResultHandler updateHandler)
         {
@@ -79,7 +83,7 @@ namespace Telegram.Td
 
         internal void Deliver(List<BaseObject> updates, BaseObject answer, ClientResultHandler handler)
         {
-            Task.Run(() =>
+            delivering = delivering.ContinueWith(_ =>
             {
                 foreach (var update in updates)
                 {
@@ -87,9 +91,9 @@ namespace Telegram.Td
                 }
                 if (answer != null)
                 {
-                    handler?.OnResult(answer);
+                    Task.Run(() => handler?.OnResult(answer));
                 }
-            });
+            }, TaskScheduler.Default);
         }
 
         /// <summary>Adds an UpdateNewChat in front of the updates if this session has not heard of the chat yet.</summary>

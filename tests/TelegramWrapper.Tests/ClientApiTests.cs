@@ -123,6 +123,29 @@ namespace TelegramWrapper.Tests
         }
 
         [Fact]
+        public async Task Messages_InQuickSuccession_AreRaisedInTheOrderTheyArrive()
+        {
+            await SignIn();
+            var chat = Client.Account.AddChat("Signals", new ChatTypePrivate { UserId = 42 }).Chat.Id;
+            var texts = Enumerable.Range(0, 50).Select(i => "signal " + i).ToArray();
+            var heard = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            Action<IMessage> handler = m => { if (m.ChatID == chat) heard.Enqueue(m.Message); };
+            IClientApi.OnNewMessageReceived += handler;
+            try
+            {
+                foreach (var text in texts)
+                    Client.Account.ReceiveMessage(chat, 42, text);
+                for (int i = 0; i < 250 && heard.Count < texts.Length; i++)
+                    await Task.Delay(20);
+                Assert.Equal(texts, heard);
+            }
+            finally
+            {
+                IClientApi.OnNewMessageReceived -= handler;
+            }
+        }
+
+        [Fact]
         public async Task History_IsNewestFirst_AndAMessageIsFoundById()
         {
             var api = await SignIn();
