@@ -268,6 +268,13 @@ public class MetaTraderManagerTests : IDisposable
     }
 
     [Theory, MemberData(nameof(Direct))]
+    public void Unknown_ticket_has_no_history(Kind kind)
+    {
+        Connect(kind);
+        Assert.Null(MetaTraderManager.GetHistoricOrder(424242));
+    }
+
+    [Theory, MemberData(nameof(Direct))]
     public void Server_time_is_read(Kind kind)
     {
         Connect(kind);
@@ -280,6 +287,16 @@ public class MetaTraderManagerTests : IDisposable
         var error = Connect(kind, "wrong");
         Assert.Contains(kind == Kind.CTrader ? "refused" : "Invalid account", error);
         Assert.False(MetaTraderManager.IsConnected);
+    }
+
+    [Fact]
+    public void CTrader_refused_close_reports_failure()
+    {
+        Connect(Kind.CTrader);
+        var ticket = Send(ACTION_TYPE.BUY);
+        Assert.True(MetaTraderManager.OrderClose(ticket));
+        Until(() => Opened(ticket) == null);
+        Assert.False(MetaTraderManager.OrderClose(ticket));
     }
 
     [Fact]
