@@ -1,3 +1,4 @@
+using System.Reflection;
 using RestClientBotty;
 using RestClientBotty.Enums;
 using WellaVo.Helper;
@@ -95,6 +96,29 @@ namespace WellaVo.Tests
             Assert.Equal(expected, found);
         }
 
+        /// <summary>
+        /// A backend close word closes where it stands as a word, at the end of the reply too; a word it
+        /// begins ("closed") doesn't close.
+        /// </summary>
+        [Theory]
+        [InlineData("eurusd close", true)]
+        [InlineData("eurusd closed in profit", false)]
+        public void A_backend_close_word_closes_only_as_a_word(string reply, bool closes)
+        {
+            var cache = typeof(Const).GetField("_serverConsts", BindingFlags.NonPublic | BindingFlags.Static)!;
+            var saved = cache.GetValue(null);
+            cache.SetValue(null, new Dictionary<ConstType, List<string>> { [ConstType.Close] = new() { "close" } });
+            try
+            {
+                ParserManager.FindTradeModificators(reply, out _, out bool close, out _, out _, out _, out _, out _, out _);
+                Assert.Equal(closes, close);
+            }
+            finally
+            {
+                cache.SetValue(null, saved);
+            }
+        }
+
         /// <summary>The settings window's changes are saved and read back (SettingsManager).</summary>
         [Fact]
         public void Settings_are_saved_and_loaded()
@@ -148,6 +172,18 @@ namespace WellaVo.Tests
             SettingsManager.Options.EndCustomTime1 = wholeDay ? DateTime.MinValue.AddDays(1).AddTicks(-1) : DateTime.MinValue;
 
             Assert.Equal(blocked, EconomicCalendarScheduleManager.CustomScheduleIsBlocked(out _));
+        }
+
+        /// <summary>A window whose start is later in the day than its end runs across midnight.</summary>
+        [Fact]
+        public void A_window_across_midnight_lets_its_hours_through()
+        {
+            SettingsManager.Options.AllowTradingBySchedule = true;
+            SettingsManager.Options.UseCustomSchedule1 = true;
+            SettingsManager.Options.StartCustomTime1 = DateTime.UtcNow.AddHours(-1);
+            SettingsManager.Options.EndCustomTime1 = DateTime.UtcNow.AddHours(-2);
+
+            Assert.False(EconomicCalendarScheduleManager.CustomScheduleIsBlocked(out _));
         }
 
         /// <summary>An important event of one of the pair's currencies blocks trading for a while after it.</summary>
