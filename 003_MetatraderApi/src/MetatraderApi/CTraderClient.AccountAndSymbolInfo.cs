@@ -148,11 +148,11 @@ namespace MetatraderApi
 
                 foreach (var protoOaPosition in orders.Position)
                 {
-                    var ctidTraderAccountId = GetSymbolName(protoOaPosition.TradeData.SymbolId);
+                    var symbol = GetSymbolName(protoOaPosition.TradeData.SymbolId);
                     var tickData = FetchAccountDataAsync(protoOaPosition.TradeData.SymbolId).Result;
                     if (tickData == null)
                         return null;
-                        var val = protoOaPosition.TradeData.TradeSide == ProtoOATradeSide.Buy
+                        var currentPrice = protoOaPosition.TradeData.TradeSide == ProtoOATradeSide.Buy
                             ? tickData.Ask
                             : tickData.Bid;
                         // Commission and swap are integers scaled by MoneyDigits: -125 with
@@ -166,10 +166,10 @@ namespace MetatraderApi
                         var symbolData = protoOaSymbol != null
                             ? protoOaSymbol.Data
                             : null;
-                        var openPrice = CalculateProfit(protoOaPosition.TradeData.TradeSide, tickData, protoOaPosition.Price, commission,
-                            swap,volume, symbolData,ctidTraderAccountId);
-                        orderlist.Add(new CTraderTrade(protoOaPosition, ctidTraderAccountId, val,
-                            openPrice, GetContractSize(ctidTraderAccountId), 0.0));
+                        var profit = CalculateProfit(protoOaPosition.TradeData.TradeSide, tickData, protoOaPosition.Price, commission,
+                            swap,volume, symbolData,symbol);
+                        orderlist.Add(new CTraderTrade(protoOaPosition, symbol, currentPrice,
+                            profit, GetContractSize(symbol), 0.0));
                 }
             }
 

@@ -44,35 +44,31 @@ public partial class CTraderClient : IMetaTraderClient
                 return null;
             // A buy closes at the bid and a sell at the ask, so this is the price the position
             // would close at.
-            double bid = position.TradeData.TradeSide == ProtoOATradeSide.Buy ? brokerSymbol.Bid : brokerSymbol.Ask;
-            var tradeSide = position.TradeData.TradeSide;
-            var s = brokerSymbol;
-            var bidPrice = position.Price;
-            var profit = position.Commission / Math.Pow(10, position.MoneyDigits);
+            double closePrice = position.TradeData.TradeSide == ProtoOATradeSide.Buy ? brokerSymbol.Bid : brokerSymbol.Ask;
+            var commission = position.Commission / Math.Pow(10, position.MoneyDigits);
             // Money fields are integers scaled by MoneyDigits; for example 1234 with MoneyDigits 2
             // gives 12.34.
             var swap = position.Swap / Math.Pow(10, position.MoneyDigits);
-            var numberOfLots = position.TradeData.Volume;
-            var _symbol = model.Symbols.FirstOrDefault(s => s.SymbolName == symbol);
-            var ask = CalculateProfit(tradeSide,
-                s,
-                bidPrice,
-                profit,
+            var symbolModel = model.Symbols.FirstOrDefault(s => s.SymbolName == symbol);
+            var profit = CalculateProfit(position.TradeData.TradeSide,
+                brokerSymbol,
+                position.Price,
+                commission,
                 swap,
-                numberOfLots,
-                _symbol?.Data,
+                position.TradeData.Volume,
+                symbolModel?.Data,
                 symbol);
 
-            return new CTraderTrade(position, symbol, bid, ask, GetContractSize(symbol), 0);
+            return new CTraderTrade(position, symbol, closePrice, profit, GetContractSize(symbol), 0);
         }
         if (order is null) return GetHistoricOrder(orderNumber);
-        var _symbol1 = GetSymbolName(order.TradeData.SymbolId);
-        PriceQuote? brokerSymbol1 = FetchAccountDataAsync(order.TradeData.SymbolId).Result;
-        if (brokerSymbol1 is null)
+        var orderSymbol = GetSymbolName(order.TradeData.SymbolId);
+        PriceQuote? orderQuote = FetchAccountDataAsync(order.TradeData.SymbolId).Result;
+        if (orderQuote is null)
             return null;
-        ProtoOASymbol? symbol1 = model.Symbols.FirstOrDefault(s => s.SymbolName == _symbol1)?.Data;
-        double bid1 = order.TradeData.TradeSide == ProtoOATradeSide.Buy ? brokerSymbol1.Bid : brokerSymbol1.Ask;
-        return new CTraderTrade(order, _symbol1, bid1, 0, symbol1, GetContractSize(_symbol1));
+        ProtoOASymbol? orderSymbolData = model.Symbols.FirstOrDefault(s => s.SymbolName == orderSymbol)?.Data;
+        double orderPrice = order.TradeData.TradeSide == ProtoOATradeSide.Buy ? orderQuote.Bid : orderQuote.Ask;
+        return new CTraderTrade(order, orderSymbol, orderPrice, 0, orderSymbolData, GetContractSize(orderSymbol));
     }
 
     public double GetTickSize(string symbol)

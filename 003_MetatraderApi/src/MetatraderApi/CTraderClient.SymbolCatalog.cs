@@ -108,17 +108,17 @@ namespace MetatraderApi
             return response.Asset.ToArray();
         }
 
-        private double CalculateProfit(ProtoOATradeSide Side,PriceQuote tick,double DefaultRate,double StopLoss,double TakeProfit,double Lots,ProtoOASymbol symbol,string conversionRate)
+        private double CalculateProfit(ProtoOATradeSide side,PriceQuote tick,double openPrice,double commission,double swap,double volume,ProtoOASymbol symbol,string symbolName)
         {
             double pips;
-            // A buy is valued at the bid and a sell at the ask, both against DefaultRate.
-            if (Side == ProtoOATradeSide.Buy)
-                pips = symbol.GetPipsFromPrice(tick.Bid - DefaultRate);
+            // A buy is valued at the bid and a sell at the ask, both against openPrice.
+            if (side == ProtoOATradeSide.Buy)
+                pips = symbol.GetPipsFromPrice(tick.Bid - openPrice);
             else
-                pips = symbol.GetPipsFromPrice(DefaultRate - tick.Ask);
-            // The money value from pips is rounded to 2 decimals before StopLoss and TakeProfit
-            // are added, and the total is rounded again.
-            return Math.Round((Math.Round(pips * symbol.GetPipValue(GetTickValue(conversionRate, Side == ProtoOATradeSide.Buy)) * MonetaryConverter.FromMonetary(Lots), 2) + (StopLoss * 2) + TakeProfit), 2);
+                pips = symbol.GetPipsFromPrice(openPrice - tick.Ask);
+            // The money value from pips is rounded to 2 decimals before the commission, charged on
+            // opening and again on closing, and the swap are added, and the total is rounded again.
+            return Math.Round((Math.Round(pips * symbol.GetPipValue(GetTickValue(symbolName, side == ProtoOATradeSide.Buy)) * MonetaryConverter.FromMonetary(volume), 2) + (commission * 2) + swap), 2);
         }
         private long GetSymbolId(string Symbol)
         {
