@@ -43,13 +43,13 @@ namespace WellaVo
     public MainWindow()
     {
       this.InitializeComponent();
-      this.Loaded += new RoutedEventHandler(this.MainWindow_OnLoaded);
-      ToolTipService.ShowDurationProperty.OverrideMetadata(typeof (DependencyObject), (PropertyMetadata) new FrameworkPropertyMetadata((object) 30000));
+      this.Loaded += this.MainWindow_OnLoaded;
+      ToolTipService.ShowDurationProperty.OverrideMetadata(typeof (DependencyObject), new FrameworkPropertyMetadata(30000));
     }
 
     protected override void OnClosing(CancelEventArgs e)
     {
-      MessageDialogResult messageDialogResult = DialogManager.ShowModalMessageExternal((MetroWindow) this, "", UIResources.msgAreYouSureYouWantToExitBotty, MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings()
+      MessageDialogResult messageDialogResult = DialogManager.ShowModalMessageExternal(this, "", UIResources.msgAreYouSureYouWantToExitBotty, MessageDialogStyle.AffirmativeAndNegative, new MetroDialogSettings()
       {
         AffirmativeButtonText = UIResources.butYes,
         NegativeButtonText = UIResources.butNo
@@ -129,11 +129,11 @@ namespace WellaVo
     {
       if (string.IsNullOrEmpty(this.searchBox.Text))
       {
-        ((Control) this.searchBox).Background = (Brush) ImageManager.SearchBarImage;
+        this.searchBox.Background = ImageManager.SearchBarImage;
       }
       else
       {
-        ((Control) this.searchBox).Background = (Brush) null;
+        this.searchBox.Background = null;
       }
     }
 
@@ -161,7 +161,7 @@ namespace WellaVo
       {
         if (!(e.OriginalSource is ListView listView))
           return;
-        ((Selector) listView).SelectedItem = (object) null;
+        listView.SelectedItem = null;
       }
     }
 
@@ -177,7 +177,7 @@ namespace WellaVo
         await UIManager.ShowMessageModal(UIResources.UpdateTitle, UIResources.UpdateMessage);
         if (!TelegramClientManager.IsConnected)
         {
-          ThreadManager.InvokeOnMainThread((Action) (() => new TelegramConnectionWindows().ShowDialog()));
+          ThreadManager.InvokeOnMainThread(() => new TelegramConnectionWindows().ShowDialog());
           // As after Settings: the watched chats' handlers are attached once the client is connected.
           await TelegramClientManager.PreConnectionTelegram();
         }
@@ -212,7 +212,7 @@ namespace WellaVo
 
     private void ScrollIntoView()
     {
-      ((ListBox) this.conversationView).ScrollIntoView(this.conversationView.Items[this.conversationView.Items.Count - 1]);
+      this.conversationView.ScrollIntoView(this.conversationView.Items[this.conversationView.Items.Count - 1]);
     }
   }
 }

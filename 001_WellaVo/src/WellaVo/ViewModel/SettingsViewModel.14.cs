@@ -207,7 +207,7 @@ namespace WellaVo.ViewModel
             UseMaximalTradeCount = SettingsManager.Options.UseMaxTradeCount;
             // Equals is called on each item's Tag, so every item in TargetDateTypeList needs a
             // non-null Tag. If no tag matches the stored TargetDateType, the selection becomes null.
-            SelectedTargetDateType = TargetDateTypeList.FirstOrDefault<ComboBoxItem>((Func<ComboBoxItem, bool>)(s => s.Tag.Equals((object)SettingsManager.Options.TargetDateType)));
+            SelectedTargetDateType = TargetDateTypeList.FirstOrDefault(s => s.Tag.Equals(SettingsManager.Options.TargetDateType));
             UseStopTradingWithTarget = SettingsManager.Options.UseStopTradingWithTarget;
             TargetGainPercentage = SettingsManager.Options.TargetWinPercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
             TargetLoosePercentage = SettingsManager.Options.TargetLoosePercentage.ToString((IFormatProvider)CultureInfo.InvariantCulture);
@@ -246,7 +246,7 @@ namespace WellaVo.ViewModel
                 // Removing before adding keeps OnWeekDayModified attached at most once to this
                 // model.
                 model.OnItemChanged -= new Action(SaveCurrentSettings);
-                model.OnItemChanged += new Action(SaveCurrentSettings);
+                model.OnItemChanged += SaveCurrentSettings;
                 WeekOfDayViewModel.Add(model);
             }
             PassionTradingCrypto = SettingsManager.Options.PassionTradingCrypto;
