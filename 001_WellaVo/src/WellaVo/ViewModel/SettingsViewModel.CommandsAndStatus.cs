@@ -21,10 +21,10 @@ namespace WellaVo.ViewModel
     {
         public bool AlwaysTakeLastTp
         {
-            get => flag07;
+            get => alwaysTakeLastTp;
             set
             {
-                flag07 = value;
+                alwaysTakeLastTp = value;
                 // The take-profit controls are shown only when this is off. TPVisibility is raised
                 // by hand because the view binds to it separately.
                 TPVisibility = value ? Visibility.Collapsed : Visibility.Visible;
@@ -35,10 +35,10 @@ namespace WellaVo.ViewModel
         }
         public bool Autosubmit
         {
-            get => flag08;
+            get => autosubmit;
             set
             {
-                flag08 = value;
+                autosubmit = value;
                 OnPropertyChanged("Autosubmit");
                 SetAutosubmitStatus(value);
                 // Only one case prompts: turning the option on while isInitialized is true and the terms are
@@ -73,63 +73,63 @@ namespace WellaVo.ViewModel
         }
         public string AutosubmitStatus
         {
-            get => text02;
+            get => autosubmitStatus;
             set
             {
-                text02 = value;
+                autosubmitStatus = value;
                 OnPropertyChanged("AutosubmitStatus");
             }
         }
         public Brush AutosubmitStatusColor
         {
-            get => brush01;
+            get => autosubmitStatusColor;
             set
             {
-                brush01 = value;
+                autosubmitStatusColor = value;
                 OnPropertyChanged("AutosubmitStatusColor");
             }
         }
         public string HelpText
         {
-            get => text06;
+            get => helpText;
             set
             {
-                text06 = value;
+                helpText = value;
                 OnPropertyChanged("HelpText");
             }
         }
         public Visibility IxtarioPremiumVisibility
         {
-            get => visibility01;
+            get => ixtarioPremiumVisibility;
             set
             {
-                visibility01 = value;
+                ixtarioPremiumVisibility = value;
                 OnPropertyChanged("IxtarioPremiumVisibility");
             }
         }
         /// <summary>
         /// Each command is created on first read and the same instance is reused afterwards.
         /// </summary>
-        public ICommand BrokerAliasPairSettingsCommand => command01 ??= new CommandHandler(UIManager.ShowBrokerAlisPairWindows);
-        public ICommand ShowMyAccountCommand => command24 ??= new CommandHandler(ShowMyAccount);
+        public ICommand BrokerAliasPairSettingsCommand => brokerAliasPairSettingsCommand ??= new CommandHandler(UIManager.ShowBrokerAlisPairWindows);
+        public ICommand ShowMyAccountCommand => showMyAccountCommand ??= new CommandHandler(ShowMyAccount);
         /// <summary>
         /// UseShellExecute must be true on .NET 8 for Process.Start to open a link with its default
         /// handler.
         /// </summary>
         static void ShowMyAccount() => Process.Start(new ProcessStartInfo { FileName = staticText, UseShellExecute = true });
-        public ICommand ChangeLicenseVisibilityCommand => command02 ??= new CommandHandler(LoadLicense);
+        public ICommand ChangeLicenseVisibilityCommand => changeLicenseVisibilityCommand ??= new CommandHandler(LoadLicense);
         public ObservableCollection<TelegramChatLinkViewModel> ChatLinks
         {
             get => telegramChatLinks;
             set => telegramChatLinks = value;
         }
-        public ICommand ConnectCommand => command03 ??= new CommandHandler(UIManager.ShowMetatraderWizard);
+        public ICommand ConnectCommand => connectCommand ??= new CommandHandler(UIManager.ShowMetatraderWizard);
         public string ConnectionBotStatus
         {
-            get => text03;
+            get => connectionBotStatus;
             set
             {
-                text03 = value;
+                connectionBotStatus = value;
                 // Only an exact match with the connected label gives green. Any other text,
                 // including null, shows red. The colour is set before this property is raised.
                 ConnectionBotStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
@@ -138,57 +138,57 @@ namespace WellaVo.ViewModel
         }
         public Brush ConnectionBotStatusColor
         {
-            get => brush02;
+            get => connectionBotStatusColor;
             set
             {
-                brush02 = value;
+                connectionBotStatusColor = value;
                 OnPropertyChanged("ConnectionBotStatusColor");
             }
         }
         public string ConnectionStatus
         {
-            get => text04;
+            get => connectionStatus;
             set
             {
-                text04 = value;
+                connectionStatus = value;
                 ConnectionStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
                 OnPropertyChanged("ConnectionStatus");
             }
         }
         public Brush ConnectionStatusColor
         {
-            get => brush03;
+            get => connectionStatusColor;
             set
             {
-                brush03 = value;
+                connectionStatusColor = value;
                 OnPropertyChanged("ConnectionStatusColor");
             }
         }
         public string ConnectionTelegramStatus
         {
-            get => text05;
+            get => connectionTelegramStatus;
             set
             {
-                text05 = value;
+                connectionTelegramStatus = value;
                 ConnectionTelegramStatusColor = value == UIResources.lblConnected ? Brushes.LightGreen : Brushes.Red;
                 OnPropertyChanged("ConnectionTelegramStatus");
             }
         }
         public Brush ConnectionTelegramStatusColor
         {
-            get => brush04;
+            get => connectionTelegramStatusColor;
             set
             {
-                brush04 = value;
+                connectionTelegramStatusColor = value;
                 OnPropertyChanged("ConnectionTelegramStatusColor");
             }
         }
-        public ICommand ConnectMetatraderLegacyCommand => command04 ??= new CommandHandler(UIManager.ShowMetatraderLegacyLogin);
+        public ICommand ConnectMetatraderLegacyCommand => connectMetatraderLegacyCommand ??= new CommandHandler(UIManager.ShowMetatraderLegacyLogin);
         /// <summary>
         /// The support link is read from settings each time the command runs, not when it is
         /// created.
         /// </summary>
-        public ICommand ContactSupportCommand => command25 ??= new CommandHandler(() => Process.Start(new ProcessStartInfo { FileName = SettingsManager.Options.Distribution.SupportLink, UseShellExecute = true }));
+        public ICommand ContactSupportCommand => contactSupportCommand ??= new CommandHandler(() => Process.Start(new ProcessStartInfo { FileName = SettingsManager.Options.Distribution.SupportLink, UseShellExecute = true }));
         /// <summary>
         /// Worked out from MoneyManager on every read, with no change notice from here, so the view
         /// sees new values only when it rebinds or refreshes. Invariant culture keeps a dot as the
@@ -220,70 +220,70 @@ namespace WellaVo.ViewModel
         }
         public bool DividePercentageByTpCount
         {
-            get => flag09;
+            get => dividePercentageByTpCount;
             set
             {
-                flag09 = value;
+                dividePercentageByTpCount = value;
                 OnPropertyChanged("DividePercentageByTpCount");
                 UIManager.RefreshMainWindow();
             }
         }
         public bool DuplicateProtection
         {
-            get => flag10;
+            get => duplicateProtection;
             set
             {
-                flag10 = value;
+                duplicateProtection = value;
                 OnPropertyChanged("DuplicateProtection");
                 UIManager.RefreshMainWindow();
             }
         }
         public string DuplicateTradeValue
         {
-            get => text07;
+            get => duplicateTradeValue;
             set
             {
-                text07 = value;
+                duplicateTradeValue = value;
                 OnPropertyChanged("DuplicateTradeValue");
                 SaveCurrentSettings();
                 UIManager.RefreshMainWindow();
             }
         }
-        public ICommand EditRiskOnEachTpCommand => command05 ??= new CommandHandler(UIManager.ShowRiskByTpWindowsModal);
+        public ICommand EditRiskOnEachTpCommand => editRiskOnEachTpCommand ??= new CommandHandler(UIManager.ShowRiskByTpWindowsModal);
         /// <summary>
         /// All rule editors open the same modal; the modification type passed in picks which
         /// rule set it edits.
         /// </summary>
-        public ICommand EditSmartBreakEvenCommand => command06 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetBreakeven));
-        public ICommand EditSmartCloseCommand => command10 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Close));
-        public ICommand EditIgnoreWordsCommand => command07 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.WordFilter));
-        public ICommand EditCloseAllWordsCommand => command08 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseAll));
-        public ICommand EditSkipTradeWordsCommand => command09 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SkipTrade));
+        public ICommand EditSmartBreakEvenCommand => editSmartBreakEvenCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetBreakeven));
+        public ICommand EditSmartCloseCommand => editSmartCloseCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Close));
+        public ICommand EditIgnoreWordsCommand => editIgnoreWordsCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.WordFilter));
+        public ICommand EditCloseAllWordsCommand => editCloseAllWordsCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseAll));
+        public ICommand EditSkipTradeWordsCommand => editSkipTradeWordsCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SkipTrade));
 
-        public ICommand EditSmartCloseHalfCommand => command11 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseHalf));
-        public ICommand EditSmartModifySlCommand => command12 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetStopLoss));
-        public ICommand EditSmartModifyTPCommand => command13 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetTakeProfit));
-        public ICommand EditSmartSecureCommand => command14 ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Secure));
+        public ICommand EditSmartCloseHalfCommand => editSmartCloseHalfCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.CloseHalf));
+        public ICommand EditSmartModifySlCommand => editSmartModifySlCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetStopLoss));
+        public ICommand EditSmartModifyTPCommand => editSmartModifyTPCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.SetTakeProfit));
+        public ICommand EditSmartSecureCommand => editSmartSecureCommand ??= new CommandHandler(() => UIManager.ShowEditSmartBottyModificationType(SmartBottyModificationType.Secure));
 
         public DateTime EndCustomTime1
         {
-            get => date01;
+            get => endCustomTime1;
             set
             {
-                date01 = value;
+                endCustomTime1 = value;
                 OnPropertyChanged("EndCustomTime1");
             }
         }
         public DateTime EndCustomTime2
         {
-            get => date02;
+            get => endCustomTime2;
             set
             {
-                date02 = value;
+                endCustomTime2 = value;
                 OnPropertyChanged("EndCustomTime2");
             }
         }
-        public ICommand ExportSettingsCommand => command15 ??= new CommandHandler(SettingsManager.ExportSettings);
-        public ICommand ForwardChatsCommand => command16 ??= new CommandHandler(UIManager.ShowForwardChatModal);
+        public ICommand ExportSettingsCommand => exportSettingsCommand ??= new CommandHandler(SettingsManager.ExportSettings);
+        public ICommand ForwardChatsCommand => forwardChatsCommand ??= new CommandHandler(UIManager.ShowForwardChatModal);
     }
 }

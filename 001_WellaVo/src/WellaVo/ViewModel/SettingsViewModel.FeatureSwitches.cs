@@ -13,10 +13,10 @@ namespace WellaVo.ViewModel {
         /// </summary>
         public bool UseMaxSLSize {
             get {
-                return flag41;
+                return useMaxSLSize;
             }
             set {
-                flag41 = value;
+                useMaxSLSize = value;
                 OnPropertyChanged(nameof(UseMaxSLSize));
                 SaveCurrentSettings();
             }
@@ -24,10 +24,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseMediumAfter {
             get {
-                return flag42;
+                return useMediumAfter;
             }
             set {
-                flag42 = value;
+                useMediumAfter = value;
                 OnPropertyChanged(nameof(UseMediumAfter));
                 SaveCurrentSettings();
             }
@@ -35,10 +35,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseMediumBefore {
             get {
-                return flag43;
+                return useMediumBefore;
             }
             set {
-                flag43 = value;
+                useMediumBefore = value;
                 OnPropertyChanged(nameof(UseMediumBefore));
                 SaveCurrentSettings();
             }
@@ -46,10 +46,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseMediumBeforeStopper {
             get {
-                return flag44;
+                return useMediumBeforeStopper;
             }
             set {
-                flag44 = value;
+                useMediumBeforeStopper = value;
                 // The stopper is applied only while isInitialized is set. Otherwise only the flag is stored.
                 if (isInitialized) {
                     UpdateTradeStopperVisibility();
@@ -61,10 +61,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseMediumImpact {
             get {
-                return flag45;
+                return useMediumImpact;
             }
             set {
-                flag45 = value;
+                useMediumImpact = value;
                 // Turning medium impact off first clears its three dependent switches. Each of
                 // those setters saves on its own, so one change can write settings several times.
                 if (!value) {
@@ -79,10 +79,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseMinSLSize {
             get {
-                return flag46;
+                return useMinSLSize;
             }
             set {
-                flag46 = value;
+                useMinSLSize = value;
                 OnPropertyChanged(nameof(UseMinSLSize));
                 SaveCurrentSettings();
             }
@@ -90,10 +90,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseOneClickingMode {
             get {
-                return flag47;
+                return useOneClickingMode;
             }
             set {
-                flag47 = value;
+                useOneClickingMode = value;
                 OnPropertyChanged(nameof(UseOneClickingMode));
                 // The change is raised before the terms prompt, so a refusal shows on screen as on
                 // and then off.
@@ -126,10 +126,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseOverrideSLPips {
             get {
-                return flag48;
+                return _useOverrideSLPips;
             }
             set {
-                flag48 = value;
+                _useOverrideSLPips = value;
                 OnPropertyChanged(nameof(UseOverrideSLPips));
                 // Overrides are reapplied on both enabling and disabling, after the change is
                 // raised.
@@ -140,10 +140,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseOverrideTPPips {
             get {
-                return flag49;
+                return _useOverrideTPPips;
             }
             set {
-                flag49 = value;
+                _useOverrideTPPips = value;
                 OnPropertyChanged(nameof(UseOverrideTPPips));
                 SaveCurrentSettings();
                 SaveCurrentSettings();
@@ -152,22 +152,22 @@ namespace WellaVo.ViewModel {
 
         public bool UsePartialClosure {
             get {
-                return flag50;
+                return _usePartialClosure;
             }
             set {
-                flag50 = value;
+                _usePartialClosure = value;
                 OnPropertyChanged(nameof(UsePartialClosure));
                 if (value) {
                     // isInitialized is held false while the five dependent switches are cleared, so their
                     // setters all run with it false. It is set back only if it was set before.
-                    var temp = isInitialized;
+                    var wasInitialized = isInitialized;
                     isInitialized = false;
                     UseWhenTpIsHit = false;
                     UseSmartPartialSmartSecure = false;
                     UseSmartPartialSmartEntry = false;
                     UseSmartPartialSmartPips = false;
                     UseSmartSL = false;
-                    if (temp) {
+                    if (wasInitialized) {
                         isInitialized = true;
                     }
                     // Enabling saves once here and returns, so the save below runs only when
@@ -181,10 +181,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseRiskOnEachPair {
             get {
-                return flag51;
+                return _useRiskOnEachPair;
             }
             set {
-                flag51 = value;
+                _useRiskOnEachPair = value;
                 // Enabling per-pair risk sets mainTradeRisk to EachPair. Disabling leaves mainTradeRisk unchanged.
                 if (value) {
                     mainTradeRisk = MainTradeRisk.EachPair;
@@ -196,10 +196,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartBreakeven {
             get {
-                return flag52;
+                return _useSmartBreakeven;
             }
             set {
-                flag52 = value;
+                _useSmartBreakeven = value;
                 OnPropertyChanged(nameof(UseSmartBreakeven));
                 SaveCurrentSettings();
             }
@@ -207,10 +207,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartClose {
             get {
-                return flag53;
+                return _useSmartClose;
             }
             set {
-                flag53 = value;
+                _useSmartClose = value;
                 OnPropertyChanged(nameof(UseSmartClose));
                 SaveCurrentSettings();
             }
@@ -218,10 +218,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartLaunch {
             get {
-                return flag56;
+                return _useSmartLaunch;
             }
             set {
-                flag56 = value;
+                _useSmartLaunch = value;
                 OnPropertyChanged(nameof(UseSmartLaunch));
                 SaveCurrentSettings();
             }
@@ -229,10 +229,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartCloseHalf {
             get {
-                return flag54;
+                return _useSmartCloseHalf;
             }
             set {
-                flag54 = value;
+                _useSmartCloseHalf = value;
                 OnPropertyChanged(nameof(UseSmartCloseHalf));
                 SaveCurrentSettings();
             }
@@ -240,10 +240,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartEntry {
             get {
-                return flag55;
+                return _useSmartEntry;
             }
             set {
-                flag55 = value;
+                _useSmartEntry = value;
                 OnPropertyChanged(nameof(UseSmartEntry));
                 SaveCurrentSettings();
             }

@@ -23,10 +23,10 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string GabPipsPendingOrder
         {
-            get => this.text08;
+            get => this.gabPipsPendingOrder;
             set
             {
-                this.text08 = value;
+                this.gabPipsPendingOrder = value;
                 this.OnPropertyChanged(nameof(GabPipsPendingOrder));
                 this.SaveCurrentSettings();
             }
@@ -36,14 +36,14 @@ namespace WellaVo.ViewModel
         /// The command is created on first access and cached, so every binding gets the same
         /// instance.
         /// </summary>
-        public ICommand GenerateTelegramBotCommand => this.command17 ?? (this.command17 = new CommandHandler(this.InitializeTelegramBot));
+        public ICommand GenerateTelegramBotCommand => this.generateTelegramBotCommand ?? (this.generateTelegramBotCommand = new CommandHandler(this.InitializeTelegramBot));
 
         public string HighAfterMin
         {
-            get => this.text09;
+            get => this.highAfterMin;
             set
             {
-                this.text09 = value;
+                this.highAfterMin = value;
                 this.OnPropertyChanged(nameof(HighAfterMin));
                 this.SaveCurrentSettings();
             }
@@ -51,10 +51,10 @@ namespace WellaVo.ViewModel
 
         public string HighBeforeMin
         {
-            get => this.text10;
+            get => this.highBeforeMin;
             set
             {
-                this.text10 = value;
+                this.highBeforeMin = value;
                 this.OnPropertyChanged(nameof(HighBeforeMin));
                 this.SaveCurrentSettings();
             }
@@ -62,10 +62,10 @@ namespace WellaVo.ViewModel
 
         public string HighBeforeMinStopper
         {
-            get => this.text11;
+            get => this.highBeforeMinStopper;
             set
             {
-                this.text11 = value;
+                this.highBeforeMinStopper = value;
                 this.OnPropertyChanged(nameof(HighBeforeMinStopper));
                 this.SaveCurrentSettings();
             }
@@ -75,7 +75,7 @@ namespace WellaVo.ViewModel
         /// This wraps the static SettingsManager.ImportSettings and, like the other command, is
         /// built once and reused.
         /// </summary>
-        public ICommand ImportSettingsCommand => this.command18 ?? (this.command18 = new CommandHandler(SettingsManager.ImportSettings));
+        public ICommand ImportSettingsCommand => this.importSettingsCommand ?? (this.importSettingsCommand = new CommandHandler(SettingsManager.ImportSettings));
 
         /// <summary>
         /// This property and the licence properties below only notify the view. They never call
@@ -83,40 +83,40 @@ namespace WellaVo.ViewModel
         /// </summary>
         public bool IsBotGenerationNotBusy
         {
-            get => this.flag11;
+            get => this.isBotGenerationNotBusy;
             set
             {
-                this.flag11 = value;
+                this.isBotGenerationNotBusy = value;
                 this.OnPropertyChanged(nameof(IsBotGenerationNotBusy));
             }
         }
 
         public string License
         {
-            get => this.text01;
+            get => this.license;
             set
             {
-                this.text01 = value;
+                this.license = value;
                 this.OnPropertyChanged(nameof(License));
             }
         }
 
         public Brush LicenseStateColor
         {
-            get => this.brush05;
+            get => this.licenseStateColor;
             set
             {
-                this.brush05 = value;
+                this.licenseStateColor = value;
                 this.OnPropertyChanged(nameof(LicenseStateColor));
             }
         }
 
         public string LicenseStatus
         {
-            get => this.text46;
+            get => this.licenseStatus;
             set
             {
-                this.text46 = value;
+                this.licenseStatus = value;
                 this.OnPropertyChanged(nameof(LicenseStatus));
             }
         }
@@ -137,25 +137,25 @@ namespace WellaVo.ViewModel
         /// </summary>
         public ObservableCollection<string> ListAccountCurrency { get => this.brokers; set => this.brokers = value; }
         public ObservableCollection<string> ListLanguages { get => this.languages; set => this.languages = value; }
-        public ObservableCollection<string> ListPartialClosurePercentage { get => this.options1; set => this.options1 = value; }
+        public ObservableCollection<string> ListPartialClosurePercentage { get => this.listPartialClosurePercentage; set => this.listPartialClosurePercentage = value; }
         public ObservableCollection<string> ListPriceRangeSelection { get => this.priceOptions; set => this.priceOptions = value; }
 
         public Visibility LoadingPremiumVisibility
         {
-            get => this.visibility02;
+            get => this.loadingPremiumVisibility;
             set
             {
-                this.visibility02 = value;
+                this.loadingPremiumVisibility = value;
                 this.OnPropertyChanged(nameof(LoadingPremiumVisibility));
             }
         }
 
         public string Localization
         {
-            get => this.text12;
+            get => this.localization;
             set
             {
-                this.text12 = value;
+                this.localization = value;
 
                 this.OnPropertyChanged(nameof(Localization));
                 this.SaveCurrentSettings();
@@ -176,10 +176,10 @@ namespace WellaVo.ViewModel
 
         public string LowAfterMin
         {
-            get => this.text13;
+            get => this.lowAfterMin;
             set
             {
-                this.text13 = value;
+                this.lowAfterMin = value;
                 this.OnPropertyChanged(nameof(LowAfterMin));
                 this.SaveCurrentSettings();
             }
@@ -187,10 +187,10 @@ namespace WellaVo.ViewModel
 
         public string LowBeforeMin
         {
-            get => this.text14;
+            get => this.lowBeforeMin;
             set
             {
-                this.text14 = value;
+                this.lowBeforeMin = value;
                 this.OnPropertyChanged(nameof(LowBeforeMin));
                 this.SaveCurrentSettings();
             }
@@ -198,36 +198,36 @@ namespace WellaVo.ViewModel
 
         public string LowBeforeMinStopper
         {
-            get => this.text15;
+            get => this.lowBeforeMinStopper;
             set
             {
-                this.text15 = value;
+                this.lowBeforeMinStopper = value;
                 this.OnPropertyChanged(nameof(LowBeforeMinStopper));
                 this.SaveCurrentSettings();
             }
         }
 
-        public ObservableCollection<string> MartingaleMultiplierList { get => this.options2; set => this.options2 = value; }
+        public ObservableCollection<string> MartingaleMultiplierList { get => this.martingaleMultiplierList; set => this.martingaleMultiplierList = value; }
 
         public string MaximalTradeCount
         {
-            get => this.text16;
+            get => this.maximalTradeCount;
             set
             {
-                this.text16 = value;
+                this.maximalTradeCount = value;
                 this.OnPropertyChanged(nameof(MaximalTradeCount));
                 this.SaveCurrentSettings();
             }
         }
 
-        public ObservableCollection<string> MaxMartingaleEntriesList { get => this.options3; set => this.options3 = value; }
+        public ObservableCollection<string> MaxMartingaleEntriesList { get => this.maxMartingaleEntriesList; set => this.maxMartingaleEntriesList = value; }
 
         public string MaxSLSize
         {
-            get => this.text17;
+            get => this.maxSLSize;
             set
             {
-                this.text17 = value;
+                this.maxSLSize = value;
                 this.OnPropertyChanged(nameof(MaxSLSize));
                 this.SaveCurrentSettings();
             }
@@ -235,10 +235,10 @@ namespace WellaVo.ViewModel
 
         public bool UseTrendFilter
         {
-            get => this.flag13;
+            get => this.useTrendFilter;
             set
             {
-                this.flag13 = value;
+                this.useTrendFilter = value;
                 this.OnPropertyChanged(nameof(UseTrendFilter));
                 this.SaveCurrentSettings();
             }
@@ -246,10 +246,10 @@ namespace WellaVo.ViewModel
 
         public string TrendFilterAdxLevel
         {
-            get => this.text18;
+            get => this.trendFilterAdxLevel;
             set
             {
-                this.text18 = value;
+                this.trendFilterAdxLevel = value;
                 this.OnPropertyChanged(nameof(TrendFilterAdxLevel));
                 this.SaveCurrentSettings();
             }

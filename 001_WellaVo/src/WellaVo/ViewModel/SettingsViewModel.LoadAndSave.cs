@@ -123,18 +123,18 @@ namespace WellaVo.ViewModel
             UseCustomSchedule2 = SettingsManager.Options.UseCustomSchedule2;
             // Missing custom start times fall back to midnight UTC on a fixed day. Only the time
             // of day matters to the schedule pickers.
-            DateTime dateTime = new DateTime(2025, 8, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime? nullable = SettingsManager.Options.StartCustomTime1;
-            StartCustomTime1 = nullable.HasValue ? nullable.Value : dateTime;
-            DateTime? nullable2 = SettingsManager.Options.StartCustomTime2;
-            StartCustomTime2 = nullable2.HasValue ? nullable2.Value : dateTime;
+            DateTime defaultStartTime = new DateTime(2025, 8, 1, 0, 0, 0, DateTimeKind.Utc);
+            DateTime? savedStartTime1 = SettingsManager.Options.StartCustomTime1;
+            StartCustomTime1 = savedStartTime1.HasValue ? savedStartTime1.Value : defaultStartTime;
+            DateTime? savedStartTime2 = SettingsManager.Options.StartCustomTime2;
+            StartCustomTime2 = savedStartTime2.HasValue ? savedStartTime2.Value : defaultStartTime;
             // Missing end times fall back to 23:59 UTC, so an unset window covers the whole day
             // except its last minute.
-            DateTime dateTime2 = new DateTime(2025, 8, 1, 23, 59, 0, DateTimeKind.Utc);
-            DateTime? nullable3 = SettingsManager.Options.EndCustomTime1;
-            EndCustomTime1 = nullable3.HasValue ? nullable3.Value : dateTime2;
-            DateTime? nullable4 = SettingsManager.Options.EndCustomTime2;
-            EndCustomTime2 = nullable4.HasValue ? nullable4.Value : dateTime2;
+            DateTime defaultEndTime = new DateTime(2025, 8, 1, 23, 59, 0, DateTimeKind.Utc);
+            DateTime? savedEndTime1 = SettingsManager.Options.EndCustomTime1;
+            EndCustomTime1 = savedEndTime1.HasValue ? savedEndTime1.Value : defaultEndTime;
+            DateTime? savedEndTime2 = SettingsManager.Options.EndCustomTime2;
+            EndCustomTime2 = savedEndTime2.HasValue ? savedEndTime2.Value : defaultEndTime;
             // This reads the manager's current state once at load time. Later state changes arrive
             // through ChargeBySelectedMetatraderConnectionStatus.
             ConnectionStatus = !MetaTraderManager.IsConnected ? UIResources.lblDisconnected : UIResources.lblConnected;

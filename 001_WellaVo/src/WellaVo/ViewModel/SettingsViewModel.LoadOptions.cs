@@ -104,11 +104,11 @@ namespace WellaVo.ViewModel
             NotInsertComment = SettingsManager.Options.NotInsertComment;
 
             // Unset schedule times fall back to a whole UTC day, 00:00 for the starts and 23:59
-            // for the ends. target3 holds start 2 and target2 holds end 1, as assigned below.
-            var target1 = SettingsManager.Options.StartCustomTime1 ?? new DateTime(2023, 09, 01, 00, 00, 00, DateTimeKind.Utc);
-            var target3 = SettingsManager.Options.StartCustomTime2 ?? new DateTime(2023, 09, 01, 00, 00, 00, DateTimeKind.Utc);
-            var target2 = SettingsManager.Options.EndCustomTime1 ?? new DateTime(2023, 09, 01, 23, 59, 00, DateTimeKind.Utc);
-            var target4 = SettingsManager.Options.EndCustomTime2 ?? new DateTime(2023, 09, 01, 23, 59, 00, DateTimeKind.Utc);
+            // for the ends. startTime2 holds start 2 and endTime1 holds end 1, as assigned below.
+            var startTime1 = SettingsManager.Options.StartCustomTime1 ?? new DateTime(2023, 09, 01, 00, 00, 00, DateTimeKind.Utc);
+            var startTime2 = SettingsManager.Options.StartCustomTime2 ?? new DateTime(2023, 09, 01, 00, 00, 00, DateTimeKind.Utc);
+            var endTime1 = SettingsManager.Options.EndCustomTime1 ?? new DateTime(2023, 09, 01, 23, 59, 00, DateTimeKind.Utc);
+            var endTime2 = SettingsManager.Options.EndCustomTime2 ?? new DateTime(2023, 09, 01, 23, 59, 00, DateTimeKind.Utc);
 
             SmartPips = SettingsManager.Options.SmartPips.ToString();
             // InvariantCulture keeps '.' as the decimal separator whatever the UI culture, so 1.5
@@ -146,10 +146,10 @@ namespace WellaVo.ViewModel
             SendTP3 = SettingsManager.Options.SendTP3;
             ReplaceTP3ByLast = SettingsManager.Options.ReplaceTP3ByLast;
 
-            StartCustomTime1 = target1;
-            StartCustomTime2 = target3;
-            EndCustomTime1 = target2;
-            EndCustomTime2 = target4;
+            StartCustomTime1 = startTime1;
+            StartCustomTime2 = startTime2;
+            EndCustomTime1 = endTime1;
+            EndCustomTime2 = endTime2;
 
             Localization = SettingsManager.Options.LocalizationLanguage.ToString();
             GabPipsPendingOrder = SettingsManager.Options.GabPipsPendingOrder.ToString(CultureInfo.InvariantCulture);

@@ -13,7 +13,7 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     /// <summary>
     /// The command is created on first access and the same instance is reused afterwards.
     /// </summary>
-    public ICommand TPSlOpenSettingCommand => command22 ?? (command22 = new CommandHandler(UIManager.ShowTpSlOpenSettingCommand));
+    public ICommand TPSlOpenSettingCommand => tpSlOpenSettingCommand ?? (tpSlOpenSettingCommand = new CommandHandler(UIManager.ShowTpSlOpenSettingCommand));
 
     /// <summary>
     /// Visibility setters only raise change notifications; unlike the option setters they never
@@ -21,31 +21,31 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     /// </summary>
     public Visibility TPVisibility
     {
-        get => visibility05;
+        get => tpVisibility;
         set
         {
-            visibility05 = value;
+            tpVisibility = value;
             OnPropertyChanged(nameof(TPVisibility));
         }
     }
 
     public Visibility TradeStopperVisibility
     {
-        get => visibility06;
+        get => tradeStopperVisibility;
         set
         {
-            visibility06 = value;
+            tradeStopperVisibility = value;
             OnPropertyChanged(nameof(TradeStopperVisibility));
         }
     }
 
     public bool UniqueBreakEven
     {
-        get => flag27;
+        get => uniqueBreakEven;
 
         set
         {
-            flag27 = value;
+            uniqueBreakEven = value;
             OnPropertyChanged(nameof(UniqueBreakEven));
             // There is no equality check, so assigning the current value still notifies and calls
             // SaveCurrentSettings().
@@ -54,35 +54,35 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
     }
 
     public ICommand UnregisterLicenseCommand =>
-        command23 ?? (command23 = new CommandHandler(() => UnregisterLicense()));
+        unregisterLicenseCommand ?? (unregisterLicenseCommand = new CommandHandler(() => UnregisterLicense()));
 
     public Visibility UnregisterLicenseVisibility
     {
-        get => visibility07;
+        get => unregisterLicenseVisibility;
         set
         {
-            visibility07 = value;
+            unregisterLicenseVisibility = value;
             OnPropertyChanged(nameof(UnregisterLicenseVisibility));
         }
     }
 
     public Visibility MyAccountVisibility
     {
-        get => visibility09;
+        get => myAccountVisibility;
         set
         {
-            visibility09 = value;
+            myAccountVisibility = value;
             OnPropertyChanged(nameof(MyAccountVisibility));
         }
     }
 
     public bool UseCustomSchedule1
     {
-        get => flag28;
+        get => useCustomSchedule1;
 
         set
         {
-            flag28 = value;
+            useCustomSchedule1 = value;
             OnPropertyChanged(nameof(UseCustomSchedule1));
             SaveCurrentSettings();
         }
@@ -90,11 +90,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string ExpirationDate
     {
-        get => text44;
+        get => expirationDate;
 
         set
         {
-            text44 = value;
+            expirationDate = value;
             OnPropertyChanged(nameof(ExpirationDate));
             SaveCurrentSettings();
         }
@@ -102,11 +102,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseCustomSchedule2
     {
-        get => flag29;
+        get => useCustomSchedule2;
 
         set
         {
-            flag29 = value;
+            useCustomSchedule2 = value;
             OnPropertyChanged(nameof(UseCustomSchedule2));
             SaveCurrentSettings();
         }
@@ -114,11 +114,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseDuplicateTrade
     {
-        get => flag30;
+        get => useDuplicateTrade;
 
         set
         {
-            flag30 = value;
+            useDuplicateTrade = value;
             OnPropertyChanged(nameof(UseDuplicateTrade));
             // UpdateWarningTp() runs before SaveCurrentSettings(), so SaveCurrentSettings() sees whatever UpdateWarningTp() changed.
             UpdateWarningTp();
@@ -128,11 +128,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseHighAfter
     {
-        get => flag31;
+        get => useHighAfter;
 
         set
         {
-            flag31 = value;
+            useHighAfter = value;
             OnPropertyChanged(nameof(UseHighAfter));
             SaveCurrentSettings();
         }
@@ -140,11 +140,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseHighBefore
     {
-        get => flag32;
+        get => useHighBefore;
 
         set
         {
-            flag32 = value;
+            useHighBefore = value;
             OnPropertyChanged(nameof(UseHighBefore));
             SaveCurrentSettings();
         }
@@ -152,11 +152,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseHighBeforeStopper
     {
-        get => flag33;
+        get => useHighBeforeStopper;
 
         set
         {
-            flag33 = value;
+            useHighBeforeStopper = value;
             // UpdateTradeStopperVisibility() runs only while isInitialized is true, and before the change is announced.
             if (isInitialized) UpdateTradeStopperVisibility();
             OnPropertyChanged(nameof(UseHighBeforeStopper));
@@ -166,11 +166,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseHighImpact
     {
-        get => flag34;
+        get => useHighImpact;
 
         set
         {
-            flag34 = value;
+            useHighImpact = value;
             // Turning impact off also clears its before, before-stopper and after options. Each of
             // those setters notifies and calls SaveCurrentSettings() itself, so one change runs SaveCurrentSettings() several times.
             // Turning impact on leaves them as they were.
@@ -187,11 +187,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseLowAfter
     {
-        get => flag35;
+        get => useLowAfter;
 
         set
         {
-            flag35 = value;
+            useLowAfter = value;
             OnPropertyChanged(nameof(UseLowAfter));
             SaveCurrentSettings();
         }
@@ -199,11 +199,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseLowBefore
     {
-        get => flag36;
+        get => useLowBefore;
 
         set
         {
-            flag36 = value;
+            useLowBefore = value;
             OnPropertyChanged(nameof(UseLowBefore));
             SaveCurrentSettings();
         }
@@ -211,11 +211,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseLowBeforeStopper
     {
-        get => flag37;
+        get => useLowBeforeStopper;
 
         set
         {
-            flag37 = value;
+            useLowBeforeStopper = value;
             // UpdateTradeStopperVisibility() runs only while isInitialized is true, and before the change is announced.
             if (isInitialized) UpdateTradeStopperVisibility();
             OnPropertyChanged(nameof(UseLowBeforeStopper));
@@ -225,11 +225,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseLowImpact
     {
-        get => flag38;
+        get => useLowImpact;
 
         set
         {
-            flag38 = value;
+            useLowImpact = value;
             // Same cascade as the high-impact switch: clearing low impact clears its dependent
             // options.
             if (!value)
@@ -245,11 +245,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseMartingaleStrategy
     {
-        get => flag39;
+        get => useMartingaleStrategy;
 
         set
         {
-            flag39 = value;
+            useMartingaleStrategy = value;
             OnPropertyChanged(nameof(UseMartingaleStrategy));
             SaveCurrentSettings();
         }
@@ -257,11 +257,11 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool UseMaximalTradeCount
     {
-        get => flag40;
+        get => useMaximalTradeCount;
 
         set
         {
-            flag40 = value;
+            useMaximalTradeCount = value;
             OnPropertyChanged(nameof(UseMaximalTradeCount));
             SaveCurrentSettings();
         }

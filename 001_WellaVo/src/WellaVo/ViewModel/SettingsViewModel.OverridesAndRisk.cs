@@ -20,12 +20,12 @@ namespace WellaVo.ViewModel
 
         public string MinSLSize
         {
-            get { return this.text19; }
+            get { return this.minSLSize; }
             set
             {
                 // Setters store the raw text without parsing or comparing, so assigning an
                 // unchanged value still notifies and bumps the version.
-                this.text19 = value;
+                this.minSLSize = value;
                 this.OnPropertyChanged("MinSLSize");
                 this.SaveCurrentSettings();
             }
@@ -33,10 +33,10 @@ namespace WellaVo.ViewModel
 
         public bool NotInsertComment
         {
-            get { return this.flag14; }
+            get { return this.notInsertComment; }
             set
             {
-                this.flag14 = value;
+                this.notInsertComment = value;
                 this.OnPropertyChanged("NotInsertComment");
                 this.SaveCurrentSettings();
             }
@@ -44,10 +44,10 @@ namespace WellaVo.ViewModel
 
         public bool OverridePrice
         {
-            get { return this.flag15; }
+            get { return this.overridePrice; }
             set
             {
-                this.flag15 = value;
+                this.overridePrice = value;
                 // LoadInitialBalance runs only when switching off while the terminal is
                 // connected. It runs before the change is announced, and setting false again calls
                 // it again.
@@ -62,10 +62,10 @@ namespace WellaVo.ViewModel
 
         public string OverrideSLPipsValue
         {
-            get { return this.text20; }
+            get { return this.overrideSLPipsValue; }
             set
             {
-                this.text20 = value;
+                this.overrideSLPipsValue = value;
                 this.OnPropertyChanged("OverrideSLPipsValue");
                 // The SL and TP setters save once more after the notification, while TP2 and TP3 changes
                 // just notify and save. The call comes after the notification, so
@@ -77,10 +77,10 @@ namespace WellaVo.ViewModel
 
         public string OverrideTPPipsValue
         {
-            get { return this.text21; }
+            get { return this.overrideTPPipsValue; }
             set
             {
-                this.text21 = value;
+                this.overrideTPPipsValue = value;
                 this.OnPropertyChanged("OverrideTPPipsValue");
                 this.SaveCurrentSettings();
                 this.SaveCurrentSettings();
@@ -89,10 +89,10 @@ namespace WellaVo.ViewModel
 
         public string OverrideTP2PipsValue
         {
-            get { return this.text22; }
+            get { return this.overrideTP2PipsValue; }
             set
             {
-                this.text22 = value;
+                this.overrideTP2PipsValue = value;
                 this.OnPropertyChanged("OverrideTP2PipsValue");
                 this.SaveCurrentSettings();
             }
@@ -100,10 +100,10 @@ namespace WellaVo.ViewModel
 
         public string OverrideTP3PipsValue
         {
-            get { return this.text23; }
+            get { return this.overrideTP3PipsValue; }
             set
             {
-                this.text23 = value;
+                this.overrideTP3PipsValue = value;
                 this.OnPropertyChanged("OverrideTP3PipsValue");
                 this.SaveCurrentSettings();
             }
@@ -120,10 +120,10 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string PendingOrderExpirationDays
         {
-            get { return this.text24; }
+            get { return this.pendingOrderExpirationDays; }
             set
             {
-                this.text24 = value;
+                this.pendingOrderExpirationDays = value;
                 this.OnPropertyChanged("PendingOrderExpirationDays");
                 this.SaveCurrentSettings();
             }
@@ -131,10 +131,10 @@ namespace WellaVo.ViewModel
 
         public string PendingOrderExpirationHours
         {
-            get { return this.text25; }
+            get { return this.pendingOrderExpirationHours; }
             set
             {
-                this.text25 = value;
+                this.pendingOrderExpirationHours = value;
                 this.OnPropertyChanged("PendingOrderExpirationHours");
                 this.SaveCurrentSettings();
             }
@@ -142,25 +142,25 @@ namespace WellaVo.ViewModel
 
         public string PendingOrderExpirationMinuts
         {
-            get { return this.text26; }
+            get { return this.pendingOrderExpirationMinuts; }
             set
             {
-                this.text26 = value;
+                this.pendingOrderExpirationMinuts = value;
                 this.OnPropertyChanged("PendingOrderExpirationMinuts");
                 this.SaveCurrentSettings();
             }
         }
 
-        public ICommand RecoverTradeCommand { get { return this.command19 ?? (this.command19 = new CommandHandler(() => UIManager.ShowRecoverTradeFromMessage())); } }
+        public ICommand RecoverTradeCommand { get { return this.recoverTradeCommand ?? (this.recoverTradeCommand = new CommandHandler(() => UIManager.ShowRecoverTradeFromMessage())); } }
 
-        public ICommand RemoveRunningTradesCommand { get { return this.command20 ?? (this.command20 = new CommandHandler(() => ClearRunningTrades())); } }
+        public ICommand RemoveRunningTradesCommand { get { return this.removeRunningTradesCommand ?? (this.removeRunningTradesCommand = new CommandHandler(() => ClearRunningTrades())); } }
 
         public bool ReplaceTP3ByLast
         {
-            get { return this.flag16; }
+            get { return this.replaceTP3ByLast; }
             set
             {
-                this.flag16 = value;
+                this.replaceTP3ByLast = value;
                 this.OnPropertyChanged("ReplaceTP3ByLast");
                 this.SaveCurrentSettings();
             }
@@ -183,10 +183,10 @@ namespace WellaVo.ViewModel
         /// </summary>
         public string RiskPercentage
         {
-            get { return this.text45; }
+            get { return this.riskPercentage; }
             set
             {
-                this.text45 = value;
+                this.riskPercentage = value;
                 this.OnPropertyChanged("RiskPercentage");
                 this.SaveCurrentSettings();
             }

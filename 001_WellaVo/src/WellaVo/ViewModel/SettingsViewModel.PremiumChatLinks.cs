@@ -121,9 +121,9 @@ namespace WellaVo.ViewModel
             finally
             {
                 // This finally block also runs after the early returns above, so a missing
-                // licence, app ID or Telegram connection always leaves the premium flag (flag89) false and
+                // licence, app ID or Telegram connection always leaves the premium flag (isPremiumLicense) false and
                 // the panels refreshed.
-                flag89 = isPremium;
+                isPremiumLicense = isPremium;
                 await ThreadManager.InvokeOnMainThreadAsync(HideLoadingPremium);
             }
         }

@@ -37,11 +37,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag72;
+                return smartTpMultipleWhenTp1Hit;
             }
             set
             {
-                flag72 = value;
+                smartTpMultipleWhenTp1Hit = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("SmartTpMultipleWhenTp1Hit");
             }
@@ -51,11 +51,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag73;
+                return smartTpMultipleWhenTp2Hit;
             }
             set
             {
-                flag73 = value;
+                smartTpMultipleWhenTp2Hit = value;
                 OnPropertyChanged("SmartTpMultipleWhenTp2Hit");
                 SaveCurrentSettings();
             }
@@ -65,11 +65,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag74;
+                return smartTpUniqueWhenTp1Hit;
             }
             set
             {
-                flag74 = value;
+                smartTpUniqueWhenTp1Hit = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("SmartTpUniqueWhenTp1Hit");
             }
@@ -79,11 +79,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag75;
+                return smartTpUniqueWhenTp2Hit;
             }
             set
             {
-                flag75 = value;
+                smartTpUniqueWhenTp2Hit = value;
                 OnPropertyChanged("SmartTpUniqueWhenTp2Hit");
                 SaveCurrentSettings();
             }
@@ -93,11 +93,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag76;
+                return useSmartTrailingStop;
             }
             set
             {
-                flag76 = value;
+                useSmartTrailingStop = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("UseSmartTrailingStop");
             }
@@ -107,11 +107,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag77;
+                return useSmartCloseAll;
             }
             set
             {
-                flag77 = value;
+                useSmartCloseAll = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("UseSmartCloseAll");
             }
@@ -121,11 +121,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag78;
+                return useStopTradingWithTarget;
             }
             set
             {
-                flag78 = value;
+                useStopTradingWithTarget = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("UseStopTradingWithTarget");
             }
@@ -155,11 +155,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return visibility10;
+                return isNotPassionTrading;
             }
             set
             {
-                visibility10 = value;
+                isNotPassionTrading = value;
                 OnPropertyChanged("IsNotPassionTrading");
             }
         }
@@ -204,11 +204,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag79;
+                return useTradeRiskTP;
             }
             set
             {
-                flag79 = value;
+                useTradeRiskTP = value;
                 if (value)
                 {
                     mainTradeRisk = MainTradeRisk.EachTP;
@@ -222,11 +222,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag80;
+                return useUniqueTradePerPair;
             }
             set
             {
-                flag80 = value;
+                useUniqueTradePerPair = value;
                 SaveCurrentSettings();
                 OnPropertyChanged("UseUniqueTradePerPair");
             }
@@ -236,11 +236,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return flag81;
+                return useWhenTpIsHit;
             }
             set
             {
-                flag81 = value;
+                useWhenTpIsHit = value;
                 OnPropertyChanged("UseWhenTpIsHit");
                 SaveCurrentSettings();
             }
@@ -250,11 +250,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return text42;
+                return warningTpMessage;
             }
             set
             {
-                text42 = value;
+                warningTpMessage = value;
                 OnPropertyChanged("WarningTpMessage");
             }
         }
@@ -263,11 +263,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return visibility08;
+                return warningTpVisibility;
             }
             set
             {
-                visibility08 = value;
+                warningTpVisibility = value;
                 OnPropertyChanged("WarningTpVisibility");
             }
         }
@@ -350,7 +350,7 @@ namespace WellaVo.ViewModel
             }
             // Each call flips between the masked and the full key; the first call shows the masked
             // form.
-            if (!flag12)
+            if (!isLicenseMasked)
             {
                 // Shows the first 21 characters followed by a fixed mask.
                 License = string.Concat(license.Substring(0, 21), "****************");
@@ -361,7 +361,7 @@ namespace WellaVo.ViewModel
                 License = license;
                 LicenseVisibility = new BitmapImage(new Uri("pack://application:,,,/WellaVo;component/Images/Eye-06-512.png"));
             }
-            flag12 = !flag12;
+            isLicenseMasked = !isLicenseMasked;
         }
 
         private void UpdateConnectionBotStatus()

@@ -26,10 +26,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedMartingaleMultiplier
     {
-        get => text27;
+        get => selectedMartingaleMultiplier;
         set
         {
-            text27 = value;
+            selectedMartingaleMultiplier = value;
             OnPropertyChanged(nameof(SelectedMartingaleMultiplier));
             SaveCurrentSettings();
         }
@@ -37,10 +37,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedMaximumMartingaleEntries
     {
-        get => text28;
+        get => selectedMaximumMartingaleEntries;
         set
         {
-            text28 = value;
+            selectedMaximumMartingaleEntries = value;
             OnPropertyChanged(nameof(SelectedMaximumMartingaleEntries));
             SaveCurrentSettings();
         }
@@ -48,10 +48,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedPartialClosureTP1
     {
-        get => text29;
+        get => selectedPartialClosureTP1;
         set
         {
-            text29 = value;
+            selectedPartialClosureTP1 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP1));
             SaveCurrentSettings();
         }
@@ -59,10 +59,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedPartialClosureTP2
     {
-        get => text30;
+        get => selectedPartialClosureTP2;
         set
         {
-            text30 = value;
+            selectedPartialClosureTP2 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP2));
             SaveCurrentSettings();
         }
@@ -70,10 +70,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedPartialClosureTP3
     {
-        get => text31;
+        get => selectedPartialClosureTP3;
         set
         {
-            text31 = value;
+            selectedPartialClosureTP3 = value;
             OnPropertyChanged(nameof(SelectedPartialClosureTP3));
             SaveCurrentSettings();
         }
@@ -81,10 +81,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedSmartCloseHalfPercentage
     {
-        get => text32;
+        get => selectedSmartCloseHalfPercentage;
         set
         {
-            text32 = value;
+            selectedSmartCloseHalfPercentage = value;
             OnPropertyChanged(nameof(SelectedSmartCloseHalfPercentage));
             SaveCurrentSettings();
         }
@@ -92,10 +92,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string SelectedPriceRangeSelection
     {
-        get => text33;
+        get => selectedPriceRangeSelection;
         set
         {
-            text33 = value;
+            selectedPriceRangeSelection = value;
             OnPropertyChanged(nameof(SelectedPriceRangeSelection));
             SaveCurrentSettings();
         }
@@ -118,10 +118,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool SendTP1
     {
-        get => flag17;
+        get => sendTP1;
         set
         {
-            flag17 = value;
+            sendTP1 = value;
             OnPropertyChanged(nameof(SendTP1));
             // UpdateWarningTp() runs before SaveCurrentSettings(), so SaveCurrentSettings() sees whatever UpdateWarningTp() has changed. The same order
             // applies to SendTP2 and SendTP3.
@@ -132,10 +132,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool SendTP2
     {
-        get => flag18;
+        get => sendTP2;
         set
         {
-            flag18 = value;
+            sendTP2 = value;
             OnPropertyChanged(nameof(SendTP2));
             UpdateWarningTp();
             SaveCurrentSettings();
@@ -144,10 +144,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public bool SendTP3
     {
-        get => flag19;
+        get => sendTP3;
         set
         {
-            flag19 = value;
+            sendTP3 = value;
             OnPropertyChanged(nameof(SendTP3));
             UpdateWarningTp();
             SaveCurrentSettings();
@@ -156,10 +156,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
     public string Slippage
     {
-        get => text34;
+        get => slippage;
         set
         {
-            text34 = value;
+            slippage = value;
             OnPropertyChanged(nameof(Slippage));
             SaveCurrentSettings();
         }

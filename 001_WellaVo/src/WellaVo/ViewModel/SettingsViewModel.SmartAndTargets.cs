@@ -25,10 +25,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public bool SmartEntryInPercentage
         {
-            get => flag20;
+            get => smartEntryInPercentage;
             set
             {
-                flag20 = value;
+                smartEntryInPercentage = value;
                 OnPropertyChanged(nameof(SmartEntryInPercentage));
                 // The screen is notified first, then the settings logic is told of the change.
                 SaveCurrentSettings();
@@ -37,10 +37,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public bool SmartEntryInPips
         {
-            get => flag21;
+            get => smartEntryInPips;
             set
             {
-                flag21 = value;
+                smartEntryInPips = value;
                 OnPropertyChanged(nameof(SmartEntryInPips));
                 SaveCurrentSettings();
             }
@@ -53,10 +53,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         public string
             SmartLaunchPercentage
         {
-            get => text35;
+            get => smartLaunchPercentage;
             set
             {
-                text35 = value;
+                smartLaunchPercentage = value;
                 OnPropertyChanged(nameof(SmartLaunchPercentage));
                 SaveCurrentSettings();
             }
@@ -65,10 +65,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         public string
             SmartPips
         {
-            get => text36;
+            get => smartPips;
             set
             {
-                text36 = value;
+                smartPips = value;
                 OnPropertyChanged(nameof(SmartPips));
                 SaveCurrentSettings();
             }
@@ -77,10 +77,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         public string
             SmartShift
         {
-            get => text37;
+            get => smartShift;
             set
             {
-                text37 = value;
+                smartShift = value;
                 OnPropertyChanged(nameof(SmartShift));
                 SaveCurrentSettings();
             }
@@ -89,10 +89,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         public string
             SmartSLValue
         {
-            get => text38;
+            get => smartSLValue;
             set
             {
-                text38 = value;
+                smartSLValue = value;
                 OnPropertyChanged(nameof(SmartSLValue));
                 SaveCurrentSettings();
             }
@@ -100,10 +100,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public string SmartTrailingStop
         {
-            get => text39;
+            get => smartTrailingStop;
             set
             {
-                text39 = value;
+                smartTrailingStop = value;
                 OnPropertyChanged(nameof(SmartTrailingStop));
                 SaveCurrentSettings();
             }
@@ -116,29 +116,29 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public DateTime StartCustomTime1
         {
-            get => date03;
+            get => startCustomTime1;
             set
             {
-                date03 = value;
+                startCustomTime1 = value;
                 OnPropertyChanged("StartCustomTime1");
             }
         }
 
         public DateTime StartCustomTime2
         {
-            get => date04;
+            get => startCustomTime2;
             set
             {
-                date04 = value;
+                startCustomTime2 = value;
                 OnPropertyChanged("StartCustomTime2");
             }
         }
 
         /// <summary>
-        /// Built on first read and cached in command21, so every read returns the same command instance.
+        /// Built on first read and cached in startTutorialCommand, so every read returns the same command instance.
         /// </summary>
         public ICommand StartTutorialCommand =>
-            command21 ?? (command21 = new CommandHandler(ShowFirstTutorialStep));
+            startTutorialCommand ?? (startTutorialCommand = new CommandHandler(ShowFirstTutorialStep));
 
         /// <summary>
         /// Setting this does not clear StopTradeActionBoth or StopTradeActionDeficit; each flag is
@@ -146,10 +146,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public bool StopTradeActionBenefit
         {
-            get => flag22;
+            get => stopTradeActionBenefit;
             set
             {
-                flag22 = value;
+                stopTradeActionBenefit = value;
                 OnPropertyChanged(nameof(StopTradeActionBenefit));
                 SaveCurrentSettings();
             }
@@ -157,10 +157,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public bool StopTradeActionBoth
         {
-            get => flag23;
+            get => stopTradeActionBoth;
             set
             {
-                flag23 = value;
+                stopTradeActionBoth = value;
                 OnPropertyChanged(nameof(StopTradeActionBoth));
                 SaveCurrentSettings();
             }
@@ -168,10 +168,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public bool StopTradeActionDeficit
         {
-            get => flag24;
+            get => stopTradeActionDeficit;
             set
             {
-                flag24 = value;
+                stopTradeActionDeficit = value;
                 OnPropertyChanged(nameof(StopTradeActionDeficit));
                 SaveCurrentSettings();
             }
@@ -179,10 +179,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public bool TakeSlOpen
         {
-            get => flag25;
+            get => takeSlOpen;
             set
             {
-                flag25 = value;
+                takeSlOpen = value;
                 OnPropertyChanged(nameof(TakeSlOpen));
                 SaveCurrentSettings();
             }
@@ -190,10 +190,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public bool TakeTpOpen
         {
-            get => flag26;
+            get => takeTpOpen;
             set
             {
-                flag26 = value;
+                takeTpOpen = value;
                 OnPropertyChanged(nameof(TakeTpOpen));
                 SaveCurrentSettings();
             }
@@ -218,40 +218,40 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
         /// </summary>
         public Visibility TelegramBotConnectedVisibility
         {
-            get => visibility03;
+            get => telegramBotConnectedVisibility;
             set
             {
-                visibility03 = value;
+                telegramBotConnectedVisibility = value;
                 OnPropertyChanged("TelegramBotConnectedVisibility");
             }
         }
 
         public Visibility TelegramConnectedVisibility
         {
-            get => visibility04;
+            get => telegramConnectedVisibility;
             set
             {
-                visibility04 = value;
+                telegramConnectedVisibility = value;
                 OnPropertyChanged(nameof(TelegramConnectedVisibility));
             }
         }
 
         public Visibility TelegramConnectingVisibility
         {
-            get => visibility11;
+            get => telegramConnectingVisibility;
             set
             {
-                visibility11 = value;
+                telegramConnectingVisibility = value;
                 OnPropertyChanged(nameof(TelegramConnectingVisibility));
             }
         }
 
         public string TargetGainPercentage
         {
-            get => text40;
+            get => targetGainPercentage;
             set
             {
-                text40 = value;
+                targetGainPercentage = value;
                 OnPropertyChanged(nameof(TargetGainPercentage));
                 SaveCurrentSettings();
             }
@@ -259,10 +259,10 @@ public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IP
 
         public string TargetLoosePercentage
         {
-            get => text41;
+            get => targetLoosePercentage;
             set
             {
-                text41 = value;
+                targetLoosePercentage = value;
                 OnPropertyChanged(nameof(TargetLoosePercentage));
                 SaveCurrentSettings();
             }

@@ -12,24 +12,24 @@ namespace WellaVo.ViewModel
         /// PropertyChanged and runs SaveCurrentSettings(). Here the event fires before SaveCurrentSettings(), so handlers read the
         /// new value before SaveCurrentSettings() acts on it.
         /// </summary>
-        public bool UseSmartNotification { get => flag57; set { flag57 = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); SaveCurrentSettings(); } }
-        public bool IntelliSpread { get => flag58; set { flag58 = value; OnPropertyChanged("lgaaAwZQHRqbCEDpWxXtVxCfGYIrwBmW"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartNotification { get => _useSmartNotification; set { _useSmartNotification = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); SaveCurrentSettings(); } }
+        public bool IntelliSpread { get => intelliSpread; set { intelliSpread = value; OnPropertyChanged("lgaaAwZQHRqbCEDpWxXtVxCfGYIrwBmW"[30..]); SaveCurrentSettings(); } }
         /// <summary>
         /// Here SaveCurrentSettings() runs before the event, so handlers see its effects as well as the new value.
         /// Setters that swap this order notify first.
         /// </summary>
-        public bool DynamicBreakeven { get => flag59; set { flag59 = value; SaveCurrentSettings(); OnPropertyChanged("cyLHJpDVbojplGbIiDOJAFoWABBgSDyU"[30..]); } }
-        public bool UseSmartPartialSmartEntry { get => flag60; set { flag60 = value; SaveCurrentSettings(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
-        public bool UseSmartPartialSmartPips { get => flag61; set { flag61 = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); SaveCurrentSettings(); } }
-        public bool UseSmartPartialSmartSecure { get => flag62; set { flag62 = value; SaveCurrentSettings(); OnPropertyChanged("HLqYJULrsWJUhMgFkHxujAqCOaDaxwND"[30..]); } }
-        public bool UseSmartPendingOrders { get => flag63; set { flag63 = value; SaveCurrentSettings(); OnPropertyChanged("MlBGUbeItRAVCYCGoUMfBikZlnvipeCo"[30..]); } }
-        public bool UseSmartPips { get => flag64; set { flag64 = value; OnPropertyChanged("ecIHQHmDoUobaIhNvKVMeedlKfUhNeGJ"[30..]); SaveCurrentSettings(); } }
-        public bool UseSmartRiskyTrade { get => flag65; set { flag65 = value; SaveCurrentSettings(); OnPropertyChanged("phKmapoBVKMheTwSjBCfhKxRgzwlPryE"[30..]); } }
-        public bool UseSmartSecure { get => flag66; set { flag66 = value; SaveCurrentSettings(); OnPropertyChanged("oxEqMENCWpLLpFrFeGwMthybDdzbMBIa"[30..]); } }
-        public bool UseSmartShift { get => flag67; set { flag67 = value; SaveCurrentSettings(); OnPropertyChanged("DBTaANYTFnANhFcngRzqtcYnfeSpFMGe"[30..]); } }
-        public bool UseSmartSL { get => flag68; set { flag68 = value; SaveCurrentSettings(); OnPropertyChanged("KDLWHHqxryyCgJBbkCzbWbImeuklSrxR"[30..]); } }
-        public bool SkipValidation { get => flag69; set { flag69 = value; SaveCurrentSettings(); OnPropertyChanged("oqVxZsPyEsOrcAEKMcwNBvDNVEaxpGaJ"[30..]); } }
-        public bool UseSmartTpMultiple { get => flag70; set { flag70 = value; SaveCurrentSettings(); OnPropertyChanged("hKHANYkXCwkMWmFGUQhqloojDMDFHNSg"[30..]); } }
-        public bool UseSmartTpUnique { get => flag71; set { flag71 = value; OnPropertyChanged("DijGtmmPwTKEPXnjJjopbaICICsLObZi"[30..]); SaveCurrentSettings(); } }
+        public bool DynamicBreakeven { get => dynamicBreakeven; set { dynamicBreakeven = value; SaveCurrentSettings(); OnPropertyChanged("cyLHJpDVbojplGbIiDOJAFoWABBgSDyU"[30..]); } }
+        public bool UseSmartPartialSmartEntry { get => _useSmartPartialSmartEntry; set { _useSmartPartialSmartEntry = value; SaveCurrentSettings(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
+        public bool UseSmartPartialSmartPips { get => _useSmartPartialSmartPips; set { _useSmartPartialSmartPips = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartPartialSmartSecure { get => useSmartPartialSmartSecure; set { useSmartPartialSmartSecure = value; SaveCurrentSettings(); OnPropertyChanged("HLqYJULrsWJUhMgFkHxujAqCOaDaxwND"[30..]); } }
+        public bool UseSmartPendingOrders { get => useSmartPendingOrders; set { useSmartPendingOrders = value; SaveCurrentSettings(); OnPropertyChanged("MlBGUbeItRAVCYCGoUMfBikZlnvipeCo"[30..]); } }
+        public bool UseSmartPips { get => useSmartPips; set { useSmartPips = value; OnPropertyChanged("ecIHQHmDoUobaIhNvKVMeedlKfUhNeGJ"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartRiskyTrade { get => useSmartRiskyTrade; set { useSmartRiskyTrade = value; SaveCurrentSettings(); OnPropertyChanged("phKmapoBVKMheTwSjBCfhKxRgzwlPryE"[30..]); } }
+        public bool UseSmartSecure { get => useSmartSecure; set { useSmartSecure = value; SaveCurrentSettings(); OnPropertyChanged("oxEqMENCWpLLpFrFeGwMthybDdzbMBIa"[30..]); } }
+        public bool UseSmartShift { get => useSmartShift; set { useSmartShift = value; SaveCurrentSettings(); OnPropertyChanged("DBTaANYTFnANhFcngRzqtcYnfeSpFMGe"[30..]); } }
+        public bool UseSmartSL { get => useSmartSL; set { useSmartSL = value; SaveCurrentSettings(); OnPropertyChanged("KDLWHHqxryyCgJBbkCzbWbImeuklSrxR"[30..]); } }
+        public bool SkipValidation { get => skipValidation; set { skipValidation = value; SaveCurrentSettings(); OnPropertyChanged("oqVxZsPyEsOrcAEKMcwNBvDNVEaxpGaJ"[30..]); } }
+        public bool UseSmartTpMultiple { get => useSmartTpMultiple; set { useSmartTpMultiple = value; SaveCurrentSettings(); OnPropertyChanged("hKHANYkXCwkMWmFGUQhqloojDMDFHNSg"[30..]); } }
+        public bool UseSmartTpUnique { get => useSmartTpUnique; set { useSmartTpUnique = value; OnPropertyChanged("DijGtmmPwTKEPXnjJjopbaICICsLObZi"[30..]); SaveCurrentSettings(); } }
     }
 }

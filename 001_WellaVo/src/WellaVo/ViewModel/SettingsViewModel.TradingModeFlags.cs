@@ -14,11 +14,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag82;
+                return this.noBotMode;
             }
             set
             {
-                this.flag82 = value;
+                this.noBotMode = value;
                 // The notification fires before DeInit, so listeners react to the new value first.
                 // If SaveCurrentSettings throws, the field and the interface already hold the new value.
                 this.OnPropertyChanged("NoBotMode");
@@ -33,11 +33,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.text43;
+                return this.montanteLots;
             }
             set
             {
-                this.text43 = value;
+                this.montanteLots = value;
                 this.OnPropertyChanged("MontanteLots");
                 SaveCurrentSettings();
             }
@@ -47,11 +47,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag83;
+                return this.passionTradingForex;
             }
             set
             {
-                this.flag83 = value;
+                this.passionTradingForex = value;
                 this.OnPropertyChanged("PassionTradingForex");
                 SaveCurrentSettings();
             }
@@ -61,11 +61,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag84;
+                return this.passionTradingIndices;
             }
             set
             {
-                this.flag84 = value;
+                this.passionTradingIndices = value;
                 this.OnPropertyChanged("PassionTradingIndices");
                 SaveCurrentSettings();
             }
@@ -75,11 +75,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag85;
+                return this.passionTradingGold;
             }
             set
             {
-                this.flag85 = value;
+                this.passionTradingGold = value;
                 this.OnPropertyChanged("PassionTradingGold");
                 SaveCurrentSettings();
             }
@@ -89,11 +89,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag86;
+                return this.passionTradingCrypto;
             }
             set
             {
-                this.flag86 = value;
+                this.passionTradingCrypto = value;
                 this.OnPropertyChanged("PassionTradingCrypto");
                 SaveCurrentSettings();
             }
@@ -103,11 +103,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag87;
+                return this.passionTradingMontante;
             }
             set
             {
-                this.flag87 = value;
+                this.passionTradingMontante = value;
                 // SaveCurrentSettings runs before the notification here, unlike NoBotMode, so listeners see the
                 // change only after SaveCurrentSettings returns. If SaveCurrentSettings throws, the field keeps the new
                 // value but no PropertyChanged is raised.
@@ -120,11 +120,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag01;
+                return this.allowModifySL;
             }
             set
             {
-                this.flag01 = value;
+                this.allowModifySL = value;
                 // The order is the same as PassionTradingMontante: SaveCurrentSettings first, then the
                 // notification.
                 SaveCurrentSettings();
@@ -136,11 +136,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag88;
+                return this.enforceMinimumLotSize;
             }
             set
             {
-                this.flag88 = value;
+                this.enforceMinimumLotSize = value;
                 SaveCurrentSettings();
                 this.OnPropertyChanged("EnforceMinimumLotSize");
             }
@@ -150,11 +150,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag02;
+                return this.allowModifyTP;
             }
             set
             {
-                this.flag02 = value;
+                this.allowModifyTP = value;
                 SaveCurrentSettings();
                 this.OnPropertyChanged("AllowModifyTP");
             }
@@ -164,11 +164,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag03;
+                return this.allowSmartEdit;
             }
             set
             {
-                this.flag03 = value;
+                this.allowSmartEdit = value;
                 SaveCurrentSettings();
                 this.OnPropertyChanged("AllowSmartEdit");
             }
@@ -178,11 +178,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag04;
+                return this.allowTradingBySchedule;
             }
             set
             {
-                this.flag04 = value;
+                this.allowTradingBySchedule = value;
                 // The order is the same as NoBotMode: the notification first, then SaveCurrentSettings.
                 this.OnPropertyChanged("AllowTradingBySchedule");
                 SaveCurrentSettings();
@@ -193,11 +193,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag05;
+                return this.allowTradingByWeekDay;
             }
             set
             {
-                this.flag05 = value;
+                this.allowTradingByWeekDay = value;
                 this.OnPropertyChanged("AllowTradingByWeekDay");
                 SaveCurrentSettings();
             }
@@ -207,11 +207,11 @@ namespace WellaVo.ViewModel
         {
             get
             {
-                return this.flag06;
+                return this.allowTradingFuture;
             }
             set
             {
-                this.flag06 = value;
+                this.allowTradingFuture = value;
                 SaveCurrentSettings();
                 this.OnPropertyChanged("AllowTradingFuture");
             }
