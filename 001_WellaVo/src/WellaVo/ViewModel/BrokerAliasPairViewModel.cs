@@ -267,8 +267,8 @@ namespace WellaVo.ViewModel
 
             foreach (var item in returnList)
             {
-                var item1 = item;
-                ThreadManager.InvokeOnMainThread((Action)(() => { BrokerAliasPairList.Add(new BrokerAliasItemViewModel(item1, _dialogCoordinator, this)); }));
+                var aliasItem = item;
+                ThreadManager.InvokeOnMainThread((Action)(() => { BrokerAliasPairList.Add(new BrokerAliasItemViewModel(aliasItem, _dialogCoordinator, this)); }));
             }
         }
 

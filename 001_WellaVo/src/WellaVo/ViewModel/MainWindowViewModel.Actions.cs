@@ -16,20 +16,20 @@ public partial class MainWindowViewModel
     /// </summary>
     private IMetatraderOrder? ManageTP2Order(ForexItem a)
     {
-        IMetatraderOrder? bu = null;
+        IMetatraderOrder? tp2Order = null;
         // Nothing is read or changed for trades without TP2 or with TP2 already finished; null is
         // returned.
         if (a.HasTP2 && !a.TP2Finish)
         {
             // Blocks on the async read; the rest of the method works on this single result.
-            bu = GetOrderByTicketAsync(a.OrderNumberTP2).Result;
+            tp2Order = GetOrderByTicketAsync(a.OrderNumberTP2).Result;
             // Skip this cycle without touching state when the terminal is disconnected, when the
             // order read reported an error, or when an open order shows exactly zero profit; the
             // caller gets null, as it does when no order exists.
-            if (!MetatraderApi.MetaTraderManager.IsConnected || (bu is not null &&
-                (bu.ErrorFromMtApi || (bu.Profit.Equals(0d) && !bu.IsClosed))))
+            if (!MetatraderApi.MetaTraderManager.IsConnected || (tp2Order is not null &&
+                (tp2Order.ErrorFromMtApi || (tp2Order.Profit.Equals(0d) && !tp2Order.IsClosed))))
                 return null;
-            if (bu is not null && !bu.IsClosed)
+            if (tp2Order is not null && !tp2Order.IsClosed)
             {
                 if (a.IsPendingTP2)
                 {
@@ -43,10 +43,10 @@ public partial class MainWindowViewModel
                     a.SLModified = true;
                 }
                     #region SmartPips
-                    // Price and the order fields in bu are read once per call, so every section
+                    // Price and the order fields in tp2Order are read once per call, so every section
                     // below compares against the stop loss as it was before this call; a move sent
                     // by an earlier section is not seen by later ones until the next call.
-                    var currentPrice = bu.CurrentPrice;
+                    var currentPrice = tp2Order.CurrentPrice;
                     if (SettingsManager.Options.SmartPips != 0)
                     {
                         if (SettingsManager.Options.UseSmartPips)
@@ -74,7 +74,7 @@ public partial class MainWindowViewModel
                                 // it a fixed offset under price, given unadjusted, so 50 matches 5
                                 // after the divide-by-ten rule.
                                 if (a.SmartPipsIterationTP2 == 1)
-                                    newSl = MoneyManager.GetNewSlFromTP1Win(a, bu);
+                                    newSl = MoneyManager.GetNewSlFromTP1Win(a, tp2Order);
                                 else
                                     newSl = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPrice, 
                                         a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol) ? 50 : 5, 
@@ -83,9 +83,9 @@ public partial class MainWindowViewModel
                                 // A move is sent only when this check allows it; otherwise nothing
                                 // advances and the same step is tried again on the next call.
                                 if (MoneyManager.UniqueBreakevenAllowModification(a, 
-                                    bu.OpenPrice, 
+                                    tp2Order.OpenPrice, 
                                     (double)newSl, 
-                                    bu.StopLoss))
+                                    tp2Order.StopLoss))
                                 {
                                     var riskDescriptionPips = a.Description();
                                     var actionTypePips = a.ActionType;
@@ -98,8 +98,8 @@ public partial class MainWindowViewModel
                                     var modifyResultPips = SetNewStopLossPrice(a.OrderNumberTP2, 
                                         (double)newSl, 
                                         currentPrice, 
-                                        bu.TakeProfit, 
-                                        bu.Expiration, 
+                                        tp2Order.TakeProfit, 
+                                        tp2Order.Expiration, 
                                         a,
                                         !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
                                     if (!modifyResultPips.Success)
@@ -148,14 +148,14 @@ public partial class MainWindowViewModel
                                 // The trail distance is measured from the current stop loss, not
                                 // from price; for adjusted symbols the value is multiplied by ten,
                                 // e.g. 15 becomes 150.
-                                var newSl = MoneyManager.TrailingStopSL((decimal)bu.StopLoss, 
+                                var newSl = MoneyManager.TrailingStopSL((decimal)tp2Order.StopLoss, 
                                     a.Symbol, MoneyManager.ShouldAjustPips(a.Symbol)
                                         ? SettingsManager.Options.SmartTrailingStopValue * 10
                                         : SettingsManager.Options.SmartTrailingStopValue, a.ActionType);
                                 if (MoneyManager.UniqueBreakevenAllowModification(a, 
-                                    bu.OpenPrice, 
+                                    tp2Order.OpenPrice, 
                                     (double)newSl, 
-                                    bu.StopLoss))
+                                    tp2Order.StopLoss))
                                 {
                                     var riskDescriptionTrailing = a.Description();
                                     var actionTypeTrailing = a.ActionType;
@@ -167,8 +167,8 @@ public partial class MainWindowViewModel
                                     var modifyResultTrailingStop = SetNewStopLossPrice(a.OrderNumberTP2, 
                                         (double)newSl, 
                                         currentPrice, 
-                                        bu.TakeProfit, 
-                                        bu.Expiration, 
+                                        tp2Order.TakeProfit, 
+                                        tp2Order.Expiration, 
                                         a,
                                         true, false).Result;
                                     if (!modifyResultTrailingStop.Success)
@@ -245,9 +245,9 @@ public partial class MainWindowViewModel
 
                                 if (validEntry)
                                 {
-                                    var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, bu);
-                                    if (MoneyManager.UniqueBreakevenAllowModification(a, bu.OpenPrice, (double)newSl,
-                                            bu.StopLoss))
+                                    var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, tp2Order);
+                                    if (MoneyManager.UniqueBreakevenAllowModification(a, tp2Order.OpenPrice, (double)newSl,
+                                            tp2Order.StopLoss))
                                     {
                                         var riskDescriptionEntry = a.Description();
                                         var actionTypeEntry = a.ActionType;
@@ -258,8 +258,8 @@ public partial class MainWindowViewModel
                                         var modifyResultEntry = ModifyTradeWithDynamicBreakeven(a.OrderNumberTP2,
                                             (double)newSl,
                                             currentPrice,
-                                            bu.TakeProfit,
-                                            bu.Expiration,
+                                            tp2Order.TakeProfit,
+                                            tp2Order.Expiration,
                                             a,
                                             !SettingsManager.Options.UsePartialClosureSmartEntry, false, 0);
                                         if (!modifyResultEntry.Success)
@@ -321,7 +321,7 @@ public partial class MainWindowViewModel
                                     // whole pip falls back to the TP1-based stop.
                                     if ((int)pipsSl < 0)
                                     {
-                                        newSl = MoneyManager.GetNewSlFromTP1Win(a, bu);
+                                        newSl = MoneyManager.GetNewSlFromTP1Win(a, tp2Order);
                                     }
                                     var riskDescriptionSmartSl = a.Description();
                                     var actionTypeSmartSl = a.ActionType;
@@ -372,13 +372,13 @@ public partial class MainWindowViewModel
                                                 // or above it.
                                                 if ((double)a.SmartSL.SmartPartialSL_TP2 - currentPrice <= 0)
                                                 {
-                                                    var riskDescriptionGhostSl2 = a.Description();
-                                                    var actionTypeGhostSl2 = a.ActionType;
-                                                    var symbolGhostSl2 = a.Symbol;
-                                                    var msgGhostSl2 = $"{Bot.Resources.UIResources.lblGhostSLHitPartialClotureOf} {SettingsManager.Options.PartialClosureTP2}!   {Bot.Resources.UIResources.lblfor}      { Bot.Resources.UIResources.lblSmartSL}";
-                                                    LogTrade(riskDescriptionGhostSl2, 
-                                                        actionTypeGhostSl2, symbolGhostSl2, 
-                                                        msgGhostSl2, 
+                                                    var riskDescriptionGhostSl = a.Description();
+                                                    var actionTypeGhostSl = a.ActionType;
+                                                    var symbolGhostSl = a.Symbol;
+                                                    var msgGhostSl = $"{Bot.Resources.UIResources.lblGhostSLHitPartialClotureOf} {SettingsManager.Options.PartialClosureTP2}!   {Bot.Resources.UIResources.lblfor}      { Bot.Resources.UIResources.lblSmartSL}";
+                                                    LogTrade(riskDescriptionGhostSl, 
+                                                        actionTypeGhostSl, symbolGhostSl, 
+                                                        msgGhostSl, 
                                                         Bot.Resources.UIResources.lblSmartSL);
                                                     JobPartialClosure(a.OrderNumberTP2, a, false, null, true).Wait();
                                                     a.SmartSL.SmartSLWasClosed_TP2 = true;
@@ -407,9 +407,9 @@ public partial class MainWindowViewModel
                                     {
                                         if (!SettingsManager.Options.UseSmartLaunch)
                                         {
-                                            var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, bu);
-                                            if (MoneyManager.UniqueBreakevenAllowModification(a, bu.OpenPrice, 
-                                                (double)newSl, bu.StopLoss))
+                                            var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, tp2Order);
+                                            if (MoneyManager.UniqueBreakevenAllowModification(a, tp2Order.OpenPrice, 
+                                                (double)newSl, tp2Order.StopLoss))
                                             {
                                                 var riskDescriptionTpMultiple = a.Description();
                                                 var actionTypeTpMultiple = a.ActionType;
@@ -423,8 +423,8 @@ public partial class MainWindowViewModel
                                                     a.OrderNumberTP2,
                                                     (double)newSl,
                                                     currentPrice,
-                                                    bu.TakeProfit,
-                                                    bu.Expiration,
+                                                    tp2Order.TakeProfit,
+                                                    tp2Order.Expiration,
                                                     a,
                                                     true, false, 0);
                                                 if (!modifyResultMultiple.Success)
@@ -478,9 +478,9 @@ public partial class MainWindowViewModel
                             {
                                 if (!SettingsManager.Options.UseSmartLaunch)
                                 {
-                                    var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, bu);
-                                    if (MoneyManager.UniqueBreakevenAllowModification(a, bu.OpenPrice, 
-                                        (double)newSl, bu.StopLoss))
+                                    var newSl = MoneyManager.GetNewSlFromTP(a, SLType.NewSL, tp2Order);
+                                    if (MoneyManager.UniqueBreakevenAllowModification(a, tp2Order.OpenPrice, 
+                                        (double)newSl, tp2Order.StopLoss))
                                     {
                                         var riskDescriptionTpUnique = a.Description();
                                         var actionTypeTpUnique = a.ActionType;
@@ -493,8 +493,8 @@ public partial class MainWindowViewModel
                                         var modifyResultUnique = ModifyTradeWithDynamicBreakeven(a.OrderNumberTP2,
                                             (double)newSl,
                                             currentPrice,
-                                            bu.TakeProfit,
-                                            bu.Expiration,
+                                            tp2Order.TakeProfit,
+                                            tp2Order.Expiration,
                                             a,
                                             true, false, 0);
                                         if (!modifyResultUnique.Success)
@@ -543,7 +543,7 @@ public partial class MainWindowViewModel
             else
             {
                 // No order found: keep waiting unless the position is confirmed closed.
-                if (bu is null)
+                if (tp2Order is null)
                 {
                     if (!IsOrderInHistory(a.OrderNumberTP2))
                         return null;
@@ -553,7 +553,7 @@ public partial class MainWindowViewModel
                 } 
                 // A losing close cancels TP2 and the pending TP3 order; an error while canceling
                 // is ignored so the finish below still runs.
-                if (bu.Profit < 0)
+                if (tp2Order.Profit < 0)
                 {
                     a.TP2Canceled = true;
                     try
@@ -569,7 +569,7 @@ public partial class MainWindowViewModel
                     }
                 } 
                 {
-                    a.EndDateTP2 = bu.CloseTime;
+                    a.EndDateTP2 = tp2Order.CloseTime;
                     a.TP2Finish = true;
                 }
             }
@@ -577,6 +577,6 @@ public partial class MainWindowViewModel
 
         // May return a closed order; callers get null when the cycle was skipped or no order was
         // found.
-        return bu;
+        return tp2Order;
     }
 }

@@ -33,16 +33,16 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
             // This query is lazy, so Count() and FirstOrDefault() each walk RunningList again.
             // Matching is by Ticket alone, so two entries with the same ticket would only ever
             // refresh the first.
-            var tmp = RunningList.Where(a => a.GetOrder().Ticket == order.Ticket);
-            if (tmp.Count() <= 0)
+            var matchingViewModels = RunningList.Where(a => a.GetOrder().Ticket == order.Ticket);
+            if (matchingViewModels.Count() <= 0)
             {
                 // Runs without waiting, so the new row may appear after this method returns.
                 ThreadManager.InvokeOnMainThreadAsync(() => RunningList.Add(new ItemViewModel.MetatraderOrderViewModel(order)));
             }
             else
             {
-                var orderViewModel = tmp.FirstOrDefault();
-                ManualResetEvent mre = new(false);
+                var orderViewModel = matchingViewModels.FirstOrDefault();
+                ManualResetEvent updateDone = new(false);
                 ThreadManager.InvokeOnMainThreadAsync(() =>
                 {
                     // The view model was captured before the main-thread call, so check it again
@@ -50,7 +50,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
                     if (orderViewModel != null)
                         orderViewModel.UpdateUI(order);
 
-                    mre.Set();
+                    updateDone.Set();
                 });
             }
         }

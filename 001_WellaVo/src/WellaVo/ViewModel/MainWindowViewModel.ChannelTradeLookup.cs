@@ -29,18 +29,18 @@ namespace WellaVo.ViewModel
         {
             lock (HistoricalLock)
             {
-                foreach (var s in SettingsManager.Historical.RunningsTradeList)
-                    if (s.Symbol.Contains(signal.Symbol) &&
-                        s.ActionType == signal.ActionType)
+                foreach (var runningTrade in SettingsManager.Historical.RunningsTradeList)
+                    if (runningTrade.Symbol.Contains(signal.Symbol) &&
+                        runningTrade.ActionType == signal.ActionType)
                     {
                         // The running trade's MessageID may hold several ids separated by spaces.
                         // Each one is checked separately.
-                        var id = s.MessageID.Split(Convert.ToChar(" "));
+                        var id = runningTrade.MessageID.Split(Convert.ToChar(" "));
 
                         foreach (var item in id)
                             if (signal.MessageID.Contains(item))
                             {
-                                var time = signal.CreationDate - s.CreationDate;
+                                var time = signal.CreationDate - runningTrade.CreationDate;
 
                                 if (time.TotalMinutes <= 10) return true;
                             }
@@ -105,11 +105,11 @@ namespace WellaVo.ViewModel
                     if (fromBot == false)
                         message.Message = ChannelHeader(channel) + message.Message;
 
-                    var ret = SettingsManager.Historical.RunningsTradeList
+                    var channelTrades = SettingsManager.Historical.RunningsTradeList
                         .Where(x => x.ChannelID == channel.ChatID)
                         .ToArray();
 
-                    foreach (var m in ret)
+                    foreach (var m in channelTrades)
                     {
                         var sim = StringHelper.CalculateSimilarity(m.OriginalMessage, message.Message);
 

@@ -78,12 +78,12 @@ namespace WellaVo.ViewModel
                 // fails.
                 forexItem.LotsTP1 -= (decimal)lots;
 
-                var x = await ClosePartialOrder(ticket, lots);
+                var newTicket = await ClosePartialOrder(ticket, lots);
 
                 // A positive result replaces the stored ticket. Later checks still compare against
                 // the original ticket argument.
-                if (x > 0)
-                    forexItem.OrderNumberTP1 = x;
+                if (newTicket > 0)
+                    forexItem.OrderNumberTP1 = newTicket;
             }
             if (ticket == forexItem.OrderNumberTP2)
             {
@@ -96,10 +96,10 @@ namespace WellaVo.ViewModel
 
                 forexItem.LotsTP2 -= (decimal)lots;
 
-                var x = await ClosePartialOrder(ticket, lots);
+                var newTicket = await ClosePartialOrder(ticket, lots);
 
-                if (x > 0)
-                    forexItem.OrderNumberTP2 = x;
+                if (newTicket > 0)
+                    forexItem.OrderNumberTP2 = newTicket;
             }
             if (ticket == forexItem.OrderNumberTP3)
             {
@@ -112,10 +112,10 @@ namespace WellaVo.ViewModel
 
                 forexItem.LotsTP3 -= (decimal)lots;
 
-                var x = await ClosePartialOrder(ticket, lots);
+                var newTicket = await ClosePartialOrder(ticket, lots);
 
-                if (x > 0)
-                    forexItem.OrderNumberTP3 = x;
+                if (newTicket > 0)
+                    forexItem.OrderNumberTP3 = newTicket;
             }
         }
         

@@ -88,15 +88,15 @@ namespace WellaVo.ViewModel
         {
             // With only UseTP2 set this gives "{TP title} TP1 | {TP2 title} TP2". TP3 is added
             // after it only when UseTP3 is set.
-            var tp1 = $"{UIResources.lblTPTitle} {TP1}";
+            var takeProfitText = $"{UIResources.lblTPTitle} {TP1}";
             if (UseTP2)
-                tp1 += $" | {UIResources.lblTP2Title} {TP2}";
+                takeProfitText += $" | {UIResources.lblTP2Title} {TP2}";
             if (UseTP3)
-                tp1 += $" | {UIResources.lblTP3Title} {TP3}";
+                takeProfitText += $" | {UIResources.lblTP3Title} {TP3}";
 
             // BuyAtPrice and SellAtPrice trade at AtPrice. Every other action uses SymbolValue.
             var tradeAtValue = IsAtPriceActionType ? AtPrice : SymbolValue;
-            MessageTosend = string.Format(UIResources.lblMessageToSendTrade, ActionTypeSelected, SymbolSelected, tradeAtValue, StopLoss, tp1);
+            MessageTosend = string.Format(UIResources.lblMessageToSendTrade, ActionTypeSelected, SymbolSelected, tradeAtValue, StopLoss, takeProfitText);
         }
 
         private void SendTrade()

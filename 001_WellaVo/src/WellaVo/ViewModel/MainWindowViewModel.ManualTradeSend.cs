@@ -104,18 +104,18 @@ namespace WellaVo.ViewModel
         {
             // The quote side follows IsBuyAction. Invariant culture keeps '.' as the decimal
             // separator whatever the user's locale.
-            string s = MetatraderApi.MetaTraderManager.GetSymbolValue(symbol, WellaVo.Managers.MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, true).ToString(CultureInfo.InvariantCulture);
+            string quote = MetatraderApi.MetaTraderManager.GetSymbolValue(symbol, WellaVo.Managers.MetaTraderManager.ActionTypeToACTION_TYPE(IsBuyAction ? ActionType.Buy : ActionType.Sell), false, true).ToString(CultureInfo.InvariantCulture);
 
             // Every price field starts from the same live quote, for the user to adjust
             // afterwards.
             ThreadManager.InvokeOnMainThread(() =>
             {
-                SymbolValue = s;
-                TP1 = s;
-                TP3 = s;
-                TP2 = s;
-                AtPrice = s;
-                StopLoss = s;
+                SymbolValue = quote;
+                TP1 = quote;
+                TP3 = quote;
+                TP2 = quote;
+                AtPrice = quote;
+                StopLoss = quote;
             });
         }
 

@@ -48,8 +48,8 @@ namespace WellaVo.ViewModel
                 }
             }
 
-            var tuple = await Execute(item);
-            return (tuple.Item1, tuple.Item2);
+            var executeResult = await Execute(item);
+            return (executeResult.Item1, executeResult.Item2);
         }
 
         private async Task<(long, string)> Execute(ForexItem item)
@@ -73,9 +73,9 @@ namespace WellaVo.ViewModel
             {
                 if (item.TP3 != 0m && item.LotsTP3 != 0m)
                 {
-                    var tuple = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
-                    error = tuple.ErrorMessage;
-                    ticket = tuple.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.LotsTP3, item.TP1, item.TP2, item.TP3, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     // A ticket of 0 or less (-1 for a symbol the broker lacks) means the broker
                     // call failed. Nothing is recorded on the item in that case.
                     if (ticket <= 0L)
@@ -88,9 +88,9 @@ namespace WellaVo.ViewModel
                 }
                 else if (item.TP2 != 0m && item.LotsTP2 != 0m)
                 {
-                    var tuple2 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
-                    error = tuple2.ErrorMessage;
-                    ticket = tuple2.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.LotsTP2, item.TP1, item.TP2, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     if (ticket <= 0L)
                     {
                         return (ticket, error);
@@ -101,9 +101,9 @@ namespace WellaVo.ViewModel
                 }
                 else if (item.TP1 != 0m && item.LotsTP1 != 0m)
                 {
-                    var tuple3 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
-                    error = tuple3.ErrorMessage;
-                    ticket = tuple3.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenMultipleWithStopLoss(command, item.SymbolValue, item.StopLoss, item.LotsTP1, item.TP1, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     if (ticket <= 0L)
                     {
                         return (ticket, error);
@@ -117,9 +117,9 @@ namespace WellaVo.ViewModel
             {
                 if (item.TP1IsAvailable())
                 {
-                    var tuple4 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP1, (double)item.SymbolValue, item.StopLoss, item.TP1, tradeDate, item));
-                    error = tuple4.ErrorMessage;
-                    ticket = tuple4.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP1, (double)item.SymbolValue, item.StopLoss, item.TP1, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     // A TP1 failure ends the whole signal. TP2 and TP3 are never tried without it.
                     if (ticket <= 0L)
                     {
@@ -162,9 +162,9 @@ namespace WellaVo.ViewModel
                         }
                     }
 
-                    var tuple5 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
-                    error = tuple5.ErrorMessage;
-                    ticket = tuple5.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP2, smartLaunchPrice, stopLoss, item.TP2, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     if (ticket <= 0L)
                     {
                         // A TP2 failure aborts only if TP1 was not placed. Otherwise the signal
@@ -191,8 +191,8 @@ namespace WellaVo.ViewModel
 
                 if (item.TP3IsAvailable() && SettingsManager.Options.UseMaxTradeCount)
                 {
-                    var orderCount2 = await WellaVo.Managers.MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
-                    if (orderCount2.Result >= SettingsManager.Options.MaxTradeCount)
+                    var orderCount = await WellaVo.Managers.MetaTraderManager.Execute(MetatraderApi.MetaTraderManager.GetOrderCount, true);
+                    if (orderCount.Result >= SettingsManager.Options.MaxTradeCount)
                     {
                         return (ticket, error);
                     }
@@ -200,22 +200,22 @@ namespace WellaVo.ViewModel
 
                 if (item.TP3IsAvailable())
                 {
-                    double price3 = (double)item.SymbolValue;
-                    decimal stopLoss2 = item.StopLoss;
+                    double smartLaunchPrice = (double)item.SymbolValue;
+                    decimal stopLoss = item.StopLoss;
                     // TP3 gets the limit entry when any lower level is available, not only TP1.
                     if (SettingsManager.Options.UseSmartLaunch && SettingsManager.Options.SmartLaunchPercentage > 0m && (item.TP1IsAvailable() || item.TP2IsAvailable()))
                     {
                         command = (WellaVo.Managers.MetaTraderManager.IsBuyAction(command) ? ActionType.BuyLimit : ActionType.SellLimit);
-                        price3 = (double)item.SymbolValueSmartLaunchTP3;
-                        stopLoss2 = item.StopLossSmartLaunchTP3;
+                        smartLaunchPrice = (double)item.SymbolValueSmartLaunchTP3;
+                        stopLoss = item.StopLossSmartLaunchTP3;
                         tradeDate = DateTime.Now.AddDays(SettingsManager.Options.PendingOrderExpirationDays);
                         tradeDate = tradeDate.AddHours(SettingsManager.Options.PendingOrderExpirationHours);
                         tradeDate = tradeDate.AddMinutes(SettingsManager.Options.PendingOrderExpirationMinuts);
                     }
 
-                    var tuple6 = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, price3, stopLoss2, item.TP3, tradeDate, item));
-                    error = tuple6.ErrorMessage;
-                    ticket = tuple6.Result;
+                    var openResult = await WellaVo.Managers.MetaTraderManager.Execute(() => MetaTraderManager.OpenOrder(command, item.LotsTP3, smartLaunchPrice, stopLoss, item.TP3, tradeDate, item));
+                    error = openResult.ErrorMessage;
+                    ticket = openResult.Result;
                     if (ticket <= 0L)
                     {
                         // A TP3 failure aborts only if neither lower level was placed.

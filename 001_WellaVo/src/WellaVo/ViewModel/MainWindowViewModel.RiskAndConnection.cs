@@ -65,8 +65,8 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
                 return RiskType.Lot;
             case MainTradeRisk.EachChannel:
                 // Only EachChannel mode reads the chat's own risk settings.
-                var c = chat.RiskChannel;
-                switch (c)
+                var channelRisk = chat.RiskChannel;
+                switch (channelRisk)
                 {
                     case ChannelTradeRisk.Percentage:
                         return RiskType.Percentage;

@@ -72,10 +72,10 @@ namespace WellaVo.ViewModel
             // rejects the signal, and no match lets it through.
             if (!string.IsNullOrEmpty(traderName) && trader is { TakeTradeByTraderName: true } && trader.Authors.Count > 0)
             {
-                var first = trader.Authors.FirstOrDefault(e =>
+                var matchingAuthor = trader.Authors.FirstOrDefault(e =>
                     !string.IsNullOrEmpty(e.AuthorName) && traderName.Contains(e.AuthorName));
 
-                if (first != null && !first.IsEnabled)
+                if (matchingAuthor != null && !matchingAuthor.IsEnabled)
                 {
                     return ForexItemResult.FromError(UIResources.lblthisTraderAllowedThisTrader);
                 }
@@ -562,9 +562,9 @@ namespace WellaVo.ViewModel
                 }
             }
 
-            var tempResult = await MoneyManager.CorrectPendingOrder(lForexItem);
-            string strMessageBelowEntry = tempResult.Item2;
-            if (!tempResult.Item1)
+            var pendingCorrection = await MoneyManager.CorrectPendingOrder(lForexItem);
+            string strMessageBelowEntry = pendingCorrection.Item2;
+            if (!pendingCorrection.Item1)
             {
                 taskQueue.Add(new Task(() =>
                 {

@@ -59,14 +59,14 @@ namespace WellaVo.ViewModel
 					double currentPriceTP3 = currentOrderTP3.CurrentPrice;
 					if (SettingsManager.Options.SmartPips != 0 && SettingsManager.Options.UseSmartPips)
 					{
-						decimal currentPips7 = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
+						decimal pipsGained = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
 						// For symbols where ShouldAjustPips is true, pips are divided by 10; for
 						// example, 250 becomes 25. The same rule appears before every pip
 						// comparison in this method.
-						currentPips7 = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(currentPips7 != decimal.Zero)) ? currentPips7 : (currentPips7 / 10));
+						pipsGained = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(pipsGained != decimal.Zero)) ? pipsGained : (pipsGained / 10));
 						// The threshold grows with each step. With SmartPips 20, the first step
 						// needs 20 pips, the second 40, and so on.
-						if (currentPips7 >= SettingsManager.Options.SmartPips * forex.SmartPipsIterationTP3)
+						if (pipsGained >= SettingsManager.Options.SmartPips * forex.SmartPipsIterationTP3)
 						{
 							// The first step uses the TP1-win level. Later steps trail under the
 							// current price by 50 on adjusted symbols and 5 on others, which is
@@ -74,7 +74,7 @@ namespace WellaVo.ViewModel
 							decimal slPrice = ((forex.SmartPipsIterationTP3 != 1) ? MoneyManager.GetNewSlWithPipsUnder((decimal)currentPriceTP3, forex.Symbol, MoneyManager.ShouldAjustPips(forex.Symbol) ? 50 : 5, forex.ActionType) : MoneyManager.GetNewSlFromTP1Win(forex, currentOrderTP3));
 							if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)slPrice, currentOrderTP3.StopLoss))
 							{
-								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(currentPips7) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartPips);
+								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(pipsGained) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartPips);
 								Result finalResponse = SetNewStopLossPrice(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, !SettingsManager.Options.UsePartialClosureSmartPips, false).Result;
 								if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 								{
@@ -98,24 +98,24 @@ namespace WellaVo.ViewModel
 					}
 					if (SettingsManager.Options.SmartTrailingStopValue != 0 && SettingsManager.Options.UseSmartTrailingStop)
 					{
-						decimal currentPips8 = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
-						currentPips8 = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(currentPips8 != decimal.Zero)) ? currentPips8 : (currentPips8 / 10));
+						decimal pipsGained = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
+						pipsGained = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(pipsGained != decimal.Zero)) ? pipsGained : (pipsGained / 10));
 						// For example, a value of 15 at iteration 3 needs 45 pips.
-						int num4 = SettingsManager.Options.SmartTrailingStopValue * forex.SmartTrailingStopIterationTP3;
-						if (currentPips8 >= num4)
+						int trailingThreshold = SettingsManager.Options.SmartTrailingStopValue * forex.SmartTrailingStopIterationTP3;
+						if (pipsGained >= trailingThreshold)
 						{
 							// The new level is measured from the current stop loss, not the price,
 							// so each step moves it one trailing distance further.
 							decimal slPrice = MoneyManager.TrailingStopSL((decimal)currentOrderTP3.StopLoss, forex.Symbol, MoneyManager.ShouldAjustPips(forex.Symbol) ? SettingsManager.Options.SmartTrailingStopValue * 10 : SettingsManager.Options.SmartTrailingStopValue, forex.ActionType);
 							if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)slPrice, currentOrderTP3.StopLoss))
 							{
-								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(currentPips8) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartTrailingStop);
-								Result finalResponse2 = SetNewStopLossPrice(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false).Result;
-								if (!finalResponse2.Success && !string.IsNullOrEmpty(finalResponse2.ErrorMessage))
+								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + slPrice + ". " + Math.Truncate(pipsGained) + " " + UIResources.lblSmartPips + " " + UIResources.lblfor + " ", UIResources.lblSmartTrailingStop);
+								Result finalResponse = SetNewStopLossPrice(forex.OrderNumberTP3, (double)slPrice, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false).Result;
+								if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 								{
-									TelegramClientManager.SendCustomMessage(finalResponse2.ErrorMessage);
+									TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 								}
-								if (forex.TP3ModificationFailed || finalResponse2.Success)
+								if (forex.TP3ModificationFailed || finalResponse.Success)
 								{
 									forex.SmartTrailingStopIterationTP3++;
 									forex.SLModified = true;
@@ -130,18 +130,18 @@ namespace WellaVo.ViewModel
 					// Smart entry moves the stop loss to entry at most once per TP3 order.
 					if (SettingsManager.Options.UseSmartEntry && SettingsManager.Options.SmartEntry != 0 && !forex.SmartEntryTP3Moved)
 					{
-						decimal currentPips5 = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
-						currentPips5 = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(currentPips5 != decimal.Zero)) ? currentPips5 : (currentPips5 / 10));
+						decimal pipsGained = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
+						pipsGained = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(pipsGained != decimal.Zero)) ? pipsGained : (pipsGained / 10));
 						bool apply = false;
 						decimal entryPipsForCalc = 0m;
 						if (SettingsManager.Options.SmartEntryType == SmartEntryType.Pips)
 						{
-							if (currentPips5 >= SettingsManager.Options.SmartEntry)
+							if (pipsGained >= SettingsManager.Options.SmartEntry)
 							{
 								apply = true;
 							}
 						}
-						else if (currentPips5 != decimal.Zero)
+						else if (pipsGained != decimal.Zero)
 						{
 							// Percentage mode: if TP1 or TP2 already moved to entry, this one
 							// follows at once. The configured value is used only for the log text.
@@ -156,7 +156,7 @@ namespace WellaVo.ViewModel
 								TP3Pips = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(TP3Pips != decimal.Zero)) ? TP3Pips : (TP3Pips / 10));
 								// Progress as a percentage of the distance to TP3. For example, 30
 								// pips out of 120 gives 25.
-								entryPipsForCalc = currentPips5 * 100 / TP3Pips;
+								entryPipsForCalc = pipsGained * 100 / TP3Pips;
 								if (entryPipsForCalc >= SettingsManager.Options.SmartEntry)
 								{
 									apply = true;
@@ -168,16 +168,16 @@ namespace WellaVo.ViewModel
 							decimal newSl = MoneyManager.GetNewSlFromTP(forex, SLType.AtEntryPrice, currentOrderTP3);
 							if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)newSl, currentOrderTP3.StopLoss))
 							{
-								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + newSl + ". " + Math.Truncate((SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage) ? entryPipsForCalc : currentPips5) + ((SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage) ? " " + UIResources.lblfranc2 + " " : " " + UIResources.lblSmartPips + " ") + UIResources.lblfor + " ", UIResources.lblSmartEntry);
-								Result finalResponse3 = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, !SettingsManager.Options.UsePartialClosureSmartEntry, false, 0);
-								if (!finalResponse3.Success && !string.IsNullOrEmpty(finalResponse3.ErrorMessage))
+								LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblSlMovedAt + newSl + ". " + Math.Truncate((SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage) ? entryPipsForCalc : pipsGained) + ((SettingsManager.Options.SmartEntryType == SmartEntryType.Percentage) ? " " + UIResources.lblfranc2 + " " : " " + UIResources.lblSmartPips + " ") + UIResources.lblfor + " ", UIResources.lblSmartEntry);
+								Result finalResponse = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, !SettingsManager.Options.UsePartialClosureSmartEntry, false, 0);
+								if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 								{
-									TelegramClientManager.SendCustomMessage(finalResponse3.ErrorMessage);
+									TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 								}
 								// Unlike the pip steps, a first failure leaves SmartEntryTP3Moved
 								// unset so the move is retried. A failure after the flag is
 								// already set still marks it as moved.
-								if (!forex.TP3ModificationFailed && !finalResponse3.Success)
+								if (!forex.TP3ModificationFailed && !finalResponse.Success)
 								{
 									forex.TP3ModificationFailed = true;
 								}
@@ -203,9 +203,9 @@ namespace WellaVo.ViewModel
 								// The int cast truncates toward zero, so a value like -0.5 counts
 								// as 0 and is kept.
 								decimal slPrice = MoneyManager.GetNewSlWithPipsUnder((decimal)currentPriceTP3, forex.Symbol, MoneyManager.ShouldAjustPips(forex.Symbol) ? 50 : 5, forex.ActionType);
-								decimal currentPips9 = MoneyManager.GetPips(forex.Symbol, slPrice, forex.SymbolValue, forex.ActionType);
-								currentPips9 = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(currentPips9 != decimal.Zero)) ? currentPips9 : (currentPips9 / 10));
-								if ((int)currentPips9 < 0)
+								decimal slPricePips = MoneyManager.GetPips(forex.Symbol, slPrice, forex.SymbolValue, forex.ActionType);
+								slPricePips = ((!MoneyManager.ShouldAjustPips(forex.Symbol) || !(slPricePips != decimal.Zero)) ? slPricePips : (slPricePips / 10));
+								if ((int)slPricePips < 0)
 								{
 									slPrice = MoneyManager.GetNewSlFromTP1Win(forex, currentOrderTP3);
 								}
@@ -243,15 +243,15 @@ namespace WellaVo.ViewModel
 						if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)newSl, currentOrderTP3.StopLoss))
 						{
 							LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblBreakevenmodifiedAt + " " + UIResources.lblSlMovedAt + newSl + " " + UIResources.lblfor + " ", UIResources.lblSmartTpMultiple);
-							Result finalResponse4 = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
-							if (!finalResponse4.Success && !string.IsNullOrEmpty(finalResponse4.ErrorMessage))
+							Result finalResponse = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
+							if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 							{
-								TelegramClientManager.SendCustomMessage(finalResponse4.ErrorMessage);
+								TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 							}
 							// Set whether or not the broker call succeeded, so this move is never
 							// retried.
 							forex.SmartTP1WasSetForTP3 = true;
-							if (!forex.TP3ModificationFailed && !finalResponse4.Success)
+							if (!forex.TP3ModificationFailed && !finalResponse.Success)
 							{
 								forex.TP3ModificationFailed = true;
 							}
@@ -278,13 +278,13 @@ namespace WellaVo.ViewModel
 						if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)newSl, currentOrderTP3.StopLoss))
 						{
 							LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblBreakevenVerifiedat + " " + UIResources.lblSlMovedAt + newSl + " " + UIResources.lblfor + " ", UIResources.lblSmartTpMultiple);
-							Result finalResponse5 = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
-							if (!finalResponse5.Success && !string.IsNullOrEmpty(finalResponse5.ErrorMessage))
+							Result finalResponse = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
+							if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 							{
-								TelegramClientManager.SendCustomMessage(finalResponse5.ErrorMessage);
+								TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 							}
 							forex.SmartTP2WasSet = true;
-							if (!forex.TP3ModificationFailed && !finalResponse5.Success)
+							if (!forex.TP3ModificationFailed && !finalResponse.Success)
 							{
 								forex.TP3ModificationFailed = true;
 							}
@@ -296,29 +296,29 @@ namespace WellaVo.ViewModel
 					}
 					// These pips are not divided by 10, which is fine because all three values
 					// share the same scale.
-					decimal pips5_ = MoneyManager.GetPips(forex.Symbol, forex.TP1, forex.SymbolValue, forex.ActionType);
-					decimal pips6 = MoneyManager.GetPips(forex.Symbol, forex.TP2, forex.SymbolValue, forex.ActionType);
+					decimal tp1Pips = MoneyManager.GetPips(forex.Symbol, forex.TP1, forex.SymbolValue, forex.ActionType);
+					decimal tp2Pips = MoneyManager.GetPips(forex.Symbol, forex.TP2, forex.SymbolValue, forex.ActionType);
 					decimal currentPips = MoneyManager.GetPips(forex.Symbol, (decimal)currentPriceTP3, forex.SymbolValue, forex.ActionType);
-					bool flag3 = currentPips >= pips5_;
-					bool flag5 = currentPips >= pips6;
+					bool tp1Reached = currentPips >= tp1Pips;
+					bool tp2Reached = currentPips >= tp2Pips;
 					// These values are fixed before any modification. The matching flags on forex
 					// are only set at the end of the method.
-					bool isTP1Hit = flag3 && !forex.UniqueTp1WasBETP3;
-					bool isTP2Hit = flag5 && !forex.UniqueTp2WasBE;
-					bool wasPartialTP1toTP3 = flag3 && !forex.WasPartialTP1toTP3;
-					bool wasPartialTP2toTP3 = flag5 && !forex.WasPartialTP2toTP3;
+					bool isTP1Hit = tp1Reached && !forex.UniqueTp1WasBETP3;
+					bool isTP2Hit = tp2Reached && !forex.UniqueTp2WasBE;
+					bool wasPartialTP1toTP3 = tp1Reached && !forex.WasPartialTP1toTP3;
+					bool wasPartialTP2toTP3 = tp2Reached && !forex.WasPartialTP2toTP3;
 					if (isTP1Hit && SettingsManager.Options.UseSmartTPUnique && SettingsManager.Options.SmartTPUniqueActivation == default && !SettingsManager.Options.UseSmartLaunch)
 					{
 						decimal newSl = MoneyManager.GetNewSlFromTP(forex, SLType.AtEntryPrice, currentOrderTP3);
 						if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)newSl, currentOrderTP3.StopLoss))
 						{
 							LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblBreakevenmodifiedAt + " " + UIResources.lblSlMovedAt + newSl + " " + UIResources.lblfor + " ", UIResources.lblSmartTpUnique);
-							Result finalResponse6 = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
-							if (!finalResponse6.Success && !string.IsNullOrEmpty(finalResponse6.ErrorMessage))
+							Result finalResponse = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
+							if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 							{
-								TelegramClientManager.SendCustomMessage(finalResponse6.ErrorMessage);
+								TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 							}
-							if (!forex.TP3ModificationFailed && !finalResponse6.Success)
+							if (!forex.TP3ModificationFailed && !finalResponse.Success)
 							{
 								// Clearing the local value leaves UniqueTp1WasBETP3 unset, so the
 								// next pass retries this move.
@@ -341,12 +341,12 @@ namespace WellaVo.ViewModel
 						if (MoneyManager.UniqueBreakevenAllowModification(forex, currentOrderTP3.OpenPrice, (double)newSl, currentOrderTP3.StopLoss))
 						{
 							LogTrade(forex.Description(), forex.ActionType, forex.Symbol, UIResources.lblBreakevenVerifiedat + " " + UIResources.lblSlMovedAt + newSl + " " + UIResources.lblfor + " ", UIResources.lblSmartTpUnique);
-							Result finalResponse7 = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
-							if (!finalResponse7.Success && !string.IsNullOrEmpty(finalResponse7.ErrorMessage))
+							Result finalResponse = ModifyTradeWithDynamicBreakeven(forex.OrderNumberTP3, (double)newSl, currentPriceTP3, currentOrderTP3.TakeProfit, currentOrderTP3.Expiration, forex, true, false, 0);
+							if (!finalResponse.Success && !string.IsNullOrEmpty(finalResponse.ErrorMessage))
 							{
-								TelegramClientManager.SendCustomMessage(finalResponse7.ErrorMessage);
+								TelegramClientManager.SendCustomMessage(finalResponse.ErrorMessage);
 							}
-							if (!forex.TP3ModificationFailed && !finalResponse7.Success)
+							if (!forex.TP3ModificationFailed && !finalResponse.Success)
 							{
 								isTP2Hit = false;
 								forex.TP3ModificationFailed = true;

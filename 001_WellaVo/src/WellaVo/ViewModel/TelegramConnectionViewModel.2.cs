@@ -254,9 +254,9 @@ namespace WellaVo.ViewModel
             // its setter.
             Task.Run(() =>
             {
-                var task1 = CountryHelper.GetCountryAsync();
+                var countries = CountryHelper.GetCountryAsync();
                 _countryDictionaryTelephone = CountryHelper.GetCountryPhoneNumberAsync();
-                _countryDictionaryPhone = OrderCountryDictionary(task1);
+                _countryDictionaryPhone = OrderCountryDictionary(countries);
                 // CountryList is bound to the view, so it is filled on the dispatcher.
                 // SelectedCountry is set after the list so that the selection exists among the
                 // items.
@@ -301,12 +301,12 @@ namespace WellaVo.ViewModel
             ErrorMesage = Bot.Resources.UIResources.lblCacheClearedRebootBotty;
         }
 
-        private Dictionary<string, string> OrderCountryDictionary(Dictionary<string, string> task1)
+        private Dictionary<string, string> OrderCountryDictionary(Dictionary<string, string> countries)
         {
             // The countries are sorted by display name. The list relies on the resulting
             // Dictionary keeping insertion order when enumerated, which holds when entries are
             // only added.
-            return task1.OrderBy(a => a.Value).ToDictionary(a => a.Key, a => a.Value);
+            return countries.OrderBy(a => a.Value).ToDictionary(a => a.Key, a => a.Value);
         }
 
         private void FirstStepCommandHandle()
@@ -327,20 +327,20 @@ namespace WellaVo.ViewModel
             });
             // The client call is blocked on with .Result inside its own task, so that the WhenAny
             // below can stop waiting for it without cancelling it.
-            Task task1 = new(() =>
+            Task firstStepTask = new(() =>
             {
-                var (item1, item2) = TelegramClientManager.ConnectTelegramFirstStep(phoneNumber).Result;
+                var (authorizationState, errorMessage) = TelegramClientManager.ConnectTelegramFirstStep(phoneNumber).Result;
 
-                _authorizationState = item1;
+                _authorizationState = authorizationState;
 
-                Application.Current.Dispatcher.BeginInvoke(() => { ErrorMesage = item2; });
+                Application.Current.Dispatcher.BeginInvoke(() => { ErrorMesage = errorMessage; });
             });
-            task1.Start();
+            firstStepTask.Start();
 
             // Waits at most 7.5 seconds for the first step. If it times out, _authorizationState
             // keeps whatever value it had before, and the branch below is decided on that value
-            // while task1 keeps running in the background.
-            await Task.WhenAny(task1, Task.Delay(7500));
+            // while firstStepTask keeps running in the background.
+            await Task.WhenAny(firstStepTask, Task.Delay(7500));
 
             // A null state means the first step never finished. Both null and Error leave the
             // dialog on the first step and enable the send button again.
@@ -376,11 +376,11 @@ namespace WellaVo.ViewModel
         private async Task ConnectTelegramSendPassword()
         {
             // This runs on a pool thread, so SendCode is read off the UI thread.
-            var (item1, item2) = await TelegramClientManager.ConnectTelegramSendPassword(SendCode);
+            var (authorizationState, errorMessage) = await TelegramClientManager.ConnectTelegramSendPassword(SendCode);
 
-            _authorizationState = item1;
+            _authorizationState = authorizationState;
 
-            await Application.Current.Dispatcher.BeginInvoke(() => { ErrorMesage = item2; });
+            await Application.Current.Dispatcher.BeginInvoke(() => { ErrorMesage = errorMessage; });
 
             // OnCloseWindows is raised on the calling pool thread, not on the dispatcher, so
             // handlers must marshal to the UI thread themselves.
@@ -395,13 +395,13 @@ namespace WellaVo.ViewModel
 
         private async Task ConnectTelegramSecondStep()
         {
-            var (item1, item2) = await TelegramClientManager.ConnectTelegramSecondStep(SendCode);
+            var (authorizationState, errorMessage) = await TelegramClientManager.ConnectTelegramSecondStep(SendCode);
 
-            _authorizationState = item1;
+            _authorizationState = authorizationState;
 
             await Application.Current.Dispatcher.BeginInvoke(() =>
             {
-                ErrorMesage = item2;
+                ErrorMesage = errorMessage;
                 // The password step reuses SendCode for its input, so the field is cleared to stop
                 // the login code from being resent as the password.
                 if (_authorizationState.GetValueOrDefault() == AuthorizationStateBotty.Password)
