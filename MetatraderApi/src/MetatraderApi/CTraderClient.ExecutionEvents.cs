@@ -139,7 +139,7 @@ namespace MetatraderApi
             }
         }
 
-        private void Reconnect2(bool instant = true)
+        private void RestoreConnection(bool instant = true)
         {
             lock (connectLock)
             {
@@ -209,7 +209,7 @@ namespace MetatraderApi
             // to the new ApiClient and not to the dead one.
             if (ApiClient.IsDisposed)
             {
-                Reconnect2(true);
+                RestoreConnection(true);
             }
             awaiter.Completion = new TaskCompletionSource<T>();
             awaiter.Subscription = null;

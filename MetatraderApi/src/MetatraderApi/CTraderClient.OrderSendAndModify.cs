@@ -313,7 +313,7 @@ namespace MetatraderApi
         }
         public void Reconnect(string host, int port)
         {
-            Reconnect2(true);
+            RestoreConnection(true);
         }
         public bool SymbolExist(string symbol)
         {

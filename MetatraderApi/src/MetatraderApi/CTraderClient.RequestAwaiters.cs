@@ -207,7 +207,7 @@ namespace MetatraderApi
                 if (Error is ReceiveException && Error.InnerException is IOException)
                 {
                     Owner.Client.logHandlers?.Invoke(StringDecoder.GetString(34089));
-                    Owner.Client.Reconnect2(true);
+                    Owner.Client.RestoreConnection(true);
                 }
                 else
                 {
@@ -460,7 +460,7 @@ namespace MetatraderApi
                             // Clears the authenticated flag before reconnecting, so the reconnect
                             // goes through authorization again with the new token.
                             Owner.authSucceeded = false;
-                            Owner.Reconnect2(false);
+                            Owner.RestoreConnection(false);
                         }
                     }
                 }
