@@ -26,7 +26,7 @@ namespace WellaVo.ViewModel
 {
     public partial class SettingsViewModel : INotifyPropertyChanged, IDisposable, IPremium
     {
-        private void SaveSettings()
+        private void ClearTelegramBot()
         {
             // Blanks the key on the existing bot object before Options drops its reference;
             // skipped when no bot is stored.

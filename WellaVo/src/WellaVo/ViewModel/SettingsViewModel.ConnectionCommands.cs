@@ -22,11 +22,11 @@ namespace WellaVo.ViewModel
         /// Commands are created lazily on first access and then reused, so the view always binds to
         /// the same instance.
         /// </summary>
-        public ICommand ConnectTelegramCommand => mEditPermittedChatUsersCommand ?? (mEditPermittedChatUsersCommand = new CommandHandler(() => TelegramClientAccountConnect()));
+        public ICommand ConnectTelegramCommand => mConnectTelegramCommand ?? (mConnectTelegramCommand = new CommandHandler(() => TelegramClientAccountConnect()));
 
-        public ICommand DisconnectBotCommand => mBackCommand ?? (mBackCommand = new CommandHandler(() => TelegramBotManager.DisconnectTelegramBot()));
-        public ICommand DisconnectMetatraderCommand => mOpenTendencyPage ?? (mOpenTendencyPage = new CommandHandler(() => DisconnectMetatrader()));
-        public ICommand DisconnectTelegramCommand => mSaveCommand ?? (mSaveCommand = new CommandHandler(() => DisconnectTelegramAccountAsync()));
+        public ICommand DisconnectBotCommand => mDisconnectBotCommand ?? (mDisconnectBotCommand = new CommandHandler(() => TelegramBotManager.DisconnectTelegramBot()));
+        public ICommand DisconnectMetatraderCommand => mDisconnectMetatraderCommand ?? (mDisconnectMetatraderCommand = new CommandHandler(() => DisconnectMetatrader()));
+        public ICommand DisconnectTelegramCommand => mDisconnectTelegramCommand ?? (mDisconnectTelegramCommand = new CommandHandler(() => DisconnectTelegramAccountAsync()));
 
     }
 }

@@ -22,11 +22,11 @@ namespace WellaVo.ViewModel
             {
                 // Lazy creation keeps one command per view model; a second get returns the cached
                 // handler rather than a new one.
-                if (mDiscardPairCommand == null)
+                if (mRefreshTelegramAccountCommand == null)
                 {
-                    mDiscardPairCommand = new CommandHandler(RefreshTelegramStatus);
+                    mRefreshTelegramAccountCommand = new CommandHandler(RefreshTelegramStatus);
                 }
-                return mDiscardPairCommand;
+                return mRefreshTelegramAccountCommand;
             }
         }
 
