@@ -126,10 +126,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseOverrideSLPips {
             get {
-                return _useOverrideSLPips;
+                return useOverrideSLPips;
             }
             set {
-                _useOverrideSLPips = value;
+                useOverrideSLPips = value;
                 OnPropertyChanged(nameof(UseOverrideSLPips));
                 // Overrides are reapplied on both enabling and disabling, after the change is
                 // raised.
@@ -140,10 +140,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseOverrideTPPips {
             get {
-                return _useOverrideTPPips;
+                return useOverrideTPPips;
             }
             set {
-                _useOverrideTPPips = value;
+                useOverrideTPPips = value;
                 OnPropertyChanged(nameof(UseOverrideTPPips));
                 SaveCurrentSettings();
                 SaveCurrentSettings();
@@ -152,10 +152,10 @@ namespace WellaVo.ViewModel {
 
         public bool UsePartialClosure {
             get {
-                return _usePartialClosure;
+                return usePartialClosure;
             }
             set {
-                _usePartialClosure = value;
+                usePartialClosure = value;
                 OnPropertyChanged(nameof(UsePartialClosure));
                 if (value) {
                     // isInitialized is held false while the five dependent switches are cleared, so their
@@ -181,10 +181,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseRiskOnEachPair {
             get {
-                return _useRiskOnEachPair;
+                return useRiskOnEachPair;
             }
             set {
-                _useRiskOnEachPair = value;
+                useRiskOnEachPair = value;
                 // Enabling per-pair risk sets mainTradeRisk to EachPair. Disabling leaves mainTradeRisk unchanged.
                 if (value) {
                     mainTradeRisk = MainTradeRisk.EachPair;
@@ -196,10 +196,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartBreakeven {
             get {
-                return _useSmartBreakeven;
+                return useSmartBreakeven;
             }
             set {
-                _useSmartBreakeven = value;
+                useSmartBreakeven = value;
                 OnPropertyChanged(nameof(UseSmartBreakeven));
                 SaveCurrentSettings();
             }
@@ -207,10 +207,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartClose {
             get {
-                return _useSmartClose;
+                return useSmartClose;
             }
             set {
-                _useSmartClose = value;
+                useSmartClose = value;
                 OnPropertyChanged(nameof(UseSmartClose));
                 SaveCurrentSettings();
             }
@@ -218,10 +218,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartLaunch {
             get {
-                return _useSmartLaunch;
+                return useSmartLaunch;
             }
             set {
-                _useSmartLaunch = value;
+                useSmartLaunch = value;
                 OnPropertyChanged(nameof(UseSmartLaunch));
                 SaveCurrentSettings();
             }
@@ -229,10 +229,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartCloseHalf {
             get {
-                return _useSmartCloseHalf;
+                return useSmartCloseHalf;
             }
             set {
-                _useSmartCloseHalf = value;
+                useSmartCloseHalf = value;
                 OnPropertyChanged(nameof(UseSmartCloseHalf));
                 SaveCurrentSettings();
             }
@@ -240,10 +240,10 @@ namespace WellaVo.ViewModel {
 
         public bool UseSmartEntry {
             get {
-                return _useSmartEntry;
+                return useSmartEntry;
             }
             set {
-                _useSmartEntry = value;
+                useSmartEntry = value;
                 OnPropertyChanged(nameof(UseSmartEntry));
                 SaveCurrentSettings();
             }

@@ -12,15 +12,15 @@ namespace WellaVo.ViewModel
         /// PropertyChanged and runs SaveCurrentSettings(). Here the event fires before SaveCurrentSettings(), so handlers read the
         /// new value before SaveCurrentSettings() acts on it.
         /// </summary>
-        public bool UseSmartNotification { get => _useSmartNotification; set { _useSmartNotification = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartNotification { get => useSmartNotification; set { useSmartNotification = value; OnPropertyChanged("UxHUySAJWWUQjjHMqxhDaNNvjGDLxisG"[30..]); SaveCurrentSettings(); } }
         public bool IntelliSpread { get => intelliSpread; set { intelliSpread = value; OnPropertyChanged("lgaaAwZQHRqbCEDpWxXtVxCfGYIrwBmW"[30..]); SaveCurrentSettings(); } }
         /// <summary>
         /// Here SaveCurrentSettings() runs before the event, so handlers see its effects as well as the new value.
         /// Setters that swap this order notify first.
         /// </summary>
         public bool DynamicBreakeven { get => dynamicBreakeven; set { dynamicBreakeven = value; SaveCurrentSettings(); OnPropertyChanged("cyLHJpDVbojplGbIiDOJAFoWABBgSDyU"[30..]); } }
-        public bool UseSmartPartialSmartEntry { get => _useSmartPartialSmartEntry; set { _useSmartPartialSmartEntry = value; SaveCurrentSettings(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
-        public bool UseSmartPartialSmartPips { get => _useSmartPartialSmartPips; set { _useSmartPartialSmartPips = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); SaveCurrentSettings(); } }
+        public bool UseSmartPartialSmartEntry { get => useSmartPartialSmartEntry; set { useSmartPartialSmartEntry = value; SaveCurrentSettings(); OnPropertyChanged("txQLNrhWRUMwyOgHmIMkRKSYNeDIPJHi"[30..]); } }
+        public bool UseSmartPartialSmartPips { get => useSmartPartialSmartPips; set { useSmartPartialSmartPips = value; OnPropertyChanged("NfMHIPhZCMcRNKsBiMJtlQCVrMSkMUmf"[30..]); SaveCurrentSettings(); } }
         public bool UseSmartPartialSmartSecure { get => useSmartPartialSmartSecure; set { useSmartPartialSmartSecure = value; SaveCurrentSettings(); OnPropertyChanged("HLqYJULrsWJUhMgFkHxujAqCOaDaxwND"[30..]); } }
         public bool UseSmartPendingOrders { get => useSmartPendingOrders; set { useSmartPendingOrders = value; SaveCurrentSettings(); OnPropertyChanged("MlBGUbeItRAVCYCGoUMfBikZlnvipeCo"[30..]); } }
         public bool UseSmartPips { get => useSmartPips; set { useSmartPips = value; OnPropertyChanged("ecIHQHmDoUobaIhNvKVMeedlKfUhNeGJ"[30..]); SaveCurrentSettings(); } }
