@@ -202,13 +202,7 @@ namespace WellaVo.ViewModel
             // tickets without a row yet are added, so a refresh never creates a second row for the
             // same order.
             List<MetatraderOrderViewModel> runningSnapshot = null;
-            var copied = new ManualResetEvent(false);
-            ThreadManager.InvokeOnMainThread(() =>
-            {
-                runningSnapshot = RunningList.ToList();
-                copied.Set();
-            });
-            copied.WaitOne();
+            ThreadManager.InvokeOnMainThread(() => runningSnapshot = RunningList.ToList());
             var newRunningOrders = MetatraderOrderList.Where(a => !runningSnapshot.Any(x => x.GetOrder().Ticket == a.Ticket)).ToList();
 
             foreach (var order in newRunningOrders)
