@@ -55,14 +55,23 @@ namespace WellaVo.Tests
         [Fact]
         public void A_risky_word_makes_a_risky_trade_only_with_the_switch_on()
         {
-            var cache = typeof(Const).GetField("_serverConsts", BindingFlags.NonPublic | BindingFlags.Static)!;
-            var saved = cache.GetValue(null);
-            cache.SetValue(null, new Dictionary<ConstType, List<string>> { [ConstType.RiskyTrade] = new() { "risky" } });
-            try
+            WithBackendWords(ConstType.RiskyTrade, "risky", () =>
             {
                 Assert.False(MoneyManager.IsSmartRiskyTrade("XAUUSD BUY now, risky"));
                 SettingsManager.Options.UseSmartRiskyTrade = true;
                 Assert.True(MoneyManager.IsSmartRiskyTrade("XAUUSD BUY now, risky"));
+            });
+        }
+
+        /// <summary>Runs the check with one backend word list in Const's cache, then puts the cache back.</summary>
+        internal static void WithBackendWords(ConstType type, string word, Action check)
+        {
+            var cache = typeof(Const).GetField("_serverConsts", BindingFlags.NonPublic | BindingFlags.Static)!;
+            var saved = cache.GetValue(null);
+            cache.SetValue(null, new Dictionary<ConstType, List<string>> { [type] = new() { word } });
+            try
+            {
+                check();
             }
             finally
             {

@@ -1,4 +1,3 @@
-using System.Reflection;
 using RestClientBotty;
 using RestClientBotty.Enums;
 using WellaVo.Helper;
@@ -105,18 +104,11 @@ namespace WellaVo.Tests
         [InlineData("eurusd closed in profit", false)]
         public void A_backend_close_word_closes_only_as_a_word(string reply, bool closes)
         {
-            var cache = typeof(Const).GetField("_serverConsts", BindingFlags.NonPublic | BindingFlags.Static)!;
-            var saved = cache.GetValue(null);
-            cache.SetValue(null, new Dictionary<ConstType, List<string>> { [ConstType.Close] = new() { "close" } });
-            try
+            SettingsTests.WithBackendWords(ConstType.Close, "close", () =>
             {
                 ParserManager.FindTradeModificators(reply, out _, out bool close, out _, out _, out _, out _, out _, out _);
                 Assert.Equal(closes, close);
-            }
-            finally
-            {
-                cache.SetValue(null, saved);
-            }
+            });
         }
 
         /// <summary>The settings window's changes are saved and read back (SettingsManager).</summary>
