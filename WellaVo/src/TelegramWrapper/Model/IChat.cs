@@ -99,11 +99,10 @@ namespace TelegramWrapper.Model
             newMessage.Date = message.date;
             // An empty string, not null, means no signature.
             newMessage.AuthorSignature = message.post_author ?? string.Empty;
+            newMessage.ChatID = (long)message.peer_id;
             var keyboardMarkup = message.reply_markup as TL.ReplyKeyboardMarkup;
             if (keyboardMarkup != null)
             {
-                // ChatID is set only here, so messages without a reply keyboard keep ChatID 0.
-                newMessage.ChatID = (long)message.peer_id;
                 var list = new List<ReplyButtonTypeCallback>();
                 var rows = keyboardMarkup.rows;
                 int j = 0;
