@@ -64,8 +64,9 @@ public static partial class TelegramClientManager
                 TelegramClientApi.OnOther -= Client_OnOther;
                 TelegramClientApi.OnOther += Client_OnOther;
                 QRCodeDispose();
+                return (AuthorizationStateBotty.Connected, string.Empty);
             }
-            if (string.IsNullOrEmpty(ok))
+            if (ok == "verification_code")
             {
                 LoginWithCodeFunc?.Invoke(true);
                 return (AuthorizationStateBotty.My_Code, string.Empty);
