@@ -37,7 +37,7 @@ namespace CredentialManagement
         public static extern int CredFree(System.IntPtr buffer);
         // 调用API里写入新的凭证
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "CredWriteW", CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
-        public static extern bool CredWrite([System.Runtime.InteropServices.In] CREDENTIAL credential, [System.Runtime.InteropServices.In] uint flags);
+        public static extern bool CredWrite([System.Runtime.InteropServices.In] ref CREDENTIAL credential, [System.Runtime.InteropServices.In] uint flags);
         // 调用API里写入新的凭证
         [System.Runtime.InteropServices.DllImport("advapi32.dll", EntryPoint = "CredWriteW", CharSet = System.Runtime.InteropServices.CharSet.Unicode, SetLastError = true)]
         public static extern bool CredWrite([System.Runtime.InteropServices.In] ref NativeCredential credential, [System.Runtime.InteropServices.In] uint flags);

@@ -142,7 +142,7 @@ internal static class CredentialManager
     public static extern bool CredRead(string target, CredentialType type, int reservedFlag, out nint credential);
 
     [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode, EntryPoint = "CredWriteW")]
-    public static extern bool CredWrite([In] Credential credential, [In] uint flags);
+    public static extern bool CredWrite([In] ref Credential credential, [In] uint flags);
 
     /// <summary>
     /// This overload takes the already marshaled struct that FromCredential builds.
