@@ -31,7 +31,7 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 			}
 			else if (tP1Order != null && !tP1Order.ErrorFromMtApi)
 			{
-				decimal breakeven = MoneyManager.GetNewSlFromTP1Win(forexItem, tP1Order);
+				decimal breakeven = currentTrailingStopPrice != 0 ? currentTrailingStopPrice : MoneyManager.GetNewSlFromTP1Win(forexItem, tP1Order);
 				if (MoneyManager.UniqueBreakevenAllowModification(forexItem, tP1Order.OpenPrice, (double)breakeven, tP1Order.StopLoss))
 				{
 					result = SetNewStopLossPrice(forexItem.OrderNumberTP1, (double)breakeven, tP1Order.CurrentPrice, tP1Order.TakeProfit, tP1Order.Expiration, forexItem, SettingsManager.Options.UsePartialClosureSmartSecure == false, false).Result;
