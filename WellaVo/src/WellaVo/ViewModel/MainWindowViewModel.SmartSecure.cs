@@ -94,6 +94,10 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 				{
 					breakeven = MoneyManager.GetNewSlFromTP1Win(forexItem, TP2Order);
 				}
+				if (currentTrailingStopPrice != 0)
+				{
+					breakeven = currentTrailingStopPrice;
+				}
 				if (MoneyManager.UniqueBreakevenAllowModification(forexItem, TP2Order.OpenPrice, (double)breakeven, TP2Order.StopLoss))
 				{
 					result = SetNewStopLossPrice(forexItem.OrderNumberTP2, (double)breakeven, TP2Order.CurrentPrice, TP2Order.TakeProfit, TP2Order.Expiration, forexItem, SettingsManager.Options.UsePartialClosureSmartSecure == false, false).Result;
