@@ -160,6 +160,10 @@ public partial class MainWindowViewModel : INotifyPropertyChanged
 				{
 					breakeven = MoneyManager.GetNewSlFromTP1Win(forexItem, TP3Order);
 				}
+				if (currentTrailingStopPrice != 0)
+				{
+					breakeven = currentTrailingStopPrice;
+				}
 				if (MoneyManager.UniqueBreakevenAllowModification(forexItem, TP3Order.OpenPrice, (double)breakeven, TP3Order.StopLoss))
 				{
 					result = SetNewStopLossPrice(forexItem.OrderNumberTP3, (double)breakeven, TP3Order.CurrentPrice, TP3Order.TakeProfit, TP3Order.Expiration, forexItem, SettingsManager.Options.UsePartialClosureSmartSecure == false, false).Result;
