@@ -299,8 +299,10 @@ namespace WellaVo.Managers
                         DialogTitleFontSize = (double)VisibilityConverter.Scale.Auto,
                         AnimateShow = true,
                     });
-                    taskSource.TrySetResult();
                 }
+
+                // With no MetroWindow host, no dialog is shown and the caller goes on at once.
+                taskSource.TrySetResult();
             });
             await taskSource.Task;
         }
