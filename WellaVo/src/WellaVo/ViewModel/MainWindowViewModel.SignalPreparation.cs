@@ -1107,8 +1107,8 @@ namespace WellaVo.ViewModel
 
                         // Stop losses move only when the SL override is off, the target is not
                         // finished, the trade's SL was not already modified, and the edited
-                        // signal's SL is not open. The new SL value itself is never written back
-                        // to forexItemToModif.
+                        // signal's SL is not open. A successful move writes the new SL back to
+                        // forexItemToModif, so the TP moves below resend it.
                         if (!SettingsManager.Options.OverrideSLPips)
                         {
                             if (forexItemToModif.StopLoss != lForexItem.StopLoss)
