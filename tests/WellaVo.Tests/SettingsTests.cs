@@ -32,6 +32,17 @@ namespace WellaVo.Tests
             Assert.True(new EditPairModelViewModel().PairModelList[0].IsRiskPerPairEnabled);
         }
 
+        /// <summary>A pair's lots pasted with a comma are refused, not read with the comma as a thousands mark.</summary>
+        [Fact]
+        public void Lots_with_a_comma_are_refused_not_read_as_thousands()
+        {
+            var row = new EditPairModelViewModel().PairModelList[0];
+
+            row.Lots = "0,5";
+
+            Assert.Equal(0.01d, row.GetLots);
+        }
+
         /// <summary>A pair's row set to one action type and saved lets only that action through.</summary>
         [Fact]
         public void A_pair_saved_as_sell_only_refuses_a_buy()

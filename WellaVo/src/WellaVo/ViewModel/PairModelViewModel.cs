@@ -168,9 +168,10 @@ namespace WellaVo.ViewModel
             set
             {
                 double result;
-                // The dot is the only decimal separator accepted, and commas count as group
-                // separators. Text that fails to parse leaves the stored lots unchanged.
-                if (double.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out result))
+                // The dot is the only decimal separator accepted, and a comma fails the parse
+                // rather than count as a group separator. Text that fails to parse leaves the
+                // stored lots unchanged.
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     _item.Lots = result;
                 }
