@@ -29,7 +29,7 @@ namespace WellaVo.ViewModel
                 var pair = pairsList[i];
 
                 // Synthetic indices are left out of the list unless the broker offers them. Save
-                // rebuilds the stored list only from this list.
+                // rebuilds the stored list from this list and keeps them as stored.
                 if (!MetaTraderManager.IsSyntheticBroker
                     && SymbolsManager.IsSyntheticIndice(pair.Symbol))
                     continue;
@@ -171,7 +171,8 @@ namespace WellaVo.ViewModel
                 a.IsOn ? ActionType.Sell : ActionType.Buy,
                 a.GetTpOpen,
                 a.GetSlOpen,
-                a.TpSlOpenSet)).ToArray();
+                a.TpSlOpenSet))
+                .Concat(SettingsManager.Options.PairModelList.Where(pair => PairModelList.All(a => a.Symbol != pair.Symbol))).ToArray();
             // Cleared so the automatic min-lot reset happens only until the first save.
             SettingsManager.Options.ShouldSetMinLots = false;
             SettingsManager.SaveSettings();

@@ -98,11 +98,12 @@ public class EditTPSLOpenViewModel : INotifyPropertyChanged
     {
         var options = SettingsManager.Options;
 
-        // Rebuilds the whole list from the shown rows only, so pairs skipped in the constructor
-        // are left out of the saved array. A toggled row maps to Sell, otherwise Buy.
+        // Rebuilds the list from the shown rows, and pairs skipped in the constructor are kept
+        // as stored. A toggled row maps to Sell, otherwise Buy.
         options.PairModelList = PairModelList.Select(item => new PairModel(item.Symbol, 
             item.Description, item.Enabled, item.GetLots, item.AllowUniqueActionType, 
-            item.IsOn ? ActionType.Sell : ActionType.Buy, item.GetTpOpen, item.GetSlOpen, item.TpSlOpenSet)).ToArray();
+            item.IsOn ? ActionType.Sell : ActionType.Buy, item.GetTpOpen, item.GetSlOpen, item.TpSlOpenSet))
+            .Concat(options.PairModelList.Where(pair => PairModelList.All(item => item.Symbol != pair.Symbol))).ToArray();
 
         // Saving comes before the close event, so an exception here leaves the window open.
         SettingsManager.SaveSettings();
