@@ -1,4 +1,6 @@
 using System.Reflection;
+using Bot.Resources;
+using MahApps.Metro.Controls.Dialogs;
 using RestClientBotty;
 using RestClientBotty.Enums;
 using WellaVo.Managers;
@@ -59,6 +61,23 @@ namespace WellaVo.Tests
         }
 
         /// <summary>
+        /// The global TP risk window (TpRiskWindowViewModel) refuses the stored zero risks, saved
+        /// untouched, as zero.
+        /// </summary>
+        [Theory]
+        [InlineData(TPTradeRisk.Percentage)]
+        [InlineData(TPTradeRisk.Lots)]
+        public void Zero_tp_risks_are_refused_as_zero(TPTradeRisk chosen)
+        {
+            var dialogs = new Dialogs();
+            var window = new TpRiskWindowViewModel(dialogs) { UseRiskPercentage = chosen == TPTradeRisk.Percentage, UseRiskLots = chosen == TPTradeRisk.Lots };
+
+            window.SaveCommand.Execute(null);
+
+            Assert.Equal(UIResources.lblAllTheChannelsCheckedMustHaveARiskThatIsNotEqualsToZero, dialogs.Message);
+        }
+
+        /// <summary>
         /// A message with one of the backend's risky words is risky only while the risky-trade switch
         /// is on. The backend's word list is put in Const's cache, as its refresh would (App.RestClient
         /// doesn't load here).
@@ -72,6 +91,22 @@ namespace WellaVo.Tests
                 SettingsManager.Options.UseSmartRiskyTrade = true;
                 Assert.True(MoneyManager.IsSmartRiskyTrade("XAUUSD BUY now, risky"));
             });
+        }
+
+        /// <summary>Keeps the last message a view model shows.</summary>
+        private sealed class Dialogs : IDialogCoordinator
+        {
+            public string? Message;
+
+            public Task<MessageDialogResult> ShowMessageAsync(object context, string title, string message, MessageDialogStyle style = MessageDialogStyle.Affirmative, MetroDialogSettings? settings = null)
+            {
+                Message = message;
+                return Task.FromResult(MessageDialogResult.Affirmative);
+            }
+
+            public Task<string> ShowInputAsync(object context, string title, string message, MetroDialogSettings? settings = null) => Task.FromResult(string.Empty);
+
+            public MessageDialogResult ShowModalMessageExternal(object context, string title, string message, MessageDialogStyle style = MessageDialogStyle.Affirmative, MetroDialogSettings? settings = null) => MessageDialogResult.Affirmative;
         }
 
         /// <summary>Runs the check with one backend word list in Const's cache, then puts the cache back.</summary>

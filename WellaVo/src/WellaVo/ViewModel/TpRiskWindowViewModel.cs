@@ -61,9 +61,9 @@ namespace WellaVo.ViewModel
                 RiskLotsTP1 = channelRisk.RiskLotsTP1 != 0 ? channelRisk.RiskLotsTP1.ToString(CultureInfo.InvariantCulture) : "0";
                 RiskLotsTP2 = channelRisk.RiskLotsTP2 != 0 ? channelRisk.RiskLotsTP2.ToString(CultureInfo.InvariantCulture) : "0";
                 RiskLotsTP3 = channelRisk.RiskLotsTP3 != 0 ? channelRisk.RiskLotsTP3.ToString(CultureInfo.InvariantCulture) : "0";
-                RiskPercentageTP1 = channelRisk.RiskPercentageTP1 != 0 ? channelRisk.RiskPercentageTP1.ToString(CultureInfo.InvariantCulture) : "0,0";
-                RiskPercentageTP2 = channelRisk.RiskPercentageTP2 != 0 ? channelRisk.RiskPercentageTP2.ToString(CultureInfo.InvariantCulture) : "0,0";
-                RiskPercentageTP3 = channelRisk.RiskPercentageTP3 != 0 ? channelRisk.RiskPercentageTP3.ToString(CultureInfo.InvariantCulture) : "0,0";
+                RiskPercentageTP1 = channelRisk.RiskPercentageTP1 != 0 ? channelRisk.RiskPercentageTP1.ToString(CultureInfo.InvariantCulture) : "0";
+                RiskPercentageTP2 = channelRisk.RiskPercentageTP2 != 0 ? channelRisk.RiskPercentageTP2.ToString(CultureInfo.InvariantCulture) : "0";
+                RiskPercentageTP3 = channelRisk.RiskPercentageTP3 != 0 ? channelRisk.RiskPercentageTP3.ToString(CultureInfo.InvariantCulture) : "0";
 
                 // Only the flag matching the stored risk type is set. Inside each case the
                 // comparison is always true. Any other enum value leaves both UseRiskLots and
@@ -83,9 +83,9 @@ namespace WellaVo.ViewModel
                 RiskLotsTP1 = SettingsManager.Options.RiskLotsTP1 != 0 ? SettingsManager.Options.RiskLotsTP1.ToString(CultureInfo.InvariantCulture) : "0";
                 RiskLotsTP2 = SettingsManager.Options.RiskLotsTP2 != 0 ? SettingsManager.Options.RiskLotsTP2.ToString(CultureInfo.InvariantCulture) : "0";
                 RiskLotsTP3 = SettingsManager.Options.RiskLotsTP3 != 0 ? SettingsManager.Options.RiskLotsTP3.ToString(CultureInfo.InvariantCulture) : "0";
-                RiskPercentageTP1 = SettingsManager.Options.RiskPercentageTP1 != 0 ? SettingsManager.Options.RiskPercentageTP1.ToString(CultureInfo.InvariantCulture) : "0,0";
-                RiskPercentageTP2 = SettingsManager.Options.RiskPercentageTP2 != 0 ? SettingsManager.Options.RiskPercentageTP2.ToString(CultureInfo.InvariantCulture) : "0,0";
-                RiskPercentageTP3 = SettingsManager.Options.RiskPercentageTP3 != 0 ? SettingsManager.Options.RiskPercentageTP3.ToString(CultureInfo.InvariantCulture) : "0,0";
+                RiskPercentageTP1 = SettingsManager.Options.RiskPercentageTP1 != 0 ? SettingsManager.Options.RiskPercentageTP1.ToString(CultureInfo.InvariantCulture) : "0";
+                RiskPercentageTP2 = SettingsManager.Options.RiskPercentageTP2 != 0 ? SettingsManager.Options.RiskPercentageTP2.ToString(CultureInfo.InvariantCulture) : "0";
+                RiskPercentageTP3 = SettingsManager.Options.RiskPercentageTP3 != 0 ? SettingsManager.Options.RiskPercentageTP3.ToString(CultureInfo.InvariantCulture) : "0";
 
                 switch (SettingsManager.Options.TradeRiskTP)
                 {
