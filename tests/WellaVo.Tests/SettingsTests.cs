@@ -62,19 +62,21 @@ namespace WellaVo.Tests
 
         /// <summary>
         /// The global TP risk window (TpRiskWindowViewModel) refuses the stored zero risks, saved
-        /// untouched, as zero.
+        /// untouched, as zero, and the refused risk type chosen isn't kept.
         /// </summary>
         [Theory]
         [InlineData(TPTradeRisk.Percentage)]
         [InlineData(TPTradeRisk.Lots)]
-        public void Zero_tp_risks_are_refused_as_zero(TPTradeRisk chosen)
+        public void Zero_tp_risks_are_refused_as_zero_and_keep_the_risk_type(TPTradeRisk chosen)
         {
+            var stored = SettingsManager.Options.TradeRiskTP = chosen == TPTradeRisk.Lots ? TPTradeRisk.Percentage : TPTradeRisk.Lots;
             var dialogs = new Dialogs();
             var window = new TpRiskWindowViewModel(dialogs) { UseRiskPercentage = chosen == TPTradeRisk.Percentage, UseRiskLots = chosen == TPTradeRisk.Lots };
 
             window.SaveCommand.Execute(null);
 
             Assert.Equal(UIResources.lblAllTheChannelsCheckedMustHaveARiskThatIsNotEqualsToZero, dialogs.Message);
+            Assert.Equal(stored, SettingsManager.Options.TradeRiskTP);
         }
 
         /// <summary>

@@ -230,10 +230,6 @@ namespace WellaVo.ViewModel
                 // assignment is the one that remains.
                 if (UseRiskPercentage)
                 {
-                    // This is assigned before parsing. An invalid entry returns before
-                    // SaveSettings, leaving this value changed in memory but not written to disk.
-                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Percentage;
-
                     if (!(double.TryParse(RiskPercentageTP1, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp1P)
                    && double.TryParse(RiskPercentageTP2, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp2P)
                    && double.TryParse(RiskPercentageTP3, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp3P)))
@@ -249,7 +245,9 @@ namespace WellaVo.ViewModel
                         return;
                     }
 
-                    // Reached only after all three values parsed and none was zero.
+                    // Reached only after all three values parsed and none was zero, so an invalid
+                    // entry leaves the risk type as it was.
+                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Percentage;
                     SettingsManager.Options.RiskPercentageTP1 = riskTp1P;
                     SettingsManager.Options.RiskPercentageTP2 = riskTp2P;
                     SettingsManager.Options.RiskPercentageTP3 = riskTp3P;
@@ -257,8 +255,6 @@ namespace WellaVo.ViewModel
 
                 if (UseRiskLots)
                 {
-                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Fixedlot;
-
                     if (!(double.TryParse(RiskLotsTP1, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp1L)
                    && double.TryParse(RiskLotsTP2, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp2L)
                    && double.TryParse(RiskLotsTP3, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double riskTp3L)))
@@ -274,6 +270,7 @@ namespace WellaVo.ViewModel
                         return;
                     }
 
+                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Fixedlot;
                     SettingsManager.Options.RiskLotsTP1 = riskTp1L;
                     SettingsManager.Options.RiskLotsTP2 = riskTp2L;
                     SettingsManager.Options.RiskLotsTP3 = riskTp3L;

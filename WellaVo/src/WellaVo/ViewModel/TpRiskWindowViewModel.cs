@@ -318,11 +318,8 @@ namespace WellaVo.ViewModel
             {
                 if (UseRiskPercentage)
                 {
-                    // The risk type is assigned before the values are checked. If validation
-                    // returns early, the in-memory option keeps this new type even though
-                    // SaveSettings is not reached.
-                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Percentage;
-
+                    // The risk type is assigned only with the checked values, so a refused entry
+                    // leaves the in-memory options as they were.
                     if (double.TryParse(RiskPercentageTP1, NumberStyles.Float, CultureInfo.InvariantCulture,
                             out var riskPercentageTp1) &&
                         double.TryParse(RiskPercentageTP2, NumberStyles.Float, CultureInfo.InvariantCulture,
@@ -337,6 +334,7 @@ namespace WellaVo.ViewModel
                             return;
                         }
 
+                        SettingsManager.Options.TradeRiskTP = TPTradeRisk.Percentage;
                         SettingsManager.Options.RiskPercentageTP1 = riskPercentageTp1;
                         SettingsManager.Options.RiskPercentageTP2 = riskPercentageTp2;
                         SettingsManager.Options.RiskPercentageTP3 = riskPercentageTp3;
@@ -353,8 +351,6 @@ namespace WellaVo.ViewModel
                 // written and TradeRiskTP ends up as Lots because this block runs last.
                 if (UseRiskLots)
                 {
-                    SettingsManager.Options.TradeRiskTP = TPTradeRisk.Lots;
-
                     if (double.TryParse(RiskLotsTP1, NumberStyles.Float, CultureInfo.InvariantCulture,
                             out var riskLotsTp1) &&
                         double.TryParse(RiskLotsTP2, NumberStyles.Float, CultureInfo.InvariantCulture,
@@ -369,6 +365,7 @@ namespace WellaVo.ViewModel
                             return;
                         }
 
+                        SettingsManager.Options.TradeRiskTP = TPTradeRisk.Lots;
                         SettingsManager.Options.RiskLotsTP1 = riskLotsTp1;
                         SettingsManager.Options.RiskLotsTP2 = riskLotsTp2;
                         SettingsManager.Options.RiskLotsTP3 = riskLotsTp3;
