@@ -201,10 +201,11 @@ namespace WellaVo.ViewModel
 
         private void Save()
         {
+            // The current type's list is stored first, so the written file holds its edits.
             // Settings then hold this same dictionary instance rather than a copy.
+            StoreAlias();
             SettingsManager.Options.CustomModificatorTypeDictionary = this.aliasConfiguration;
             SettingsManager.SaveSettings();
-            StoreAlias();
             OnCloseWindows?.Invoke();
         }
 
