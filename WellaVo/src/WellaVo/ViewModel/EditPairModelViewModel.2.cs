@@ -107,10 +107,10 @@ namespace WellaVo.ViewModel
             SettingsManager.Options.PairModelList = PairModelList.Select(a => new PairModel(a.Symbol, a.Description, a.Enabled, a.GetLots,
                 a.AllowUniqueActionType,
                 a.IsOn ? ActionType.Sell : ActionType.Buy, a.GetTpOpen, a.GetSlOpen, a.TpSlOpenSet)).ToArray();
-            SettingsManager.SaveSettings();
-            // The flag is cleared only after SaveSettings has written, so the cleared value is
-            // held in memory but not saved by this call.
+            // The flag is cleared before SaveSettings writes, so the automatic min-lot reset
+            // happens only until the first save.
             SettingsManager.Options.ShouldSetMinLots = false;
+            SettingsManager.SaveSettings();
             OnCloseWindows?.Invoke();
         }));
 
