@@ -256,6 +256,18 @@ public class MetaTraderManagerTests : IDisposable
         client.DisconnectClient();
     }
 
+    [Fact]
+    public void CTrader_close_all_closes_every_position()
+    {
+        for (var i = 0; i < 3; i++) BrokerAccount.Send("EURUSD", 0, 0.1, 0, 0, 0, "all", 0, default);
+        var client = new CTraderClient(null);
+        client.BeginConnect(string.Empty, 0, string.Empty, out _, 10000, TokenFor("secret"));
+        Assert.True(client.CTradeSetAccountID(new CTraderAccount { AccountID = 1001 }));
+        Assert.True(client.OrderCloseAll());
+        Assert.Empty(BrokerAccount.OpenOrders());
+        client.DisconnectClient();
+    }
+
     [Theory, MemberData(nameof(Direct))]
     public async Task Price_history_is_downloaded(Kind kind)
     {

@@ -180,7 +180,7 @@ public partial class CTraderClient : IMetaTraderClient
 
     public bool OrderCloseAll()
     {
-        foreach (var position in model.Running)
+        foreach (var position in model.Running.ToArray())
         {
             // Each position is closed in its own try, so one failure does not stop the others, and
             // the method returns true either way.
