@@ -256,15 +256,25 @@ public class MetaTraderManagerTests : IDisposable
         client.DisconnectClient();
     }
 
-    [Fact]
-    public void CTrader_close_all_closes_every_position()
+    [Theory, InlineData(false), InlineData(true)]
+    public void CTrader_close_all_closes_every_position_and_reports_one_it_could_not(bool oneClosedAtTheBroker)
     {
-        for (var i = 0; i < 3; i++) BrokerAccount.Send("EURUSD", 0, 0.1, 0, 0, 0, "all", 0, default);
+        var first = BrokerAccount.Send("EURUSD", 0, 0.1, 0, 0, 0, "all", 0, default).Ticket;
+        for (var i = 0; i < 2; i++) BrokerAccount.Send("EURUSD", 0, 0.1, 0, 0, 0, "all", 0, default);
         var client = new CTraderClient(null);
         client.BeginConnect(string.Empty, 0, string.Empty, out _, 10000, TokenFor("secret"));
         Assert.True(client.CTradeSetAccountID(new CTraderAccount { AccountID = 1001 }));
-        Assert.True(client.OrderCloseAll());
+        // The broker closes the first position (say at its stop loss) while the client, held in its handling of that
+        // close, still lists it, so the client's own close of it is refused.
+        var hold = new ManualResetEventSlim();
+        if (oneClosedAtTheBroker)
+        {
+            client.OnOrderUpdate += update => { if (update.Item1 == OrderUpdateAction.Close && update.Item2.Ticket == first) hold.Wait(); };
+            BrokerAccount.Close(first, 0.1);
+        }
+        Assert.Equal(!oneClosedAtTheBroker, client.OrderCloseAll());
         Assert.Empty(BrokerAccount.OpenOrders());
+        hold.Set();
         client.DisconnectClient();
     }
 

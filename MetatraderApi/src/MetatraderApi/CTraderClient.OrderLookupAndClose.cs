@@ -180,10 +180,11 @@ public partial class CTraderClient : IMetaTraderClient
 
     public bool OrderCloseAll()
     {
+        var result = true;
         foreach (var position in model.Running.ToArray())
         {
-            // Each position is closed in its own try, so one failure does not stop the others, and
-            // the method returns true either way.
+            // Each position is closed in its own try, so one failure does not stop the others; the
+            // method returns false when any close failed or got no reply.
             try
             {
                 var volume = position.TradeData.Volume;
@@ -202,14 +203,16 @@ public partial class CTraderClient : IMetaTraderClient
                     };
                     ApiClient.SendMessage(request, null).Wait();
                     var resultClose = task.Task.Result;
+                    if (resultClose is null || !string.IsNullOrEmpty(resultClose.ErrorCode)) result = false;
                 }
             }
             catch (Exception)
             {
+                result = false;
             }
         }
 
-        return true;
+        return result;
     }
 
     public bool OrderClose(long positionID)
