@@ -36,14 +36,15 @@ namespace MetatraderApi
                 {
                     var fres = CompletionSource.Task.Result;
                     if (fres is not null)
+                    {
+                        this.WasConnected = true;
+                        this.authSucceeded = true;
                         return fres.CtidTraderAccount.Select(p => new MetatraderApi.Model.CTraderAccount { AccountID = (long)p.CtidTraderAccountId, IsLive = p.IsLive, LoginID = p.TraderLogin }).ToArray();
+                    }
 
                 }
 
                 // Reached only when no account list was returned.
-                this.WasConnected = true;
-                this.authSucceeded = true;
-
                 return null;
             }
             catch (Exception ex)
