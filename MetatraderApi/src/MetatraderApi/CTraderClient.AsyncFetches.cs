@@ -159,6 +159,10 @@ namespace MetatraderApi
             try
             {
                 ProtoOASymbol[]? total_symbolos = await this.GetSymbolsByIdAsync(All_Symbols.Select(p => p.SymbolId).ToArray());
+                if (total_symbolos == null)
+                {
+                    return null;
+                }
 
                 // Symbols missing from the full-data response are dropped. Each kept symbol's base
                 // and quote asset must exist in All_Assets, because First throws when none
