@@ -339,7 +339,7 @@ public class Metatrader4Client : IMetaTraderClient
     }
     /// <summary>
     /// Returns 0 for an unknown symbol, for a disabled symbol unless ignoreDisabledPair is set, and
-    /// for a failed non-waiting quote. Callers cannot tell these apart from a real price.
+    /// for a failed quote. Callers cannot tell these apart from a real price.
     /// </summary>
     public double MarketInfo(string symbol, ACTION_TYPE ACTION_TYPE, bool ignoreDisabledPair = false, bool wait = true)
     {
@@ -355,11 +355,14 @@ public class Metatrader4Client : IMetaTraderClient
         var infoAskBid = default(QuoteEventArgs);
         if (wait)
         {
-            // Waiting mode polls without a timeout.
-            while (infoAskBid == null)
+            // Waiting mode polls until a quote arrives, the session drops or 2000 ms pass.
+            var timeout = DateTime.UtcNow.AddMilliseconds(2000);
+            while (infoAskBid == null && IsConnected() && DateTime.UtcNow < timeout)
             {
                 infoAskBid = QuoteClient.GetQuote(symbol, 0, 0);
+                if (infoAskBid == null) Thread.Sleep(10);
             }
+            if (infoAskBid == null) return 0;
         }
         else
         {
