@@ -72,7 +72,7 @@ namespace MetatraderApi
         /// Every field comes straight from the arguments, so the closed flag is exactly what the
         /// caller passes and is never derived here.
         /// </summary>
-        public MetatraderOrder(string symbol, double takeProfit, DateTime expiration, MtApi5.ENUM_ORDER_TYPE actionType, double profit, string comment, long ticket, DateTime closeTime, double stopLoss, long openPrice, double lots, DateTime openTime, bool isClosed)
+        public MetatraderOrder(string symbol, double takeProfit, DateTime expiration, MtApi5.ENUM_ORDER_TYPE actionType, double profit, string comment, long ticket, DateTime closeTime, double stopLoss, double openPrice, double lots, DateTime openTime, bool isClosed)
         {
             Symbol = symbol;
             StopLoss = stopLoss;
@@ -87,8 +87,6 @@ namespace MetatraderApi
             Action = MetatraderHelper.ENUM_ORDER_TYPEToACTION_TYPE(actionType);
             ErrorFromMtApi = ErrorFromMtApi;
             IsClosed = isClosed;
-            // The open price arrives as a long and is widened to double, so any fractional part is
-            // already gone before it gets here.
             OpenPrice = openPrice;
             Lots = lots;
         }
