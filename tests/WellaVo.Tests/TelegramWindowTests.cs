@@ -28,6 +28,8 @@ namespace WellaVo.Tests
             SettingsManager.Options ??= new Options();
             await TelegramClientManager.PreConnectionTelegram();
             await TelegramClientManager.LogoutAsync();
+            // The settings window preconnects when it opens, before the phone number can be typed.
+            await TelegramClientManager.PreConnectionTelegram();
             Client.Account.Password = "secret";
             var chat = Client.Account.AddChat("Window signals", new ChatTypeSupergroup { SupergroupId = 51 }).Chat.Id;
             SettingsManager.Options.ForwardChats = new[] { new TelegramChat(chat, "Window signals", null, ChannelTradeRisk.NoSet, 0, 0, null, false, null, NotFoundAction.None) };
