@@ -152,18 +152,25 @@ public class Metatrader4Client : IMetaTraderClient
     /// </summary>
     public double GetBrokerSpread(string symbol)
     {
+        QuoteEventArgs quote = WaitForQuote(symbol);
+        if (quote == null) return 0;
+
+        // Rounded to the symbol's digit count.
+        return Math.Round(quote.Ask - quote.Bid, (int)GetDigitCount(symbol));
+    }
+    /// <summary>
+    /// Polls until a quote arrives, the session drops or 2000 ms pass; null when none came.
+    /// </summary>
+    private QuoteEventArgs WaitForQuote(string symbol)
+    {
         QuoteEventArgs quote = null;
-        // Polls until a quote arrives, the session drops or 2000 ms pass; then it returns 0.
         var timeout = DateTime.UtcNow.AddMilliseconds(2000);
         while (quote == null && IsConnected() && DateTime.UtcNow < timeout)
         {
             quote = QuoteClient.GetQuote(symbol, 0, 0);
             if (quote == null) Thread.Sleep(10);
         }
-        if (quote == null) return 0;
-
-        // Rounded to the symbol's digit count.
-        return Math.Round(quote.Ask - quote.Bid, (int)GetDigitCount(symbol));
+        return quote;
     }
     /// <summary>
     /// Gets a <see cref="double"/> holding current symbol's contract size.
@@ -355,13 +362,7 @@ public class Metatrader4Client : IMetaTraderClient
         var infoAskBid = default(QuoteEventArgs);
         if (wait)
         {
-            // Waiting mode polls until a quote arrives, the session drops or 2000 ms pass.
-            var timeout = DateTime.UtcNow.AddMilliseconds(2000);
-            while (infoAskBid == null && IsConnected() && DateTime.UtcNow < timeout)
-            {
-                infoAskBid = QuoteClient.GetQuote(symbol, 0, 0);
-                if (infoAskBid == null) Thread.Sleep(10);
-            }
+            infoAskBid = WaitForQuote(symbol);
             if (infoAskBid == null) return 0;
         }
         else
