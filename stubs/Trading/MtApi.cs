@@ -190,8 +190,8 @@ public class MtApiClient
         }
     }
 
-    public int OrderSend(string symbol, TradeOperation cmd, double volume, double price, int slippage, double stoploss, double takeprofit, string comment) =>
-        OrderSend(symbol, cmd, volume, price, slippage, stoploss, takeprofit, comment, 0, default);
+    public int OrderSend(string symbol, TradeOperation cmd, double volume, double price, int slippage, double stoploss, double takeprofit, string comment, int magic) =>
+        OrderSend(symbol, cmd, volume, price, slippage, stoploss, takeprofit, comment, magic, default);
 
     public int OrderSend(string symbol, TradeOperation cmd, double volume, double price, int slippage, double stoploss, double takeprofit, string comment,
         int magic, DateTime expiration) =>

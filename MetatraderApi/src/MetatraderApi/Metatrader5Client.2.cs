@@ -101,9 +101,9 @@ namespace MetatraderApi
 
         private void _mt5Api_OnOrderUpdate(MT5API sender, OrderUpdate update)
         {
-            // Only open and close updates are recorded, so the cache holds those order snapshots;
-            // a ticket can appear more than once, and lookups take the last match.
-            if (update.Type == OrderUpdateType.Open || update.Type == OrderUpdateType.Close)
+            // Only close updates are recorded, so the cache holds closed order snapshots, which
+            // the lookups report as closed; lookups take the last match.
+            if (update.Type == OrderUpdateType.Close)
             {
                 lock (_allOrders)
                 {

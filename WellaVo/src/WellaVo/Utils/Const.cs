@@ -81,7 +81,7 @@ namespace WellaVo.Utils
                 { Metatrader.MT4, "https://download.mql5.com/cdn/web/dupointduzero.investments/mt4/dupointduzerotradingmt4setup.exe"}
             }},
             { Broker.DUPOINTDUZERO_INVESTMENTS_LTD, new() {
-                { Metatrader.MT5, "https://download.mql5.com/cdn/web/fbs.investments/mt5/fbsinvestmentsmt5setup.exe"}
+                { Metatrader.MT5, "https://download.mql5.com/cdn/web/dupointduzero.investments/mt5/dupointduzerotradingmt5setup.exe"}
             }},
             { Broker.INSTANT_TRADING_EU, new() {
                 { Metatrader.MT4, "https://download.mql5.com/cdn/web/instant.trading.eu.clearoptionsltd/mt4/instanttradingeuclearoptionsltdmt4setup.exe"}

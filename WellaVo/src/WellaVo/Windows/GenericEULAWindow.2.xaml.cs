@@ -37,14 +37,14 @@ namespace WellaVo.Windows
 
         private void Control_OnAccept()
         {
-            Close();
             DialogResult = true;
+            Close();
         }
 
         private void Control_OnDeny()
         {
-            Close();
             DialogResult = false;
+            Close();
         }
     }
 }

@@ -545,8 +545,8 @@ namespace MetatraderApi.Client.Legacy
             {
                 if (client == null) return -1;
                 // For market orders the price comes from MarketInfo for the action type, not from
-                // itemSymbolValue. Slippage is sent as 0 and the slippage argument is not passed.
-                return client.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, MarketInfo(itemSymbol, tradeOperation), 0, itemStopLoss, itemTp1, comment);
+                // itemSymbolValue.
+                return client.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, MarketInfo(itemSymbol, tradeOperation), slippage, itemStopLoss, itemTp1, comment, (int)magic);
             }
             else
             {
@@ -566,10 +566,10 @@ namespace MetatraderApi.Client.Legacy
                 {
                     if ((int)err.ErrorCode == (int)MtTradeError.ERR_INVALID_EXPIRATION)
                     {
-                        // The retry passes neither expiration nor magic, so the resent order
-                        // carries only symbol, type, lots, price, stops and comment.
+                        // The retry passes no expiration, so the resent order carries symbol,
+                        // type, lots, price, stops, comment and magic.
                         _onLog?.Invoke(err.Message + " Sending order without expiration");
-                        ticket = client?.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, itemSymbolValue, 0, itemStopLoss, itemTp1, comment) ?? -1;
+                        ticket = client?.OrderSend(itemSymbol, MetaTraderManager.GetTradeOperation(tradeOperation), itemLots, itemSymbolValue, 0, itemStopLoss, itemTp1, comment, (int)magic) ?? -1;
                     }
                     else
                         throw;
